@@ -1,0 +1,807 @@
+using System;
+using System.IO;
+using System.Data.SqlClient;
+using System.Web;
+using System.Collections;
+
+namespace Serf
+{
+    // -----------------------------------------------------------------
+	public partial class Records : Utility
+	{
+		// -----------------------------------------------------------------
+		public void getSubmittedFile( Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			int iUserID = (int)userHash[ "ID" ];
+			string sURL = (string)userHash[ "Command" ];
+
+			// Fields after the command name: course, syllabus, user, event code, file type.
+			int iStartCourse = sURL.IndexOf( "." );
+			string sCourse = "" + sURL.Substring( 16, ( iStartCourse - 16 ) );
+			int iEndCourse = sURL.IndexOf( ".", iStartCourse + 1 );
+			string sSyllabusLessS = "" + sURL.Substring( ( iStartCourse + 1 ), ( iEndCourse - ( iStartCourse + 1 ) ) );
+			int iEndSyllabus = sURL.IndexOf( ".", iEndCourse + 1 );
+			string sStudentLessU = "" + sURL.Substring( ( iEndCourse + 1 ), ( iEndSyllabus - ( iEndCourse + 1 ) ) );
+			int iEndStudent = sURL.IndexOf( ".", iEndSyllabus + 1 );
+			string sEventCodeMD5 = "" + sURL.Substring( ( iEndSyllabus + 1 ), ( iEndStudent - ( iEndSyllabus + 1 ) ) );
+			string sFile = "." + sURL.Substring( iEndStudent + 1 );			
+			int iCourse = Convert.ToInt32( sCourse );
+			// proceed only if the requestor is an Instructor
+			// or is requesting their own file
+			// Check if submission being considered is the student's own.
+			Boolean bSubmissionIsOurs = false;
+			int iPermissionOfSyllabusEvent = GetGallerySettingOfSyllabusEvent( sEventCodeMD5, userHash, responseBodyArrayList );
+			if ( iPermissionOfSyllabusEvent > 0 )
+			{
+				int iSyllabusID = GetSyllabusIDofSyllabusEvent( sEventCodeMD5, userHash, responseBodyArrayList );
+				int iSyllabus = (int)userHash[ "Syllabus" ];
+				if ( iSyllabus == iSyllabusID )
+				{
+					bSubmissionIsOurs = true;
+				}
+			}
+			if ( sStudentLessU.CompareTo( iUserID.ToString() ) != 0	&& !bSubmissionIsOurs
+				&& !isThisUserPermittedAccessToGradesInCourse( iCourse, userHash, responseBodyArrayList ) )
+			{
+				AppendHtmlTotalFeedbackMessage("Access to File Denied", "You are not authorized to review assignments "
+					+ "in this course.", "If you think you should be, consult your Serf system staff.", "", "", userHash, responseBodyArrayList );
+				return;
+			}
+			;
+            string sDirectory = c.sSerfSubmitDirectory;
+			String sLocalFilePath = "" + sDirectory + "Course" + sCourse
+				+ "Syllabus" + sSyllabusLessS + "\\User" + sStudentLessU + "\\Event" + sEventCodeMD5;
+			WebServerRequest myServer = new WebServerRequest();
+			myServer.serveLocalFile( sLocalFilePath, sFile, userHash, responseBodyArrayList );
+		}
+		// ********************************************************
+		public Boolean isThisUserPermittedAccessToGradesInCourse( int iCourseID,
+			Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			int iUserType = (int)userHash[ "Type" ];
+			int iUserID = (int)userHash[ "ID" ];
+			int iRosterIter = -1;
+			int iRosterID = -1;
+			// Find roster slot of course and rosterID.
+			int iCourse = iCourseID;
+			// TA in course? If so, then permit.
+			if ( IsUserTeamTeacherInCourse( iCourse, iUserID, userHash, responseBodyArrayList ) )
+			{
+				return true;
+			}
+			;
+			// Set roster iterator
+			string sQueryConditions = "select InstructorID, RosterID from Courses where CourseID = " + iCourseID;
+			SqlDataReader drCourse = SubmitSqlExecuteReader( sQueryConditions, true, userHash );
+			if ( drCourse != null )
+			{
+				if ( drCourse.Read() )
+				{
+					iRosterIter = (int)drCourse[ "InstructorID" ];
+					iRosterID = (int)drCourse[ "RosterID" ];
+				}
+				drCourse.Close();
+			}
+			;
+			// Is iUserID the Instructor?			
+			if ( iRosterIter != iUserID )
+			{
+				Boolean bIsStudentHere = false;
+				sQueryConditions = "select * from Rosters where RosterID = " + iRosterID + " and UserID = " + iUserID;
+				object objLine = SubmitSqlExecuteScalar( sQueryConditions, userHash );
+				if ( objLine != null )
+				{
+					bIsStudentHere = true;		
+				}			
+				;
+				// If the student is NOT enrolled in the class THEN return false EXCEPT if student is educational designer or administrator.
+				if ( !bIsStudentHere && iUserType > 2 )
+				{
+					return false;
+				}
+				;
+			}
+			;
+	
+			return true;
+				
+		}
+		// ********************************************************
+		public void submitGrade( Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			HttpRequest httpRequest = (HttpRequest)userHash["HttpRequest"];
+			string sText = httpRequest["Text"];
+			string sFormat = httpRequest[ "Format" ];
+			string sLetterGrade = httpRequest[ "LetterGrade" ];
+			string sPercent = httpRequest[ "Percent" ];
+			string sRetry = httpRequest[ "Retry" ];
+			string sCodes = httpRequest[ "EventCode" ];
+			// User.Course.Syllabus.Event.Retry>RequestedPage
+			int iOffset = sCodes.IndexOf( '.' );
+			string sLessU = sCodes.Substring( 0, iOffset );
+			int iStart = iOffset + 1;
+			iOffset = sCodes.IndexOf( '.', iStart );
+			string sLessC = sCodes.Substring( iStart, ( iOffset - iStart ) );
+			iStart = iOffset + 1;
+			iOffset = sCodes.IndexOf( '.', iStart );
+			string sLessS = sCodes.Substring( iStart, ( iOffset - iStart ) );
+			iStart = iOffset + 1;
+			iOffset = sCodes.IndexOf( '.', iStart );
+			string sLessEvents = sCodes.Substring( iStart, ( iOffset - iStart ) );
+			iStart = iOffset + 1;
+			iOffset = sCodes.IndexOf( '>', iStart );
+			string sLessRetry = sCodes.Substring( iStart, ( iOffset - iStart ) );
+			iStart = iOffset + 1;
+			// sRequestedPage is the requestor's then-showing page when they chose to change grading.
+			// Used to determine if original request was for a give-grade submit page from classGrades() or listIndividualGrades().
+			string sRequestedPage = sCodes.Substring( iStart );
+			int iRetry = Convert.ToInt32( sLessRetry );
+			string sQuery = null;
+			int iOutcome = 0;
+			// Bug 254: instructor didn't choose anything to grade, yet record was made anyways.
+			if ( sLetterGrade.CompareTo( "0" ) == 0 && sPercent.CompareTo( "-1" ) == 0 )
+			{
+				if ( sText.Length > 0 )
+				{
+					sLetterGrade = "";
+				}
+				else 
+				{
+					// No comment, and no grade; display "grade not recorded" message for the old event.
+					AppendHtmlHeading( "Grade Not Recorded", true, false, 2, userHash, responseBodyArrayList );
+					BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+					AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grade was not recorded because no grade was chosen.", true, responseBodyArrayList );
+					ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+					// Undo damage: display page originally requested by the instructor.
+					if ( sRequestedPage.CompareTo( "1" ) == 0 )
+					{
+						displayGradeSpecificAssignmentForm( sLessEvents, userHash, responseBodyArrayList );
+					}
+					else if ( sRequestedPage.CompareTo( "2" ) == 0 )
+					{
+						string sQueryConditions = "UserID=" + sLessU + "." + sLessC + "." + sLessS;
+						listIndividualGrades( sQueryConditions, userHash, responseBodyArrayList );
+					}
+					else if ( sRequestedPage.CompareTo( "3" ) == 0 )
+					{
+						classGrades( sLessU, 1, 0, -1, true, userHash, responseBodyArrayList );
+					}
+					;
+					return;
+				}
+			}
+			// Check for lack of letter grade OR percent grade properly chosen.
+			if ( sLetterGrade.CompareTo( "0" ) != 0 && sPercent.CompareTo( "-1" ) != 0 )
+			{
+				AppendHtmlHeading( "Grade Not Recorded", true, false, 2, userHash, responseBodyArrayList );
+				BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+				AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grade was not recorded because both a letter grade and a percent were chosen.", true, responseBodyArrayList );
+				AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grade can be either a letter grade or a percent, but not both.", true, responseBodyArrayList );
+				ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+				// Undo damage: display page originally requested by the instructor.
+				if ( sRequestedPage.CompareTo( "1" ) == 0 )
+				{
+					string sQueryConditions = "Assignments=" + sLessEvents;
+					displayGradeSpecificAssignmentForm( sQueryConditions, userHash, responseBodyArrayList );
+				}
+				else if ( sRequestedPage.CompareTo( "2" ) == 0 )
+				{
+					string sQueryConditions = "UserID=" + sLessU + "." + sLessC + "." + sLessS;
+					listIndividualGrades( sQueryConditions, userHash, responseBodyArrayList );
+				}
+				else if ( sRequestedPage.CompareTo( "3" ) == 0 )
+				{
+					classGrades( sLessU, 1, 0, -1, true, userHash, responseBodyArrayList );
+				}
+				;
+				return;
+			}
+			;
+			// STEP 1 ***********
+			// Check if valid move: (instructor trying) or (student and self).
+			int iUserType = (int)userHash[ "Type" ];
+			int iUserID = (int)userHash[ "ID" ];
+			int iCourse = Convert.ToInt32( sLessC );
+			// Begin acquiring roster data.
+			Roster myRoster = new Roster();
+			int iRosterID = myRoster.getRosterIDforCourse( iCourse, userHash, responseBodyArrayList );
+			// Here, you own the course.
+			sQuery = null;
+			if (iUserType < 4)
+			{
+				sQuery = "select * from Courses where RosterID = " + iRosterID + " and InstructorID = " + iUserID;
+			}
+			else if (iUserType == 4)
+			{
+				sQuery = "select * from Rosters where RosterID = " + iRosterID + " and UserID = " + iUserID;
+			}
+			;
+			Boolean bHasProblem = true;
+			object objLine = SubmitSqlExecuteScalar( sQuery, userHash );
+			if ( objLine != null )
+			{
+				bHasProblem = false;
+			}
+			;
+			// Check that students have no permission.
+			if ( iUserType < 3 )
+			{
+				bHasProblem = false;
+			}
+			else if ( IsUserTeamTeacherInCourse( iCourse, iUserID, userHash, responseBodyArrayList ) )
+			{
+				bHasProblem = false;
+			}
+			;
+			if ( bHasProblem )
+			{
+				AppendHtmlTotalFeedbackMessage("Grade Not Recorded", "The grade was not recorded "
+					+ "because you do not have access to this course's roster.", "If you think you should have access "
+					+ "to this course's roster, consult with your Serf administrator.", "", "", userHash, responseBodyArrayList );
+				return;
+			}
+			;
+			int iEventType = 0;
+			sQuery = "select Type from Events where SyllabusID = " + Convert.ToInt32( sLessS ) + " and EventID = " + Convert.ToInt32( sLessEvents );
+			objLine = SubmitSqlExecuteScalar( sQuery, userHash );
+			if ( objLine != null )
+			{
+				iEventType = (int)(Int16)objLine;
+			}
+			;
+			Students myStudents = new Students();
+			int iStudent = Convert.ToInt32( sLessU );
+			int iSyllabus = Convert.ToInt32( sLessS );
+			int iEvent = Convert.ToInt32( sLessEvents );
+			// Problem 02-147: (BUG 557) only retrieve fresh data if it exists.  Don't even update w/empty.
+			string sEventAnswer = myStudents.getPreviousAnswerIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+			string sFormattingAns = myStudents.getPreviousFormattingAnsIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+			if ( sFormattingAns.Trim().Length == 0 )
+			{
+				sFormattingAns = "1";
+			}
+			long uiSubmissionTime = myStudents.getPreviousSubmissionTimeIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+			if ( uiSubmissionTime == -1 )
+			{
+				JavaDate javaDate = new JavaDate();
+				uiSubmissionTime = javaDate.getTime();
+			}
+			;
+			// Problem 02-148: (BUG 559) delete previous retried times as well as previous current comments.
+			sQuery = "delete from Records where UserID = " + sLessU + " and CourseID = " + iCourse
+				+ " and SyllabusID = " + sLessS
+				+ " and EventID = " + sLessEvents + " and Retry <> 1";
+			iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+			// Delete user record if on roster before inserting new record.
+			sQuery = "delete from Records where UserID = " + sLessU + " and CourseID = " + iCourse
+				+ " and SyllabusID = " + sLessS
+				+ " and EventID = " + sLessEvents + " and DateTime = '" + uiSubmissionTime + "'";
+			iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+			// Determine Attempt Number
+			int iNextRetryCount = 0;
+			sQuery = "select Grade from Records where UserID = " + sLessU
+				+ " and CourseID = " + sLessC + " and SyllabusID = " + sLessS
+				+ " and EventID = " + sLessEvents
+				+ " order by datalength(DateTime), DateTime";
+			SqlDataReader drRosterIntersection = SubmitSqlExecuteReader( sQuery, true, userHash );
+			if ( drRosterIntersection != null )
+			{
+				while( drRosterIntersection.Read() )
+				{
+					iNextRetryCount++;
+				}
+	 			drRosterIntersection.Close();
+			}
+			;
+			string sGrade = null;
+			if ( sLetterGrade.CompareTo( "0" ) != 0 )
+			{
+				sGrade = sLetterGrade;
+			}
+			else
+			{
+				sGrade = sPercent;
+			}
+			;
+			if ( sGrade.CompareTo( "U" ) == 0 )
+			{
+				sGrade = "";
+			}
+			;
+			string sConvertedCommentString = sText;
+			if ( sConvertedCommentString.StartsWith( "~~file~~" ) )
+			{
+				sConvertedCommentString = GetSerfTextFileIntoString( sText.Substring( 8 ) );
+			}
+			;
+			string sHtmlChecked = VerifyHtmlInString( sConvertedCommentString, userHash, responseBodyArrayList );
+			if ( sHtmlChecked != null )
+			{
+				AppendHtmlTotalFeedbackMessage("Grade Not Recorded", "The grade was not recorded "
+					+ "because the comment contains a syntax error.", "The error message reads as follows:", 
+					sHtmlChecked, "Please press your browser's Back button and correct this error.", userHash, responseBodyArrayList );
+				return;
+			}
+			iNextRetryCount = iNextRetryCount + 1;
+			// Handle of long and short comment strings.
+			// First, handle the case of NEW comment string.
+			sConvertedCommentString = ConvertCriticalCharsToHtmlHexCodes( sConvertedCommentString );
+			int iSyllabusID = Convert.ToInt32( sLessS );
+			int iEvent2 = Convert.ToInt32( sLessEvents );
+			int iStudent2 = Convert.ToInt32( sLessU );
+			DeleteLongStringFromLongStringsTable( c.COMMENTSTRINGS, iSyllabusID, iEvent2, iStudent2, iNextRetryCount,
+				-1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList );
+			if ( sConvertedCommentString.Length > 252 )
+			{
+				if ( PutStringIntoLongStringsTable( sConvertedCommentString, c.COMMENTSTRINGS, iSyllabusID, iEvent2, iStudent2, iNextRetryCount,
+					-1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList ) == false )
+				{
+					AppendHtmlTotalFeedbackMessage("Record an Answer", "A problem occurred recording the answer.", 
+						"The former long string could not be written to the long string table.", 
+						"Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList );
+					return;
+				}
+				;
+				sConvertedCommentString = "~~file~~CommentSyl" + sLessS + "Event" + sLessEvents + "User" + sLessU
+					+ "Attempt" + iNextRetryCount + ".txt";
+			}
+			;
+			if ( sRetry == null || !sRetry.Equals( "1" ) )
+			{
+				sRetry = "0";
+			}
+			;
+			Boolean bYesDidUpdate = false;
+			// Insert iCourse due to 928 BUG more than two digits made syllabus and event swapped.
+			// Students now that are added to a roster,
+			// before a teacher's grades have been recorded do not have a record field at this time.
+			if ( sGrade.CompareTo( "" ) == 0 )
+			{
+				if (   iEventType == 23			// Do not reset the record of a student automatic scored module.				
+					|| iEventType == 31			// Do not reset a survey with a fixed record. Value boosted to an A; not student controlled.
+					|| ( iEventType >= 13 && iEventType <= 19 ) ) 	// Surveys and works 13-19 have either "S" or "U". If "U", no credit is desired.  Preserve record and leave blank.
+				{
+					bYesDidUpdate = true;
+				}
+				else
+				{
+					sQuery = "insert into Records values (" + iCourse + ", " + sLessU + ", " + sLessS
+						+ ", " + sLessEvents + ", '" + uiSubmissionTime.ToString() + "', '" + EscapeSqlQuotes( sGrade )
+						+ "', null, " + sFormattingAns + ", '" + EscapeSqlQuotes( sFormat ) + "', " + sRetry
+						+ ", '" + EscapeSqlQuotes( sEventAnswer ) + "', '" + ConvertCriticalCharsToHtmlHexCodes( sConvertedCommentString ) + "')";
+					iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+					if ( iOutcome != 0 )
+					{
+						bYesDidUpdate = true;
+					}				
+					;
+				};
+				;
+			}
+			else
+			{
+				sQuery = "insert into Records values (" + iCourse + ", " + sLessU
+					+ ", " + sLessS + ", " + sLessEvents
+					+ ", '" + uiSubmissionTime.ToString() + "', '" + EscapeSqlQuotes( sGrade ) + "', null, " + sFormattingAns + ", '" + EscapeSqlQuotes( sFormat ) + "', " + sRetry
+					+ ", '" + EscapeSqlQuotes( sEventAnswer ) + "', '" + ConvertCriticalCharsToHtmlHexCodes( sConvertedCommentString ) + "')";
+				iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+				if ( iOutcome != 0 )
+				{
+					bYesDidUpdate = true;
+				}				
+				;
+			};
+			;
+			if ( sGrade.CompareTo( "" ) == 0 && iEventType == 19 )
+			{
+				int iStudent3 = Convert.ToInt32( sLessU );
+				sQuery = "delete from Records where UserID = " + sLessU + " and CourseID = " + sLessC + " and SyllabusID = " + sLessS
+					+ " and EventID = " + sLessEvents;
+				iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+				sQuery = "delete from ModuleResults where UserID = " + sLessU + " and CourseID = " + sLessC + " and SyllabusID = " + sLessS
+					+ " and EventID = " + sLessEvents;
+				iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+				sQuery = "delete from ItemResults where UserID = " + sLessU + " and EventID = " + sLessEvents
+					+ " and SyllabusID = " + sLessS + " and CourseID = " + sLessC;
+				iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+				// THIS CODE IS TRIGGERED UNIVERSALLY. >>IF<< ANY MODULE GRADE IS Unset..........
+				// REMOVE ANY MODULE INDICATORS . . . NOT SPECIFIC
+				sQuery = "delete from ModuleStatus where UserID = " + sLessU + " and (CourseID = " + sLessC + " or CourseID = -1)";
+				iOutcome = SubmitSQLExecuteNonQuery( sQuery, userHash );
+			}
+			;
+			if ( bYesDidUpdate )
+			{
+				AppendHtmlHeading( "Grade Recorded", true, false, 2, userHash, responseBodyArrayList );
+				BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+				AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "Serf recorded the grade.  Now you may grade another assignment,", true, responseBodyArrayList );
+				string sTextLine = "go to the <a href=\"" + "http://" + c.sMyIPAddress + "/" + "Default.aspx?ClassGrades"+ "~" + sLessU + "\">Class Grades</a> report summary, or scroll down for other options.";
+				AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, sTextLine, true, responseBodyArrayList );
+				ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+				// Display request-origination page as a convenience.
+				if ( sRequestedPage.CompareTo( "1" ) == 0 )
+				{
+					string sQueryConditions = sLessEvents;
+					displayGradeSpecificAssignmentForm( sQueryConditions, userHash, responseBodyArrayList );
+				}
+				else if ( sRequestedPage.CompareTo( "2" ) == 0 )
+				{
+					string sQueryConditions = "UserID=" + sLessU + "." + sLessC + "." + sLessS;
+					listIndividualGrades( sQueryConditions, userHash, responseBodyArrayList );
+				}
+				else if ( sRequestedPage.CompareTo( "3" ) == 0 )
+				{
+					classGrades( sLessU, 1, 0, -1, false, userHash, responseBodyArrayList );
+				}
+				;
+			}
+			else
+			{
+				AppendHtmlTotalFeedbackMessage("Grade Not Recorded", "The grade was not recorded "
+					+ "because of a system problem.", "Please tell your Serf system staff about this; it's not your fault.", "", "", userHash, responseBodyArrayList );
+				return;
+			}
+			;
+		}
+		// ____________________________________________________
+		public void submitQuickGrades( Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			string sStudentName = null;
+			string sLetterGrade = null;
+			string sPercent = null;
+			string sBuff = "";
+			string sCourseName = "";
+			string sQuery2 = "";
+			AppendHtmlHeading( "Quick Grade Results", true, false, 2, userHash, responseBodyArrayList );
+			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+			AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "Printed below are the grades that changed as a result of your QuickGrades request.", true, responseBodyArrayList );
+			AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "If a student's name does not appear on this list, the student's grade was unchanged", true, responseBodyArrayList );
+			AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "because you did not modify the student's grade on the QuickGrades form.", true, responseBodyArrayList );
+			AppendHtmlBreak( responseBodyArrayList );
+			string sNameValuePairs = "";
+			string sLessEvents = "-1";
+			HttpRequest httpRequest = (HttpRequest)userHash["HttpRequest"];
+			
+			// K, this is a little ugly, but all it does is receive the whole request and split it
+			// up into an array of name and value properties in the request.  Hopefully it bypasses
+			// typical GET and POST problems. :)
+			for (int i = 0; i < httpRequest.Form.Count; ++i)
+			{
+				string name = httpRequest.Form.GetKey(i);
+				sNameValuePairs += ConvertHtmlHexCodesToChars(name, true);
+				sNameValuePairs += "=";
+				string value = httpRequest.Form.Get(name);
+				sNameValuePairs += ConvertHtmlHexCodesToChars(value, true);
+				
+				if (i < httpRequest.Form.Count)
+				{
+					sNameValuePairs += "&";
+				}
+			}
+			// Snip out roster ID to prepare for classGrades().
+			int iList = 0;
+			int iFind = sNameValuePairs.IndexOf( "=", iList );
+			int iPlus = sNameValuePairs.IndexOf( "&", iFind );
+			string sFormValue = sNameValuePairs.Substring( iFind + 1, iPlus - ( iFind + 1 ) );
+			int iRosterID = Convert.ToInt32( sFormValue );
+			iList = iPlus + 1;
+			Boolean bLastFind = false;
+			Boolean bIsNotTeacher = false;
+			int iChangedCount = 0;
+			string sCodes = null;
+			while ( !bLastFind )
+			{
+				sStudentName = "";
+				sLetterGrade = "0";
+				sPercent = "";
+				// Parse
+				iFind = sNameValuePairs.IndexOf( "=", iList );
+				if ( iFind == -1 )
+				{
+					bLastFind = true;
+				}
+				else
+				{
+					sCodes = sNameValuePairs.Substring( iList, iFind - iList );
+					iPlus = sNameValuePairs.IndexOf( "&", iFind );
+					if ( iPlus == -1 )
+					{
+						AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grades were not recorded because the grade command was invalid on the first syntax check", false, responseBodyArrayList );
+						ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+						AppendHtmlBreak( responseBodyArrayList );
+						AppendHtmlOptionsForUserTypeAndLevel( true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList );
+						return;
+					}
+					sLetterGrade = sNameValuePairs.Substring( iFind + 1, ( iPlus - ( iFind + 1 ) ) );
+					iList = iPlus + 1;
+					iFind = sNameValuePairs.IndexOf( "=", iList );
+					if ( iFind == -1 )
+					{
+						AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grades were not recorded because the grade command was invalid on the second syntax check", false, responseBodyArrayList );
+						ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+						AppendHtmlBreak( responseBodyArrayList );
+						AppendHtmlOptionsForUserTypeAndLevel( true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList );
+						return;
+					}
+					iPlus = sNameValuePairs.IndexOf( "&", iFind );
+					if ( iPlus == -1 )
+					{
+						bLastFind = true;
+						sPercent = sNameValuePairs.Substring( iFind + 1 );
+					}
+					else
+					{
+						sPercent = sNameValuePairs.Substring( iFind + 1, ( iPlus - ( iFind + 1 ) ) );
+						iList = iPlus + 1;
+					};
+					int iOffset = sCodes.IndexOf( '.' );
+					string sLessU = sCodes.Substring( 0, iOffset );
+					int iStart = iOffset + 1;
+					iOffset = sCodes.IndexOf( '.', iStart );
+					string sLessC = sCodes.Substring( iStart, ( iOffset - iStart ) );
+					iStart = iOffset + 1;
+					iOffset = sCodes.IndexOf( '.', iStart );
+					string sLessS = sCodes.Substring( iStart, ( iOffset - iStart ) );
+					iStart = iOffset + 1;
+					iOffset = sCodes.IndexOf( '.', iStart );
+					sLessEvents = sCodes.Substring( iStart, ( iOffset - iStart ) );
+					iStart = iOffset + 1;
+					int iCheck;
+					if ( !int.TryParse( sLessU, out iCheck ) || !int.TryParse( sLessC, out iCheck )
+						|| !int.TryParse( sLessS, out iCheck ) || !int.TryParse( sLessEvents, out iCheck ) )
+					{
+						AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grades were not recorded because the grade command was invalid on the third syntax check", false, responseBodyArrayList );
+						ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+						AppendHtmlBreak( responseBodyArrayList );
+						AppendHtmlOptionsForUserTypeAndLevel( true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList );
+						return;
+					}
+					// To run quick grades, it is necessary to minimally confirm user access to requested class record.
+					if ( !bIsNotTeacher )
+					{
+						int iUserType = (int)userHash[ "Type" ];
+						int iUserID = (int)userHash[ "ID" ];
+						int iCourse = Convert.ToInt32( sLessC );
+						// Check if matching event occurred.
+						// Here, you own the course.
+						Roster myRoster = new Roster();
+						int iRosterID2 = myRoster.getRosterIDforCourse( iCourse, userHash, responseBodyArrayList );
+						if (iUserType < 4)
+						{
+							sQuery2 = "select * from Courses where RosterID = " + iRosterID2 + " and InstructorID = " + iUserID;
+						}
+						else if (iUserType == 4)
+						{
+							sQuery2 = "select * from Rosters where RosterID = " + iRosterID2 + " and UserID = " + iUserID;
+						}
+						;
+						Boolean bHasProblem = true;
+						object objLine = SubmitSqlExecuteScalar( sQuery2, userHash );
+						if ( objLine != null )
+						{
+							bHasProblem = false;
+						}
+						;
+						// Check that students have no permission.
+						if ( iUserType < 3 )
+						{
+							bHasProblem = false;
+						}
+						else if ( IsUserInstructorInCourse( iCourse, iUserID, userHash, responseBodyArrayList ) )
+						{
+							bHasProblem = false;
+						}
+                        else if (IsUserTeamTeacherInCourse(iCourse, iUserID, userHash, responseBodyArrayList))
+						{
+							bHasProblem = false;
+						}
+						;
+						if ( bHasProblem )
+						{
+							bIsNotTeacher = true;
+							AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "The grades were not recorded because you do not have access to the roster for the course", true, responseBodyArrayList );
+							sBuff = "" + iCourse;
+							sCourseName = GetCourseNameAndTitle( sBuff, userHash, responseBodyArrayList ) + ".";
+							AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, sCourseName, true, responseBodyArrayList );
+							AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "If you think you should have access to this course's roster, consult with your Serf administrator.", true, responseBodyArrayList );
+							ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+							AppendHtmlBreak( responseBodyArrayList );
+							AppendHtmlOptionsForUserTypeAndLevel( true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList );
+							return;
+						}
+						;
+						bIsNotTeacher = true;
+					}
+					;
+					// Change to a single grade to record.
+					string sGrade = null;
+					if ( sLetterGrade.CompareTo( "0" ) != 0 )
+					{
+						sGrade = sLetterGrade;
+					}
+					else
+					{
+						sGrade = sPercent;
+					}
+					;
+					if ( sGrade.CompareTo( "U" ) == 0 )
+					{
+						sGrade = "";
+					}
+					;
+					// For Unisearch sGrade may be -1, which needs to be translated to ''
+					if ( sGrade.CompareTo( "-1" ) == 0 )
+					{
+						sGrade = "";
+					}
+					;
+					// Check for any grade to be placed into Records.
+					sQuery2 = null;
+					bool bSubmittedSomethingNewInSomething = false;
+					int iBack = 0;
+					sStudentName = GetUserNameToDisplay( sLessU, userHash, responseBodyArrayList );
+					string sPreviousGrade = "";
+					string sQuery3 = "select Grade from Records where UserID = " + sLessU
+						+ " and CourseID = " + sLessC + " and SyllabusID = " + sLessS
+						+ " and EventID = " + sLessEvents
+						+ " order by datalength(DateTime), DateTime";
+					SqlDataReader dbRecords = SubmitSqlExecuteReader( sQuery3, true, userHash );
+					if ( dbRecords != null )
+					{
+						while( dbRecords.Read() )
+						{
+							sPreviousGrade = (string)dbRecords[ "Grade" ];
+							if ( sPreviousGrade != null )
+							{
+								sPreviousGrade = sPreviousGrade.Trim();
+							}
+							else
+							{
+								sPreviousGrade = "";
+							}
+							;
+						}
+						;
+						dbRecords.Close();
+					}
+					else
+					{
+						return;
+					}
+					;
+					if ( sPreviousGrade.CompareTo( sGrade ) != 0 )
+					{
+						int iEventCode = Convert.ToInt32( sLessEvents );
+						if ( iEventCode == 5
+							|| iEventCode == 22
+							|| iEventCode == 9 )
+						{
+							sQuery2 = "update Records set Grade = '" + EscapeSqlQuotes( sGrade ) + "' where UserID = " + sLessU + " and SyllabusID = " + sLessS
+								+ " and EventID = " + sLessEvents;
+							iBack = SubmitSQLExecuteNonQuery( sQuery2, userHash );
+							if ( iBack != 0 )
+							{
+								bSubmittedSomethingNewInSomething = true;
+							}				
+							;
+						}
+						else
+						{
+							Students myStudents = new Students();
+							int iStudent = Convert.ToInt32( sLessU );
+							int iSyllabus = Convert.ToInt32( sLessS );
+							int iEvent = Convert.ToInt32( sLessEvents );
+							int iCourse = Convert.ToInt32( sLessC );
+							// Problem 02-147: (BUG 557) only retrieve fresh data if it exists.  Don't even update w/empty.
+							string sEventAnswer = myStudents.getPreviousAnswerIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							string sFormattingAns = myStudents.getPreviousFormattingAnsIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							string sText = myStudents.getPreviousCommentIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							string sFormat = myStudents.getPreviousFormattingFdbkIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							int iRetry = myStudents.getPreviousRetryIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							long uiSubmissionTime = myStudents.getPreviousSubmissionTimeIfAny( iCourse, iSyllabus, sLessEvents, iStudent, userHash, responseBodyArrayList );
+							if ( sFormattingAns.Trim().Length == 0 )
+							{
+								sFormattingAns = "1";
+							}
+							;
+							if ( sFormat.Trim().Length == 0 )
+							{
+								sFormat = "3";
+							}
+							;
+							if ( uiSubmissionTime == -1 )
+							{
+								JavaDate javaDate = new JavaDate();
+								uiSubmissionTime = javaDate.getTime();
+							}
+							;
+							// Problem 02-148: (BUG 559) delete previous retried times as well as previous current comments.
+							sQuery2 = "delete from Records where UserID = " + sLessU + " and CourseID = " + iCourse
+								+ " and SyllabusID = " + sLessS
+								+ " and EventID = " + sLessEvents + " and Retry <> 1";
+							iBack = SubmitSQLExecuteNonQuery( sQuery2, userHash );
+							// Insert iCourse due to 928 BUG more than two digits made syllabus and event swapped.
+							sQuery2 = "insert into Records values (" + iCourse + ", " + sLessU + ", " + sLessS
+								+ ", " + sLessEvents + ", '" + uiSubmissionTime.ToString() + "', '" + EscapeSqlQuotes( sGrade )
+								+ "', null, " + sFormattingAns + ", " + sFormat + ", " + iRetry
+								+ ", '" + EscapeSqlQuotes( sEventAnswer ) + "', '" + EscapeSqlQuotes( sText ) + "')";
+							iBack = SubmitSQLExecuteNonQuery( sQuery2, userHash );
+							if ( iBack != 0 )
+							{
+								bSubmittedSomethingNewInSomething = true;
+							}
+							;
+						}
+						;
+						if ( bSubmittedSomethingNewInSomething )
+						{
+							if ( sGrade.CompareTo( "" ) == 0 )
+							{
+								sBuff = ConvertHtmlHexCodesToChars( sStudentName, false ) + " had the previously recorded grade of " + sPreviousGrade + 
+									" removed.";
+							}
+							else
+							{
+								sBuff = ConvertHtmlHexCodesToChars( sStudentName, false ) + " was assigned a grade of " + sGrade + ".";
+							}
+							;
+							AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, sBuff, true, responseBodyArrayList );
+							iChangedCount = iChangedCount + 1;
+						}
+						else
+						{
+							sBuff = "A problem occured; the grade was not recorded for " + sStudentName + ".";
+							AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, sBuff, true, responseBodyArrayList );
+						}
+						;
+					}
+					;
+				}
+				;
+			}
+			;
+			if ( iChangedCount == 0)
+			{
+				AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "No grades changed because you did not modify any grades on the QuickGrades form.", false, responseBodyArrayList );
+			}
+			ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
+			AppendHtmlBreak( responseBodyArrayList );
+			// Changed from quickGrades() to classGrades() upon QuickGrades submission 050315 to minimize duplicate code.
+			int iEventCode2 = Convert.ToInt32( sLessEvents );
+			classGrades( "", 2, iRosterID, iEventCode2, false, userHash, responseBodyArrayList );
+		}
+		// ------------------------------------------------------------------
+		public void quickGrades( Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			int iRosterID = 0;
+			int iEventCodeMask = 0;
+			string sCommand = (string)userHash[ "Command" ];			
+			int iFind1 = sCommand.IndexOf( "." );
+			if ( iFind1 != -1 )
+			{
+				int iFind2 = sCommand.IndexOf( ".", iFind1 + 1 );
+				if ( iFind2 != -1 )
+				{
+					string sLessRoster = sCommand.Substring( iFind1 + 1, ( iFind2 - ( iFind1 + 1 ) ) );
+					int iRosterID2 = Convert.ToInt32( sLessRoster );
+					iRosterID = iRosterID2;
+					string sLessEventCode = sCommand.Substring( iFind2 + 1 );
+					int iEventCodeMask2 = Convert.ToInt32( sLessEventCode );
+					iEventCodeMask = iEventCodeMask2;
+				};
+			};
+			classGrades( "", 2, iRosterID, iEventCodeMask, false, userHash, responseBodyArrayList );
+		}
+		// ------------------------------------------------------------------
+		// Doubles single quotes so a value can sit inside a quoted SQL literal.
+		private static string EscapeSqlQuotes( string sValue )
+		{
+			if ( sValue == null )
+			{
+				return "";
+			}
+			return sValue.Replace( "'", "''" );
+		}
+		// ------------------------------------------------------------------
+	}
+}
