@@ -7,6 +7,7 @@ namespace Serf
     using System.Web.UI;
     using System.Web.UI.Design;
     using System.Web.UI.WebControls;
+using Globals = Serf.c;
 
     [ 
             ToolboxData("<{0}:BodyWriter runat=server></{0}:BodyWriter>"),

@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Web.UI.HtmlControls;
 
 using System.Data.SqlTypes;
+using static Serf.c;
 
 namespace Serf {
 	public class Course : Utility {

@@ -5,6 +5,7 @@ using System.Web;
 
 using System.Data.SqlClient;
 using System.Security.Cryptography;
+using Constant = Serf.c;
 
 namespace Serf
 

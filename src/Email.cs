@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.Mail;
+using parameterHash = Serf.c;
 
 namespace Serf {
   /// <summary>

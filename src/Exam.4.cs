@@ -5,7 +5,7 @@ using System.Xml.XPath;
 
 namespace Serf
 	{
-	public class Exam : Utility
+	public partial class Exam : Utility
 		{
 		#region Module-Already-Taken
 

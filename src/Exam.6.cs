@@ -9,7 +9,7 @@ namespace Serf
     /// Exam-flow handlers for one learner. Each method reads its state from userHash and appends
     /// HTML fragments to responseBodyArrayList instead of returning markup.
     /// </summary>
-    public class Exam : Utility
+    public partial class Exam : Utility
     {
         /// <summary>
         /// Records a deliberate exit from the running module as an ItemResults row with ParameterID

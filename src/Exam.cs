@@ -5,7 +5,7 @@ using System.Collections;
 
 namespace Serf
 {
-	public class Exam : Utility
+	public partial class Exam : Utility
 	{
 		public Exam()
 		{

@@ -6,6 +6,7 @@ namespace Serf
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
+using Globals = Serf.c;
 
     [ 
         ToolboxData("<{0}:HeadWriter runat=server></{0}:HeadWriter>")

@@ -5,7 +5,7 @@ using System.Collections;
 using Serf;
 
 namespace Serf {
-    public class ImportExport : Utility {
+    public partial class ImportExport : Utility {
         public void importRoster( Hashtable userHash, ArrayList responseBodyArrayList) {
             int count = -1;
             string sqlCommand=null;

@@ -11,7 +11,7 @@ namespace Serf
 	/// It contains code related to %import%export pages.
 	/// </summary>
 	///
-	public class ImportExport : Utility
+	public partial class ImportExport : Utility
 	{
         //---%import%export-------------------------------------------------------
 

@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 
 namespace Serf
 {
-	public class ImportExport : Utility
+	public partial class ImportExport : Utility
 	{
 		public void displayImportExaminationForm(Hashtable userHash,ArrayList responseBodyArrayList)
 		{

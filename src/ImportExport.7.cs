@@ -8,6 +8,7 @@ namespace Serf
 	using System.Web.UI;
 	using System.Web.UI.HtmlControls;
 	using System.Web.UI.WebControls;
+using static Serf.c;
 
 	public partial class ImportExport : Utility
 	{

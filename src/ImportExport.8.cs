@@ -5,7 +5,7 @@ using System.Collections;
 using System.Web;
 namespace Serf
 {
-  public class ImportExport : Utility { 
+  public partial class ImportExport : Utility { 
 
     public string importSyllabusFromArrayListIntoTable(int intSyllabusID, 
       string sOwnerID, ArrayList receiveArrayList, Hashtable userHash, ArrayList responseBodyArrayList) { 

@@ -7,8 +7,9 @@ namespace Serf
 	using System.ComponentModel.Design;
 	using System.Web.UI.HtmlControls;
 	using System.Xml.XPath;
+using static Serf.c;
 
-	public class ImportExport : Utility
+	public partial class ImportExport : Utility
 	{
 		public void exportSpecificCalendar( string sCalendarID, Hashtable userHash, ArrayList responseBodyArrayList )
 		{

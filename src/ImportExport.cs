@@ -20,6 +20,7 @@ using System.Web.UI.WebControls;
 using System.Xml;
 using System.IO;
 using System.Globalization;
+using ConstantsClass = Serf.c;
 
 namespace Serf
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Web.UI.WebControls;
+using static Serf.c;
 
 namespace Serf {
 	public partial class Item: Utility {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Web;
 using Serf;
+using Chemistry = Serf.c;
 
 namespace Serf
 {

@@ -4,7 +4,7 @@ using System.Web;
 
 namespace Serf
 {
-public class Item: Utility
+public partial class Item: Utility
 {
 	public void editDiagnosis(Hashtable userHash, ArrayList responseBodyArrayList)
 	{

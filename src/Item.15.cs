@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 
 namespace Serf
 {
-	public class Item : Utility
+	public partial class Item : Utility
 	{	
 		public void deleteDiagnosis(Hashtable userHash, ArrayList responseBodyArrayList)
 		{			

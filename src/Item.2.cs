@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
 using System.Xml.Xsl;
+using static Serf.c;
 
 namespace Serf
 {
@@ -16,7 +17,7 @@ namespace Serf
 	/**
 	* contains methods for displaying an <code>Item</code>
 	*/
-public class Item : Utility
+public partial class Item : Utility
 {
 
 

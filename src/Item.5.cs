@@ -7,7 +7,7 @@ using System.Net.Sockets;
 
 namespace Serf
 {
-	public class Item: Utility
+	public partial class Item: Utility
 	{
         public void editModule(string sEventID, string sModuleID, string sReturnToSyllabusID, Hashtable userHash,
                                ArrayList responseBodyArrayList)

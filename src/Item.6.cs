@@ -6,8 +6,9 @@ namespace Serf
 	using System.Web;
 	using System.Web.Caching;
 	using Serf;
+using static Serf.c;
 
-	public class Item : Serf.Utility
+	public partial class Item : Serf.Utility
 	{
 		#region Public Methods
 		/// <summary>

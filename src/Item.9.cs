@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 
 namespace Serf
 {
-   public class Item : Utility
+   public partial class Item : Utility
    {
       public void editElement (Hashtable userHash, ArrayList responseBodyArrayList)
       {

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.Security.Cryptography;
+using ServerVars = Serf.c;
 
 namespace Serf
 {

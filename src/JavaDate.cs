@@ -1,5 +1,6 @@
 //This is an accessor for the java.util.Date class, from the java.util package.
 using System;
+using C = Serf.c;
 namespace Serf
 {
     //This is an accessor for the Java Date class.

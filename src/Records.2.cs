@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Web;
+using configInfo = Serf.c;
 
 namespace Serf
 {

@@ -3,8 +3,9 @@ namespace Serf
 	using System;
 	using System.Web;
 	using System.Collections;
+using static Serf.c;
 
-	public class Records : Utility
+	public partial class Records : Utility
     {
         public Records()
         {

@@ -9,7 +9,7 @@ namespace Serf {
 	/// per assignment, maps grades to points and percentages to letter grades, and writes
 	/// grade-table headings. The database and HTML helpers it calls come from Utility.
 	/// </summary>
-	public class Records : Utility {
+	public partial class Records : Utility {
 		
 		/// <summary>
 		/// Fills the nine records lists in parallel, so index k describes the same EventID in every

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Web;
 using System.Web.Configuration;
 using System.Data.SqlTypes;
+using static Serf.c;
 
 namespace Serf
 {

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Collections;
 using System.Data.SqlClient;
+using static Serf.c;
 
 namespace Serf
 {

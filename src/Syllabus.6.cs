@@ -7,6 +7,7 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Net.Sockets;
 using System.Xml.Serialization;
+using SerfEngine = Serf.c;
 
 
 //

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Data.SqlClient;
 using System.Collections;
+using Constant = Serf.c;
 
 namespace Serf
 {

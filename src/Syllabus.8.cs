@@ -6,7 +6,7 @@ using System.IO;
 
 namespace Serf
 {
-	public class Syllabus : Utility
+	public partial class Syllabus : Utility
 	{
 		// Method displayEditEventForm is used to display HTML containing a form for
 		// the instructor to edit an existing instructional event.

@@ -7,6 +7,7 @@ namespace Serf
 	using System.Collections;
 	using System.Data.SqlClient;
 	using System.Xml;
+using static Serf.c;
 
 	public partial class Syllabus:Utility
 	{

@@ -9,7 +9,7 @@ using System.Security.Cryptography;
 
 namespace Serf
 {
-	public class SystemRequest : Utility
+	public partial class SystemRequest : Utility
 	{
     public void RemoteStudentCreation(Hashtable userHash, string sUrlSourceOfRequest, ArrayList responseBodyArrayList)
     {

@@ -7,6 +7,7 @@ using System.Data;			// to support the DataTable class
 using System.Data.SqlClient;	// to support the SQLDataReader, SQLConnection, and SQLCommand classes
 using System.Web;			// this is here to support the HttpRequest class
 using System.Security.Cryptography;	// to support the RNGCryptoServiceProvider class
+using static Serf.c;
 
 namespace Serf
 {

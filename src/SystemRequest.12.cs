@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.Web;
+using CoreConstantsClass = Serf.c;
 
 namespace Serf
 {

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Data.Sql;
 using System.Net.Mail;
+using myVars = Serf.c;
 
 namespace Serf
 {

@@ -14,7 +14,7 @@ namespace Serf
     /// responseBodyArrayList in output order, so the Begin and Conclude calls must stay paired and
     /// nested.
     /// </summary>
-    public class SystemRequest : Utility
+    public partial class SystemRequest : Utility
     {
         // Function: changeCDinfo
         public void changeCDinfo(Hashtable userHash, ArrayList responseBodyArrayList)

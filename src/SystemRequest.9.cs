@@ -9,8 +9,9 @@ using System.Web.SessionState; // for HttpSessionState
 using System.Net.Mail;
 using System.IO; // for filestreams
 using System.Diagnostics; // for Process & diagnostics
+using static Serf.c;
 
-public class SystemRequest : Utility {
+public partial class SystemRequest : Utility {
 
     //==============
     // displayGutsOfTraceOptions

@@ -5,7 +5,7 @@ using System.Web;
 
 namespace Serf
 {
-  public class SystemRequest : Utility
+  public partial class SystemRequest : Utility
   {
     #region User Queries and Creation
     public SystemRequest()

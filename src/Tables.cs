@@ -2,6 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Collections;
+using ii_db = Serf.c;
 
 namespace Serf
 {

@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Serf
 {
-    public class Translations : Utility
+    public partial class Translations : Utility
     {
         public string GetTranslatedStringFromTranslationsTable(int iTransConstant, string sTransID, Hashtable userHash, ArrayList responseBodyArrayList)
         {

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Serf
 {
-    public class Translations : Utility
+    public partial class Translations : Utility
     {
         //------------------------------------------------------------------------
         public string GetSerfDefaultText( int iTransConstant )

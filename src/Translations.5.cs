@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Cryptography;
+using Globals = Serf.c;
 
 namespace Serf {
     public partial class Translations : Utility {

@@ -3,6 +3,7 @@ using System.Web;
 using System.IO;
 using System.Collections;
 using System.Data.SqlClient;
+using GlobalConstants = Serf.c;
 
 namespace Serf
 {

@@ -4,18 +4,16 @@ using System.Threading;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
+using ApplicationConstants = Serf.c;
+using Context = Serf.c;
 
-using Serf.Execute;
+//XXEXEC using Serf.Execute;
 
 namespace Serf
 {
 	public partial class Utility
 	{   
 
-
-		public Utility()
-		{
-		}
 
 
 		/// <summary>

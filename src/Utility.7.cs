@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using SerfConstant = Serf.c;
 
 namespace Serf
 {

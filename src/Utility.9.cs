@@ -9,6 +9,7 @@ namespace Serf
 	using System.Web.UI.HtmlControls;
 	using System.IO; //NEEDED FOR file access
 	using System.Web.SessionState; //needed for session objects referenced directly
+using serfSettings = Serf.c;
 
 	/// <summary>
 	/// Helper methods for session state, syllabus lookups, text formatting

@@ -8,6 +8,7 @@ namespace Serf
     using System.Data.SqlClient;
     using System.Net;
     using System.Web.Security;
+using ServerTools = Serf.c;
 
     public partial class Utility
     {

@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Net.Mail;
 using System.Web;
+using SerfVariables = Serf.c;
 
 namespace Serf
 { 

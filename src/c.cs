@@ -11,7 +11,7 @@ namespace Serf
     /// its own group, and many groups reuse 0, 1 and 2. A code therefore has meaning only together
     /// with the group it came from.
     /// </summary>
-    public class c : Utility
+    public partial class c : Utility
     {
         // <summary>
         //

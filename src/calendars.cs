@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Security.Cryptography;
 using System.IO;
+using utilityOptions = Serf.c;
 
 namespace Serf {
 	public class Calendars : Utility {

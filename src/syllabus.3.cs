@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Web; //needed for Cache
+using Constants = Serf.c;
 
 namespace Serf {
 

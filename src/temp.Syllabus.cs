@@ -9,7 +9,7 @@ namespace Serf
 	/// Renders syllabus rows as HTML pieces appended to responseBodyArrayList, and records
 	/// completion state in the Records table.
 	/// </summary>
-	public class Syllabus : Utility
+	public partial class Syllabus : Utility
 	{
 		/// <summary>
 		/// Builds one outer row: a left icon cell, then a second cell holding a nested one-row
