@@ -78,7 +78,7 @@ namespace Serf
 			for (int i = 0; i < snQArrayList.Count; i++)
 				{
 				int Qid = (int)qDisplayArrayList[i];
-				int poolID = (int)snQArrayList[i];
+				int poolID = (int)poolIDArrayList[i];
 				int oneItemCommentSetting = getCommentBoxSettingForItemInPool(Qid, poolID, userHash, responseBodyArrayList);
 				// Only setting 1 turns on the comment link. Any other value for an item does not
 				// turn it on.
@@ -249,7 +249,7 @@ namespace Serf
 
 			// The event id is sent back in a hidden field, so the return-to-syllabus handler knows
 			// which module event ended.
-			AppendHtmlField(null, HiddenField, "EventID", eventID.ToString(), 0, 0, false, responseBodyArrayList);
+			AppendHtmlField(null, c.INPUT_TYPE_HIDDEN, "EventID", eventID.ToString(), 0, 0, false, responseBodyArrayList);
 
 			ConcludeHtmlForm(true, responseBodyArrayList);
 
@@ -278,7 +278,7 @@ namespace Serf
 
 					ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
-					AppendHtmlField(null, HiddenField, "EventID", eventID.ToString(), 0, 0, false, responseBodyArrayList);
+					AppendHtmlField(null, c.INPUT_TYPE_HIDDEN, "EventID", eventID.ToString(), 0, 0, false, responseBodyArrayList);
 
 					ConcludeHtmlForm(true, responseBodyArrayList);
 					}

@@ -112,7 +112,7 @@ namespace Serf
             string strMessage;
             if (intModuleID != -1)
             {
-                strModuleType =GetModuleType(intModuleID.ToString(), userHash);
+                strModuleType ="" + GetModuleType(intModuleID.ToString(), userHash);
              }
             // A phase of -1 means the module is already over, so the learner gets a completion
             // message with a link back to the current class.
@@ -230,7 +230,7 @@ namespace Serf
             string strModuleType = "";
             if (intModuleID != -1)
             {
-                strModuleType =GetModuleType(intModuleID.ToString(), userHash);
+                strModuleType ="" + GetModuleType(intModuleID.ToString(), userHash);
              }
             string strCommand = (string) userHash["Command"];
             // Substring(12) strips a fixed 12-character prefix, so it throws if Command is shorter

@@ -20,7 +20,7 @@ namespace Serf
             // ID, and every learner who opens the module reads the same entry, so it is filled
             // from the database only once.
             string sKey = "Module" + iModuleID;
-            Hashtable hashForThisModule = (Hashtable)Serf.moduleHashHash[sKey];
+            Hashtable hashForThisModule = (Hashtable)c.moduleHashHash[sKey];
             // An entry that exists but holds nothing is treated the same as no entry and is
             // rebuilt from the database.
             if ((hashForThisModule == null) || (hashForThisModule.Count == 0))
@@ -112,8 +112,8 @@ namespace Serf
 
                 // Remove comes before Add because Hashtable.Add throws on a key that already
                 // exists, and an entry that was present but empty is replaced here.
-                Serf.moduleHashHash.Remove(sKey);
-                Serf.moduleHashHash.Add(sKey, hashForThisModule);
+                c.moduleHashHash.Remove(sKey);
+                c.moduleHashHash.Add(sKey, hashForThisModule);
             }
 
             // Every userHash value is replaced through Remove followed by Add. Add alone would
@@ -163,7 +163,7 @@ namespace Serf
             // Each section has its own cache entry, with keys such as "Module7Section2", kept in
             // the same shared table as the whole-module entries.
             string sKey = "Module" + iModuleID + "Section" + iSection;
-            Hashtable hashForThisModuleSection = (Hashtable)Serf.moduleHashHash[sKey];
+            Hashtable hashForThisModuleSection = (Hashtable)c.moduleHashHash[sKey];
             if ((hashForThisModuleSection == null) || (hashForThisModuleSection.Count == 0))
             {
                 if (hashForThisModuleSection == null)
@@ -330,7 +330,7 @@ namespace Serf
                         // 25, banner 26, trailer 27, the two sidebars, and 30. Category 30 adds to
                         // the count and its entries are collected, but it goes into none of the
                         // lists below.
-                        if ((iItemCategory == 24) || (iItemCategory == 25) || (iItemCategory == 26) || (iItemCategory == 27) || (iItemCategory == Serf.ITEM_LEFT_SIDEBAR) || (iItemCategory == Serf.ITEM_RIGHT_SIDEBAR) || (iItemCategory == 30))
+                        if ((iItemCategory == 24) || (iItemCategory == 25) || (iItemCategory == 26) || (iItemCategory == 27) || (iItemCategory == c.ITEM_LEFT_SIDEBAR) || (iItemCategory == c.ITEM_RIGHT_SIDEBAR) || (iItemCategory == 30))
                         {
                             // it's a non-presenting item such as a control panel, menu bar, banner, trailer or sidebar.
                             iNumberOfItems++;
@@ -375,12 +375,12 @@ namespace Serf
                                 alTrailerIdArrayList.Add(iItemID);
                                 alTrailerWeightArrayList.Add(iWeight);
                             }
-                            else if (iItemCategory == Serf.ITEM_LEFT_SIDEBAR)
+                            else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
                             {
                                 alLeftSidebarIdArrayList.Add(iItemID);
                                 alLeftSidebarWeightArrayList.Add(iWeight);
                             }
-                            else if (iItemCategory == Serf.ITEM_RIGHT_SIDEBAR)
+                            else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
                             {
                                 alRightSidebarIdArrayList.Add(iItemID);
                                 alRightSidebarWeightArrayList.Add(iWeight);
@@ -404,8 +404,8 @@ namespace Serf
                 hashForThisModuleSection.Add("RightSidebarItemIdArrayList", alRightSidebarIdArrayList);
                 hashForThisModuleSection.Add("RightSidebarWeightArrayList", alRightSidebarWeightArrayList);
 
-                Serf.moduleHashHash.Remove(sKey);
-                Serf.moduleHashHash.Add(sKey, hashForThisModuleSection);
+                c.moduleHashHash.Remove(sKey);
+                c.moduleHashHash.Add(sKey, hashForThisModuleSection);
             }
 
             // The values below are copied to the session on every call, whether they came from the

@@ -164,13 +164,13 @@ namespace Serf
           } else {
             int iModuleId = Convert.ToInt32(sExistingId);
             string sExamType = "Exam";
-            if (iModuleType == Course.MODULE_TYPE_STRAND) {
+            if (iModuleType == c.MODULE_TYPE_STRAND) {
               sExamType = "Strand";
             } else {
-              if (iModuleType == Course.MODULE_TYPE_SURVEY) {
+              if (iModuleType == c.MODULE_TYPE_SURVEY) {
                 sExamType = "Survey";
               } else{
-                if (iModuleType == Course.MODULE_TYPE_DIAGNOSTIC) {
+                if (iModuleType == c.MODULE_TYPE_DIAGNOSTIC) {
                   sExamType = "Diagnostic";
                 }
               }
@@ -466,14 +466,14 @@ namespace Serf
       for (; iIndex < eventIdArrayList.Count; iIndex++) {
         iEventId = (int)eventIdArrayList[iIndex];
         sTemp = "   EventID: " + iEventId;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         sTemp = "SyllabusID: " + iSyllabusId;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         sTemp = "  Position: " + (iIndex + 1);
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         iEventType = (int)eventTypeArrayList[iIndex];
         sTemp = "      Type: " + iEventType;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         sEventHeading = (string)eventHeadingArrayList[iIndex];        
         sLabel = "   Heading: ";
         if (sEventHeading.StartsWith("~~file~~")) {          
@@ -483,22 +483,22 @@ namespace Serf
         }
         iTracking = (int)trackingArrayList[iIndex];
         sTemp = "  Tracking: " + iTracking;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         iWeight = (int)weightArrayList[iIndex];
         sTemp = "    Weight: " + iWeight;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         iDeadline = (int)deadlineArrayList[iIndex];
         sTemp = "  Deadline: " + iDeadline;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         iColumns = (int)columnsArrayList[iIndex];
         sTemp = "   Columns: " + iColumns;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         iFormatting = (int)formattingArrayList[iIndex];
         sTemp = "Formatting: " + iFormatting;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);        
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);        
         iGallery = (int)galleryArrayList[iIndex];
         sTemp = "   Gallery: " + iGallery;
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, false, outputFileArrayList);
         sText = (string)textArrayList[iIndex];
         sLabel = "      Text: ";
         if (sText.StartsWith("~~file~~")) {
@@ -519,12 +519,12 @@ namespace Serf
           || (iEventType == 31) 
           || (iEventType == 32) 
           || (iEventType == 33) 
-          || (iEventType == Course.ITEM_DATABASE_VIEWER) 
-          || (iEventType == Course.ITEM_SEARCH_FORM) 
-          || (iEventType == Course.ITEM_LEFT_SIDEBAR) 
-          || (iEventType == Course.ITEM_RIGHT_SIDEBAR) 
-          || (iEventType == Course.ITEM_LOGON_FORM) 
-          || (iEventType == Course.ITEM_LOGOUT_FORM) 
+          || (iEventType == c.ITEM_DATABASE_VIEWER) 
+          || (iEventType == c.ITEM_SEARCH_FORM) 
+          || (iEventType == c.ITEM_LEFT_SIDEBAR) 
+          || (iEventType == c.ITEM_RIGHT_SIDEBAR) 
+          || (iEventType == c.ITEM_LOGON_FORM) 
+          || (iEventType == c.ITEM_LOGOUT_FORM) 
           || ((iEventType >= 13) 
           && (iEventType <= 18))) {
           AddStringToArrayListIfItIsNotInThereAlready(sText, itemArrayList);
@@ -582,7 +582,7 @@ namespace Serf
       ArrayList outputFileArrayList, int iCourseID, int intUserID, 
       string sFilenamePrefix, int iFilenameSuffix, Hashtable userHash, ArrayList responseBodyArrayList) {      
       string sTemp = "";      
-      string sFilename = Course.sSerfWebDirectory;      
+      string sFilename = c.sSerfWebDirectory;      
       string sLocalPath = "Course" + iCourseID + @"/";           
       sLocalPath += "User" + intUserID + @"/";           
       sFilename += sLocalPath;
@@ -598,20 +598,20 @@ namespace Serf
       AppendHtmlHeading("Syllabus Export Results", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);      
       if (bResult) {         
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, "The syllabus exported successfully. You can retrieve it from:", 
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The syllabus exported successfully. You can retrieve it from:", 
           true, responseBodyArrayList); 
-        sTemp = "<a href=\"http://" + Course.sMyIPAddress + "/SerfWeb/" +
-          sLocalPath + "\">http://" + Course.sMyIPAddress + "/SerfWeb/" + sLocalPath + 
+        sTemp = "<a href=\"http://" + c.sMyIPAddress + "/SerfWeb/" +
+          sLocalPath + "\">http://" + c.sMyIPAddress + "/SerfWeb/" + sLocalPath + 
           "</a>";
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, sTemp, true, responseBodyArrayList);          
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, true, responseBodyArrayList);          
       } else {
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, 
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, 
           "An error occured preventing the syllabus from exporting successfully.", 
           true, responseBodyArrayList); 
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, 
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, 
           "The error message is on the Serf console.", 
           true, responseBodyArrayList); 
-        AppendHtmlText("", Course.SCREENTEXTCOLOR, userHash, 
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, 
           "If you do not have access to the console, consult with your Serf system administrator.", 
           true, responseBodyArrayList); 
       }
@@ -619,7 +619,7 @@ namespace Serf
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);                  
       AppendHtmlOptionsForUserTypeAndLevel(true, userHash,
-        Course.bCenteringDueToSidebar, responseBodyArrayList);      
+        c.bCenteringDueToSidebar, responseBodyArrayList);      
       ConcludeHtmlSpacerTableAndRowAndColumn(responseBodyArrayList);      
     }
     

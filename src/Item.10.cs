@@ -99,7 +99,7 @@ namespace Serf {
 			int iX = -1;
 			int iWeightX =-1;
 			string sFeedbackFinal = "";
-			if ( (iItemType == ITEM_INTRODUCTION) || (iItemType == ITEM_SUBSET) || (iItemType == ITEM_CODE) ||
+			if ( (iItemType == ITEM_EXPOSITORY) || (iItemType == ITEM_SUBSET) || (iItemType == ITEM_CODE) ||
 			    (iItemType == ITEM_DOCUMENT) || (iItemType == ITEM_DOCUMENT_WITH_NOTES) || 
 			    (iItemType == ITEM_LEFT_SIDEBAR) || (iItemType == ITEM_RIGHT_SIDEBAR) || (iItemType == ITEM_LOGON_FORM) ||
 			    (iItemType == ITEM_LOGOUT_FORM) || (iItemType == ITEM_TRANSACTION_INTRODUCTION) ||
@@ -203,7 +203,7 @@ namespace Serf {
 					}
 				}
 
-			} else if (iItemType == ITEM_MULTCHOICE) {
+			} else if (iItemType == ITEM_MULT_CHOICE) {
 
 				// Find the choice in the answer
 				int iChoice = -1;
@@ -479,7 +479,7 @@ namespace Serf {
 						}
 					}
 				}
-			} else if (iItemType == ITEM_ALTERNATE_FILLIN) {
+			} else if (iItemType == ITEM_SHORT_ANSWER) {
 
 				// Count the sentence checks in the item
 				int iCorrectSentences = 0;
@@ -842,7 +842,7 @@ namespace Serf {
 					}
 				}
 
-			} else if (iItemType == ITEM_IMAGEMAP) {
+			} else if (iItemType == ITEM_IMAGE_MAP) {
 
 				if ( (iPurpose == DISPLAYforSURVEY) || (iPurpose == DISPLAYforSURVEY_REVIEW) ) {
 					if (sAnswer == null) {sAnswer = "";}
@@ -917,7 +917,7 @@ namespace Serf {
 					}
 				}
 
-			} else if (iItemType == ITEM_EXTERNALRESPONSE) {
+			} else if (iItemType == ITEM_SCORED_EXTERNAL) {
 
 				sFeedback = sAnswer;
 				string sReturnedGrade = sVar6;

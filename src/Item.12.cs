@@ -50,11 +50,11 @@ namespace Serf
 				return;
 			}
 			
-			BeginHtmlForm("post", true, "http://" + Utility.sMyIPAddress + "/" + "Default.aspx?MovePoolItem", responseBodyArrayList);
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/" + "Default.aspx?MovePoolItem", responseBodyArrayList);
 			AppendHtmlHeading("Move Pool Item", true, false, 2, userHash, responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 			sMessage = "You have asked to move pool item " + sPosition + ",";
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
 			int iItemID = (int)itemIDArrayList[iPosition - 1];
 			string sItemID = "" + iItemID;
 			string sItemTitle = GetItemTitle(sItemID, userHash, responseBodyArrayList);
@@ -62,8 +62,8 @@ namespace Serf
 			sMessage += "<i>" + ConvertHtmlHexCodesToChars(sItemTitle, false);
 			sMessage = AddTerminatorToEndOfSentenceIfAppropriate(sMessage, ".", userHash, responseBodyArrayList);
 			sMessage += "</i>";
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the element that you want to move this one in front of.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the element that you want to move this one in front of.", true, responseBodyArrayList);
 			BeginHtmlDropdownMenu("Slot", 1, responseBodyArrayList);
 
 			string sOption =  null;
@@ -79,8 +79,8 @@ namespace Serf
 			}
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive items along with this one,", true, responseBodyArrayList);
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many items to move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive items along with this one,", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many items to move.", true, responseBodyArrayList);
 
 			int iInitialPosition = Convert.ToInt32(sPosition);
 			BeginHtmlDropdownMenu("Block", 1, responseBodyArrayList);
@@ -96,7 +96,7 @@ namespace Serf
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 
 			
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
 			AppendHtmlSubmitButton("Move", false, responseBodyArrayList);
 			// Put in hidden fields
 			AppendHtmlField(null, 3, "ItemID", sItemID, 0, 0, false, responseBodyArrayList);
@@ -110,7 +110,7 @@ namespace Serf
 			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
 			// Do not add a field for userName or passWord.
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Utility.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
 
 			return;
@@ -183,19 +183,19 @@ namespace Serf
 				return;
 			}
 			
-			BeginHtmlForm("post", true, "http://" + Utility.sMyIPAddress + "/" + "Default.aspx?MoveSection", responseBodyArrayList);
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/" + "Default.aspx?MoveSection", responseBodyArrayList);
 			AppendHtmlHeading("Move Exam Section", true, false, 2, userHash, responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 			sMessage = "You have asked to move exam section " + sPosition + ",";
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
 			int iSectionID = (int)sectionIDArrayList[iPosition - 1];
 			string sSectionTitle = GetModuleSectionTitle(sModuleID, iSectionID, userHash, responseBodyArrayList);
 			sMessage = "which is entitled ";
 			sMessage += "<i>" + ConvertHtmlHexCodesToChars(sSectionTitle, false);
 			sMessage = AddTerminatorToEndOfSentenceIfAppropriate(sMessage, ".", userHash, responseBodyArrayList);
 			sMessage += "</i>";
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the section that you want to move this one in front of.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessage, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the section that you want to move this one in front of.", true, responseBodyArrayList);
 			BeginHtmlDropdownMenu("Slot", 1, responseBodyArrayList);
 
 			string sOption =  null;
@@ -211,8 +211,8 @@ namespace Serf
 			}
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive sections along with this one,", true, responseBodyArrayList);
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many sections to move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive sections along with this one,", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many sections to move.", true, responseBodyArrayList);
 
 			int iInitialPosition = Convert.ToInt32(sPosition);
 			BeginHtmlDropdownMenu("Block", 1, responseBodyArrayList);
@@ -228,7 +228,7 @@ namespace Serf
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 
 			
-			AppendHtmlText("", Utility.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
 			// Put in hidden fields
 			AppendHtmlSubmitButton("Move", false, responseBodyArrayList);
 			AppendHtmlField(null, 3, "ModuleID", sModuleID, 0, 0, false, responseBodyArrayList);			
@@ -238,7 +238,7 @@ namespace Serf
 			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
 			// Do not add a field for userName or passWord.
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Utility.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 			return;
 		}
 
@@ -522,9 +522,9 @@ namespace Serf
 				sString = "Banner";
 			else if (iParameter == 46)
 				sString = "Trailer";
-			else if (iParameter == Utility.CUSTOM_LEFT_SIDEBAR_AS_ELEMENT)
+			else if (iParameter == c.CUSTOM_LEFT_SIDEBAR_AS_ELEMENT)
 				sString = "Left Sidebar";
-			else if (iParameter == Utility.CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT)
+			else if (iParameter == c.CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT)
 				sString = "Right Sidebar";
 			else if (iParameter == 47)
 				sString = "Launch Variable";
@@ -546,101 +546,101 @@ namespace Serf
 				sString = "Last Name Launch Var";
 			else if (iParameter == 56)
 				sString = "E-mail Address Launch Var";
-			else if (iParameter == Utility.ELEMENT_INPUT_FIELD)
+			else if (iParameter == c.ELEMENT_INPUT_FIELD)
 				sString = "Input Field";
-			else if (iParameter == Utility.ELEMENT_SQL_COMMAND)
+			else if (iParameter == c.ELEMENT_SQL_COMMAND)
 				sString = "SQL Command";
-			else if (iParameter == Utility.ELEMENT_REGISTER_BUTTON)
+			else if (iParameter == c.ELEMENT_REGISTER_BUTTON)
 				sString = "Register Button";
-			else if (iParameter == Utility.ELEMENT_PASSWORD_FIELD)
+			else if (iParameter == c.ELEMENT_PASSWORD_FIELD)
 				sString = "Proposed Password Field";
-			else if (iParameter == Utility.ELEMENT_LOGON_NAME_FIELD)
+			else if (iParameter == c.ELEMENT_LOGON_NAME_FIELD)
 				sString = "Proposed Logon Name Field";
-			else if (iParameter == Utility.ELEMENT_FIRST_NAME_FIELD)
+			else if (iParameter == c.ELEMENT_FIRST_NAME_FIELD)
 				sString = "First Name Field";
-			else if (iParameter == Utility.ELEMENT_LAST_NAME_FIELD)
+			else if (iParameter == c.ELEMENT_LAST_NAME_FIELD)
 				sString = "Last Name Field";
-			else if (iParameter == Utility.ELEMENT_EMAIL_FIELD)
+			else if (iParameter == c.ELEMENT_EMAIL_FIELD)
 				sString = "E-mail Address Field";
-			else if (iParameter == Utility.ELEMENT_DB_ACTION_BUTTON)
+			else if (iParameter == c.ELEMENT_DB_ACTION_BUTTON)
 				sString = "Database Action Button";
-			else if (iParameter == Utility.ELEMENT_DB_DISPLAY_FIELD)
+			else if (iParameter == c.ELEMENT_DB_DISPLAY_FIELD)
 				sString = "Database Display Field";
-			else if (iParameter == Utility.ELEMENT_DB_DISPLAY_FIELD_AS_URL)
+			else if (iParameter == c.ELEMENT_DB_DISPLAY_FIELD_AS_URL)
 				sString = "Database Display Field Hyperlinked as URL";
-			else if (iParameter == Utility.ELEMENT_DB_EDIT_FIELD)
+			else if (iParameter == c.ELEMENT_DB_EDIT_FIELD)
 				sString = "Database Edit Field";
-			else if (iParameter == Utility.ELEMENT_DB_QUEUE_SQL)
+			else if (iParameter == c.ELEMENT_DB_QUEUE_SQL)
 				sString = "Queued SQL Command";
-			else if (iParameter == Utility.ELEMENT_DB_RETRIEVE_RECORD)
+			else if (iParameter == c.ELEMENT_DB_RETRIEVE_RECORD)
 				sString = "SQL Retrieve Data";
-			else if (iParameter == Utility.ELEMENT_DB_DISPLAY_MENU)
+			else if (iParameter == c.ELEMENT_DB_DISPLAY_MENU)
 				sString = "Database Menu";
-			else if (iParameter == Utility.ELEMENT_DB_ENTRY_FIELD)
+			else if (iParameter == c.ELEMENT_DB_ENTRY_FIELD)
 				sString = "Database Entry Field";
-			else if (iParameter == Utility.ELEMENT_DB_BEGIN_SEQUENCER)
+			else if (iParameter == c.ELEMENT_DB_BEGIN_SEQUENCER)
 				sString = "Database Begin Sequencer";
-			else if (iParameter == Utility.ELEMENT_DB_END_SEQUENCER)
+			else if (iParameter == c.ELEMENT_DB_END_SEQUENCER)
 				sString = "Database End Sequencer";
-			else if (iParameter == Utility.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
+			else if (iParameter == c.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
 				sString = "Database Sequencer Next Button";
-			else if (iParameter == Utility.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
+			else if (iParameter == c.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
 				sString = "Database Sequencer Previous Button";
-			else if (iParameter == Utility.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
+			else if (iParameter == c.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
 				sString = "Database Sequence Update Button";
-			else if (iParameter == Utility.ELEMENT_LOGON_FORM_USER_NAME_FIELD)
+			else if (iParameter == c.ELEMENT_LOGON_FORM_USER_NAME_FIELD)
 				sString = "Logon Form User Name Field";
-			else if (iParameter == Utility.ELEMENT_LOGON_FORM_PASSWORD_FIELD)
+			else if (iParameter == c.ELEMENT_LOGON_FORM_PASSWORD_FIELD)
 				sString = "Logon Form Password Field";
-			else if (iParameter == Utility.ELEMENT_LOGON_FORM_BUTTON)
+			else if (iParameter == c.ELEMENT_LOGON_FORM_BUTTON)
 				sString = "Logon Button";
-			else if (iParameter == Utility.ELEMENT_LOGOUT_FORM_BUTTON)
+			else if (iParameter == c.ELEMENT_LOGOUT_FORM_BUTTON)
 				sString = "Logout Button";
-			else if (iParameter == Utility.ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT)
+			else if (iParameter == c.ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT)
 				sString = "Field Missing Redirect";
-			else if (iParameter == Utility.ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT)
+			else if (iParameter == c.ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT)
 				sString = "E-mail Taken Redirect";
-			else if (iParameter == Utility.ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT)
+			else if (iParameter == c.ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT)
 				sString = "Username Taken Redirect";
-			else if (iParameter == Utility.ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT)
+			else if (iParameter == c.ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT)
 				sString = "Password Fields Do Not Match Redirect";
-			else if (iParameter == Utility.ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT)
+			else if (iParameter == c.ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT)
 				sString = "E-mail Syntax Error Redirect";
-			else if (iParameter == Utility.ELEMENT_DB_DATE_DISPLAY_FIELD)
+			else if (iParameter == c.ELEMENT_DB_DATE_DISPLAY_FIELD)
 				sString = "Database Display Field";
-			else if (iParameter == Utility.ELEMENT_DB_DATE_EDIT_FIELD)
+			else if (iParameter == c.ELEMENT_DB_DATE_EDIT_FIELD)
 				sString = "Database Edit Field";
-			else if (iParameter == Utility.ELEMENT_DB_DATE_ENTRY_FIELD)
+			else if (iParameter == c.ELEMENT_DB_DATE_ENTRY_FIELD)
 				sString = "Database Entry Field";
-			else if (iParameter == Utility.ELEMENT_SEARCH_PHRASE)
+			else if (iParameter == c.ELEMENT_SEARCH_PHRASE)
 				sString = "Search Phrase";
-			else if (iParameter == Utility.ELEMENT_SEARCH_AND)
+			else if (iParameter == c.ELEMENT_SEARCH_AND)
 				sString = "Search Form AND Clause";
-			else if (iParameter == Utility.ELEMENT_SEARCH_NOT)
+			else if (iParameter == c.ELEMENT_SEARCH_NOT)
 				sString = "Search Form NOT Clause";
-			else if (iParameter == Utility.ELEMENT_SEARCH_IN)
+			else if (iParameter == c.ELEMENT_SEARCH_IN)
 				sString = "Search Data Source";
-			else if (iParameter == Utility.ELEMENT_SEARCH_IN_CHECKBOX)
+			else if (iParameter == c.ELEMENT_SEARCH_IN_CHECKBOX)
 				sString = "Search Form Data Source Checkbox";
-			else if (iParameter == Utility.ELEMENT_SEARCH_BUTTON)
+			else if (iParameter == c.ELEMENT_SEARCH_BUTTON)
 				sString = "Search Button";
-			else if (iParameter == Utility.ELEMENT_RETRIEVE_SEARCH_RESULTS)
+			else if (iParameter == c.ELEMENT_RETRIEVE_SEARCH_RESULTS)
 				sString = "Retrieve Search Results";
-			else if (iParameter == Utility.ELEMENT_TRANSPARENT_SPACER)
+			else if (iParameter == c.ELEMENT_TRANSPARENT_SPACER)
 				sString = "Display Transparent Spacer";
-			else if (iParameter == Utility.ELEMENT_DB_BRANCH_ON_CONDITION)
+			else if (iParameter == c.ELEMENT_DB_BRANCH_ON_CONDITION)
 				sString = "Branch on Condition of Database Contents";
-			else if (iParameter == Utility.ELEMENT_DB_BEGIN_DO_ON_CONDITION)
+			else if (iParameter == c.ELEMENT_DB_BEGIN_DO_ON_CONDITION)
 				sString = "Begin Do Loop Based on Condition of Database Contents";
-			else if (iParameter == Utility.ELEMENT_DB_END_DO_ON_CONDITION)
+			else if (iParameter == c.ELEMENT_DB_END_DO_ON_CONDITION)
 				sString = "End Do Loop Based on Condition of Database Contents";
-			else if (iParameter == Utility.ELEMENT_BEGIN_IF_BLOCK)
+			else if (iParameter == c.ELEMENT_BEGIN_IF_BLOCK)
 				sString = "Begin If Block Based on Value of Variable";
-			else if (iParameter == Utility.ELEMENT_DB_END_DO_ON_CONDITION)
+			else if (iParameter == c.ELEMENT_END_IF_BLOCK)
 				sString = "End If Block Based on Value of Variable";
-			else if (iParameter == Utility.ELEMENT_VARIABLE_ASSIGN_VALUE)
+			else if (iParameter == c.ELEMENT_VARIABLE_ASSIGN_VALUE)
 				sString = "Assign Value to Variable";
-			else if (iParameter == Utility.ELEMENT_XML_XSL_TRANSFORM)
+			else if (iParameter == c.ELEMENT_XML_XSL_TRANSFORM)
 				sString = "XML/XSL Transform";
 			
 				

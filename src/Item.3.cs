@@ -47,6 +47,144 @@ namespace Serf
             editPool(sModuleID, sPosition, sItemID, sEventID, sSyllabusID, sPoolID, userHash, responseBodyArrayList);
         }
         //=====================
+        public void editPool(String sPoolID, String sPoolPosition, String sModuleID, String sSyllabusPosition, String sEventID, String sReturnToSyllabusID,
+                             Hashtable userHash, ArrayList responseBodyArrayList)
+        { // Begin method: editPool.
+            // The pool editor lists every item of the pool in Position order. Each item has its
+            // Insert | Edit | Move | Delete row, its settings and its display, and the item at
+            // sPoolPosition carries the bookmark anchor that the EditPoolAtItem links jump to.
+            // The module, syllabus position, event and syllabus IDs are only carried along in the
+            // links, so that the pages reached from here can come back.
+            Syllabus S = new Syllabus();
+            if (!S.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
+                return;
+
+            int iPoolID;
+            if (!Int32.TryParse(sPoolID, out iPoolID))
+            {
+                AppendHtmlTotalFeedbackMessage("Pool Not Found", "The pool to edit was not given.", "Please choose the pool from the pool menu.", "", "", userHash, responseBodyArrayList);
+                return;
+            }
+
+            int iBookmarkPosition = 0;
+            if (sPoolPosition != null)
+                Int32.TryParse(sPoolPosition, out iBookmarkPosition);
+
+            String sFillColor2 = (String)userHash["FillColor2"];
+
+            ArrayList itemIDArrayList = new ArrayList();
+            ArrayList weightArrayList = new ArrayList();
+            ArrayList timeLimitArrayList = new ArrayList();
+            ArrayList commentArrayList = new ArrayList();
+            int iNumberOfItems = collectPoolEntriesIntoArrayLists(sPoolID, itemIDArrayList, weightArrayList, timeLimitArrayList, commentArrayList, userHash, responseBodyArrayList);
+
+            String sPoolTitle = StripHtml(GetPoolTitle(sPoolID, userHash, responseBodyArrayList));
+
+            AppendHtmlHeading("Editing a Pool", true, false, 2, userHash, responseBodyArrayList);
+            AppendHtmlHeading(ConvertHtmlHexCodesToChars(sPoolTitle, false), true, true, 0, userHash, responseBodyArrayList);
+            AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
+
+            // The title form posts to changePoolTitle, which returns here through editPool.
+            BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+            BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?changePoolTitle", responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Pool " + iPoolID + " holds " + iNumberOfItems + " item" + ((iNumberOfItems == 1) ? "" : "s") + ". You may change the title of the pool by editing the field below:", true, responseBodyArrayList);
+            AppendHtmlField("", 1, "Title", ConvertHtmlHexCodesToChars(sPoolTitle, false), 40, 80, true, responseBodyArrayList);
+            AppendHtmlSubmitButton("Change", false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "PoolID", "" + iPoolID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "PoolPosition", "" + iBookmarkPosition, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "ModuleID", sModuleID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "Position", sSyllabusPosition, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "EventID", sEventID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "SyllabusID", sReturnToSyllabusID, 0, 0, false, responseBodyArrayList);
+            ConcludeHtmlForm(true, responseBodyArrayList);
+
+            // The links of this page, the same ones above and below the items. A new item goes in
+            // at the position after the last one.
+            String sLinks = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?InsertPoolItem" + iPoolID + "." + (iNumberOfItems + 1) + "." + HttpUtility.UrlEncode(sModuleID) + "." + HttpUtility.UrlEncode(sSyllabusPosition) + "." + HttpUtility.UrlEncode(sEventID) + "." + HttpUtility.UrlEncode(sReturnToSyllabusID) + "\">Add an Item to the Pool</a>";
+            if ((sModuleID != null) && (sModuleID.Length > 0) && (!sModuleID.Equals("-1")) && (!sModuleID.Equals("0")))
+            {
+                sLinks += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.UrlEncode(sEventID) + "." + HttpUtility.UrlEncode(sModuleID) + "." + HttpUtility.UrlEncode(sReturnToSyllabusID) + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+            }
+            if ((sSyllabusPosition != null) && (sSyllabusPosition.Length > 0))
+            {
+                sLinks += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + HttpUtility.UrlEncode(sSyllabusPosition) + "\">Return to the Syllabus</a>";
+            }
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sLinks, true, responseBodyArrayList);
+            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+
+            AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
+
+            if (iNumberOfItems == 0)
+            {
+                BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "This pool does not have any items yet. Click the option to add an item to the pool.", true, responseBodyArrayList);
+                ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+            }
+
+            for (int i = 0; i < iNumberOfItems; i++)
+            {
+                int iPosition = i + 1;
+                String sItemID = "" + (int)itemIDArrayList[i];
+                int iWeight = (int)weightArrayList[i];
+                int iTimeLimit = (int)timeLimitArrayList[i];
+                int iCommentBox = (int)commentArrayList[i];
+
+                // The bookmark goes on the item the caller was working on, so that a link ending
+                // in #bookmark comes back to it.
+                if (iPosition == iBookmarkPosition)
+                {
+                    AppendHtmlText("", c.NOCOLOR, userHash, "<a name=\"bookmark\"></a>", false, responseBodyArrayList);
+                }
+
+                BeginHtmlSizedTable(true, 1, 0, 7, 0, "\"610\"", "", responseBodyArrayList);
+                BeginHtmlTableRow(responseBodyArrayList);
+                BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", sFillColor2);
+
+                BeginHtmlSizedTable(true, 0, 0, 0, 0, "\"100%\"", "dddddd", responseBodyArrayList);
+                BeginHtmlTableRow(responseBodyArrayList);
+                BeginHtmlTableCell(responseBodyArrayList, 2, 1, null, null);
+                appendHtmlEditPoolControls(iPoolID, iPosition, sModuleID, sSyllabusPosition, sEventID, sReturnToSyllabusID, c.sMyIPAddress, userHash, responseBodyArrayList);
+                ConcludeHtmlTableCell(responseBodyArrayList);
+                BeginHtmlTableCell(responseBodyArrayList, 2, 3, null, null);
+                String sItemTitle = StripHtml(GetItemTitle(sItemID, userHash, responseBodyArrayList));
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<b>" + iPosition + ". Item " + sItemID + ": " + ConvertHtmlHexCodesToChars(sItemTitle, false) + "</b>", false, responseBodyArrayList);
+                ConcludeHtmlTableCell(responseBodyArrayList);
+                ConcludeHtmlTableRow(responseBodyArrayList);
+                ConcludeHtmlTable(responseBodyArrayList, true);
+
+                // The pool settings of the item: its weight, its own time limit (stored in
+                // seconds) and whether the comment box shows.
+                String sSettings = "Weight " + iWeight;
+                if (iTimeLimit > 0)
+                {
+                    sSettings += " | Time limit " + (iTimeLimit / 60) + " min " + (iTimeLimit % 60) + " sec";
+                }
+                else
+                {
+                    sSettings += " | No time limit of its own";
+                }
+                sSettings += " | Comment box " + ((iCommentBox == 1) ? "shown" : "not shown");
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sSettings, true, responseBodyArrayList);
+
+                HtmlDisplayItem(sItemID, c.DISPLAYforPOOL_EDIT, 0, 0, "0", sEventID, "", "", "", "", "", "", userHash, responseBodyArrayList);
+
+                ConcludeHtmlTableCell(responseBodyArrayList);
+                ConcludeHtmlTableRow(responseBodyArrayList);
+                ConcludeHtmlTable(responseBodyArrayList, true);
+
+                AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
+            }
+
+            if (iNumberOfItems > 0)
+            {
+                BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sLinks, true, responseBodyArrayList);
+                ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+            }
+
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+        } // End method: editPool.
+        //=====================
         public void displayEditPoolForm(Hashtable userHash, ArrayList responseBodyArrayList)
         { // Begin method: displayEditPoolForm.
             // The command is parsed as ModuleID.ModuleIndex.EventID.SyllabusID after an

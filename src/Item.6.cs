@@ -74,6 +74,50 @@ using static Serf.c;
 			// No separator follows the last link.
 			this.AppendHtmlHypertextAnchor("Delete", sLocation, false, userHash, responseBodyArrayList);
 		}
+
+		/// <summary>
+		/// Renders the Insert | Move | Delete row for one module section. The three links carry
+		/// the module ID, the section number, the event ID and the syllabus ID, in the layout that
+		/// the InsertSection, MoveSection and DeleteSection commands parse.
+		/// </summary>
+		public void appendHtmlEditModuleControls(
+				int iModuleID,
+				int iSection,
+				string sEventID,
+				string sReturnToSyllabusID,
+				string sIPAddress,
+				Hashtable userHash,
+				ArrayList responseBodyArrayList)
+		{
+			// For example module 7, section 3 gives "InsertSection7.3." followed by the event and
+			// syllabus IDs.
+			string sLocation = "http://"+sIPAddress+
+					"/Default.aspx?InsertSection"+
+					iModuleID+"."+
+					iSection+"."+
+					HttpUtility.UrlEncode(sEventID)+"."+
+					HttpUtility.UrlEncode(sReturnToSyllabusID);
+			this.AppendHtmlHypertextAnchor("Insert", sLocation, false, userHash, responseBodyArrayList);
+			this.AppendHtmlText("", SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+
+			sLocation = "http://"+sIPAddress+
+					"/Default.aspx?MoveSection"+
+					iModuleID+"."+
+					iSection+"."+
+					HttpUtility.UrlEncode(sEventID)+"."+
+					HttpUtility.UrlEncode(sReturnToSyllabusID);
+			this.AppendHtmlHypertextAnchor("Move", sLocation, false, userHash, responseBodyArrayList);
+			this.AppendHtmlText("", SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+
+			sLocation = "http://"+sIPAddress+
+					"/Default.aspx?DeleteSection"+
+					iModuleID+"."+
+					iSection+"."+
+					HttpUtility.UrlEncode(sEventID)+"."+
+					HttpUtility.UrlEncode(sReturnToSyllabusID);
+			// No separator follows the last link.
+			this.AppendHtmlHypertextAnchor("Delete", sLocation, false, userHash, responseBodyArrayList);
+		}
 		#endregion Public Methods
 	}
 }

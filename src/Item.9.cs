@@ -414,6 +414,62 @@ namespace Serf
          }      
       } // collectPoolEntriesIntoArrayLists
    
+      public int collectItemEntriesIntoArrayLists (string sItemID, 
+              ArrayList parameterArrayList, ArrayList textArrayList,
+              ArrayList positionArrayList, ArrayList shuffleArrayList,
+              ArrayList feedbackArrayList, ArrayList wrongbackArrayList,
+              Hashtable userHash, ArrayList responseBodyArrayList)
+      {    // this method must receive as inputs a set of instantiated and new arraylists
+           // it will fill up the arrays from reading the tied Items table,
+           //    one entry per element of the item, in the order of Position
+           //    (Parameter, Position and Shuffle as int; Text, Feedback and Wrongback as string)
+           // the return value is an integer according to 
+           //    how many elements are listed for the item
+           //    if the return value is 0, all lists are empty
+      
+         int i = 0;
+         string stringContent = "";
+      
+         int itemNumber;
+         if (!Int32.TryParse(sItemID, out itemNumber))
+            return 0;
+         string sqlString = "Select Parameter, Text, Position, Shuffle, Feedback, Wrongback from Items" +
+                            " where ItemID = @ItemID order by Position";
+         SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
+         SqlCommand cmd = new SqlCommand(sqlString, conn);
+         cmd.Parameters.Add(new SqlParameter("@ItemID", itemNumber));
+         cmd.Connection.Open();
+         SqlDataReader returnReader = null;
+         try
+         {
+            returnReader = cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+         }
+         catch (Exception ex)
+         {
+            conn.Close();
+            AppendToSerfMonitorTable("While executing the command " + sqlString + 
+                                     " during collectItemEntriesIntoArrayLists," +
+                                     " the following error occurred: " + ex.ToString());
+            return 0;
+         }
+         while (returnReader.Read())
+         {
+            i = i + 1;
+      
+            parameterArrayList.Add((int)returnReader["Parameter"]);
+            stringContent = returnReader.IsDBNull(1) ? "" : ((string)returnReader["Text"]).Trim();
+            textArrayList.Add(stringContent);
+            positionArrayList.Add((int)returnReader["Position"]);
+            shuffleArrayList.Add((int)returnReader["Shuffle"]);
+            stringContent = returnReader.IsDBNull(4) ? "" : ((string)returnReader["Feedback"]).Trim();
+            feedbackArrayList.Add(stringContent);
+            stringContent = returnReader.IsDBNull(5) ? "" : ((string)returnReader["Wrongback"]).Trim();
+            wrongbackArrayList.Add(stringContent);
+         }         
+         returnReader.Close();
+         return i;
+      } // collectItemEntriesIntoArrayLists
+   
       public void changeSurveyAnswer (Hashtable userHash, ArrayList responseBodyArrayList)
       {
          Int32 syllabusID = (Int32)userHash["Syllabus"];

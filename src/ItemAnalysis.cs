@@ -844,6 +844,266 @@ namespace Serf
             AppendHtmlTransparentSpacer (4, userHash, responseBodyArrayList);
         }
 
+        /// <summary>
+        /// Counts the answers to a multiple choice item by choice. The stored Response is the
+        /// position of the chosen answer among the item's elements, so each correct answer (8)
+        /// and distractor (9) of the item gets one row, in the item's own order.
+        /// </summary>
+        private void performItemAnalysisMultipleChoiceItem (string sEventID, string sSyllabusID, string sCourseID, string sModuleID, string sSection, string sPoolID, string sPoolPosition,
+                                                            Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            performItemAnalysisOfChoices ("Multiple Choice Item Analysis", c.CORRECT_MULTI, c.INCORRECT_MULTI,
+                                          sEventID, sSyllabusID, sCourseID, sModuleID, sSection, sPoolID, sPoolPosition,
+                                          userHash, responseBodyArrayList);
+        }
+
+        /// <summary>
+        /// Counts the answers to a slider item by notch. The stored Response is the notch number,
+        /// counted from 1 along the item's notch elements (23), and the label of a notch is its
+        /// alternate text, as the slider shows it.
+        /// </summary>
+        private void performItemAnalysisSliderItem (string sEventID, string sSyllabusID, string sCourseID, string sModuleID, string sSection, string sPoolID, string sPoolPosition,
+                                                    Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            performItemAnalysisOfChoices ("Slider Item Analysis", 23, 23,
+                                          sEventID, sSyllabusID, sCourseID, sModuleID, sSection, sPoolID, sPoolPosition,
+                                          userHash, responseBodyArrayList);
+        }
+
+        /// <summary>
+        /// Counts the answers to an image map by area. The stored Response is the position of
+        /// the clicked area among the item's elements; the correct areas (31) and incorrect
+        /// areas (32) each get one row, labelled by their alternate text.
+        /// </summary>
+        private void performItemAnalysisImageMap (string sEventID, string sSyllabusID, string sCourseID, string sModuleID, string sSection, string sPoolID, string sPoolPosition,
+                                                  Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            performItemAnalysisOfChoices ("Image Map Item Analysis", c.ANSWER_NOTCH, c.DISTRACTOR_NOTCH,
+                                          sEventID, sSyllabusID, sCourseID, sModuleID, sSection, sPoolID, sPoolPosition,
+                                          userHash, responseBodyArrayList);
+        }
+
+        /// <summary>
+        /// The analysis shared by the items whose answer is one of their elements: one row per
+        /// answer element (iCorrectParameter or iIncorrectParameter), with how often it was
+        /// chosen and its percent of N. Answers are the ItemResults rows recorded under one of the
+        /// two parameters, for the same event, course, syllabus, module, section and position.
+        /// A slider's Response counts its notches from 1; the others hold the element's
+        /// position in the item, counted from 0.
+        /// </summary>
+        private void performItemAnalysisOfChoices (string sWorkTitle, int iCorrectParameter, int iIncorrectParameter,
+                                                   string sEventID, string sSyllabusID, string sCourseID, string sModuleID, string sSection, string sPoolID, string sPoolPosition,
+                                                   Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            string sWork = "";
+            string sSQL = "";
+            bool bSlider = (iCorrectParameter == 23);
+
+            Item iItem = new Item ();
+
+            string sFillColor2 = (string)userHash["FillColor2"];
+
+            string sWorkItemID = "";
+            if (sModuleID.Equals ("-1"))
+            {
+                sSQL = "Select Text from Events where EventID = " + SqlInteger (sEventID);
+                object oItemIDCheck = this.SubmitSqlExecuteScalar (sSQL, userHash);
+                if (oItemIDCheck != null)
+                {
+                    sWorkItemID = "" + (int)oItemIDCheck;
+                }
+            }
+            else
+            {
+                sSQL = "Select ItemID from Pools where PoolID = " + SqlInteger (sPoolID) + " and Position = " + SqlInteger (sPoolPosition);
+                object oItemIDCheck = this.SubmitSqlExecuteScalar (sSQL, userHash);
+                if (oItemIDCheck != null)
+                {
+                    sWorkItemID = "" + (int)oItemIDCheck;
+                }
+            }
+
+            if (sWorkItemID.Length == 0)
+            {
+                AppendHtmlHeading ("Item Analysis Failed", true, false, 2, userHash, responseBodyArrayList);
+
+                BeginHtmlGenericFieldFrame (true, "", 7, userHash, responseBodyArrayList);
+                AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, "This item's ItemID could not be found.", true, responseBodyArrayList);
+                AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, "The item no longer exists.", true, responseBodyArrayList);
+                ConcludeHtmlGenericFieldFrame (true, responseBodyArrayList);
+                AppendHtmlBreak (responseBodyArrayList);
+                return;
+            }
+
+            // The answer elements of the item, each with the Response that chooses it.
+            ArrayList parameterArrayList = new ArrayList ();
+            ArrayList textArrayList = new ArrayList ();
+            ArrayList positionArrayList = new ArrayList ();
+            ArrayList shuffleArrayList = new ArrayList ();
+            ArrayList feedbackArrayList = new ArrayList ();
+            ArrayList wrongbackArrayList = new ArrayList ();
+            iItem.collectItemEntriesIntoArrayLists (sWorkItemID, parameterArrayList, textArrayList, positionArrayList, shuffleArrayList,
+                                                    feedbackArrayList, wrongbackArrayList, userHash, responseBodyArrayList);
+
+            ArrayList choiceResponses = new ArrayList ();
+            ArrayList choiceLabels = new ArrayList ();
+            ArrayList choiceCorrects = new ArrayList ();
+            int iNotchCount = 0;
+            for (int i = 0; i < parameterArrayList.Count; i++)
+            {
+                int iParameter = (int)parameterArrayList[i];
+                if ((iParameter != iCorrectParameter) && (iParameter != iIncorrectParameter))
+                {
+                    continue;
+                }
+                string sLabel = "";
+                if (bSlider)
+                {
+                    // A notch is correct when its Shuffle is 1, and its label is its alternate text.
+                    iNotchCount++;
+                    choiceResponses.Add ("" + iNotchCount);
+                    sLabel = (string)wrongbackArrayList[i];
+                    if (sLabel.Length == 0)
+                    {
+                        sLabel = "Notch " + iNotchCount;
+                    }
+                    choiceCorrects.Add ((int)shuffleArrayList[i] == 1);
+                }
+                else
+                {
+                    choiceResponses.Add ("" + i);
+                    sLabel = (iParameter == c.ANSWER_NOTCH || iParameter == c.DISTRACTOR_NOTCH) ? (string)wrongbackArrayList[i] : (string)textArrayList[i];
+                    if (sLabel.StartsWith ("~~file~~"))
+                    {
+                        sLabel = GetSegmentsFromLongStringIntoString (sLabel.Substring (8), true, userHash, responseBodyArrayList);
+                    }
+                    else
+                    {
+                        sLabel = ReplaceSerfSpecialCodesInText (sLabel, userHash, responseBodyArrayList);
+                    }
+                    if (sLabel.Length == 0)
+                    {
+                        sLabel = "Element " + (i + 1);
+                    }
+                    choiceCorrects.Add (iParameter == iCorrectParameter);
+                }
+                choiceLabels.Add (sLabel);
+            }
+
+            // Count the recorded answers by their Response.
+            int[] choiceCounts = new int[choiceResponses.Count];
+            int iOtherCount = 0;
+            int iTotalCount = 0;
+            Hashtable parameterHash = new Hashtable ();
+            parameterHash.Add ("@ItemID", System.Convert.ToInt32 (sWorkItemID));
+            parameterHash.Add ("@CorrectParameter", iCorrectParameter);
+            parameterHash.Add ("@IncorrectParameter", iIncorrectParameter);
+            parameterHash.Add ("@EventID", SqlInteger (sEventID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sEventID));
+            parameterHash.Add ("@SyllabusID", SqlInteger (sSyllabusID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sSyllabusID));
+            parameterHash.Add ("@CourseID", SqlInteger (sCourseID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sCourseID));
+            parameterHash.Add ("@ModuleID", SqlInteger (sModuleID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sModuleID));
+            parameterHash.Add ("@Section", SqlInteger (sSection).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sSection));
+            parameterHash.Add ("@PoolID", SqlInteger (sPoolID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sPoolID));
+            parameterHash.Add ("@Position", SqlInteger (sPoolPosition).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sPoolPosition));
+            sSQL = "Select Response from ItemResults where ItemID = @ItemID and (ParameterID = @CorrectParameter or ParameterID = @IncorrectParameter)" +
+                    " and EventID = @EventID and SyllabusID = @SyllabusID and CourseID = @CourseID" +
+                    " and ModuleID = @ModuleID and Section = @Section and PoolID = @PoolID and Position = @Position";
+            SqlDataReader cnnRecordset = iItem.submitItemSqlReaderWithParameters (sSQL, parameterHash, userHash);
+            if (cnnRecordset != null)
+            {
+                while (cnnRecordset.Read())
+                {
+                    string sCurrentResult = cnnRecordset.IsDBNull (0) ? "" : ((string)cnnRecordset["Response"]).Trim ();
+                    // A multiple choice answer may also be stored as "Choice number N".
+                    if (sCurrentResult.StartsWith ("Choice number "))
+                    {
+                        sCurrentResult = sCurrentResult.Substring (14).Trim ();
+                    }
+                    int iChoice = choiceResponses.IndexOf (sCurrentResult);
+                    if (iChoice >= 0)
+                    {
+                        choiceCounts[iChoice]++;
+                    }
+                    else
+                    {
+                        iOtherCount++;
+                    }
+                    iTotalCount++;
+                } // Wend
+                cnnRecordset.Close();
+            }
+
+            if (sPoolID.Equals ("-1"))
+            {
+                AppendHtmlHeading (sWorkTitle, true, false, 2, userHash, responseBodyArrayList);
+            }
+
+            string sDummy = "";
+            BeginHtmlSizedTable (true, 1, 0, 7, 0, sDummy, "ffffff", responseBodyArrayList);
+                BeginHtmlTableRow (responseBodyArrayList);
+                    BeginHtmlTableCell (responseBodyArrayList, 2, 2, "", null);
+                        iItem.HtmlDisplayItem (sWorkItemID, c.DISPLAYforGRADE, 0, 0, "0", sEventID,
+                                               "", "", "", "", "", "", userHash, responseBodyArrayList);
+                        BeginHtmlSizedTable (true, 1, 0, 2, 0, "", sFillColor2, responseBodyArrayList);
+                            BeginHtmlTableRow (responseBodyArrayList);
+                                BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                    AppendHtmlReversedLabel ("Answer", true, -1, userHash, responseBodyArrayList);
+                                ConcludeHtmlTableCell (responseBodyArrayList);
+                                BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                    AppendHtmlReversedLabel ("Correct", true, -1, userHash, responseBodyArrayList);
+                                ConcludeHtmlTableCell (responseBodyArrayList);
+                                BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                    AppendHtmlReversedLabel ("Frequency", true, -1, userHash, responseBodyArrayList);
+                                ConcludeHtmlTableCell (responseBodyArrayList);
+                                BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                    AppendHtmlReversedLabel ("Percent", true, -1, userHash, responseBodyArrayList);
+                                ConcludeHtmlTableCell (responseBodyArrayList);
+                            ConcludeHtmlTableRow (responseBodyArrayList);
+                            // Answers matching no element of the item (it was changed after they
+                            // were given) are shown in a last row of their own.
+                            int iRows = choiceResponses.Count + ((iOtherCount > 0) ? 1 : 0);
+                            for (int i = 0; i < iRows; i++)
+                            {
+                                int iCount = (i < choiceResponses.Count) ? choiceCounts[i] : iOtherCount;
+                                BeginHtmlTableRow (responseBodyArrayList);
+                                    BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                        sWork = (i < choiceResponses.Count) ? (string)choiceLabels[i] : "Other answers";
+                                        AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, sWork, true, responseBodyArrayList);
+                                    ConcludeHtmlTableCell (responseBodyArrayList);
+                                    BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                        sWork = (i < choiceResponses.Count) ? (((bool)choiceCorrects[i]) ? "Yes" : "No") : "";
+                                        AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, sWork, true, responseBodyArrayList);
+                                    ConcludeHtmlTableCell (responseBodyArrayList);
+                                    BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                        sWork = "" + iCount;
+                                        AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, sWork, true, responseBodyArrayList);
+                                    ConcludeHtmlTableCell (responseBodyArrayList);
+                                    BeginHtmlTableCell (responseBodyArrayList, 2, 2, null, null);
+                                        // With N = 0 every percent shows as 0%.
+                                        float fWork3 = 0;
+                                        if (iTotalCount > 0)
+                                        {
+                                            float fWork1 = iCount;
+                                            float fWork2 = iTotalCount;
+                                            fWork3 = fWork1 / fWork2;
+                                            fWork3 *= 100;
+                                        }
+                                        string sWorkPercent = RoundFloatToNearestDecimal (fWork3);
+                                        sWork = sWorkPercent + "%";
+                                        AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, sWork, true, responseBodyArrayList);
+                                    ConcludeHtmlTableCell (responseBodyArrayList);
+                                ConcludeHtmlTableRow (responseBodyArrayList);
+                            } // Next
+                        ConcludeHtmlTable (responseBodyArrayList, true);
+                        sWork = "N = " + iTotalCount;
+                        AppendHtmlText ("", c.SCREENTEXTCOLOR, userHash, sWork, true, responseBodyArrayList);
+                    ConcludeHtmlTableCell (responseBodyArrayList);
+                ConcludeHtmlTableRow (responseBodyArrayList);
+            ConcludeHtmlTable (responseBodyArrayList, true);
+
+            AppendHtmlTransparentSpacer (4, userHash, responseBodyArrayList);
+        }
+
         private void performItemAnalysisExpositoryFrame (string sEventID, string sSyllabusID, string sCourseID, string sModuleID, string sSection, string sPoolID, string sPoolPosition,
                                                          Hashtable userHash, ArrayList responseBodyArrayList)
         {

@@ -7,6 +7,7 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.Security.Cryptography;
 using ServerVars = Serf.c;
+using static Serf.c;
 
 namespace Serf
 {
@@ -176,91 +177,91 @@ namespace Serf
             int iItemCategory = GetTestItemCategory(sItemID, userHash);
             string sItemCategoryName = "";
             string sEditingItemCategoryName = "";
-            if (iItemCategory == Serf.Item.TYPE_TRUE_OR_FALSE_QUESTION)
+            if (iItemCategory == c.TYPE_TRUE_OR_FALSE_QUESTION)
             {
               sItemIconURL = sTrueFalseIcon;
               sItemIconAltText = "TrueFalseIconAltText";
               sItemCategoryName = "True/false question";
               sEditingItemCategoryName = "a True/false Question";
             }
-            else if (iItemCategory == Serf.Item.TYPE_MULTIPLE_CHOICE_QUESTION)
+            else if (iItemCategory == c.TYPE_MULTIPLE_CHOICE_QUESTION)
             {
               sItemIconURL = sMultipleChoiceIcon;
               sItemIconAltText = "MultipleChoiceIconAltText";
               sItemCategoryName = "Multiple choice question";
               sEditingItemCategoryName = "a Multiple Choice Question";
             }
-            else if (iItemCategory == Serf.Item.TYPE_FILL_IN_QUESTION)
+            else if (iItemCategory == c.TYPE_FILL_IN_QUESTION)
             {
               sItemIconURL = sFillInIcon;
               sItemIconAltText = "FillInIconAltText";
               sItemCategoryName = "Fill-in question";
               sEditingItemCategoryName = "a Fill-In Question";
             }
-            else if (iItemCategory == Serf.Item.TYPE_SHORT_ANSWER_QUESTION)
+            else if (iItemCategory == c.TYPE_SHORT_ANSWER_QUESTION)
             {
               sItemIconURL = sShortAnswerIcon;
               sItemIconAltText = "ShortAnswerIconAltText";
               sItemCategoryName = "Short answer question";
               sEditingItemCategoryName = "a Short Answer Question";
             }
-            else if (iItemCategory == Serf.Item.TYPE_SLIDER_QUESTION)
+            else if (iItemCategory == c.TYPE_SLIDER_QUESTION)
             {
               sItemIconURL = sSliderIcon;
               sItemIconAltText = "SliderIconAltText";
               sItemCategoryName = "Slider question";
               sEditingItemCategoryName = "a Slider Question";
             }
-            else if (iItemCategory == Serf.Item.TYPE_EXPOSITORY_FRAME)
+            else if (iItemCategory == c.TYPE_EXPOSITORY_FRAME)
             {
               sItemIconURL = sExpositoryIcon;
               sItemIconAltText = "ExpositoryIconAltText";
               sItemCategoryName = "Expository frame";
               sEditingItemCategoryName = "an Expository Frame";
             }
-            else if (iItemCategory == Serf.Item.TYPE_EXAMINATION)
+            else if (iItemCategory == c.TYPE_EXAMINATION)
             {
               sItemIconURL = sExamIcon;
               sItemIconAltText = "ExamIconAltText";
               sItemCategoryName = "Examination";
               sEditingItemCategoryName = "an Examination";
             }
-            else if (iItemCategory == Serf.Item.TYPE_STRAND_OF_INSTRUCTION)
+            else if (iItemCategory == c.TYPE_STRAND_OF_INSTRUCTION)
             {
               sItemIconURL = sStrandIcon;
               sItemIconAltText = "StrandIconAltText";
               sItemCategoryName = "Strand of instruction";
               sEditingItemCategoryName = "a Strand of Instruction";
             }
-            else if (iItemCategory == Serf.Item.TYPE_IMAGEMAP)
+            else if (iItemCategory == c.TYPE_IMAGEMAP)
             {
               sItemIconURL = sImageMapIcon;
               sItemIconAltText = "ImageMapIconAltText";
               sItemCategoryName = "Image Map";
               sEditingItemCategoryName = "an Image Map";
             }
-            else if (iItemCategory == Serf.Item.ITEM_CONTROL_PANEL)
+            else if (iItemCategory == c.ITEM_CONTROL_PANEL)
             {
               sItemIconURL = sControlPanelIcon;
               sItemIconAltText = "ControlPanelIconAltText";
               sItemCategoryName = "Control Panel";
               sEditingItemCategoryName = "a Control Panel";
             }
-            else if (iItemCategory == Serf.Item.ITEM_MENU_BAR)
+            else if (iItemCategory == c.ITEM_MENU_BAR)
             {
               sItemIconURL = sMenuBarIcon;
               sItemIconAltText = "MenuBarIconAltText";
               sItemCategoryName = "Menu Bar";
               sEditingItemCategoryName = "a Menu Bar";
             }
-            else if (iItemCategory == Serf.Item.ITEM_BANNER)
+            else if (iItemCategory == c.ITEM_BANNER)
             {
               sItemIconURL = sBannerIcon;
               sItemIconAltText = "BannerIconAltText";
               sItemCategoryName = "Banner";
               sEditingItemCategoryName = "a Banner";
             }
-            else if (iItemCategory == Serf.Item.ITEM_TRAILER)
+            else if (iItemCategory == c.ITEM_TRAILER)
             {
               sItemIconURL = sTrailerIcon;
               sItemIconAltText = "TrailerIconAltText";
@@ -295,42 +296,42 @@ namespace Serf
               sItemCategoryName = "Logout Form";
               sEditingItemCategoryName = "a Logout Form";
             }
-            else if (iItemCategory == Serf.Item.TYPE_SURVEY)
+            else if (iItemCategory == c.TYPE_SURVEY)
             {
               sItemIconURL = sSurveyIcon;
               sItemIconAltText = "SurveyIconAltText";
               sItemCategoryName = "Survey";
               sEditingItemCategoryName = "a Survey";
             }
-            else if (iItemCategory == Serf.Item.TYPE_DIAGNOSTIC)
+            else if (iItemCategory == c.TYPE_DIAGNOSTIC)
             {
               sItemIconURL = sDiagnosticIcon;
               sItemIconAltText = "DiagnosticIconAltText";
               sItemCategoryName = "Self-assessment";
               sEditingItemCategoryName = "a Self-assessment";
             }
-            else if (iItemCategory == Serf.Item.TYPE_CUSTOM_TABLE)
+            else if (iItemCategory == c.TYPE_CUSTOM_TABLE)
             {
               sItemIconURL = sCustomTableIcon;
               sItemIconAltText = "CustomTableIconAltText";
               sItemCategoryName = "Custom Table";
               sEditingItemCategoryName = "a Custom Table";
             }
-            else if (iItemCategory == Serf.Item.TYPE_EXTERNALLY_SCORED_OBJECT)
+            else if (iItemCategory == c.TYPE_EXTERNALLY_SCORED_OBJECT)
             {
               sItemIconURL = sExternallyScoredObjectIcon;
               sItemIconAltText = "ExternallyScoredObjectIconAltText";
               sItemCategoryName = "Externally Graded Object";
               sEditingItemCategoryName = "an externally graded object";
             }
-            else if (iItemCategory == Serf.Item.TYPE_UNGRADED_EXTERNAL_PROCESS)
+            else if (iItemCategory == c.TYPE_UNGRADED_EXTERNAL_PROCESS)
             {
               sItemIconURL = sUngradedExternalProcessIcon;
               sItemIconAltText = "UngradedExternalProcessIconAltText";
               sItemCategoryName = "Ungraded External Process";
               sEditingItemCategoryName = "an ungraded external process";
             }
-            else if (iItemCategory == Serf.Item.TYPE_TICKET_OFFICE)
+            else if (iItemCategory == c.TYPE_TICKET_OFFICE)
             {
               sItemIconURL = sTicketOfficeIcon;
               sItemIconAltText = "TicketOfficeIconAltText";
@@ -466,13 +467,13 @@ namespace Serf
               if ((sReturnToPoolID != null) && (sReturnToPoolID.Trim().CompareTo("") != 0) && (sReturnToPoolID.CompareTo("0") != 0))
               {
                 AppendHtmlField(null, 3, "Columns", "", 0, 0, true, responseBodyArrayList);
-                if (iItemCategory == Serf.Item.TYPE_EXPOSITORY_FRAME)
+                if (iItemCategory == c.TYPE_EXPOSITORY_FRAME)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_CONTROL_PANEL)
+                else if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom control panel to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
@@ -491,7 +492,7 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_MENU_BAR)
+                else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom menu bar to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
@@ -510,7 +511,7 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_BANNER)
+                else if (iItemCategory == c.ITEM_BANNER)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom banner to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
@@ -529,7 +530,7 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_TRAILER)
+                else if (iItemCategory == c.ITEM_TRAILER)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom trailer to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
@@ -596,12 +597,12 @@ namespace Serf
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_CUSTOM_TABLE)
+                else if (iItemCategory == c.TYPE_CUSTOM_TABLE)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_TICKET_OFFICE)
+                else if (iItemCategory == c.TYPE_TICKET_OFFICE)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
@@ -681,22 +682,22 @@ namespace Serf
                   ConcludeHtmlDropdownMenu(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "", 0, 0, true, responseBodyArrayList);
                 }
-                if (iItemCategory == Serf.Item.ITEM_CONTROL_PANEL)
+                if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_MENU_BAR)
+                else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_BANNER)
+                else if (iItemCategory == c.ITEM_BANNER)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_TRAILER)
+                else if (iItemCategory == c.ITEM_TRAILER)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
@@ -711,7 +712,7 @@ namespace Serf
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_CUSTOM_TABLE) 
+                else if (iItemCategory == c.TYPE_CUSTOM_TABLE) 
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak( responseBodyArrayList);
@@ -738,19 +739,19 @@ namespace Serf
                   iColumnSetting = ((short)oScalar);                  
                 }
 
-                if (iItemCategory == Serf.Item.ITEM_CONTROL_PANEL)
+                if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true,  responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_MENU_BAR)
+                else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_BANNER)
+                else if (iItemCategory == c.ITEM_BANNER)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_TRAILER)
+                else if (iItemCategory == c.ITEM_TRAILER)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
@@ -762,7 +763,7 @@ namespace Serf
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_CUSTOM_TABLE)
+                else if (iItemCategory == c.TYPE_CUSTOM_TABLE)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
@@ -777,7 +778,7 @@ namespace Serf
                   if (iColumnSetting == 2) bChecked = true;
                   AppendHtmlRadioButton("Columns", "2", bChecked, "Fill the Screen", responseBodyArrayList);
                 }
-                if (iItemCategory == Serf.Item.ITEM_CONTROL_PANEL)
+                if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this control panel appear?", true, responseBodyArrayList);
                   bool bChecked = false;
@@ -792,7 +793,7 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_MENU_BAR)
+                else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this menu bar appear?", true, responseBodyArrayList);
                   bool bChecked = false;
@@ -807,7 +808,7 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_BANNER)
+                else if (iItemCategory == c.ITEM_BANNER)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this banner appear?", true, responseBodyArrayList);
                   bool bChecked = false;
@@ -822,7 +823,7 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.ITEM_TRAILER)
+                else if (iItemCategory == c.ITEM_TRAILER)
                 {
                   AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this trailer appear?", true, responseBodyArrayList);
                   bool bChecked = false;
@@ -879,19 +880,19 @@ namespace Serf
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_CUSTOM_TABLE)
+                else if (iItemCategory == c.TYPE_CUSTOM_TABLE)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_EXPOSITORY_FRAME)
+                else if (iItemCategory == c.TYPE_EXPOSITORY_FRAME)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == Serf.Item.TYPE_TICKET_OFFICE)
+                else if (iItemCategory == c.TYPE_TICKET_OFFICE)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
@@ -1049,51 +1050,51 @@ namespace Serf
               sTableWidth = "" + (iWidthOfFrame - (iColCellSpacing * 2) - (iColCellPadding * 4));
               BeginHtmlSizedTable(true, iColBorder, iColCellSpacing, iColCellPadding, 0, sTableWidth, "", responseBodyArrayList);
 
-              if(iParameter == Serf.Item.ELEMENT_TEXT_BLOCK)
+              if(iParameter == c.ELEMENT_TEXT_BLOCK)
               {
                 displayHtmlLeftRightElementInfo("Text Block", sText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_IMAGE)
+              else if(iParameter == c.ELEMENT_IMAGE)
               {
                 displayHtmlLeftRightElementInfo("Image", sText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_LEFT_ICON)
+              else if(iParameter == c.ELEMENT_LEFT_ICON)
               {
                 displayHtmlLeftRightElementInfo("Left icon", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_RIGHT_ICON)
+              else if(iParameter == c.ELEMENT_RIGHT_ICON)
               {
                 displayHtmlLeftRightElementInfo("Right icon", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_ACCEPTABLE_INFORMAL_RESPONSE)
+              else if(iParameter == c.ELEMENT_ACCEPTABLE_INFORMAL_RESPONSE)
               {
                 displayHtmlLeftRightElementInfo("Answer", sText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_FEEDBACK_FOR_TRUE)
+              else if(iParameter == c.ELEMENT_FEEDBACK_FOR_TRUE)
               {
                 displayHtmlLeftRightElementInfo("Feedback for True", sText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_FEEDBACK_FOR_FALSE)
+              else if(iParameter == c.ELEMENT_FEEDBACK_FOR_FALSE)
               {
                 displayHtmlLeftRightElementInfo("Feedback for False", sText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_RESPONSE_BUTTON)
+              else if(iParameter == c.ELEMENT_RESPONSE_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Correct Answer", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_RESPONSE_BUTTON_MULTIPLE_POINTS)
+              else if(iParameter == c.ELEMENT_RESPONSE_BUTTON_MULTIPLE_POINTS)
               {
                 displayHtmlLeftRightElementInfo("Distractor", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_NEXT_BUTTON_ON_CORRECT_RESPONSE)
+              else if(iParameter == c.ELEMENT_NEXT_BUTTON_ON_CORRECT_RESPONSE)
               {
                 displayHtmlLeftRightElementInfo("Button", "This causes the answer button to appear on screen.", userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_FILL_IN_BLANK)
+              else if(iParameter == c.ELEMENT_FILL_IN_BLANK)
               {
                 sMessageBoardHTML = "The answer blank is currently " + iPoints + " characters long.";
                 displayHtmlLeftRightElementInfo("Blank", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1102,7 +1103,7 @@ namespace Serf
                   displayHtmlLeftRightElementInfo("Text", sText, userHash, responseBodyArrayList);
                 }
               }
-              else if(iParameter == Serf.Item.ELEMENT_CORRECT_RESPONSE_FILL_IN_BLANK)
+              else if(iParameter == c.ELEMENT_CORRECT_RESPONSE_FILL_IN_BLANK)
               {
                  displayHtmlLeftRightElementInfo("Correct Answer", sText, userHash, responseBodyArrayList);
                  if (iPoints == 1)
@@ -1115,7 +1116,7 @@ namespace Serf
                  }
                  displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_INCORRECT_RESPONSE_FILL_IN_BLANK)
+              else if(iParameter == c.ELEMENT_INCORRECT_RESPONSE_FILL_IN_BLANK)
               {
                  displayHtmlLeftRightElementInfo("Incorrect Answer", sText, userHash, responseBodyArrayList);
                  if (iPoints == 1)
@@ -1128,16 +1129,16 @@ namespace Serf
                  }
                  displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_OTHER_INCORRECT_RESPONSE)
+              else if(iParameter == c.ELEMENT_OTHER_INCORRECT_RESPONSE)
               {
                 displayHtmlLeftRightElementInfo("Other Incorrect Answers", "Unexpected answers will trigger the feedback provided here.", userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_NEXT_BUTTON_ON_FILLED_IN_BLANK)
+              else if(iParameter == c.ELEMENT_NEXT_BUTTON_ON_FILLED_IN_BLANK)
               {
                 displayHtmlLeftRightElementInfo("Button", "This causes the answer button to appear on screen.", userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_SHORT_ANSWER_BLANK)
+              else if(iParameter == c.ELEMENT_SHORT_ANSWER_BLANK)
               {
                 sMessageBoardHTML = "The answer blank will be " + iPoints + " character";
                 if(iPoints > 1) sMessageBoardHTML = sMessageBoardHTML + "s";
@@ -1147,7 +1148,7 @@ namespace Serf
                 sMessageBoardHTML = sMessageBoardHTML + " high.";
                 displayHtmlLeftRightElementInfo("Blank", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_NEXT_BUTTON_ON_SUBMITTED_SHORT_ANSWER)
+              else if(iParameter == c.ELEMENT_NEXT_BUTTON_ON_SUBMITTED_SHORT_ANSWER)
               {
                 displayHtmlLeftRightElementInfo("Button", "This causes the answer button to appear on screen.", userHash, responseBodyArrayList);
               }
@@ -1207,13 +1208,13 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("OK feedback", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Wrong feedback", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_SLIDER)
+              else if(iParameter == c.ELEMENT_SLIDER)
               {
                 displayHtmlLeftRightElementInfo("Slider", "This causes the answer blank to appear on screen.", userHash, responseBodyArrayList);            
                 displayHtmlLeftRightElementInfo("Left End Label", sText, userHash, responseBodyArrayList);            
                 displayHtmlLeftRightElementInfo("Right End Label", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_SLIDER_NOTCH)
+              else if(iParameter == c.ELEMENT_SLIDER_NOTCH)
               {
                 displayHtmlLeftRightElementInfo("Notch", "This puts a notch on the slider.", userHash, responseBodyArrayList);            
                 if (iPoints == 1)
@@ -1227,11 +1228,11 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_NEXT_BUTTON_ON_COMPLETION)
+              else if(iParameter == c.ELEMENT_NEXT_BUTTON_ON_COMPLETION)
               {
                 displayHtmlLeftRightElementInfo("Button", "This causes the next button to appear on screen.", userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_CENTERED_IMAGE)
+              else if(iParameter == c.ELEMENT_CENTERED_IMAGE)
               {
                 displayHtmlLeftRightElementInfo("Image", sText, userHash, responseBodyArrayList);
                 if(iPoints == 1)
@@ -1244,19 +1245,19 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_SMALL_ACCEPTABLE_INFORMAL_RESPONSE)
+              else if(iParameter == c.ELEMENT_SMALL_ACCEPTABLE_INFORMAL_RESPONSE)
               {
                 displayHtmlLeftRightElementInfo("Correct Answer", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_SMALL_FEEDBACK_FOR_SPECIFIC_RESPONSE)
+              else if(iParameter == c.ELEMENT_SMALL_FEEDBACK_FOR_SPECIFIC_RESPONSE)
               {
                 displayHtmlLeftRightElementInfo("Distractor", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Feedback", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Alternate Text", sFeedback, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_HYPERLINKED_IMAGE)
+              else if(iParameter == c.ELEMENT_HYPERLINKED_IMAGE)
               {
                 displayHtmlLeftRightElementInfo("Hyperlink", sText, userHash, responseBodyArrayList);
                 string sPageName = GetValueFromDoubleTildeComboValue(sFeedback, 1);
@@ -1276,7 +1277,7 @@ namespace Serf
                 string sBalloonText = GetValueFromDoubleTildeComboValue(sFeedback, 2);
                 displayHtmlLeftRightElementInfo("Alternate Text", sBalloonText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_FLOATING_IMAGE)
+              else if (iParameter == c.ELEMENT_FLOATING_IMAGE)
               {
                   displayHtmlLeftRightElementInfo("Image", sText, userHash, responseBodyArrayList);
                   if (iPoints == 1)
@@ -1308,7 +1309,7 @@ namespace Serf
                   string sImageForSelected = GetValueFromDoubleTildeComboValue(sFeedback, 3);
                   displayHtmlLeftRightElementInfo("Image to display if object selected", sImageForSelected, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_FLOATING_TEXT)
+              else if (iParameter == c.ELEMENT_FLOATING_TEXT)
               {
                   displayHtmlLeftRightElementInfo("Text", sText, userHash, responseBodyArrayList);
                   if (iPoints == 1)
@@ -1357,7 +1358,7 @@ namespace Serf
                   string sHyperLinkLinkClass = GetValueFromDoubleTildeComboValue(sFeedback, 4);
                   displayHtmlLeftRightElementInfo("Style Class for HyperLink", sHyperLinkLinkClass, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.CHOOSE_SUB_CHILD_TREE)
+              else if(iParameter == c.CHOOSE_SUB_CHILD_TREE)
               {
                 if(sText.Equals("1"))
                 {
@@ -1398,18 +1399,18 @@ namespace Serf
                 string sColumnStyleClass = GetValueFromDoubleTildeComboValue(sFeedback, 3);
                 displayHtmlLeftRightElementInfo("Style Class", sColumnStyleClass, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.BEGIN_TABLE)
+              else if(iParameter == c.BEGIN_TABLE)
               {
                 displayHtmlLeftRightElementInfo("Border Thickness", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Space Between Cells", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Space Inside Cells", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.DEFINE_COLORS_WITHIN_TABLES)
+              else if(iParameter == c.DEFINE_COLORS_WITHIN_TABLES)
               {
                 displayHtmlLeftRightElementInfo("Background Color", GetColorName(sText), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Text Color", GetColorName(sFeedback), userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.CLOSE_OLD_TABLE_AND_OPEN_NEW_TABLE)
+              else if(iParameter == c.CLOSE_OLD_TABLE_AND_OPEN_NEW_TABLE)
               {
                 if(sText.Equals("0"))
                 {
@@ -1441,7 +1442,7 @@ namespace Serf
                   displayHtmlLeftRightElementInfo("Equal Columns", sMessageBoardHTML, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Background Color", GetColorName(sFeedback), userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_CONTROL_PANEL)
+              else if (iParameter == c.ELEMENT_CONTROL_PANEL)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Control Panel", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1459,11 +1460,11 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.ELEMENT_CLOSE_TABLE)
+              else if(iParameter == c.ELEMENT_CLOSE_TABLE)
               {
                 displayHtmlLeftRightElementInfo("Close Table", "Closes the current table.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_IMAGEMAP)
+              else if (iParameter == c.ELEMENT_IMAGEMAP)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Image Map", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1477,7 +1478,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Centering", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if(iParameter == Serf.Item.TAG_ELEMENT_AS_DIAGNOSTIC_ANSWER)
+              else if(iParameter == c.TAG_ELEMENT_AS_DIAGNOSTIC_ANSWER)
               {
                  sMessageBoardHTML = GetTextOfElementInItem(sItemID, sText, userHash, responseBodyArrayList);
                  if (iItemCategory == TYPE_SLIDER_QUESTION)
@@ -1489,7 +1490,7 @@ namespace Serf
                  sMessageBoardHTML = sSecondaryText + ": " + getDiagnosisTitle(sSecondaryText, userHash, responseBodyArrayList);
                  displayHtmlLeftRightElementInfo("Diagnosis", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_MENU_BAR)
+              else if (iParameter == c.ELEMENT_MENU_BAR)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Menu Bar", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1507,7 +1508,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_BANNER)
+              else if (iParameter == c.ELEMENT_BANNER)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Banner", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1525,7 +1526,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_TRAILER)
+              else if (iParameter == c.ELEMENT_TRAILER)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Trailer", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1579,50 +1580,50 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_GLOBAL_VARIABLE)
+              else if (iParameter == c.ELEMENT_GLOBAL_VARIABLE)
               {
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_BUTTON)
+              else if (iParameter == c.ELEMENT_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Action", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_RETURN_ADDRESS_VARIABLE_NAME)
+              else if (iParameter == c.ELEMENT_RETURN_ADDRESS_VARIABLE_NAME)
               {
                 displayHtmlLeftRightElementInfo("Return address variable name", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_GRADE_RETURN_VARIABLE_NAME)
+              else if (iParameter == c.ELEMENT_GRADE_RETURN_VARIABLE_NAME)
               {
                 displayHtmlLeftRightElementInfo("Grade return variable name", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_FEEDBACK_RETURN_VARIABLE_NAME)
+              else if (iParameter == c.ELEMENT_FEEDBACK_RETURN_VARIABLE_NAME)
               {
                 displayHtmlLeftRightElementInfo("Feedback return variable name", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_USER_NAME)
+              else if (iParameter == c.ELEMENT_USER_NAME)
               {
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", "The user's Serfname will be sent as the value of this variable.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_BACKPACK_VARIABLE)
+              else if (iParameter == c.ELEMENT_BACKPACK_VARIABLE)
               {
                 string sRealName = GetVarNameFromVariables(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Backpack Variable", sRealName, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Name to Send It As", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_FIRST_NAME)
+              else if (iParameter == c.ELEMENT_FIRST_NAME)
               {
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", "The user's first name will be sent as the value of this variable.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_LAST_NAME)
+              else if (iParameter == c.ELEMENT_LAST_NAME)
               {
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", "The user's last name will be sent as the value of this variable.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == Serf.Item.ELEMENT_EMAIL_ADDRESS)
+              else if (iParameter == c.ELEMENT_EMAIL_ADDRESS)
               {
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", "The user's e-mail address will be sent as the value of this variable.", userHash, responseBodyArrayList);
@@ -2073,6 +2074,106 @@ namespace Serf
 
             AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
             AppendHtmlOptionsForUserTypeAndLevel(true, userHash, ServerVars.bCenteringDueToSidebar, responseBodyArrayList);
+        }
+
+        //--------------------------------.
+        // displayHtmlLeftRightElementInfo.
+        //
+        // Writes one row of an element's box in the item editor: the name of the setting in the
+        // left column and its value in the right column, in the style's column colors. The
+        // caller has opened the table and closes it after the last row. Text that was stored in
+        // the long strings table (~~file~~) is read back, and the hex codes that were used to
+        // store it are turned back into characters.
+        //
+        public void displayHtmlLeftRightElementInfo(string sLeftText,
+                                                    string sRightText,
+                                                    Hashtable userHash,
+                                                    ArrayList responseBodyArrayList)
+        {
+            String sCol1BG = (string)userHash["Col1BG"];
+            String sCol2BG = (string)userHash["Col2BG"];
+
+            if (sLeftText == null) sLeftText = "";
+            if (sRightText == null) sRightText = "";
+            sRightText = sRightText.Trim();
+            if (sRightText.StartsWith("~~file~~"))
+            {
+              sRightText = GetSegmentsFromLongStringIntoString(sRightText.Substring(8), false, userHash, responseBodyArrayList);
+              if (sRightText == null) sRightText = "";
+            }
+            sRightText = ConvertHtmlHexCodesToChars(sRightText, false);
+            if (sRightText.Trim().CompareTo("") == 0) sRightText = "&nbsp;";
+
+            BeginHtmlTableRow(responseBodyArrayList);
+
+            BeginHtmlTableCell(responseBodyArrayList, 1, 3, "\"20%\"", sCol1BG);
+            AppendHtmlText("", ServerVars.COL1TEXTCOLOR, userHash, sLeftText, false, responseBodyArrayList);
+            ConcludeHtmlTableCell(responseBodyArrayList);
+
+            BeginHtmlTableCell(responseBodyArrayList, 1, 1, null, sCol2BG);
+            AppendHtmlText("", ServerVars.COL2TEXTCOLOR, userHash, sRightText, false, responseBodyArrayList);
+            ConcludeHtmlTableCell(responseBodyArrayList);
+
+            ConcludeHtmlTableRow(responseBodyArrayList);
+        }
+
+        //--------------------------------.
+        // appendHtmlEditItemControls.
+        //
+        // Writes the Move | Delete | Copy (| Paste) links above element iPosition of an item.
+        // Every link carries the item, the position and the editor's return values as
+        // {ItemID}.{Position}.{EventID}.{SyllabusID}.{PoolID}.{PoolPosition}.{ModuleID}.{ReturnPosition},
+        // which displayMoveElementForm, displayCopyElementForm, deleteElement and pasteElement
+        // take apart. Delete and Paste act at once, so they end with one more dot and a counter
+        // that makes each of their links unique. Paste is offered only while elements copied
+        // from an item are pending. The row after the last element (iPosition one past the end)
+        // gets the same links: Paste there appends to the item, and the other handlers return
+        // to the editor.
+        //
+        public void appendHtmlEditItemControls(int iItemID,
+                                               int iPosition,
+                                               string sEventID,
+                                               string sReturnToSyllabusID,
+                                               string sReturnToPoolID,
+                                               string sReturnToPoolPosition,
+                                               string sReturnToModuleID,
+                                               string sReturnToPosition,
+                                               string sIPAddress,
+                                               string sCommand,
+                                               Hashtable userHash,
+                                               ArrayList responseBodyArrayList)
+        {
+            string sArguments = iItemID + "." +
+                                iPosition + "." +
+                                sEventID + "." +
+                                sReturnToSyllabusID + "." +
+                                sReturnToPoolID + "." +
+                                sReturnToPoolPosition + "." +
+                                sReturnToModuleID + "." +
+                                sReturnToPosition;
+
+            string sLocation = "http://" + sIPAddress + "/Default.aspx?MoveElement" + sArguments;
+            AppendHtmlHypertextAnchor("Move", sLocation, false, userHash, responseBodyArrayList);
+            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+
+            sLocation = "http://" + sIPAddress + "/Default.aspx?DeleteElement" + sArguments + "." + ServerVars.iUniqueUrlCreatorDeleteElement + "#bookmark";
+            AppendHtmlHypertextAnchor("Delete", sLocation, false, userHash, responseBodyArrayList);
+            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+
+            sLocation = "http://" + sIPAddress + "/Default.aspx?CopyElement" + sArguments;
+            AppendHtmlHypertextAnchor("Copy", sLocation, false, userHash, responseBodyArrayList);
+
+            int iItemCopyItemID = 0;
+            if (userHash["ItemCopyItemID"] != null)
+            {
+              iItemCopyItemID = (int)userHash["ItemCopyItemID"];
+            }
+            if (iItemCopyItemID > 0)
+            {
+              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+              sLocation = "http://" + sIPAddress + "/Default.aspx?PasteElement" + sArguments + "." + ServerVars.iUniqueUrlCreatorPasteElement + "#bookmark";
+              AppendHtmlHypertextAnchor("Paste", sLocation, false, userHash, responseBodyArrayList);
+            }
         }
   }
 }

@@ -804,4 +804,520 @@ namespace Serf
 		}
 		// ------------------------------------------------------------------
 	}
+	// -----------------------------------------------------------------
+	// Students: what one student handed in for one syllabus event, read back for the grading
+	// forms (the most recent Records row of the student for the event) and written out as the
+	// blocks of an Inspect Assignments listing (title, assignment, submission and the record's
+	// date, grade, retry, tracking, weight and deadline), as the verbose course archive uses them.
+	public class Students : Utility
+	{
+		// ------------------------------------------------------------------
+		// The newest Records row of the student for the event ("order by datalength(DateTime),
+		// DateTime", as the grading forms read them), or null when there is none. The event code
+		// is taken as given by the command, so one that is not a number finds nothing.
+		private Hashtable getMostRecentRecordIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash )
+		{
+			int iEvent = 0;
+			if ( sEvent == null || !Int32.TryParse( sEvent.Trim(), out iEvent ) )
+			{
+				return null;
+			}
+			string sQuery = "select DateTime, FormatAns, FormatFdbk, Retry, Answer, Feedback from Records"
+				+ " where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID and EventID = @EventID"
+				+ " order by datalength(DateTime), DateTime";
+			if ( c.bSystemTrace && c.bTraceSql )
+			{
+				WriteTraceMessage( "Submitting query: " + sQuery, userHash );
+			}
+			Hashtable recordHash = null;
+			SqlConnection conn = new SqlConnection( c.sSqlConnectionString );
+			SqlCommand cmd = new SqlCommand( sQuery, conn );
+			cmd.Parameters.Add( new SqlParameter( "@UserID", iStudent ) );
+			cmd.Parameters.Add( new SqlParameter( "@CourseID", iCourse ) );
+			cmd.Parameters.Add( new SqlParameter( "@SyllabusID", iSyllabus ) );
+			cmd.Parameters.Add( new SqlParameter( "@EventID", iEvent ) );
+			cmd.Connection.Open();
+			try
+			{
+				SqlDataReader reader = cmd.ExecuteReader();
+				// Each row overwrites the one before, so the last (newest) row is kept.
+				while ( reader.Read() )
+				{
+					recordHash = new Hashtable();
+					for ( int i = 0; i < reader.FieldCount; i++ )
+					{
+						recordHash[ reader.GetName( i ) ] = reader.GetValue( i );
+					}
+				}
+				reader.Close();
+			}
+			catch ( System.Exception ex )
+			{
+				AppendToSerfMonitorTable( "While executing the command " + sQuery
+					+ " in Students, the following error occurred: " + ex.ToString() );
+				recordHash = null;
+			}
+			cmd.Connection.Close();
+			return recordHash;
+		}
+		// ------------------------------------------------------------------
+		// A column of the newest record as trimmed text; "" when there is no record or the
+		// column is NULL.
+		private string getPreviousColumnIfAny( string sColumn, int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash )
+		{
+			Hashtable recordHash = getMostRecentRecordIfAny( iCourse, iSyllabus, sEvent, iStudent, userHash );
+			if ( recordHash == null )
+			{
+				return "";
+			}
+			object oValue = recordHash[ sColumn ];
+			if ( oValue == null || oValue is DBNull )
+			{
+				return "";
+			}
+			return oValue.ToString().Trim();
+		}
+		// ------------------------------------------------------------------
+		// The answer the student last submitted for the event, or "".
+		public string getPreviousAnswerIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			return getPreviousColumnIfAny( "Answer", iCourse, iSyllabus, sEvent, iStudent, userHash );
+		}
+		// ------------------------------------------------------------------
+		// The format code of that answer (1 ASCII, 2 preformatted, 3 HTML), or "" when unknown.
+		public string getPreviousFormattingAnsIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			return getPreviousColumnIfAny( "FormatAns", iCourse, iSyllabus, sEvent, iStudent, userHash );
+		}
+		// ------------------------------------------------------------------
+		// The comment (Feedback column) last given on the event, as stored, or "".
+		public string getPreviousCommentIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			return getPreviousColumnIfAny( "Feedback", iCourse, iSyllabus, sEvent, iStudent, userHash );
+		}
+		// ------------------------------------------------------------------
+		// The format code of that comment, or "" when unknown.
+		public string getPreviousFormattingFdbkIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			return getPreviousColumnIfAny( "FormatFdbk", iCourse, iSyllabus, sEvent, iStudent, userHash );
+		}
+		// ------------------------------------------------------------------
+		// The Retry flag of the newest record (1 lets the student try again), or 0.
+		public int getPreviousRetryIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			int iRetry = 0;
+			string sRetry = getPreviousColumnIfAny( "Retry", iCourse, iSyllabus, sEvent, iStudent, userHash );
+			if ( !Int32.TryParse( sRetry, out iRetry ) )
+			{
+				iRetry = 0;
+			}
+			return iRetry;
+		}
+		// ------------------------------------------------------------------
+		// The time (milliseconds since 1970, the DateTime column) of the newest record, or -1.
+		public long getPreviousSubmissionTimeIfAny( int iCourse, int iSyllabus, string sEvent, int iStudent, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			long lTime = -1;
+			string sTime = getPreviousColumnIfAny( "DateTime", iCourse, iSyllabus, sEvent, iStudent, userHash );
+			if ( !Int64.TryParse( sTime, out lTime ) )
+			{
+				lTime = -1;
+			}
+			return lTime;
+		}
+		// ------------------------------------------------------------------
+		// The kind of assignment an event type stands for, as the grading form names it.
+		private string getAssignmentKindName( int iEventType )
+		{
+			switch ( iEventType )
+			{
+				case ( (int)eventType.WEBLADDER ) :           return "Web Portfolio Assignment";
+				case ( (int)eventType.ASSIGNMENT ) :          return "Observational Assignment";
+				case ( (int)eventType.WEBQUERY ) :            return "Web Query Assignment";
+				case ( (int)eventType.SUBMITFILE ) :          return "Submit File Assignment";
+				case ( (int)eventType.QUESTIONTRUEFALSE ) :   return "True/False Question";
+				case ( (int)eventType.QUESTIONMULTICHOICE ) : return "Multiple Choice Question";
+				case ( (int)eventType.QUESTIONFILLINBLANK ) : return "Fill-In-the-Blank Question";
+				case ( (int)eventType.QUESTIONSHORTANSWER ) : return "Short Answer Question";
+				case ( (int)eventType.QUESTIONSLIDER ) :      return "Slider Question";
+				case ( (int)eventType.QUESTIONESSAY ) :       return "Expository Item";
+				case ( (int)eventType.EXAMINATION ) :         return "Examination";
+				case ( (int)eventType.MODULE ) :              return "Strand";
+				case ( (int)eventType.IMAGEMAP ) :            return "Image Map Item";
+				case ( (int)eventType.SURVEY ) :              return "Survey";
+				case ( (int)eventType.DIAGNOSTIC ) :          return "Self-assessment";
+				case ( (int)eventType.PROCESS ) :             return "External Process";
+				default :                                     return "Assignment";
+			}
+		}
+		// ------------------------------------------------------------------
+		// Items keep their item ID in the event text; modules keep their module ID in the heading.
+		private bool isItemEvent( int iEventType )
+		{
+			return ( iEventType >= (int)eventType.QUESTIONTRUEFALSE && iEventType <= (int)eventType.QUESTIONESSAY )
+				|| iEventType == (int)eventType.IMAGEMAP
+				|| iEventType == (int)eventType.PROCESS;
+		}
+		// ------------------------------------------------------------------
+		private bool isModuleEvent( int iEventType )
+		{
+			return iEventType == (int)eventType.EXAMINATION
+				|| iEventType == (int)eventType.MODULE
+				|| iEventType == (int)eventType.SURVEY
+				|| iEventType == (int)eventType.DIAGNOSTIC;
+		}
+		// ------------------------------------------------------------------
+		// A text as the grading form shows it: long strings read back from their file, hex codes
+		// turned back into characters, then laid out by format code (1 ASCII, 2 preformatted,
+		// anything else HTML as it stands).
+		private string formatStoredText( string sText, int iFormat, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			if ( sText == null )
+			{
+				return "";
+			}
+			if ( sText.StartsWith( "~~file~~" ) )
+			{
+				sText = GetSegmentsFromLongStringIntoString( sText.Substring( 8 ), false, userHash, responseBodyArrayList );
+			}
+			sText = ConvertHtmlHexCodesToChars( sText, false );
+			if ( iFormat == 1 )
+			{
+				sText = FormatAsciiForHtmlAppearance( sText, true, true );
+			}
+			else if ( iFormat == 2 )
+			{
+				sText = ReformatStringSoLongestLineIsLimitedInLength( 68, sText, false, userHash, responseBodyArrayList );
+				sText = "<pre>" + sText + "</pre>";
+			}
+			return sText;
+		}
+		// ------------------------------------------------------------------
+		// One row of the assignment table: the label in the first column, the text in the second.
+		private void appendHtmlLabeledRow( string sLabel, string sText, string col1BG, string col2BG, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			BeginHtmlTableRow( responseBodyArrayList );
+			BeginHtmlTableCell( responseBodyArrayList, 2, 3, "\"20%\"", col1BG );
+			AppendHtmlText( "", c.COL1TEXTCOLOR, userHash, sLabel, false, responseBodyArrayList );
+			ConcludeHtmlTableCell( responseBodyArrayList );
+			BeginHtmlTableCell( responseBodyArrayList, 0, 0, null, col2BG );
+			AppendHtmlText( "", c.COL2TEXTCOLOR, userHash, sText, false, responseBodyArrayList );
+			ConcludeHtmlTableCell( responseBodyArrayList );
+			ConcludeHtmlTableRow( responseBodyArrayList );
+		}
+		// ------------------------------------------------------------------
+		// The heading over one assignment: its kind and its title (the item title for items, the
+		// module title for modules, the event heading otherwise), as a reversed label in a table
+		// of the syllabus column layout.
+		public void displayInspectAssignmentTitleHeading( string sWhatItemOrModule, string sEventHeading, int iEventType,
+			int colBorder, int colCellSpacing, int colCellPadding, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			string sTitle = sEventHeading;
+			if ( sTitle == null )
+			{
+				sTitle = "";
+			}
+			if ( isItemEvent( iEventType ) )
+			{
+				sTitle = GetItemTitle( sWhatItemOrModule, userHash, responseBodyArrayList );
+			}
+			else if ( isModuleEvent( iEventType ) )
+			{
+				sTitle = GetModuleTitle( sTitle, userHash, responseBodyArrayList );
+			}
+			sTitle = StripHtml( ConvertHtmlHexCodesToChars( sTitle, false ) );
+			string sLabel = getAssignmentKindName( iEventType );
+			if ( sTitle.Trim().Length > 0 )
+			{
+				sLabel = sLabel + ": " + sTitle;
+			}
+			BeginHtmlSizedTable( true, colBorder, colCellSpacing, colCellPadding, 0, "610", "", responseBodyArrayList );
+			BeginHtmlTableRow( responseBodyArrayList );
+			BeginHtmlTableCell( responseBodyArrayList, 2, 2, "", null );
+			AppendHtmlReversedLabel( sLabel, true, 0, userHash, responseBodyArrayList );
+			ConcludeHtmlTableCell( responseBodyArrayList );
+			ConcludeHtmlTableRow( responseBodyArrayList );
+			ConcludeHtmlTable( responseBodyArrayList, true );
+		}
+		// ------------------------------------------------------------------
+		// The "Assignment" row: what the student was asked to do. Text assignments show the event
+		// text, items are shown as the grading form shows them, modules by kind and title.
+		// The caller's table is open; this adds one row to it. iPoints is the value the caller
+		// read beside the record; the Records table holds no points of its own, so it is not shown.
+		public void displayInspectAssignmentDescriptionOfAssignment( string sWhatItemOrModule, int iEventType, int iPoints,
+			int iEventID, int intSyllabusID, int colBorder, int colCellSpacing, int colCellPadding,
+			string col1BG, string col2BG, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			if ( sWhatItemOrModule == null )
+			{
+				sWhatItemOrModule = "";
+			}
+			BeginHtmlTableRow( responseBodyArrayList );
+			BeginHtmlTableCell( responseBodyArrayList, 2, 3, "\"20%\"", col1BG );
+			AppendHtmlText( "", c.COL1TEXTCOLOR, userHash, "Assignment", false, responseBodyArrayList );
+			ConcludeHtmlTableCell( responseBodyArrayList );
+			BeginHtmlTableCell( responseBodyArrayList, 0, 0, null, col2BG );
+			if ( isItemEvent( iEventType ) )
+			{
+				int iPosition = WhatSyllabusPositionIsThisEventID( intSyllabusID, iEventID, userHash, responseBodyArrayList );
+				Item item = new Item();
+				item.HtmlDisplayItem( sWhatItemOrModule, c.DISPLAYforGRADE, 0, 0, "" + iPosition, "" + iEventID,
+					"", "", "", "", "", "", userHash, responseBodyArrayList );
+			}
+			else if ( isModuleEvent( iEventType ) )
+			{
+				string sText = "The student takes the " + getAssignmentKindName( iEventType ).ToLower() + ".";
+				AppendHtmlText( "", c.COL2TEXTCOLOR, userHash, sText, false, responseBodyArrayList );
+			}
+			else
+			{
+				string sText = sWhatItemOrModule;
+				if ( sText.StartsWith( "~~file~~" ) )
+				{
+					sText = GetSegmentsFromLongStringIntoString( sText.Substring( 8 ), true, userHash, responseBodyArrayList );
+				}
+				else
+				{
+					sText = ReplaceSerfSpecialCodesInText( sText, userHash, responseBodyArrayList );
+				}
+				AppendHtmlText( "", c.COL2TEXTCOLOR, userHash, sText, false, responseBodyArrayList );
+			}
+			ConcludeHtmlTableCell( responseBodyArrayList );
+			ConcludeHtmlTableRow( responseBodyArrayList );
+		}
+		// ------------------------------------------------------------------
+		// The "Submission" row (and a "Commentary" row when the student wrote one): the answer of
+		// the record at iRecordsPos in the format of its FormatAns code. A web portfolio answer is
+		// a link to the student's page, a submitted file a link that fetches it
+		// (GetSubmittedFile), anything else the answer text.
+		public void displayInspectAssignmentsStudentSubmission( ArrayList recordsAnswerArrayList, ArrayList recordsFormattingAnsArrayList,
+			int iRecordsPos, int iEventType, string sWhatItemOrModule, int colBorder, int colCellSpacing, int colCellPadding,
+			string col1BG, string col2BG, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			if ( iRecordsPos < 0 || iRecordsPos >= recordsAnswerArrayList.Count )
+			{
+				return;
+			}
+			string sAnswer = (string)recordsAnswerArrayList[ iRecordsPos ];
+			if ( sAnswer == null )
+			{
+				sAnswer = "";
+			}
+			int iFormatAns = 1;
+			if ( recordsFormattingAnsArrayList != null && iRecordsPos < recordsFormattingAnsArrayList.Count )
+			{
+				iFormatAns = Convert.ToInt32( recordsFormattingAnsArrayList[ iRecordsPos ] );
+			}
+			if ( sAnswer.StartsWith( "~~file~~" ) )
+			{
+				sAnswer = GetSegmentsFromLongStringIntoString( sAnswer.Substring( 8 ), false, userHash, responseBodyArrayList );
+			}
+			// Portfolio and file submissions carry the student's commentary after this marker.
+			string sCommentary = "";
+			if ( iEventType == (int)eventType.WEBLADDER || iEventType == (int)eventType.SUBMITFILE )
+			{
+				int iCommentaryIndex = sAnswer.IndexOf( "~~Commentary~~" );
+				if ( iCommentaryIndex != -1 )
+				{
+					sCommentary = sAnswer.Substring( iCommentaryIndex + 14 );
+					sAnswer = sAnswer.Substring( 0, iCommentaryIndex );
+				}
+			}
+			string sText = "";
+			if ( sAnswer.Trim().Length == 0 )
+			{
+				sText = "The student hasn't submitted anything yet.";
+			}
+			else if ( iEventType == (int)eventType.WEBLADDER )
+			{
+				sAnswer = ConvertHtmlHexCodesToChars( sAnswer, false ).Trim();
+				Uri uri;
+				if ( Uri.TryCreate( sAnswer, UriKind.Absolute, out uri ) && ( uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps ) )
+				{
+					sText = "<a href=\"" + HttpUtility.HtmlAttributeEncode( sAnswer ) + "\" target=\"_blank\">" + HttpUtility.HtmlEncode( sAnswer ) + "</a>";
+				}
+				else
+				{
+					sText = HttpUtility.HtmlEncode( sAnswer );
+				}
+			}
+			else if ( iEventType == (int)eventType.SUBMITFILE )
+			{
+				// A stored file answer is the original file name, "~~~", then the saved name.
+				sAnswer = ConvertHtmlHexCodesToChars( sAnswer, false );
+				int iTildesLoc = sAnswer.IndexOf( "~~~" );
+				if ( iTildesLoc != -1 )
+				{
+					sText = "Submitted file: " + HttpUtility.HtmlEncode( sAnswer.Substring( 0, iTildesLoc ) );
+				}
+				else
+				{
+					sText = FormatAsciiForHtmlAppearance( sAnswer, true, true );
+				}
+			}
+			else
+			{
+				sText = formatStoredText( sAnswer, iFormatAns, userHash, responseBodyArrayList );
+			}
+			appendHtmlLabeledRow( "Submission", sText, col1BG, col2BG, userHash, responseBodyArrayList );
+			if ( sCommentary.Trim().Length > 0 )
+			{
+				sText = formatStoredText( sCommentary, iFormatAns, userHash, responseBodyArrayList );
+				appendHtmlLabeledRow( "Commentary", sText, col1BG, col2BG, userHash, responseBodyArrayList );
+			}
+		}
+		// ------------------------------------------------------------------
+		// The record of one student on one event, as a small table of six cells: the date of the
+		// newest record, its grade (a link to the grading form), whether the student may retry,
+		// whether the event is tracked (and, with the student's tracking list, marked done), the
+		// event's weight and its deadline (days after the class the event belongs to, with the
+		// due date when the course calendar has that class day).
+		// iCalPosition is the zero-based syllabus position of the event, iRecordsPos the index of
+		// the student's record in the records lists or -1 when there is none.
+		public void displayDateGradeRetryTrackingWeightDeadlineCells( int iStudentID, int iCalPosition, int iRecordsPos,
+			int iEventID, int iEventType, string sEventHeading, int intSyllabusID, int intCalendarID, int intCourseID,
+			string sMyIPAddress, ArrayList recordsDateArrayList, ArrayList recordsGradeArrayList, ArrayList recordsRetryArrayList,
+			ArrayList trackingArrayList, ArrayList weightArrayList, ArrayList typeArrayList, ArrayList deadlineArrayList,
+			ArrayList recordsTrackingArrayList, Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			string sDate = "(no date)";
+			string sGrade = "(no grade)";
+			string sRetry = "No";
+			if ( iRecordsPos >= 0 )
+			{
+				long lDate = Convert.ToInt64( recordsDateArrayList[ iRecordsPos ] );
+				if ( lDate > 0 )
+				{
+					sDate = SerfDateString( lDate, true, false );
+				}
+				string sRecordGrade = (string)recordsGradeArrayList[ iRecordsPos ];
+				if ( sRecordGrade != null && sRecordGrade.Trim().Length > 0 )
+				{
+					sGrade = HttpUtility.HtmlEncode( sRecordGrade.Trim() );
+				}
+				if ( recordsRetryArrayList != null && Convert.ToInt32( recordsRetryArrayList[ iRecordsPos ] ) == 1 )
+				{
+					sRetry = "Yes";
+				}
+			}
+			sGrade = "<a href=\"http://" + sMyIPAddress + "/Default.aspx?GradeEvent" + iStudentID + "." + intCourseID + "."
+				+ intSyllabusID + "." + iEventID + "." + iEventType + ">2\">" + sGrade + "</a>";
+
+			string sTracking = "No";
+			int iWeight = 0;
+			int iDeadline = 0;
+			if ( iCalPosition >= 0 && iCalPosition < trackingArrayList.Count )
+			{
+				if ( (int)trackingArrayList[ iCalPosition ] == 1 )
+				{
+					sTracking = "Yes";
+					if ( recordsTrackingArrayList != null && iRecordsPos >= 0 && iRecordsPos < recordsTrackingArrayList.Count )
+					{
+						if ( Convert.ToInt32( recordsTrackingArrayList[ iRecordsPos ] ) == 1 )
+						{
+							sTracking = "Yes, marked done";
+						}
+						else
+						{
+							sTracking = "Yes, not marked done";
+						}
+					}
+				}
+				iWeight = (int)weightArrayList[ iCalPosition ];
+				iDeadline = (int)deadlineArrayList[ iCalPosition ];
+			}
+			// A weight of -1 is written as 0, as in the course archive listing.
+			if ( iWeight < 0 )
+			{
+				iWeight = 0;
+			}
+			string sDeadline = "None";
+			if ( iDeadline > 0 )
+			{
+				sDeadline = iDeadline + " day";
+				if ( iDeadline > 1 )
+				{
+					sDeadline = sDeadline + "s";
+				}
+				sDeadline = sDeadline + " after class";
+				long lClassDate = getDateOfClassForSyllabusPosition( iCalPosition, intCalendarID, typeArrayList, userHash, responseBodyArrayList );
+				if ( lClassDate != -1 )
+				{
+					JavaDate classDate = new JavaDate( lClassDate );
+					JavaDate dueDate = new JavaDate( classDate.getYear(), classDate.getMonth(), classDate.getDate() + iDeadline );
+					sDeadline = sDeadline + " (" + SerfDateString( dueDate.getTime(), true, false ) + ")";
+				}
+			}
+
+			BeginHtmlSizedTable( false, 0, 0, 2, 0, "100%", "", responseBodyArrayList );
+			BeginHtmlTableRow( responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Date</b>", true, responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Grade</b>", true, responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Retry</b>", true, responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Tracking</b>", true, responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Weight</b>", true, responseBodyArrayList );
+			CreateHtmlTableCell( "<b>Deadline</b>", true, responseBodyArrayList );
+			ConcludeHtmlTableRow( responseBodyArrayList );
+			BeginHtmlTableRow( responseBodyArrayList );
+			CreateHtmlTableCell( sDate, true, responseBodyArrayList );
+			CreateHtmlTableCell( sGrade, true, responseBodyArrayList );
+			CreateHtmlTableCell( sRetry, true, responseBodyArrayList );
+			CreateHtmlTableCell( sTracking, true, responseBodyArrayList );
+			CreateHtmlTableCell( "" + iWeight, true, responseBodyArrayList );
+			CreateHtmlTableCell( sDeadline, true, responseBodyArrayList );
+			ConcludeHtmlTableRow( responseBodyArrayList );
+			ConcludeHtmlTable( responseBodyArrayList, false );
+		}
+		// ------------------------------------------------------------------
+		// The date of the class an event belongs to: the event lies in the Nth class cluster of
+		// the syllabus (counting class titles up to its position), and the Nth schoolday of the
+		// calendar is that class's date. -1 when the event precedes every class title or the
+		// calendar has too few schooldays.
+		private long getDateOfClassForSyllabusPosition( int iCalPosition, int intCalendarID, ArrayList typeArrayList,
+			Hashtable userHash, ArrayList responseBodyArrayList )
+		{
+			if ( typeArrayList == null || iCalPosition < 0 || intCalendarID < 0 )
+			{
+				return -1;
+			}
+			int iClassNumber = 0;
+			for ( int i = 0; i <= iCalPosition && i < typeArrayList.Count; i++ )
+			{
+				if ( (int)typeArrayList[ i ] == c.EVENT_CLASS_SESSION_TITLE )
+				{
+					iClassNumber++;
+				}
+			}
+			if ( iClassNumber == 0 )
+			{
+				return -1;
+			}
+			HttpContext context = (HttpContext)userHash[ "HttpContext" ];
+			if ( context.Cache[ "Calendar" + intCalendarID + "CalendarTypeArrayList" ] == null )
+			{
+				Syllabus syllabus = new Syllabus();
+				syllabus.loadCalendarIntoCache( true, intCalendarID, userHash, responseBodyArrayList );
+			}
+			ArrayList calendarTypeArrayList = (ArrayList)context.Cache[ "Calendar" + intCalendarID + "CalendarTypeArrayList" ];
+			ArrayList calendarTimeArrayList = (ArrayList)context.Cache[ "Calendar" + intCalendarID + "CalendarTimeArrayList" ];
+			if ( calendarTypeArrayList == null || calendarTimeArrayList == null )
+			{
+				return -1;
+			}
+			int iSchooldays = 0;
+			for ( int i = 0; i < calendarTypeArrayList.Count; i++ )
+			{
+				if ( (int)calendarTypeArrayList[ i ] == c.CALENDAR_ENTRY_SCHOOLDAY )
+				{
+					iSchooldays++;
+					if ( iSchooldays == iClassNumber )
+					{
+						return (long)calendarTimeArrayList[ i ];
+					}
+				}
+			}
+			return -1;
+		}
+		// ------------------------------------------------------------------
+	}
 }

@@ -49,7 +49,7 @@ namespace Serf {
 				bOpenMultipleWindows = false;
 			}
 
-			string sSerfServerDirectoryName	= Serf.sSerfWebDirectoryURL;
+			string sSerfServerDirectoryName	= c.sSerfWebDirectoryURL;
 
 			string sGradeA_plus		= (string) userHash["A+GradeSub"];
 			string sGradeA			= (string) userHash["AGradeSub"];
@@ -66,7 +66,7 @@ namespace Serf {
 			string sGradeF			= (string) userHash["FGradeSub"];
 			string sColorToFillColumn2 = (string) userHash["FillColor2"];
 			
-			int iQuickGradesPerScreen = Serf.iQuickGradesPerScreen;
+			int iQuickGradesPerScreen = c.iQuickGradesPerScreen;
 			int iNumberOfQuickGradesFillable = 0;
 			int iIndexForQuickGradesPager = 0;
 			
@@ -442,13 +442,13 @@ namespace Serf {
 								
 								BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 								sString = "So far, this course contains no assignments that get graded,";
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								sString = "so there's nothing waiting for you to grade right now.";
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 							}
 							else if (iGradingMode == 1) {
-								BeginHtmlForm("post", true, "http://" + Serf.sMyIPAddress + "/Default.aspx?GradeAssignmentForAll", responseBodyArrayList);
+								BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?GradeAssignmentForAll", responseBodyArrayList);
 								AppendHtmlHeading("Class Grades", true, false, 2, userHash, responseBodyArrayList);
 								
 								sString = "Printed below is the grade report for this class. "+ 
@@ -456,7 +456,7 @@ namespace Serf {
 												"Click any student's name to review the student's work or leave the student a comment about the assignment. ";
 								if (sMostRecentlyGradedUserID.CompareTo("") != 0) {
 									iMostRecentlyGradedUserIDasInt = Convert.ToInt32(sMostRecentlyGradedUserID);
-									sString += "You can also <a href=\"http://" + Serf.sMyIPAddress + "/Default.aspx?" + HttpUtility.HtmlEncode(sCommand) + "#bookmark\">move down to the student</a> you most recently graded.";
+									sString += "You can also <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + HttpUtility.HtmlEncode(sCommand) + "#bookmark\">move down to the student</a> you most recently graded.";
 								}
 								sString += "<br>";
 								
@@ -466,11 +466,11 @@ namespace Serf {
 								BeginHtmlSizedTable(true, 1, 0, 7, 0, "610", sColorToFillColumn2, responseBodyArrayList);
 								BeginHtmlTableRow(responseBodyArrayList);
 								BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", null);
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
 
 								sString = "<p>For a quick way to grade a specific assignment for all students in the current course, "+
 												"use the following menu to select the assignment, then click the QuickGrade button.<br><center>";
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
 								
 								ArrayList sowieso1 = new ArrayList();
 								ArrayList sowieso2 = new ArrayList();
@@ -522,7 +522,7 @@ namespace Serf {
 								
 								AppendHtmlSubmitButton("QuickGrade", false, responseBodyArrayList);
 														
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
 								ConcludeHtmlTableCell(responseBodyArrayList);
 								ConcludeHtmlTableRow(responseBodyArrayList);
 								ConcludeHtmlTable(responseBodyArrayList, true);
@@ -563,7 +563,7 @@ namespace Serf {
 									}
 								}			
 								
-								BeginHtmlForm("post", true, "http://" + Serf.sMyIPAddress + "/Default.aspx?SubmitQuickGrades", responseBodyArrayList);
+								BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?SubmitQuickGrades", responseBodyArrayList);
 								AppendHtmlHeading("Quick Grade an Assignment", true, false, 2, userHash, responseBodyArrayList);
 								
 								sString = "Printed below is the quick grade report for this class on the assignment named <b>" + sHeadingForQuickGrade + "</b>. " +
@@ -577,23 +577,23 @@ namespace Serf {
 								BeginHtmlSizedTable(true, 1, 0, 7, 0, "610", sColorToFillColumn2, responseBodyArrayList);
 								BeginHtmlTableRow(responseBodyArrayList);
 								BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", null);
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
 								
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "<center>", false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<center>", false, responseBodyArrayList);
 								AppendHtmlSubmitButton("Submit", false, responseBodyArrayList);
 								// The hidden Screen field sends the current page number with the
 								// submitted form.
 								int iOffsetIndex = iStartPageForQuickGrades;
 								AppendHtmlField(null, 3, "Screen", iOffsetIndex.ToString(), 0, 0, false, responseBodyArrayList);
 								AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
-								sString = "<a href=\"http://" + Serf.sMyIPAddress + "/"+
+								sString = "<a href=\"http://" + c.sMyIPAddress + "/"+
 										"Default.aspx?ItemAnalysis2." + iEventIDforQuickGrades + "." + iLastEventID + "." + iCourseID + "." + 
 										iSyllabusIDforThisCourse + "\">Item analysis</a> | <a href=\"http://" +
-										Serf.sMyIPAddress+"/Default.aspx?ClassGrades\">Return to the gradebook</a>";
+										c.sMyIPAddress+"/Default.aspx?ClassGrades\">Return to the gradebook</a>";
 								
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								
-								AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
+								AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
 								ConcludeHtmlTableCell(responseBodyArrayList);
 								ConcludeHtmlTableRow(responseBodyArrayList);
 								ConcludeHtmlTable(responseBodyArrayList, true);
@@ -650,7 +650,7 @@ namespace Serf {
 									if (iGradingMode == 1 || (iGradingMode == 2 && iIndexForQuickGradesPager > iStartPageForQuickGrades*iQuickGradesPerScreen && iNumberOfQuickGradesFillable < iQuickGradesPerScreen)) {
 										if (bFirstRecord) {
 											sString = (string) arrayOfLongTitleData[i];
-											AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sString, false), true, responseBodyArrayList);
+											AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sString, false), true, responseBodyArrayList);
 											BeginHtmlSizedTable(true, 1, 0, 2, 0, "", sColorToFillColumn2, responseBodyArrayList);
 											appendHtmlClassGradesTableHeadings(iGradingMode, userHash, responseBodyArrayList);
 											bFirstRecord = false;
@@ -666,7 +666,7 @@ namespace Serf {
 											sRecordsForthisUser = "";
 										}
 										sRecordsForthisUser = sRecordsForthisUser + ", " + (string) arrayToPassToGradingFormToTakeInstead6[z];
-										sString = "<a href=\"http://" + Serf.sMyIPAddress + "/Default.aspx?ListGradesFor" + studentUID + "." + iCourseID + "." + iSyllabusIDforThisCourse + "\"";
+										sString = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?ListGradesFor" + studentUID + "." + iCourseID + "." + iSyllabusIDforThisCourse + "\"";
 										if (bOpenMultipleWindows) {
 											sString += " target=\"_blank\"";
 										}
@@ -676,7 +676,7 @@ namespace Serf {
 										// This anchor is the target of the "#bookmark" link, so
 										// the page can jump to the last graded student.
 										if (iMostRecentlyGradedUserIDasInt == studentUID) {
-											AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "<a name=\"bookmark\"></a>", false, responseBodyArrayList);
+											AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<a name=\"bookmark\"></a>", false, responseBodyArrayList);
 										}
 	
 										sRecordsForthisUser = (string) arrayToPassToGradingFormToTakeInstead8[z];
@@ -822,7 +822,7 @@ namespace Serf {
 
 										if (bQuickGradeTriggerAppended) {									
 											studentUID = (int) arrayToPassToGradingFormToTakeInstead7[z];
-											sString = "<a href=\"http://" + Serf.sMyIPAddress + "/Default.aspx?ListGradesFor" + studentUID + "." + iCourseID + "." + iSyllabusIDforThisCourse + "\"";
+											sString = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?ListGradesFor" + studentUID + "." + iCourseID + "." + iSyllabusIDforThisCourse + "\"";
 											if (bOpenMultipleWindows) {
 												sString += " target=\"_blank\"";
 											}
@@ -882,7 +882,7 @@ namespace Serf {
 											AppendHtmlDropdownMenu("U", "Ungrade", false, responseBodyArrayList);
 											ConcludeHtmlDropdownMenu(responseBodyArrayList);
 											
-											AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;", false, responseBodyArrayList);
+											AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;", false, responseBodyArrayList);
 											// The percent menus are numbered by their position on
 											// this page, starting at 1.
 											BeginHtmlDropdownMenu("Percent" + iNumberOfQuickGradesFillable, 1, responseBodyArrayList);
@@ -995,7 +995,7 @@ namespace Serf {
 					if (iStartPageForQuickGrades > 0) {
 						BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
 						string ar1 = (string) userHash["BackButton"];
-						sString = "<a href=\"http://" + Serf.sMyIPAddress + "/Default.aspx?QuickGrades." + (iStartPageForQuickGrades-1) + "." + iEventIDforQuickGrades + "\">"+
+						sString = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?QuickGrades." + (iStartPageForQuickGrades-1) + "." + iEventIDforQuickGrades + "\">"+
 										"<img src=\"";
 						// An image path that does not start with "http" is treated as relative and
 						// gets the server directory prefix.
@@ -1005,20 +1005,20 @@ namespace Serf {
 						sString = sString + ar1 + "\" border=0";
 						sString = AppendAltTextTag(sString, "BackButtonAltText", userHash);
 						sString += "></a>";
-						AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
 					if (iIndexForQuickGradesPager > (iStartPageForQuickGrades+1)*iQuickGradesPerScreen) {
 						BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
 						string ar2 = (string) userHash["NextButton"];
-						sString = "<a href=\"http://" + Serf.sMyIPAddress + "/Default.aspx?QuickGrades." + (iStartPageForQuickGrades+1) + "." + iEventIDforQuickGrades + "\">"+  "<img src=\"";
+						sString = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?QuickGrades." + (iStartPageForQuickGrades+1) + "." + iEventIDforQuickGrades + "\">"+  "<img src=\"";
 						if (ar2 != null && ar2.StartsWith("http") == false) {
 							sString += sSerfServerDirectoryName;
 						}
 						sString = sString + ar2 + "\" border=0";
 						sString = AppendAltTextTag(sString, "NextButtonAltText", userHash);
 						sString += "></a>";
-						AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, false, responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
 					ConcludeHtmlTableRow(responseBodyArrayList);
@@ -1069,16 +1069,16 @@ namespace Serf {
 				}
 					
 				if (arrayOfTrackingEvents.Count > 0) {
-					BeginHtmlForm("post", true, "http://" + Serf.sMyIPAddress + "/Default.aspx?InspectTracking", responseBodyArrayList);
+					BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?InspectTracking", responseBodyArrayList);
 
 					BeginHtmlSizedTable(true, 1, 0, 7, 0, "", sColorToFillColumn2, responseBodyArrayList);
 					BeginHtmlTableRow(responseBodyArrayList);
 					BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", null);
 
 					sString = "To review the tracking report for the current course, use the menu";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 					sString = "to select the assignment, then click the Tracking button.<br><center>";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								
 					BeginHtmlDropdownMenu("EventID", 1, responseBodyArrayList);
 								
@@ -1092,7 +1092,7 @@ namespace Serf {
 					ConcludeHtmlDropdownMenu(responseBodyArrayList);
 					AppendHtmlSubmitButton("Tracking", false, responseBodyArrayList);
 														
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
 					ConcludeHtmlTable(responseBodyArrayList, true);
@@ -1128,16 +1128,16 @@ namespace Serf {
 					
 				if (arrayOfSurveyEvents.Count > 0) {
 
-					BeginHtmlForm("post", true, "http://" + Serf.sMyIPAddress + "/Default.aspx?InspectSurvey", responseBodyArrayList);
+					BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?InspectSurvey", responseBodyArrayList);
 
 					BeginHtmlSizedTable(true, 1, 0, 7, 0, "", sColorToFillColumn2, responseBodyArrayList);
 					BeginHtmlTableRow(responseBodyArrayList);
 					BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", null);
 
 					sString = "To review the survey results, use the menu to select the survey";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 					sString = "you want to review, then click the Survey button.<br><center>";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								
 					BeginHtmlDropdownMenu("EventID", 1, responseBodyArrayList);
 								
@@ -1151,7 +1151,7 @@ namespace Serf {
 					ConcludeHtmlDropdownMenu(responseBodyArrayList);
 					AppendHtmlSubmitButton("Survey", false, responseBodyArrayList);
 
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
 					ConcludeHtmlTable(responseBodyArrayList, true);
@@ -1188,16 +1188,16 @@ namespace Serf {
 					
 				if (arrayOfDiagnosticEvents.Count > 0) {
 
-					BeginHtmlForm("post", true, "http://" + Serf.sMyIPAddress + "/Default.aspx?InspectDiagnostic", responseBodyArrayList);
+					BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?InspectDiagnostic", responseBodyArrayList);
 
 					BeginHtmlSizedTable(true, 1, 0, 7, 0, "", sColorToFillColumn2, responseBodyArrayList);
 					BeginHtmlTableRow(responseBodyArrayList);
 					BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", null);
 
 					sString = "To review the diagnostic assessments, use the menu to select the assessment";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 					sString = "you want to review, then click the Diagnostic button.<br><center>";
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sString, true, responseBodyArrayList);
 								
 					BeginHtmlDropdownMenu("EventID", 1, responseBodyArrayList);
 								
@@ -1211,7 +1211,7 @@ namespace Serf {
 					ConcludeHtmlDropdownMenu(responseBodyArrayList);
 					AppendHtmlSubmitButton("Diagnostic", false, responseBodyArrayList);
 
-					AppendHtmlText("", Serf.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "</center>", false, responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
 					ConcludeHtmlTable(responseBodyArrayList, true);
@@ -1220,7 +1220,7 @@ namespace Serf {
 				}
 			}
 
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Serf.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		}
 	}
 }

@@ -16,14 +16,14 @@ namespace Serf
             HttpResponse response = context.Response;
             Hashtable userHash = new Hashtable();
             String temp = "";
-            long lRequestCounter = ++Utility.lRequestCounter;
+            long lRequestCounter = ++c.lRequestCounter;
             userHash.Add("RequestCounter", lRequestCounter);
             Utility util = new Utility();
 
             ArrayList rHal;
             ArrayList rBal;
 
-            if(Utility.bSystemTrace)
+            if(c.bSystemTrace)
             {
                 String message = "Request " + lRequestCounter + " began at "
                                  + DateTime.Now.ToLongTimeString();
@@ -35,7 +35,7 @@ namespace Serf
             // Serf has rendered a local file on the server, there is nothing further to do.
             if (userHash.ContainsKey("ServedLocalFile"))
             {
-                	if(Utility.bSystemTrace)
+                	if(c.bSystemTrace)
                 	{
                     		String message = "Request " + lRequestCounter 
                                      + " finished serving local file at "
@@ -46,7 +46,7 @@ namespace Serf
                 return;
             }
 
-            if(Utility.bSystemTrace)
+            if(c.bSystemTrace)
             {
                 String message = "Request " + lRequestCounter + " started outputting at "
                                  + DateTime.Now.ToLongTimeString();
@@ -94,14 +94,14 @@ namespace Serf
             temp = "</body></html>";
             response.Write(temp);
 
-            Utility.currentCommandProcessingHashtable.Remove(lRequestCounter.ToString());
-            Utility.currentCommandUrlSourceHashtable.Remove(lRequestCounter.ToString());
-            Utility.currentCommandProcessingTimestampHashtable.Remove(lRequestCounter.ToString());
+            c.currentCommandProcessingHashtable.Remove(lRequestCounter.ToString());
+            c.currentCommandUrlSourceHashtable.Remove(lRequestCounter.ToString());
+            c.currentCommandProcessingTimestampHashtable.Remove(lRequestCounter.ToString());
 
             rHal.Clear();
             rBal.Clear();
 
-            	if(Utility.bSystemTrace)
+            	if(c.bSystemTrace)
             	{
                 	String message = "Request " + lRequestCounter + " finished at " + DateTime.Now.ToLongTimeString();
                 	util.WriteTraceMessage(message, userHash);

@@ -1382,4 +1382,21 @@ using static Serf.c;
 
 
 	}
+
+	/// <summary>
+	/// The view modes that viewSyllabus takes as its first argument (iViewMode). The value chooses
+	/// the page heading, which events are shown and where the index links lead.
+	/// </summary>
+	public enum ViewSyllabusType
+	{
+		SYLLABUS = 1,        // the whole course syllabus
+		CURRENTCLASS = 2,    // the class cluster for today's calendar date
+		CATEGORIES = 3,      // index of the cluster titles, linked to ?Event
+		EVENTS = 4,          // index of all headed events, linked to ?Event
+		EVENT = 5,           // the cluster that holds the event at the given position
+		PREAMBLE = 6,        // the preamble clusters only
+		SEARCH = 7,          // events whose heading or text hold the search words
+		EDITCATEGORIES = 8,  // as CATEGORIES, linked to ?EditSyllabus:
+		EDITEVENTS = 9       // as EVENTS, linked to ?EditSyllabus:
+	}
 }

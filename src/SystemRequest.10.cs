@@ -6,6 +6,7 @@ using System.Web;
 using System.Net.Mail;
 using System.Data.SqlTypes;
 using System.Security.Cryptography;
+using Constants = Serf.c;
 
 namespace Serf
 {

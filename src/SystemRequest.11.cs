@@ -8,6 +8,7 @@ using System.Data.SqlClient;	// to support the SQLDataReader, SQLConnection, and
 using System.Web;			// this is here to support the HttpRequest class
 using System.Security.Cryptography;	// to support the RNGCryptoServiceProvider class
 using static Serf.c;
+using GateList = Serf.c;
 
 namespace Serf
 {

@@ -870,4 +870,58 @@ namespace Serf
 			logonRequest.Exec(userHash, httpRequest, responseBodyArrayList);
 		}
 	}
+
+	public partial class Item : Utility
+	{
+		/// <summary>
+		/// Creates a new node in ItemIndex with the given title and category (type), owned by the
+		/// logged-on user and stamped with the current time, and returns its new ItemID; 0 if no
+		/// ItemID could be had or the row was not written.
+		/// </summary>
+		public int createItemInItemIndex(string sTitle, string sType, Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			int iCategory;
+			if ((sTitle == null) || (sType == null) || (!Int32.TryParse(sType, out iCategory)))
+			{
+				return 0;
+			}
+
+			int iOwnerID = 0;
+			if (userHash["ID"] != null)
+			{
+				iOwnerID = (int)userHash["ID"];
+			}
+
+			int iItemID = GetIdentityForColumnInTable("ItemIndex", "ItemID", userHash, responseBodyArrayList);
+			if (iItemID == 0)
+			{
+				return 0;
+			}
+
+			JavaDate javaDate = new JavaDate();
+			string cmd = "insert into ItemIndex values (@ItemID, @Category, @OwnerID, @TimeCreated, @Title)";
+			if ((c.bSystemTrace) && (c.bTraceSql))
+			{
+				WriteTraceMessage("Submitting nonquery: " + cmd, userHash);
+			}
+
+			int rows = 0;
+			SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
+			SqlCommand sqlCommand = new SqlCommand(cmd, conn);
+			sqlCommand.Parameters.Add(new SqlParameter("@ItemID", iItemID));
+			sqlCommand.Parameters.Add(new SqlParameter("@Category", iCategory));
+			sqlCommand.Parameters.Add(new SqlParameter("@OwnerID", iOwnerID));
+			sqlCommand.Parameters.Add(new SqlParameter("@TimeCreated", javaDate.getTime().ToString()));
+			sqlCommand.Parameters.Add(new SqlParameter("@Title", ConvertCriticalCharsToHtmlHexCodes(sTitle)));
+			sqlCommand.Connection.Open();
+			rows = sqlCommand.ExecuteNonQuery();
+			sqlCommand.Connection.Close();
+
+			if (rows == 0)
+			{
+				return 0;
+			}
+			return iItemID;
+		}
+	}
 }

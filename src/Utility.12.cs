@@ -372,7 +372,7 @@ namespace Serf
 
             // We have to set up a destination user screen and dispatch it to the user.
             States states = new States();
-            bool bPermission = states.isUserTrusted(userHash, false);
+            bool bPermission = states.isUserTrusted(userHash, false) > 0;
 
             FillHashWithStyleParameters(0, userHash, userHash);
             int iStyleNumber = -1;

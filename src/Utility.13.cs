@@ -7,7 +7,6 @@ using System.Web;
 using ApplicationConstants = Serf.c;
 using Context = Serf.c;
 
-//XXEXEC using Serf.Execute;
 
 namespace Serf
 {

@@ -1129,7 +1129,7 @@ namespace Serf
                 {
                     // The return value is not used here. The flag that closes the table is set
                     // once the cell break has been appended.
-                    bool bAppendAsIs = AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
                     bRightSidebarsDisplayed = true;
                 }
 
@@ -1138,7 +1138,7 @@ namespace Serf
                 {
                     sTableBreak = (string)myLeftSidebarArrayList[i];
                     {
-                        bool bAppendAsIs = AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
                     }
                 }
             }
@@ -1149,7 +1149,7 @@ namespace Serf
             {
                 sTableBreak = "</td></tr></table>";
                 {
-                    bool bAppendAsIs = AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
+                    AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTableBreak, false, responseBodyArrayList);
                 }
             }
         }

@@ -88,6 +88,89 @@ namespace Serf
 		this.AppendHtmlBanner(userHash,1, responseBodyArrayList);
 		}
 
+		/// <summary>
+		/// Method AppendSystemInstructorOrStudentOptions writes the default control panel, the menu of
+		/// options that ends most Serf pages.  iOptionsKind 1 gives the system options (system staff and
+		/// administrators), 3 the instructor options and 2 the assistant and student options; iLevel is the
+		/// level being viewed and iUserType the real type of the person, which decides the privileged entries.
+		/// A visitor who is not logged on (iUserType 0) gets the way to log on.  Every entry is a link to a
+		/// Default.aspx command that ProcessSerfRequest routes; the panel takes the Control Panel style
+		/// parameters OptBorder, OptBG, OptCellSpacing and OptCellPadding, and its text OptTextColor.
+		/// </summary>
+		public void AppendSystemInstructorOrStudentOptions(int iOptionsKind, int iLevel, int iUserType, Hashtable userHash, bool bCenter, ArrayList responseBodyArrayList){
+
+			ArrayList optionsArrayList = new ArrayList();
+
+			if (iUserType <= 0){
+				optionsArrayList.Add(OptionLink("Logon", "Log On") + " | " + OptionLink("Ticket", "Cash In a Ticket"));
+			}else if (iOptionsKind == 1){
+				optionsArrayList.Add("<b>People:</b> " + OptionLink("ListAllUsers", "All Users") + " | " + (iUserType == 1 ? OptionLink("ListSystemStaff", "System Staff") + " | " : "") + OptionLink("ListAdministrators", "Administrators") + " | " + OptionLink("ListInstructors", "Instructors") + " | " + OptionLink("ListAssistants", "Assistants") + " | " + OptionLink("ListStudents", "Students") + " | " + OptionLink("FindUser", "Find a User") + " | " + OptionLink("ChangeSomePassword", "Change a Password"));
+				optionsArrayList.Add("<b>Create:</b> " + (iUserType == 1 ? OptionLink("CreateSystemStaff", "System Staff") + " | " : "") + OptionLink("CreateAdministrator", "Administrator") + " | " + OptionLink("CreateInstructor", "Instructor") + " | " + OptionLink("CreateAssistant", "Assistant") + " | " + OptionLink("CreateStudent", "Student") + " | " + OptionLink("CreateAddStudentToRoster", "Student into a Roster"));
+				optionsArrayList.Add("<b>Delete:</b> " + (iUserType == 1 ? OptionLink("DeleteSystemStaff", "System Staff") + " | " : "") + OptionLink("DeleteAdministrator", "Administrator") + " | " + OptionLink("DeleteInstructor", "Instructor") + " | " + OptionLink("DeleteAssistant", "Assistant") + " | " + OptionLink("DeleteStudent", "Student"));
+				optionsArrayList.Add("<b>Courses:</b> " + OptionLink("ListCourses", "List") + " | " + OptionLink("CreateCourse", "Create") + " | " + OptionLink("EditCourseMenu", "Edit") + " | " + OptionLink("DeleteCourse", "Delete") + " | " + OptionLink("TeamTeaching", "Team Teaching") + " | " + OptionLink("SwitchCourse", "Switch"));
+				optionsArrayList.Add("<b>Rooms:</b> " + OptionLink("ListRooms", "List") + " | " + OptionLink("CreateRoom", "Create") + " | " + OptionLink("DeleteRoom", "Delete"));
+				optionsArrayList.Add("<b>Rosters:</b> " + OptionLink("ListRosters", "List") + " | " + OptionLink("CreateRoster", "Create") + " | " + OptionLink("ReconfigureRoster", "Reconfigure") + " | " + OptionLink("DeleteRoster", "Delete") + " | " + OptionLink("AddStudentToRoster", "Add Student") + " | " + OptionLink("DropStudentFromRoster", "Drop Student") + " | " + OptionLink("AssignAssistantToRoster", "Assign Assistant") + " | " + OptionLink("UnassignAssistantFromRoster", "Unassign Assistant") + " | " + OptionLink("ImportRoster", "Import") + " | " + OptionLink("DropAddWizard", "Drop/Add Wizard"));
+				optionsArrayList.Add("<b>Syllabi:</b> " + OptionLink("ListSyllabi", "List") + " | " + OptionLink("CreateSyllabus", "Create") + " | " + OptionLink("ReconfigureSyllabus", "Reconfigure") + " | " + OptionLink("DeleteSyllabus", "Delete") + " | " + OptionLink("ImportSyllabus", "Import") + " | " + OptionLink("ExportSyllabus", "Export") + " | " + OptionLink("ReloadSyllabi", "Reload"));
+				optionsArrayList.Add("<b>Calendars:</b> " + OptionLink("ListCalendars", "List") + " | " + OptionLink("CreateCalendar", "Create") + " | " + OptionLink("ReconfigureCalendar", "Reconfigure") + " | " + OptionLink("DeleteCalendar", "Delete") + " | " + OptionLink("ImportCalendar", "Import") + " | " + OptionLink("ExportCalendar", "Export"));
+				optionsArrayList.Add("<b>Styles:</b> " + OptionLink("ListStyles", "List") + " | " + OptionLink("CreateStyle", "Create") + " | " + OptionLink("ReconfigureStyle", "Reconfigure") + " | " + OptionLink("DeleteStyle", "Delete") + " | " + OptionLink("EditDefaultStyle", "Edit the Default Style") + " | " + OptionLink("ImportStyle", "Import") + " | " + OptionLink("ExportStyle", "Export"));
+				optionsArrayList.Add("<b>Translations:</b> " + OptionLink("ListTranslations", "List") + " | " + OptionLink("CreateTranslation", "Create") + " | " + OptionLink("ReconfigureTranslation", "Reconfigure") + " | " + OptionLink("DeleteTranslation", "Delete") + " | " + OptionLink("AuthorTranslationMenu", "Edit") + " | " + OptionLink("ImportTranslation", "Import") + " | " + OptionLink("ExportTranslation", "Export"));
+				optionsArrayList.Add("<b>Services:</b> " + OptionLink("PortalMenu", "Portals") + " | " + OptionLink("TicketingMenu", "Ticket Offices") + " | " + OptionLink("RolesMenu", "Roles") + " | " + OptionLink("DataSourcesMenu", "Data Sources") + " | " + OptionLink("SysBackpackMenu", "Backpacks"));
+				if (iUserType == 1){
+					optionsArrayList.Add("<b>System:</b> " + OptionLink("Backup", "Backup") + " | " + OptionLink("Restore", "Restore") + " | " + OptionLink("Clean", "Clean") + " | " + OptionLink("Indexes", "Indexes") + " | " + OptionLink("Locks", "Locks") + " | " + OptionLink("Jumpstart", "Jumpstart") + " | " + OptionLink("WebsiteUpload", "Website Upload") + " | " + OptionLink("SystemSQL", "SQL") + " | " + OptionLink("CreateTables", "Create Tables") + " | " + OptionLink("LoadMissingDefaultStyles", "Default Styles") + " | " + OptionLink("ShutDown", "Shut Down"));
+					optionsArrayList.Add("<b>Monitor:</b> " + OptionLink("Console", "Console") + " | " + OptionLink("Trace", "Trace") + " | " + OptionLink("History", "History") + " | " + OptionLink("MonitorMemory", "Memory") + " | " + OptionLink("MonitorThreads", "Threads") + " | " + OptionLink("ListStates", "States") + " | " + OptionLink("ListRecords", "Records") + " | " + OptionLink("Version", "Version"));
+				}
+				optionsArrayList.Add("<b>Levels:</b> " + (iUserType == 1 && iLevel != 1 ? OptionLink("SystemOptions", "System") + " | " : "") + (iLevel != 2 ? OptionLink("AdministratorOptions", "Administrator") + " | " : "") + OptionLink("InstructorOptions", "Instructor") + " | " + OptionLink("StudentOptions", "Student"));
+			}else if (iOptionsKind == 3){
+				optionsArrayList.Add("<b>Syllabus:</b> " + OptionLink("EditSyllabus", "Edit") + " | " + OptionLink("BriefEditIndex", "Brief Index") + " | " + OptionLink("DetailedEditIndex", "Detailed Index") + " | " + OptionLink("AuthorModuleMenu", "Modules") + (c.bActivateTranslations ? " | " + OptionLink("AuthorTranslationMenu", "Translations") : "") + " | " + OptionLink("Syllabus", "View") + " | " + OptionLink("CurrentClass", "Current Class"));
+				optionsArrayList.Add("<b>Course:</b> " + OptionLink("EditCalendar", "Calendar") + " | " + OptionLink("EditCurrentCourse", "Course") + " | " + OptionLink("EditStyle", "Style") + " | " + OptionLink("TeamTeaching", "Team Teaching") + " | " + OptionLink("InstrBackpackMenu", "Backpacks") + " | " + OptionLink("InstructorForumMenu", "Forums"));
+				optionsArrayList.Add("<b>Students:</b> " + OptionLink("ViewRoster", "Roster") + " | " + OptionLink("AddStudentToRoster", "Add") + " | " + OptionLink("DropStudentFromRoster", "Drop") + " | " + OptionLink("DropAddWizard", "Drop/Add Wizard") + " | " + OptionLink("AssignAssistantToRoster", "Assign Assistant") + " | " + OptionLink("UnassignAssistantFromRoster", "Unassign Assistant") + " | " + OptionLink("SendEmail", "E-Mail"));
+				optionsArrayList.Add("<b>Grades:</b> " + OptionLink("ClassGrades", "Gradebook") + " | " + OptionLink("QuickGrades", "Quick Grades") + " | " + OptionLink("ExportGrades", "Export"));
+				optionsArrayList.Add("<b>Files:</b> " + OptionLink("InstructorExport", "Export") + " | " + OptionLink("InstructorArchive", "Archive") + " | " + OptionLink("ExportModuleMenu", "Export Modules") + " | " + OptionLink("ImportModuleMenu", "Import Modules"));
+				optionsArrayList.Add("<b>Levels:</b> " + (iUserType <= 2 ? OptionLink(iUserType == 1 ? "SystemOptions" : "AdministratorOptions", "System") + " | " : "") + OptionLink("StudentOptions", "Student"));
+			}else{
+				optionsArrayList.Add("<b>Syllabus:</b> " + OptionLink("Syllabus", "Syllabus") + " | " + OptionLink("CurrentClass", "Current Class") + " | " + OptionLink("BriefIndex", "Brief Index") + " | " + OptionLink("DetailedIndex", "Detailed Index") + " | " + OptionLink("Preamble", "Preamble") + " | " + OptionLink("Search", "Search") + " | " + OptionLink("Grades", "Grades"));
+				optionsArrayList.Add("<b>Calendar:</b> " + OptionLink("DailyCalendar", "Daily") + " | " + OptionLink("WeeklyCalendar", "Weekly") + " | " + OptionLink("MonthlyCalendar", "Monthly") + " | " + OptionLink("AddToPersonalCalendar", "Add Event") + " | " + OptionLink("DeleteFromPersonalCalendar", "Delete Event") + " | " + OptionLink("EditPersonalCalendar", "Change Event"));
+				optionsArrayList.Add("<b>E-Mail:</b> " + OptionLink("EmailInstructor", "Instructor") + " | " + OptionLink("EmailAssistant", "Assistant") + " | " + OptionLink("EmailClassmate", "Classmate") + " | " + OptionLink("RegisterEmail", "Register"));
+				if (iUserType <= 4){
+					optionsArrayList.Add("<b>Assisting:</b> " + OptionLink("ClassGrades", "Gradebook") + " | " + OptionLink("ViewRoster", "Roster"));
+				}
+				optionsArrayList.Add("<b>Levels:</b> " + (iUserType <= 2 ? OptionLink(iUserType == 1 ? "SystemOptions" : "AdministratorOptions", "System") + " | " : "") + (iUserType <= 3 ? OptionLink("InstructorOptions", "Instructor") + " | " : "") + OptionLink("EnterForums", "Forums") + " | " + OptionLink("ViewBackpack", "Backpack"));
+			}
+			if (iUserType > 0){
+				optionsArrayList.Add(OptionLink("SwitchCourse", "Switch Courses") + " | " + OptionLink("ChangePassword", "Password") + " | " + OptionLink("CdSetup", "CD-ROM Setup") + " | " + OptionLink("LogOut", "Log Out"));
+			}
+
+			int iBorder = 0;
+			int iCellSpacing = 0;
+			int iCellPadding = 6;
+			string sOptBorder = (string) userHash["OptBorder"];
+			string sOptCellSpacing = (string) userHash["OptCellSpacing"];
+			string sOptCellPadding = (string) userHash["OptCellPadding"];
+			if (sOptBorder != null) int.TryParse(sOptBorder, out iBorder);
+			if (sOptCellSpacing != null) int.TryParse(sOptCellSpacing, out iCellSpacing);
+			if (sOptCellPadding != null && sOptCellPadding.Length > 0) int.TryParse(sOptCellPadding, out iCellPadding);
+			string sOptBG = (string) userHash["OptBG"];
+			if (sOptBG == null) sOptBG = "";
+
+			this.BeginHtmlSizedTable(bCenter, iBorder, iCellSpacing, iCellPadding, 0, "", sOptBG, responseBodyArrayList);
+			this.BeginHtmlTableRow(responseBodyArrayList);
+			this.BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
+			for (int i = 0; i < optionsArrayList.Count; i++){
+				this.AppendHtmlText("", c.CONTROLSTEXTCOLOR, userHash, (string) optionsArrayList[i], false, responseBodyArrayList);
+				this.AppendHtmlBreak(responseBodyArrayList);
+			}
+			this.ConcludeHtmlTableCell(responseBodyArrayList);
+			this.ConcludeHtmlTableRow(responseBodyArrayList);
+			this.ConcludeHtmlTable(responseBodyArrayList, bCenter);
+		}
+
+		/// <summary>
+		/// Method OptionLink returns one entry of the options menu: a link to Default.aspx?sCommand.
+		/// </summary>
+		private string OptionLink(string sCommand, string sText){
+			return "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "\">" + sText + "</a>";
+		}
+
 
 		public void DisplayHtmlSystemOptions(bool bCenter, Hashtable userHash, ArrayList responseBodyArrayList){
 

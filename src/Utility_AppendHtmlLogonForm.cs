@@ -299,6 +299,103 @@ namespace Serf
 			return sText;
 		} // GetTranslatedOrDefaultText
 
+		public int LoadGlobalTranslationKeyAndTitleArrays()
+		{
+			// The phrasebank is the list of TRANS_ constants in c: each one's name without "TRANS_"
+			// is the key (the Parameter column of the Translations table, e.g. "LogonButtonWord")
+			// and its Serf default text is the title.  The rows are grouped into sections by the
+			// first word of the key (Logon, Ticket, Syllabus, Panel, Item, Module ...), in the
+			// order in which the words first occur; each section begins with a TRANS_NEW_SECTION
+			// row whose title is that word.  Returns the number of rows loaded.
+
+			Translations translator = new Translations();
+			System.Reflection.FieldInfo[] fields = typeof(c).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+
+			int iHighestConstant = 0;
+			int i;
+			for (i = 0; i < fields.Length; i++)
+			{
+				if (fields[i].Name.StartsWith("TRANS_") && fields[i].FieldType == typeof(int))
+				{
+					int iValue = (int) fields[i].GetValue(null);
+					if (iValue > iHighestConstant) iHighestConstant = iValue;
+				}
+			}
+
+			string[] sKeyOfConstant = new string[iHighestConstant + 1];
+			for (i = 0; i < fields.Length; i++)
+			{
+				if (fields[i].Name.StartsWith("TRANS_") && fields[i].FieldType == typeof(int))
+				{
+					int iValue = (int) fields[i].GetValue(null);
+					if (iValue != SerfVariables.TRANS_NEW_SECTION && iValue > 0)
+					{
+						sKeyOfConstant[iValue] = fields[i].Name.Substring(6);
+					}
+				}
+			}
+
+			ArrayList sectionWordArrayList = new ArrayList();
+			int iKeyCount = 0;
+			for (i = 1; i <= iHighestConstant; i++)
+			{
+				if (sKeyOfConstant[i] == null) continue;
+				iKeyCount++;
+				string sWord = GetTranslationSectionWord(sKeyOfConstant[i]);
+				if (!sectionWordArrayList.Contains(sWord)) sectionWordArrayList.Add(sWord);
+			}
+
+			int iRowCount = sectionWordArrayList.Count + iKeyCount;
+			string[] sKeys = new string[iRowCount];
+			string[] sTitles = new string[iRowCount];
+			int[] iConstants = new int[iRowCount];
+			int[] iLoadedRows = new int[iHighestConstant + 1];
+
+			int j = 0;
+			for (int s = 0; s < sectionWordArrayList.Count; s++)
+			{
+				string sSectionWord = (string) sectionWordArrayList[s];
+				sKeys[j] = "";
+				sTitles[j] = sSectionWord;
+				iConstants[j] = SerfVariables.TRANS_NEW_SECTION;
+				j++;
+				for (i = 1; i <= iHighestConstant; i++)
+				{
+					if (sKeyOfConstant[i] == null) continue;
+					if (GetTranslationSectionWord(sKeyOfConstant[i]).CompareTo(sSectionWord) != 0) continue;
+					sKeys[j] = sKeyOfConstant[i];
+					sTitles[j] = translator.GetSerfDefaultText(i);
+					iConstants[j] = i;
+					iLoadedRows[i] = j;
+					j++;
+				}
+			}
+
+			SerfVariables.sTransKeys = sKeys;
+			SerfVariables.sTransTitles = sTitles;
+			SerfVariables.iTransConstant = iConstants;
+			SerfVariables.iLoadedRowOfTransConstant = iLoadedRows;
+			SerfVariables.iNumberOfTranslationKeys = iHighestConstant + 1;
+
+			return iRowCount;
+		} // LoadGlobalTranslationKeyAndTitleArrays
+
+		private static string GetTranslationSectionWord(string sKey)
+		{
+			// The first word of a key: "LogonButtonWord" gives "Logon", "CDSetupHeading" gives
+			// "CD" (a run of capitals ends before the capital that starts the next word).
+			int k = 1;
+			if (sKey.Length > 1 && Char.IsUpper(sKey[1]))
+			{
+				while (k < sKey.Length && Char.IsUpper(sKey[k]) && !(k + 1 < sKey.Length && Char.IsLower(sKey[k + 1]))) k++;
+			}
+			else
+			{
+				while (k < sKey.Length && !Char.IsUpper(sKey[k])) k++;
+			}
+			return sKey.Substring(0, k);
+		} // GetTranslationSectionWord
+
 		public string GetSegmentsFromLongStringIntoString(string sStringName, bool bReplaceSerfSpecialCodes, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			// An exegesis: This function is called when we need to show the user longer text strings like BroadcastMessage - typically so long that
@@ -402,7 +499,7 @@ namespace Serf
 				}
 				iPrefix = 8;  // length of "Syllabus"
 				iSegment = 5;  //length of "Event"
-				string sTableName = SerfVariables.EVENTSTRINGS;
+				int sTableName = SerfVariables.EVENTSTRINGS;
 
 				// Example: "Syllabus3Event12.txt" gives SyllabusID "3" (between the prefix and
 				// "Event") and EventID "12" (between "Event" and ".txt").
@@ -435,7 +532,7 @@ namespace Serf
 				iPrefix = 9;  // length of "AnswerSyl"
 				iSegment = 5;  //length of "Event"
 
-				string sTableName = SerfVariables.ANSWERSTRINGS;
+				int sTableName = SerfVariables.ANSWERSTRINGS;
 
 				sSyllabusID = ""+sStringName.Substring(iPrefix, iEvent-iPrefix);
 				sEventID = ""+sStringName.Substring(iEvent+iSegment, iUser-(iEvent+iSegment));
@@ -479,7 +576,7 @@ namespace Serf
 				iPrefix = 10;  // length of "CommentSyl"
 				iSegment = 5;  //length of "Event"
 
-				string sTableName = SerfVariables.COMMENTSTRINGS;
+				int sTableName = SerfVariables.COMMENTSTRINGS;
 
 				sSyllabusID = ""+sStringName.Substring(iPrefix, iEvent-iPrefix);
 				sEventID = ""+sStringName.Substring(iEvent+iSegment, iUser-(iEvent+iSegment));
@@ -510,7 +607,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "Calendar"
-				string sTableName = SerfVariables.CALENDARSTRINGS;
+				int sTableName = SerfVariables.CALENDARSTRINGS;
 
 				sCalendarID = ""+sStringName.Substring(iPrefix, iDate-iPrefix);
 				// The date text is placed inside a quoted SQL literal, so it goes through
@@ -531,7 +628,7 @@ namespace Serf
 				}
 
 				iPrefix = 12;  // length of "UserCalendar"
-				string sTableName = SerfVariables.USERCALENDARSTRINGS;
+				int sTableName = SerfVariables.USERCALENDARSTRINGS;
 
 				sUserID = ""+sStringName.Substring(iPrefix, iDate-iPrefix);
 				sDate = ""+sStringName.Substring(iDate+4, iEnd-(iDate+4));  // 4 is the length of "Date"
@@ -550,7 +647,7 @@ namespace Serf
 				}
 
 				iPrefix = 5;  // length of "Style"
-				string sTableName = SerfVariables.STYLESTRINGS;
+				int sTableName = SerfVariables.STYLESTRINGS;
 
 				sStyleID = ""+sStringName.Substring(iPrefix, iParameter-iPrefix);
 				// Parameter is a text column, so its value is quoted and escaped. The IDs are
@@ -570,7 +667,7 @@ namespace Serf
 					return;
 				}
 				iPrefix = 5;  // length of "Trans"
-				string sTableName = SerfVariables.TRANSSTRINGS;
+				int sTableName = SerfVariables.TRANSSTRINGS;
 
 				sTransID = ""+sStringName.Substring(iPrefix, iParameter-iPrefix);
 				sParameterString = ""+sStringName.Substring(iParameter+4, iEnd-(iParameter+4));  // 4 is the length of "Parm"
@@ -589,7 +686,7 @@ namespace Serf
 				}
 
 				iPrefix = 9;  // length of "Diagnosis"
-				string sTableName = SerfVariables.DIAGNOSTICSTRINGS;
+				int sTableName = SerfVariables.DIAGNOSTICSTRINGS;
 
 				sDiagnosisID = ""+sStringName.Substring(iPrefix, iType-iPrefix);
 				sParameterString = ""+sStringName.Substring(iType+4, iEnd-(iType+4));  // 4 is the length of "Type"
@@ -609,7 +706,7 @@ namespace Serf
 				}
 
 				iPrefix = 5;  // length of "Forum"
-				string sTableName = SerfVariables.FORUMSTRINGS;
+				int sTableName = SerfVariables.FORUMSTRINGS;
 
 				sForumID = ""+sStringName.Substring(iPrefix, iTopic-iPrefix);
 				sTopicID = ""+sStringName.Substring(iTopic+5, iResponse-(iTopic+5));  // 5 is the length of "Topic"
@@ -630,7 +727,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "TestItem"
-				string sTableName = SerfVariables.ITEMSTRINGS;
+				int sTableName = SerfVariables.ITEMSTRINGS;
 
 				sItemID = ""+sStringName.Substring(iPrefix, iPosition-iPrefix);
 				sPosition = ""+sStringName.Substring(iPosition+8, iType-(iPosition+8));  // 8 is the length of "Position"
@@ -652,7 +749,7 @@ namespace Serf
 				}
 
 				iPrefix = 4;  // length of "Exam"
-				string sTableName = SerfVariables.MODULESTRINGS;
+				int sTableName = SerfVariables.MODULESTRINGS;
 
 				sModuleID = ""+sStringName.Substring(iPrefix, iSection-iPrefix);
 				sSection = ""+sStringName.Substring(iSection+7, iType-(iSection+7));  // 7 is the length of "Section"
@@ -675,7 +772,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "Backpack"
-				string sTableName = SerfVariables.BACKPACKSTRINGS;
+				int sTableName = SerfVariables.BACKPACKSTRINGS;
 
 				sUserID = ""+sStringName.Substring(iPrefix, iDataset-iPrefix);
 				sDatasetID = ""+sStringName.Substring(iDataset+9, iVar-(iDataset+9));  // 9 is the length of "DatasetID"
@@ -715,7 +812,7 @@ namespace Serf
 				}
 
 				iPrefix = 10;  // length of "ItemResult"
-				string sTableName = SerfVariables.ITEMRESULTSTRINGS;
+				int sTableName = SerfVariables.ITEMRESULTSTRINGS;
 
 				sItemID = ""+sStringName.Substring(iPrefix, iItem-iPrefix);
 				sParameterID = ""+sStringName.Substring(iItem+1, iParameter-(iItem+1));

@@ -43,7 +43,7 @@ namespace Serf
 			{
 				sTempIcon = sTempIcon + "</a>";
 			}
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sTempIcon, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTempIcon, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			
 			// The text and the right icon share this cell through a nested table, so they stay on
@@ -53,7 +53,7 @@ namespace Serf
 			BeginHtmlTableRow(responseBodyArrayList);
 
 			BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", sBGColor);
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 
 			BeginHtmlTableCell(responseBodyArrayList, 2, 0, "", sBGColor);
@@ -76,7 +76,7 @@ namespace Serf
 			{
 				sTempIcon2 = sTempIcon2 + "</a>";
 			}
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sTempIcon2, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTempIcon2, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 
 			// The nested table must be closed before the outer cell and row, in this order, or the
@@ -114,14 +114,14 @@ namespace Serf
 			{
 				sTempText2 = "&nbsp";
 			}
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sTempText2, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTempText2, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			
 			// The text cell width is the total less 40; for example, an iIndexWidth of 300 gives a
 			// text cell of 260.
 			string sTempWidth = "\"" + (iIndexWidth-40) + "\"";
 			BeginHtmlTableCell(responseBodyArrayList, 2, 1, sTempWidth, sBGColor);
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			ConcludeHtmlTableRow(responseBodyArrayList);
 			ConcludeHtmlTable(responseBodyArrayList, true);
@@ -150,7 +150,7 @@ namespace Serf
 			{
 				sTempText2 = "&nbsp";
 			}
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sTempText2, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTempText2, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			
 			// The text cell width is the total less 60; for example, an iIndexWidth of 300 gives
@@ -160,7 +160,7 @@ namespace Serf
 			// Centering tags are stripped so indented text stays left-aligned under its icon.
 			sText = RemoveAllSubstringsFromString(sText, "<center>", true, responseBodyArrayList);
 			sText = RemoveAllSubstringsFromString(sText, "</center>", true, responseBodyArrayList);
-			AppendHtmlText("", this.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			ConcludeHtmlTableRow(responseBodyArrayList);
 			ConcludeHtmlTable(responseBodyArrayList, true);
