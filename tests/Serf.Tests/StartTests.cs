@@ -1,0 +1,44 @@
+using Xunit;
+
+namespace Serf.Tests
+{
+    /// <summary>The build, the start and the controller: requests as the web host sends them.</summary>
+    [Collection("Serf")]
+    public class StartTests
+    {
+        readonly SerfHost serf;
+        public StartTests(SerfHost serf) { this.serf = serf; }
+
+        [Fact]
+        public void ChatCommandShowsTheChatScreenOfItsChannel()
+        {
+            var page = serf.Get("ChatLobby");
+            Assert.Contains("Lobby Chatroom", page);
+            Assert.Contains("value=\"#Lobby\"", page);
+        }
+
+        [Fact]
+        public void EmptyCommandShowsTheLogonFormOfANewDatabase()
+        {
+            var page = serf.Get("");
+            Assert.Contains("<input type=\"password\" name=\"Password\"", page);
+            Assert.Equal("SerfAdmin", serf.Scalar("select SerfName from Users where UserType = 1"));
+        }
+
+        [Fact]
+        public void UnknownCommandGetsTheFeedbackPage()
+        {
+            var page = serf.Get("Nonsense");
+            Assert.Contains("Command Not Recognized", page);
+            Assert.Contains("Nonsense", page);
+        }
+
+        [Fact]
+        public void ExamplePagePlacesTheWebControls()
+        {
+            var page = serf.GetPage("Example.aspx");
+            Assert.Contains("<head><title>", page);
+            Assert.Contains("name=\"Password\"", page);
+        }
+    }
+}
