@@ -29,7 +29,7 @@ namespace Serf
 
 			    return;
 			}
-			ChannelName = sCommand.Substring (5);
+			ChannelName = sCommand.Substring (4);
 			String sChannelNameHtml = HttpUtility.HtmlEncode (ChannelName);
 
 			String ChatroomHeading = sChannelNameHtml + " Chatroom";

@@ -134,7 +134,10 @@ namespace Serf
 				if (iUserType <= 4){
 					optionsArrayList.Add("<b>Assisting:</b> " + OptionLink("ClassGrades", "Gradebook") + " | " + OptionLink("ViewRoster", "Roster"));
 				}
-				optionsArrayList.Add("<b>Levels:</b> " + (iUserType <= 2 ? OptionLink(iUserType == 1 ? "SystemOptions" : "AdministratorOptions", "System") + " | " : "") + (iUserType <= 3 ? OptionLink("InstructorOptions", "Instructor") + " | " : "") + OptionLink("EnterForums", "Forums") + " | " + OptionLink("ViewBackpack", "Backpack"));
+				optionsArrayList.Add("<b>Course:</b> " + OptionLink("EnterForums", "Forums") + " | " + OptionLink("ViewBackpack", "Backpack"));
+				if (iUserType <= 3){
+					optionsArrayList.Add("<b>Levels:</b> " + (iUserType <= 2 ? OptionLink(iUserType == 1 ? "SystemOptions" : "AdministratorOptions", "System") + " | " : "") + OptionLink("InstructorOptions", "Instructor"));
+				}
 			}
 			if (iUserType > 0){
 				optionsArrayList.Add(OptionLink("SwitchCourse", "Switch Courses") + " | " + OptionLink("ChangePassword", "Password") + " | " + OptionLink("CdSetup", "CD-ROM Setup") + " | " + OptionLink("LogOut", "Log Out"));

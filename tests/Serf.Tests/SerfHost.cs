@@ -74,6 +74,12 @@ namespace Serf.Tests
             return response.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>Log on through the logon form of the home page.</summary>
+        public string LogOn(string name, string password)
+        {
+            return Post("HomePage", "Name", name, "Password", password);
+        }
+
         /// <summary>The first column of the first row, read straight from the database.</summary>
         public object Scalar(string sql)
         {

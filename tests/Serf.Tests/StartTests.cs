@@ -12,6 +12,7 @@ namespace Serf.Tests
         [Fact]
         public void ChatCommandShowsTheChatScreenOfItsChannel()
         {
+            serf.LogOn("SerfAdmin", "Serf");
             var page = serf.Get("ChatLobby");
             Assert.Contains("Lobby Chatroom", page);
             Assert.Contains("value=\"#Lobby\"", page);
