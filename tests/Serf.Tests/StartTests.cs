@@ -21,6 +21,7 @@ namespace Serf.Tests
         [Fact]
         public void EmptyCommandShowsTheLogonFormOfANewDatabase()
         {
+            serf.Get("LogOut");
             var page = serf.Get("");
             Assert.Contains("<input type=\"password\" name=\"Password\"", page);
             Assert.Equal("SerfAdmin", serf.Scalar("select SerfName from Users where UserType = 1"));
@@ -37,6 +38,7 @@ namespace Serf.Tests
         [Fact]
         public void ExamplePagePlacesTheWebControls()
         {
+            serf.Get("LogOut");
             var page = serf.GetPage("Example.aspx");
             Assert.Contains("<head><title>", page);
             Assert.Contains("name=\"Password\"", page);
