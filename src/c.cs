@@ -11,7 +11,7 @@ namespace Serf
     /// its own group, and many groups reuse 0, 1 and 2. A code therefore has meaning only together
     /// with the group it came from.
     /// </summary>
-    public partial class c : Utility
+    public class c : Utility
     {
         // <summary>
         //
@@ -1935,5 +1935,600 @@ namespace Serf
         public static int TRANS_CDSetupMacHaveOSXPrompt = 764;
 
         #endregion
+
+        // <summary>
+        // ASCII_CR, ASCII_LF, ASCII_SPACE
+        // The character codes that the text wrappers in Utility.10.cs look for and write,
+        // cast to char: carriage return, line feed and space.
+        // </summary>
+
+        public static int ASCII_CR = 13;
+        public static int ASCII_LF = 10;
+        public static int ASCII_SPACE = 32;
+
+        // <summary>
+        // CLOSE_READER
+        // The bReportErrorsToMonitor argument of SubmitSqlExecuteReader; every other caller
+        // passes true there, so a failed query is reported to the Serf monitor.
+        // </summary>
+
+        public static bool CLOSE_READER = true;
+
+        // <summary>
+        // lTicksPerMillisecond
+        // Number of DateTime ticks (100 nanoseconds each) in one millisecond, used by JavaDate to
+        // go between DateTime ticks and Java milliseconds since 1970.
+        // </summary>
+
+        public static long lTicksPerMillisecond = TimeSpan.TicksPerMillisecond;
+
+        // <summary>
+        // The server-wide lists and tables above are created once, when c is first used, so
+        // that the first request finds them empty rather than null; the date values that
+        // JavaDate counts from are set at the same time. iQueueCapacity, the size of the
+        // monitor queue, is made large enough to hold all the messages of one Tables.create
+        // (one per table, plus the SerfAdmin lines).
+        // </summary>
+
+        static c()
+        {
+            dt1970 = new DateTime(1970, 1, 1);
+            dTicksBefore1970 = dt1970.Ticks;
+            dTicksPerDay = TimeSpan.TicksPerDay;
+            iQueueCapacity = 128;
+
+            monitorDateTimeArrayList = new ArrayList();
+            monitorMessageArrayList = new ArrayList();
+            currentCommandProcessingHashtable = Hashtable.Synchronized(new Hashtable());
+            currentCommandProcessingTimestampHashtable = Hashtable.Synchronized(new Hashtable());
+            currentCommandUrlSourceHashtable = Hashtable.Synchronized(new Hashtable());
+
+            arraylistOfCalendarDataAdapters = new ArrayList();
+            arraylistOfEventDataAdapters = new ArrayList();
+            arraylistOfCalendarDataSets = new ArrayList();
+            arraylistOfEventDataSets = new ArrayList();
+            calendarSemaphoreIndex = new ArrayList();
+            syllabusSemaphoreIndex = new ArrayList();
+            calendarDateTimeSemaphoreIndex = new ArrayList();
+            syllabusDateTimeSemaphoreIndex = new ArrayList();
+
+            hashRequestsRoster = new Hashtable();
+            hashRequestsMaxUsers = new Hashtable();
+            hashRequestsDaysActive = new Hashtable();
+            hashRequestsJumpstartAuthor = new Hashtable();
+            hashRequestsMaxEvents = new Hashtable();
+            hashRemoteStudentCreation = new Hashtable();
+            moduleHashHash = Hashtable.Synchronized(new Hashtable());
+
+            portalIDArrayList = new ArrayList();
+            portalOwnerIDArrayList = new ArrayList();
+            portalTitleArrayList = new ArrayList();
+            portalDomainNameArrayList = new ArrayList();
+            portalCourseIDArrayList = new ArrayList();
+            portalRoleIDArrayList = new ArrayList();
+            portalTicketOfficeIDArrayList = new ArrayList();
+            portalDatabaseConnectionStringArrayList = new ArrayList();
+
+            privilegesTypeCodesArrayList = new ArrayList();
+            privilegesNamesArrayList = new ArrayList();
+
+            bSerfJustStarted = true;
+        }
+
+        /// <summary>
+        /// CONSTANTS FOR THE ELEMENTS OF TEST ITEMS
+        /// The element kind stored in the Parameter column of the Items table. The values are the
+        /// numbers that the item pages write and compare as literals: the renderer in Item.2.cs,
+        /// getNameOfTestItemParameter in Item.12.cs, the image-map areas (31, 32, 33) and the
+        /// notch (23) in Utility.9.cs, the control panel (40) and grade return (50) in
+        /// action.item.cs, the colors (38) in Item.9.cs. 18 through 21 (correct/incorrect phrase
+        /// anywhere/exactly here) are written as literals only; 25 through 29 are unused.
+        /// </summary>
+
+        public static int ELEMENT_TEXT_BLOCK = 1;
+        public static int ELEMENT_IMAGE = 2;
+        public static int ELEMENT_LEFT_ICON = 3;
+        public static int ELEMENT_RIGHT_ICON = 4;
+        public static int ELEMENT_ACCEPTABLE_INFORMAL_RESPONSE = 5;
+        public static int ELEMENT_FEEDBACK_FOR_TRUE = 6;
+        public static int ELEMENT_FEEDBACK_FOR_FALSE = 7;
+        public static int ELEMENT_RESPONSE_BUTTON = 8;
+        public static int ELEMENT_RESPONSE_BUTTON_MULTIPLE_POINTS = 9;
+        public static int ELEMENT_NEXT_BUTTON_ON_CORRECT_RESPONSE = 10;
+        public static int ELEMENT_FILL_IN_BLANK = 11;
+        public static int ELEMENT_CORRECT_RESPONSE_FILL_IN_BLANK = 12;
+        public static int ELEMENT_INCORRECT_RESPONSE_FILL_IN_BLANK = 13;
+        public static int ELEMENT_OTHER_INCORRECT_RESPONSE = 14;
+        public static int ELEMENT_NEXT_BUTTON_ON_FILLED_IN_BLANK = 15;
+        public static int ELEMENT_SHORT_ANSWER_BLANK = 16;
+        public static int ELEMENT_NEXT_BUTTON_ON_SUBMITTED_SHORT_ANSWER = 17;
+        public static int ELEMENT_SLIDER = 22;
+        public static int ELEMENT_SLIDER_NOTCH = 23;
+        public static int ELEMENT_NEXT_BUTTON_ON_COMPLETION = 24;
+        public static int ELEMENT_CENTERED_IMAGE = 30;
+        public static int ELEMENT_SMALL_ACCEPTABLE_INFORMAL_RESPONSE = 31;
+        public static int ELEMENT_SMALL_FEEDBACK_FOR_SPECIFIC_RESPONSE = 32;
+        public static int ELEMENT_HYPERLINKED_IMAGE = 33;
+        public static int ELEMENT_FLOATING_IMAGE = 34;
+        public static int ELEMENT_FLOATING_TEXT = 35;
+        /// <summary>
+        /// The panel codes 36 through 39 have no ELEMENT_ prefix but belong to the same numbering:
+        /// new column, table border and spacing, table colors, and begin table.
+        /// </summary>
+        public static int CHOOSE_SUB_CHILD_TREE = 36;
+        public static int BEGIN_TABLE = 37;
+        public static int DEFINE_COLORS_WITHIN_TABLES = 38;
+        public static int CLOSE_OLD_TABLE_AND_OPEN_NEW_TABLE = 39;
+        public static int ELEMENT_CONTROL_PANEL = 40;
+        public static int ELEMENT_CLOSE_TABLE = 41;
+        public static int ELEMENT_IMAGEMAP = 42;
+        public static int TAG_ELEMENT_AS_DIAGNOSTIC_ANSWER = 43;
+        public static int ELEMENT_MENU_BAR = 44;
+        public static int ELEMENT_BANNER = 45;
+        public static int ELEMENT_TRAILER = 46;
+        public static int ELEMENT_GLOBAL_VARIABLE = 47;
+        public static int ELEMENT_BUTTON = 48;
+        public static int ELEMENT_RETURN_ADDRESS_VARIABLE_NAME = 49;
+        public static int ELEMENT_GRADE_RETURN_VARIABLE_NAME = 50;
+        public static int ELEMENT_FEEDBACK_RETURN_VARIABLE_NAME = 51;
+        public static int ELEMENT_USER_NAME = 52;
+        public static int ELEMENT_BACKPACK_VARIABLE = 53;
+        public static int ELEMENT_FIRST_NAME = 54;
+        public static int ELEMENT_LAST_NAME = 55;
+        public static int ELEMENT_EMAIL_ADDRESS = 56;
+
+        /// <summary>
+        /// CONSTANTS FOR HTML INPUT FIELDS
+        /// The iType argument of AppendHtmlField: 1 is text, 2 is password and 3 is hidden.
+        /// </summary>
+
+        public static int INPUT_TYPE_TEXT = 1;
+        public static int INPUT_TYPE_PASSWORD = 2;
+        public static int INPUT_TYPE_HIDDEN = 3;
+
+        /// <summary>
+        /// CONSTANTS FOR THE CATEGORIES OF TEST ITEMS
+        /// The Category column of ItemIndex, which GetTestItemCategory returns and which the
+        /// syllabus stores as the event type of an item event. The values are the numbers the
+        /// files compare as literals: 13 through 18 and 23 in the item analysis and the syllabus
+        /// item menu, 24 through 27 and 30 in Exam.3.cs (the non-presenting panels), 31 and 32 in
+        /// Item.return_from_external_item.cs, 33 for the ticket office in the syllabus.
+        /// 19, 20, 28 and 29 are the module events (exam, strand, survey, self-assessment).
+        /// </summary>
+
+        public static int ITEM_TRUE_FALSE = 13;
+        public static int ITEM_MULT_CHOICE = 14;
+        public static int ITEM_FILLIN = 15;
+        public static int ITEM_SHORT_ANSWER = 16;
+        public static int ITEM_SLIDER = 17;
+        public static int ITEM_EXPOSITORY = 18;
+        public static int ITEM_IMAGE_MAP = 23;
+        public static int ITEM_CONTROL_PANEL = 24;
+        public static int ITEM_MENU_BAR = 25;
+        public static int ITEM_BANNER = 26;
+        public static int ITEM_TRAILER = 27;
+        public static int ITEM_COLUMN = 30;
+        public static int ITEM_SCORED_EXTERNAL = 31;
+        public static int ITEM_UNSCORED_EXTERNAL = 32;
+        public static int ITEM_TICKET_OFFICE = 33;
+
+        /// <summary>
+        /// Item kinds that only the judge (judgeAnswerReturnResultInArrayList) names, in its list
+        /// of kinds that are not judged. No menu creates them and no table holds them, so they
+        /// take the values after the highest category, 33, and match no stored item.
+        /// </summary>
+        public static int ITEM_SUBSET = 34;
+        public static int ITEM_CODE = 35;
+        public static int ITEM_DOCUMENT = 36;
+        public static int ITEM_DOCUMENT_WITH_NOTES = 37;
+        public static int ITEM_TRANSACTION_INTRODUCTION = 38;
+        public static int ITEM_INVESTOR_REGISTRATION_FORM = 39;
+        public static int ITEM_SPACER = 40;
+
+        /// <summary>
+        /// The item editor's names for the same categories, in the order of its icon list.
+        /// Each TYPE_ code is the ITEM_ code of the same kind (TYPE_CUSTOM_TABLE is ITEM_COLUMN);
+        /// the four modules have no ITEM_ name.
+        /// </summary>
+        public static int TYPE_TRUE_OR_FALSE_QUESTION = 13;
+        public static int TYPE_MULTIPLE_CHOICE_QUESTION = 14;
+        public static int TYPE_FILL_IN_QUESTION = 15;
+        public static int TYPE_SHORT_ANSWER_QUESTION = 16;
+        public static int TYPE_SLIDER_QUESTION = 17;
+        public static int TYPE_EXPOSITORY_FRAME = 18;
+        public static int TYPE_EXAMINATION = 19;
+        public static int TYPE_STRAND_OF_INSTRUCTION = 20;
+        public static int TYPE_IMAGEMAP = 23;
+        public static int TYPE_SURVEY = 28;
+        public static int TYPE_DIAGNOSTIC = 29;
+        public static int TYPE_CUSTOM_TABLE = 30;
+        public static int TYPE_EXTERNALLY_SCORED_OBJECT = 31;
+        public static int TYPE_UNGRADED_EXTERNAL_PROCESS = 32;
+        public static int TYPE_TICKET_OFFICE = 33;
+
+        /// <summary>
+        /// CONSTANTS FOR JUDGING ANSWERS
+        /// The judge's names for the elements (Items.Parameter) that carry an answer, as it
+        /// compares them and records them in ItemResults.ParameterID. Each is the element kind of
+        /// the same number: 5 the true/false answer (the item analysis counts ParameterID 5), 6
+        /// and 7 the true and false feedbacks that a diagnostic tag points at, 8 and 9 the correct
+        /// answer and the distractor of a multiple choice item, 12, 13 and 14 the correct,
+        /// incorrect and all-other answers of a fill-in, 18 through 21 the phrases of a short
+        /// answer (correct anywhere, correct exactly here, wrong anywhere, wrong exactly here),
+        /// 31 and 32 the correct and incorrect areas of an image map, 43 the diagnosis tag and
+        /// 50 the grade returned by an external item (action.item.cs shows no default feedback for
+        /// 50).
+        /// </summary>
+        public static int TRUE_FALSE = 5;
+        public static int TTD = 6;
+        public static int TFD = 7;
+        public static int CORRECT_MULTI = 8;
+        public static int INCORRECT_MULTI = 9;
+        public static int CORRECT_FILLIN = 12;
+        public static int INCORRECT_FILLIN = 13;
+        public static int CHECK_FILLIN = 14;
+        public static int CORRECT_SENTENCE = 18;
+        public static int CONTAIN_SENTENCE = 19;
+        public static int INCORRECT_SENTENCE = 20;
+        public static int BEGIN_INCORRECT_SENTENCE = 21;
+        public static int ANSWER_NOTCH = 31;
+        public static int DISTRACTOR_NOTCH = 32;
+        public static int WEIGHT_TTD = 43;
+        public static int RETURN_GRADE = 50;
+
+        /// <summary>
+        /// The ParameterID recorded for a survey answer: the answer element of the item kind,
+        /// as the slider records its notch, 23, so the item analysis counts survey answers with
+        /// the others. Each kind records its correct-answer element, scored 100.
+        /// </summary>
+        public static int TRUE_FALSE_SURVEY_RESULT = 5;
+        public static int MULTIPLE_CHOICE_SURVEY_RESULT = 8;
+        public static int FILL_IN_SURVEY_RESULT = 12;
+        public static int ALTERNATE_FILL_IN_SURVEY_RESULT = 18;
+        public static int IMAGEMAP_SURVEY_RESULT = 31;
+
+        /// <summary>
+        /// The score of a correct answer. Scores are percents: ModuleResults holds scores out of
+        /// 100 and a survey answer is recorded with 100 points.
+        /// </summary>
+        public static int PERFECT_MODULE_SCORE = 100;
+
+        // <summary>
+        // Keys of the running module in userHash, as Exam.3.cs reads them with userHash[c.X].
+        // They are the names under which fillHashWithModuleParameters and
+        // fillHashWithModuleStatusValues (Exam.cs) store the module settings and the learner's
+        // ModuleStatus row, and which the other Exam files read as literals ("ModuleID", ...).
+        // </summary>
+
+        public static string MODULE_ID = "ModuleID";
+        public static string MODULE_TYPE = "ModuleType";
+        public static string MODULE_TITLE = "ModuleTitle";
+        public static string MODULE_MODE = "ModuleMode";
+        public static string MODULE_CRITERION = "ModuleCriterion";
+        public static string MODULE_REVIEWING = "ModuleReviewing";
+        public static string MODULE_SECTION_COUNT = "ModuleSectionCount";
+        public static string MODULE_PHASE = "ModulePhase";
+        public static string MODULE_SECTION = "ModuleSection";
+        public static string MODULE_ITEM = "ModuleItem";
+        public static string MODULE_TRY = "ModuleTry";
+        public static string MODULE_ROUND = "ModuleRound";
+        public static string MODULE_EVENT_ID = "ModuleEventID";
+
+        // <summary>
+        // Keys of the current section in userHash, as fillHashWithModuleSectionParameters
+        // (Exam.cs) stores them from the section's Modules row and its pool.
+        // </summary>
+
+        public static string SECTION_POOL_ID = "SectionPoolID";
+        public static string SECTION_GENERATION = "SectionGeneration";
+        public static string SECTION_LENGTH = "SectionLength";
+        public static string SECTION_COMPETENCY = "SectionCompetency";
+        public static string SECTION_ORIGIN = "SectionOrigin";
+        public static string SECTION_SCORING = "SectionScoring";
+        public static string SECTION_FEEDBACK_MODE = "SectionFeedbackMode";
+        public static string SECTION_SKIPPING = "SectionSkipping";
+        public static string SECTION_CHANGING = "SectionChanging";
+        public static string SECTION_ITEMS_NON_PRESENTING = "SectionItemsNonPresenting";
+        public static string POOL_SIZE = "PoolSize";
+
+        // <summary>
+        // Keys of the visitor in userHash: user ID, current syllabus and current course, the
+        // names every file reads as userHash["ID"], userHash["Syllabus"], userHash["Course"].
+        // </summary>
+
+        public static string ID = "ID";
+        public static string SYLLABUS = "Syllabus";
+        public static string COURSE = "Course";
+
+        // <summary>
+        // Flags that Exam.6.cs passes to the HTML writers, all of them bool parameters:
+        // INCLUDE_NO_ICON and NO_WARNING_ICON are AppendHtmlHeading's bCenter and bReverse, NO_ICON
+        // is BeginHtmlGenericFieldFrame's bCenter, PLAY_SOUND is AppendHtmlText's bCenter,
+        // NO_SOUND_TRIGGER is ConcludeHtmlGenericFieldFrame's bCenter, and
+        // FORMAT_BUTTON_ARRAY_TABLE is AppendHtmlOptionsForUserTypeAndLevel's
+        // bWhetherToPrintDivider. The values are the ones the other message frames pass there:
+        // heading (true, false, 2), frame true, text true, conclusion true, options true.
+        // </summary>
+
+        public static bool INCLUDE_NO_ICON = true;
+        public static bool NO_WARNING_ICON = false;
+        public static bool NO_ICON = true;
+        public static bool PLAY_SOUND = true;
+        public static bool NO_SOUND_TRIGGER = true;
+        public static bool FORMAT_BUTTON_ARRAY_TABLE = true;
+
+        /// <summary>
+        /// CONSTANTS FOR DIFFERENT KINDS OF SYLLABUS EVENTS
+        /// The event type stored in the Type column of the Events table and held in each
+        /// syllabus's EventTypeArrayList. The values are the option values of the "Insert
+        /// Syllabus Event" menu (createEvent) and the numbers the syllabus pages compare with.
+        /// Titles (2, 4, 7) start a class, generic or preamble cluster; the items after a
+        /// title belong to its cluster.
+        /// The three title codes are const because Syllabus.5.cs uses them as case labels.
+        /// </summary>
+
+        // <summary>
+        // EVENT_CLASS_SESSION_ITEM
+        // Textual content within the current cluster ("Edit a Class Item").
+        // </summary>
+
+        public static int EVENT_CLASS_SESSION_ITEM = 1;
+
+        // <summary>
+        // EVENT_CLASS_SESSION_TITLE
+        // Class title: starts a new class cluster, numbered and matched with the Nth schoolday
+        // of the calendar.
+        // </summary>
+
+        public const int EVENT_CLASS_SESSION_TITLE = 2;
+
+        // <summary>
+        // EVENT_GENERIC_ITEM
+        // Generic item.
+        // </summary>
+
+        public static int EVENT_GENERIC_ITEM = 3;
+
+        // <summary>
+        // EVENT_GENERIC_TITLE
+        // Generic title: starts a new generic (topic) cluster.
+        // </summary>
+
+        public const int EVENT_GENERIC_TITLE = 4;
+
+        // <summary>
+        // EVENT_WEBFOLIO_ITEM
+        // Web portfolio assignment.
+        // </summary>
+
+        public static int EVENT_WEBFOLIO_ITEM = 5;
+
+        // <summary>
+        // EVENT_META_ITEM
+        // Preamble item.
+        // </summary>
+
+        public static int EVENT_META_ITEM = 6;
+
+        // <summary>
+        // EVENT_META_TITLE
+        // Preamble title: starts a new preamble cluster.
+        // </summary>
+
+        public const int EVENT_META_TITLE = 7;
+
+        // <summary>
+        // EVENT_OBSERVATIONAL_ITEM
+        // Observational assignment.
+        // </summary>
+
+        public static int EVENT_OBSERVATIONAL_ITEM = 8;
+
+        // <summary>
+        // EVENT_WEBQUERY_ITEM
+        // Web query assignment.
+        // </summary>
+
+        public static int EVENT_WEBQUERY_ITEM = 9;
+
+        // <summary>
+        // EVENT_GRAPHIC_ITEM, EVENT_MOVIE_ITEM, EVENT_SOUND_ITEM
+        // Multimedia graphic, movie and sound (content with an icon and a link).
+        // </summary>
+
+        public static int EVENT_GRAPHIC_ITEM = 10;
+        public static int EVENT_MOVIE_ITEM = 11;
+        public static int EVENT_SOUND_ITEM = 12;
+
+        // <summary>
+        // EVENT_TRUE_FALSE_ITEM ... EVENT_EXPOSITORY_ITEM
+        // Question items: true/false, multiple choice, fill-in-the-blank, short answer,
+        // slider (Likert scale) and expository (essay).
+        // </summary>
+
+        public static int EVENT_TRUE_FALSE_ITEM = 13;
+        public static int EVENT_MULTIPLE_CHOICE_ITEM = 14;
+        public static int EVENT_FILL_IN_ITEM = 15;
+        public static int EVENT_SHORT_ANSWER_ITEM = 16;
+        public static int EVENT_SLIDER_ITEM = 17;
+        public static int EVENT_EXPOSITORY_ITEM = 18;
+
+        // <summary>
+        // EVENT_EXAM_ITEM, EVENT_STRAND_ITEM
+        // Examination (launches a test) and strand (launches a tutorial module). The event
+        // text holds the module.
+        // </summary>
+
+        public static int EVENT_EXAM_ITEM = 19;
+        public static int EVENT_STRAND_ITEM = 20;
+
+        // <summary>
+        // EVENT_WEBSITE_ITEM
+        // Multimedia Web site.
+        // </summary>
+
+        public static int EVENT_WEBSITE_ITEM = 21;
+
+        // <summary>
+        // EVENT_FILE_ITEM
+        // Submit file assignment (offered only when bAllowSubmitFileAssignments is true).
+        // </summary>
+
+        public static int EVENT_FILE_ITEM = 22;
+
+        // <summary>
+        // EVENT_IMAGEMAP_ITEM
+        // Image map question.
+        // </summary>
+
+        public static int EVENT_IMAGEMAP_ITEM = 23;
+
+        // <summary>
+        // EVENT_CONTROLPANEL_ITEM ... EVENT_TRAILER_ITEM
+        // Layout items that replace or augment the default control panel, menu bar, banner
+        // and trailer. They always fill the screen.
+        // </summary>
+
+        public static int EVENT_CONTROLPANEL_ITEM = 24;
+        public static int EVENT_MENUBAR_ITEM = 25;
+        public static int EVENT_BANNER_ITEM = 26;
+        public static int EVENT_TRAILER_ITEM = 27;
+
+        // <summary>
+        // EVENT_SURVEY_ITEM, EVENT_DIAGNOSTIC_ITEM
+        // Survey (administers a questionnaire) and diagnostic (launches a self-assessment).
+        // </summary>
+
+        public static int EVENT_SURVEY_ITEM = 28;
+        public static int EVENT_DIAGNOSTIC_ITEM = 29;
+
+        // <summary>
+        // EVENT_CUSTOM_TABLE_ITEM
+        // Table (content with a customizable screen layout).
+        // </summary>
+
+        public static int EVENT_CUSTOM_TABLE_ITEM = 30;
+
+        // <summary>
+        // EVENT_EXTERN_SCORED_OBJECT_ITEM, EVENT_UNGDD_EXTERN_PROCESS_ITEM
+        // Externally scored object (launches an externally graded process) and ungraded
+        // external process (does not return a score).
+        // </summary>
+
+        public static int EVENT_EXTERN_SCORED_OBJECT_ITEM = 31;
+        public static int EVENT_UNGDD_EXTERN_PROCESS_ITEM = 32;
+
+        // <summary>
+        // EVENT_TICKET_OFFICE_ITEM
+        // Ticket office (lets visitors register for a logon).
+        // </summary>
+
+        public static int EVENT_TICKET_OFFICE_ITEM = 33;
+
+        // <summary>
+        // CALENDAR_ENTRY_SCHOOLDAY
+        // The Type of a course calendar date (Calendars table, CalendarTypeArrayList) that is
+        // a class meeting day. The other course calendar types are 2 holiday, 3 reminder,
+        // 4 vacation and 5 announcement ("Insert Calendar Date" menu in calendars.cs).
+        // </summary>
+
+        public static int CALENDAR_ENTRY_SCHOOLDAY = 1;
+    }
+
+    // <summary>
+    // Event types as Records.2.cs (grading screens) names them. The values are the Type column of
+    // the Events table, the same codes as c.EVENT_*  and the literals the
+    // syllabus and records pages compare with: 5 web portfolio, 8 observational, 9 web query,
+    // 13 to 18 question items, 19 exam, 20 strand, 22 submit file, 23 image map, 28 survey,
+    // 29 diagnostic, 31 externally scored process.
+    // BEGINNINGOFSEGMENT is the class title that starts a syllabus class cluster (2), and
+    // DAYOFCLASS the calendar Type of a schoolday (c.CALENDAR_ENTRY_SCHOOLDAY, 1): the two that
+    // Records.2.cs pairs to find the date of an event.
+    // QUESTIONMATCHING has no syllabus event yet (the "Insert Syllabus Event" menu does not offer
+    // it); it takes 34, the next code after the ticket office (33), which the item ranges of
+    // Item.7.cs and Syllabus.7.cs (30 to 34) already count as an item.
+    // </summary>
+    public enum eventType
+    {
+        DAYOFCLASS = 1,
+        BEGINNINGOFSEGMENT = 2,
+        WEBLADDER = 5,
+        ASSIGNMENT = 8,
+        WEBQUERY = 9,
+        QUESTIONTRUEFALSE = 13,
+        QUESTIONMULTICHOICE = 14,
+        QUESTIONFILLINBLANK = 15,
+        QUESTIONSHORTANSWER = 16,
+        QUESTIONSLIDER = 17,
+        QUESTIONESSAY = 18,
+        EXAMINATION = 19,
+        MODULE = 20,
+        SUBMITFILE = 22,
+        IMAGEMAP = 23,
+        SURVEY = 28,
+        DIAGNOSTIC = 29,
+        PROCESS = 31,
+        QUESTIONMATCHING = 34
+    }
+
+    // <summary>
+    // Alignment for BeginHtmlTableCell: 1 top or left, 2 middle or center, 3 bottom or right.
+    // </summary>
+    public enum alignType
+    {
+        CENTER = 2
+    }
+
+    // <summary>
+    // Border width for BeginHtmlSizedTable: NONE draws no border (0), EVERYONE a border round
+    // every cell (1).
+    // </summary>
+    public enum borderType
+    {
+        NONE = 0,
+        EVERYONE = 1
+    }
+
+    // <summary>
+    // Field type for AppendHtmlField. ANYTHING is the hidden field (3, fieldEnum.Hidden) that
+    // carries a value of any kind back with the form.
+    // </summary>
+    public enum fieldType
+    {
+        ANYTHING = 3
+    }
+
+    // <summary>
+    // Field type for AppendHtmlField: 1 is a text field, 2 a password field, 3 a hidden field.
+    // </summary>
+    public enum fieldEnum
+    {
+        Normal = 1,
+        Password = 2,
+        Hidden = 3
+    }
+
+    // <summary>
+    // Column cell padding for BeginHtmlGenericFieldFrame; Paper is the usual generic field frame (7).
+    // </summary>
+    public enum styleEnum
+    {
+        Paper = 7
+    }
+
+    // <summary>
+    // Rows after which AppendHtmlDataReader reprints the column headings (16, as every listing uses).
+    // </summary>
+    public enum tableEnum
+    {
+        ResultSet = 16
+    }
+
+    // <summary>
+    // Row count after which AppendHtmlDataReader restarts the table (4, as every listing uses).
+    // </summary>
+    public enum tableStyleEnum
+    {
+        ResultSer = 4
     }
 }
