@@ -233,9 +233,10 @@ namespace Serf
                 strModuleType ="" + GetModuleType(intModuleID.ToString(), userHash);
              }
             string strCommand = (string) userHash["Command"];
-            // Substring(12) strips a fixed 12-character prefix, so it throws if Command is shorter
-            // than 12 characters.
-            string strBaseCommand = "" + strCommand.Substring(12);
+            // Substring(13) strips the prefix "CancelModule/" of the link that carries the pending
+            // command, which beginModule then reads as the command.
+            string strBaseCommand = "" + strCommand.Substring(13);
+            userHash["Command"] = strBaseCommand;
             deleteUserFromModuleStatusTable(intUserID, userHash, responseBodyArrayList);
             fillHashWithModuleStatusValues(userHash);
             

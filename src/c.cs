@@ -910,14 +910,14 @@ namespace Serf
         /// an item display, presenting feedback, review). There are presently 16 phases which are constants.
         /// </summary>
 
-        public static int MODULE_TYPE_EXAM = 0;
+        public static int MODULE_TYPE_EXAM = 1;
         /// <summary>
-        /// Module types run from 0 through 3 in the order exam, strand, survey, diagnostic. This
-        /// matches the order of the four titles listed in the summary above.
+        /// Module types run from 1 through 4 in the order exam, strand, survey, diagnostic, the
+        /// ModuleType values that the queries of ModuleIndex use.
         /// </summary>
-        public static int MODULE_TYPE_STRAND = 1;
-        public static int MODULE_TYPE_SURVEY = 2;
-        public static int MODULE_TYPE_DIAGNOSTIC = 3;
+        public static int MODULE_TYPE_STRAND = 2;
+        public static int MODULE_TYPE_SURVEY = 3;
+        public static int MODULE_TYPE_DIAGNOSTIC = 4;
 
         /// <summary>
         /// Module phases run from MODULE_PHASE_BEGIN_MODULE = 0 through MODULE_PHASE_USER_COMMENT =
