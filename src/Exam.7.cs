@@ -1158,6 +1158,38 @@ namespace Serf
         /// <summary>
         /// The values of sCurrentSectionCondition for the learner's running module, from userHash.
         /// </summary>
+        /// <summary>
+        /// SkipItem, the link under an exam item of a section that permits skipping: the item at
+        /// the current position is marked skipped (its iSkippedItemParameterID row in
+        /// ItemResults, which counts as asked) and the next item is asked. An item that must be
+        /// answered now, or that may not be skipped, is asked again instead.
+        /// </summary>
+        public void skipItem(Hashtable userHash, ArrayList responseBodyArrayList)
+        {
+            int iPosition = (int) userHash["ModuleItem"];
+            int iPoolID = (int) userHash["ModulePoolID"];
+            int iUserID = (int) userHash["ID"];
+            int iSkipSetting = getCurrentItemSkipSetting(userHash, responseBodyArrayList);
+            if ((int) userHash["ModulePhase"] == c.MODULE_PHASE_DISPLAY_ITEM && iSkipSetting < 2)
+            {
+                Hashtable hashParameters = getCurrentSectionParameters(userHash);
+                hashParameters.Add("@ParameterID", iSkippedItemParameterID);
+                hashParameters.Add("@Position", iPosition);
+                SubmitModuleSQLExecuteNonQuery("delete from ItemResults where " + sCurrentSectionCondition +
+                    " and ParameterID = @ParameterID and Position = @Position", hashParameters, userHash);
+                hashParameters.Add("@ItemID", getItemIDforItemInPool(iPosition, iPoolID, userHash, responseBodyArrayList));
+                hashParameters.Add("@PoolID", iPoolID);
+                hashParameters.Add("@Round", (int) userHash["ModuleRound"]);
+                hashParameters.Add("@Purpose", (short) c.DISPLAYforEXAM);
+                hashParameters.Add("@DateTime", "" + new JavaDate().getTime());
+                SubmitModuleSQLExecuteNonQuery("insert into ItemResults (UserID, ItemID, ParameterID, ModuleID, Section, PoolID, Position, CourseID, SyllabusID, EventID, Retry, Round, Response, Result, Purpose, DateTime, UserComment)" +
+                    " values (@UserID, @ItemID, @ParameterID, @ModuleID, @Section, @PoolID, @Position, @CourseID, @SyllabusID, @EventID, @Retry, @Round, '1', 0, @Purpose, @DateTime, '')", hashParameters, userHash);
+                updateModuleStatusPhase(c.MODULE_PHASE_JUDGED_HIDE_FEEDBACK, iUserID, userHash, responseBodyArrayList);
+                fillHashWithModuleStatusValues(userHash);
+            }
+            askNextItem(c.ASK_NORMAL_QUESTION, userHash, responseBodyArrayList);
+        }
+
         private Hashtable getCurrentSectionParameters(Hashtable userHash)
         {
             Hashtable hashParameters = new Hashtable();

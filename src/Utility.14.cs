@@ -438,6 +438,7 @@ namespace Serf
 				new SerfCommand("reviewDiagnostic", STUDENT, PAGE, (u, r) => SerfReviewModule(c.MODULE_TYPE_DIAGNOSTIC, "reviewDiagnostic", u, r)),
 				new SerfCommand("BeginNextSection", STUDENT, PAGE, (u, r) => new Exam().beginNextSection(u, r)),
 				new SerfCommand("AskNextItem", STUDENT, PAGE, (u, r) => new Exam().askNextItem(c.ASK_NORMAL_QUESTION, u, r)),
+				new SerfCommand("SkipItem", STUDENT, PAGE, (u, r) => new Exam().skipItem(u, r)),
 				new SerfCommand("ChangeAnswers", STUDENT, PAGE, (u, r) => new Exam().reviewChangeSectionAnswers(u, r)),
 				new SerfCommand("ConcludeReviewSection", STUDENT, PAGE, (u, r) => new Exam().concludeReviewSection(u, r)),
 				new SerfCommand("CancelModule", STUDENT, PAGE, (u, r) => new Exam().cancelModuleRerouteCommand(u, r)),
