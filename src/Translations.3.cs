@@ -10,11 +10,14 @@ namespace Serf
         public string GetSerfDefaultText( int iTransConstant )
         {
             // Any code without a case returns this empty string. That includes zero, negative
-            // numbers, codes past the last case, and the unused gaps at 83 and 502.
+            // numbers and codes past the last TRANS_ code in c.
             string URESerfText = ""; //initializes return value
             int i;
 
             i = iTransConstant;
+            // The TRANS_ codes in c run 1..764 without gaps, but the cases below leave 83 and 502
+            // out and keep unused slots at 566, 567, 569, 572, 573, 575, 661, 718 and 719: step over them.
+            foreach (int iUnusedCase in new int[] {83, 502, 566, 567, 569, 572, 573, 575, 661, 718, 719}) if (i >= iUnusedCase) i++;
             // Many texts are sentence fragments meant to be joined with values placed between
             // them. Their leading and trailing spaces and punctuation are part of the text, so
             // trimming them would run words together. For example, 156 + "3" + 158 + 159 reads
