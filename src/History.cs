@@ -923,9 +923,11 @@ namespace Serf
 			if (command.Length > 0)
 			{
 				command1 = command1 + " and Command like '";
-				if (!command.StartsWith ("/"))
+				// The history logs each command without the slash of its path, so a slash typed
+				// before the command is dropped.
+				if (command.StartsWith ("/"))
 				{
-					command1 = command1 + "/";
+					command = command.Substring (1);
 				}
 				command1 = command1 + command.Replace("'", "''") + "'";
 			}

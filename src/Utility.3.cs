@@ -117,6 +117,10 @@ namespace Serf
 							{
 								c.sTitleBar = sValue;
 							} 
+							else if(sVarname.ToLower().CompareTo("activatetranslations") == 0) 
+							{
+								c.bActivateTranslations = (sValue.ToLower().CompareTo("yes") == 0 || sValue.ToLower().CompareTo("true") == 0);
+							} 
 							else if(sVarname.ToLower().CompareTo("backpackroot") == 0) 
 							{
 								c.sBackpackRoot = sValue;
