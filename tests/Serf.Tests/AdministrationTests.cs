@@ -16,6 +16,9 @@ namespace Serf.Tests
         readonly SerfHost serf;
         public AdministrationTests(SerfHost serf) { this.serf = serf; }
 
+        /// <summary>Makes the titles of this run unique, so a test runs again on the same database.</summary>
+        static readonly string Run = " " + DateTime.Now.Ticks % 1000000;
+
         void Admin() { serf.Get("LogOut"); serf.LogOn("SerfAdmin", "Serf"); }
 
         string Sql(string query) { return serf.Post("SystemSQLCommand", "query", query); }
@@ -45,7 +48,7 @@ namespace Serf.Tests
         public void EveryTransCodeShowsItsOwnDefaultText()
         {
             Admin();
-            var t = CreateTranslation("I14 Aligned");
+            var t = CreateTranslation("I14 Aligned" + Run);
             Assert.Equal("TicketRequestGetNameText", Translate(t, "Ticket", "<center>To get your ticket, please answer the following questions. What is your name?</center>", "I14 a"));
             Assert.Equal("SearchHeading", Translate(t, "Search", "Search the Syllabus", "I14 b"));
             Assert.Equal("ItemCompExamBreakHyper", Translate(t, "Item", "break out of this exam", "I14 c"));
@@ -61,9 +64,9 @@ namespace Serf.Tests
         {
             Admin();
             Assert.Contains("action=\"http://127.0.0.1:8080/Default.aspx?createTranslation\"", serf.Get("CreateTranslation"));
-            var t = CreateTranslation("I14 French");
-            Assert.Contains("I14 French", serf.Get("ListTranslations"));
-            Assert.Contains("I14 French", serf.Get("AuthorTranslationMenu"));
+            var t = CreateTranslation("I14 French" + Run);
+            Assert.Contains("I14 French" + Run, serf.Get("ListTranslations"));
+            Assert.Contains("I14 French" + Run, serf.Get("AuthorTranslationMenu"));
             Assert.Equal("LogonPassword", Translate(t, "Logon", "Password", "I14 Motdepasse"));
             Assert.Contains(">I14 Motdepasse</textarea>", serf.Post("editTranslationSection", "TransID", t, "Section", "2", "KeyLastEdited", "-1"));
 
@@ -84,12 +87,13 @@ namespace Serf.Tests
             Assert.Contains("Password<input type=\"password\"", serf.Get("HomePage"));
 
             Admin();
-            Assert.Contains("value=\"I14 French\"", serf.Post("reconfigureSpecificTranslation", "TransID", t));
-            Assert.Contains("now owns the translation named I14 Francais", serf.Post("reconfigureTranslation", "TransID", t, "OwnerID", "1", "Title", "I14 Francais"));
-            Assert.Equal("I14 Francais", serf.Scalar("select Title from TransIndex where TransID = " + t));
+            Assert.Contains("value=\"I14 French" + Run + "\"", serf.Post("reconfigureSpecificTranslation", "TransID", t));
+            Assert.Contains("now owns the translation named I14 Francais" + Run, serf.Post("reconfigureTranslation", "TransID", t, "OwnerID", "1", "Title", "I14 Francais" + Run));
+            Assert.Equal("I14 Francais" + Run, serf.Scalar("select Title from TransIndex where TransID = " + t));
             Assert.Contains("The translation has been deleted.", serf.Post("deleteTranslation", "TransID", t));
-            Assert.Null(serf.Scalar("select Title from TransIndex where TransID = " + t));
-            Assert.DoesNotContain("I14 Francais", serf.Get("ListTranslations"));
+            Assert.Equal("", serf.Scalar("select Title from TransIndex where TransID = " + t));
+            Assert.Null(serf.Scalar("select Value from Translations where TransID = " + t));
+            Assert.DoesNotContain("I14 Francais" + Run, serf.Get("ListTranslations"));
         }
 
         /// <summary>Export through the form, fetch the file as the served local file named in the
@@ -106,28 +110,33 @@ namespace Serf.Tests
             form.Add(new StringContent("1"), "OwnerID");
             form.Add(new StringContent(newTitle), "Title");
             form.Add(new ByteArrayContent(File.ReadAllBytes(path)), "ImportFrom", name);
-            // The host's client sends no files: this one carries the logon's token itself.
-            var request = new HttpRequestMessage(HttpMethod.Post, SerfHost.Address + "?import" + kind) { Content = form };
-            request.Headers.Add("Cookie", "TOKEN=" + serf.Scalar("select Token from States where ID = 1"));
-            using (var client = new HttpClient())
-                client.SendAsync(request).Wait();
+            Send(new HttpRequestMessage(HttpMethod.Post, SerfHost.Address + "?import" + kind) { Content = form });
             Admin();
             return file;
+        }
+
+        /// <summary>The host's client sends no files and shows no headers: this one carries the
+        /// administrator's token itself.</summary>
+        HttpResponseMessage Send(HttpRequestMessage request)
+        {
+            request.Headers.Add("Cookie", "TOKEN=" + serf.Scalar("select Token from States where ID = 1"));
+            using (var client = new HttpClient())
+                return client.SendAsync(request).Result;
         }
 
         [Fact]
         public void ExportedTranslationAndStyleImportAgainTheSame()
         {
             Admin();
-            var t = CreateTranslation("I14 Export");
+            var t = CreateTranslation("I14 Export" + Run);
             Translate(t, "Logon", "Name", "I14 Nom");
-            var file = ExportAndImport("Translation", "TransID", t, "I14 Imported");
+            var file = ExportAndImport("Translation", "TransID", t, "I14 Imported" + Run);
             Assert.Contains("Value: I14 Nom", file);
-            var t2 = serf.Scalar("select TransID from TransIndex where Title = 'I14 Imported'").ToString();
+            var t2 = serf.Scalar("select TransID from TransIndex where Title = 'I14 Imported" + Run + "'").ToString();
             Assert.Equal("LogonName", serf.Scalar("select Parameter from Translations where TransID = " + t2 + " and Value = 'I14 Nom'"));
 
-            ExportAndImport("Style", "StyleID", "1", "I14 Style Copy");
-            var s2 = serf.Scalar("select StyleID from StyleIndex where Title = 'I14 Style Copy'").ToString();
+            ExportAndImport("Style", "StyleID", "1", "I14 Style Copy" + Run);
+            var s2 = serf.Scalar("select StyleID from StyleIndex where Title = 'I14 Style Copy" + Run + "'").ToString();
             Assert.Equal(serf.Scalar("select count(*) from Styles where StyleID = 1"), serf.Scalar("select count(*) from Styles where StyleID = " + s2));
             Assert.Equal(serf.Scalar("select Value from Styles where StyleID = 1 and Parameter = 'AnnouncementIcon'"),
                 serf.Scalar("select Value from Styles where StyleID = " + s2 + " and Parameter = 'AnnouncementIcon'"));
@@ -139,11 +148,9 @@ namespace Serf.Tests
             Admin();
             var path = Path.Combine(Path.GetTempPath(), "i14-served.txt");
             File.WriteAllText(path, "I14 served text");
-            using (var client = new HttpClient())
-            {
-                var response = client.GetAsync(SerfHost.Address + "?" + path).Result;
-                Assert.Equal("text/plain", response.Content.Headers.ContentType.MediaType);
-            }
+            var response = Send(new HttpRequestMessage(HttpMethod.Get, SerfHost.Address + "?" + path));
+            Assert.Equal("text/plain", response.Content.Headers.ContentType.MediaType);
+            Admin();
             Assert.Equal("I14 served text", serf.Get(path));
             var missing = serf.Get("/tmp/i14-no-such-file.html");
             Assert.Contains("File Not Found", missing);
@@ -192,11 +199,11 @@ namespace Serf.Tests
             Assert.True(File.Exists(Path.Combine(folder, backup, "Users.bak")));
             Assert.Contains("Default.aspx?deleteBackup", serf.Get("Backup"));
 
-            CreateTranslation("I14 After Backup");
+            CreateTranslation("I14 After Backup" + Run);
             var done = serf.Get("restoreFrom" + backup);
             Assert.Contains("Serf is all done restoring.", done);
             Admin();
-            Assert.Null(serf.Scalar("select TransID from TransIndex where Title = 'I14 After Backup'"));
+            Assert.Null(serf.Scalar("select TransID from TransIndex where Title = 'I14 After Backup" + Run + "'"));
             Assert.Equal("SerfAdmin", serf.Scalar("select SerfName from Users where UserID = 1"));
         }
 
@@ -204,8 +211,8 @@ namespace Serf.Tests
         public void MonitorsAndTraceShowWhatTheServerDoes()
         {
             Admin();
-            Assert.Matches("Memory Allocated: \\d+", serf.Get("MonitorMemory"));
-            Assert.Matches("Memory Allocated: \\d+", serf.Get("GarbageCollect"));
+            Assert.Matches("Memory Allocated:[^0-9]*\\d{4,}", serf.Get("MonitorMemory"));
+            Assert.Matches("Memory Allocated:[^0-9]*\\d{4,}", serf.Get("GarbageCollect"));
             Assert.Contains("MonitorThreads", serf.Get("MonitorThreads"));
             Assert.Contains("Right now the trace is on.", serf.Get("startTrace"));
             serf.Get("Version");
