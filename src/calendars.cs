@@ -411,7 +411,7 @@ namespace Serf {
 		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Create button to create the date,",true,responseBodyArrayList);
 		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"or scroll down for other options.",true,responseBodyArrayList);
 		 	AppendHtmlSubmitButton("Create",false,responseBodyArrayList);
-		 	string sDateID = sCommand.Substring(11);
+		 	string sDateID = sCommand.Substring(10);
 		 	AppendHtmlField(null,3,"DateID",sDateID,0,0,true,responseBodyArrayList); 
 		 	ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
 		 	ConcludeHtmlForm(true,responseBodyArrayList);
@@ -2594,7 +2594,7 @@ namespace Serf {
 							}
 						}
 						if (!bFinishedMonth) {
-							iFillExcessToThisColumn = DaysSinceBaseline(lWeekStart,lCalendarTime);
+							iFillExcessToThisColumn = DaysSinceBaseline(lMonthStart,lCalendarTime);
 							if (iFillExcessToThisColumn == 0 && iMonthCellCounter == 0) {
 								iFillExcessToThisColumn = 1;
 							}
