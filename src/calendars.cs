@@ -2454,7 +2454,7 @@ namespace Serf {
 					} // end if detail in range.					
 				} else if (iViewMode == 4) { // weekly view
 					lCalendarTime = Convert.ToInt64(sRetrievable);
-					if (lCalendarTime >= lWeekStart && !bFinishedWeekRow) { // This one is in range.
+					if (lCalendarTime >= lWeekStart && lCalendarTime < nextWeekJavaDateSpecifyingWeekViewStart.getTime() && !bFinishedWeekRow) { // This one is in range.
 						if (iWeekColumnPointer != 0) { // finish the cell left open by the previous date.
 							dayNumberOffset = DaysSinceBaseline(lWeekStart,lCalendarTime);
 							iFillExcessToThisColumn = dayNumberOffset - iWeekColumnPointer;
