@@ -12,7 +12,8 @@ namespace Serf
         public void editPoolID(Hashtable userHash, ArrayList responseBodyArrayList)
         {
             // The command holds five dot-separated fields after a 10-character prefix, in this
-            // order: ModuleID, Position, ItemID, EventID, SyllabusID, then PoolID. Each field ends
+            // order: ModuleID, Position, ItemID (the pool editor writes its syllabus position
+            // there), EventID, SyllabusID, then PoolID. Each field ends
             // at the next '.'. If a dot is missing, IndexOf returns -1 and Substring throws
             // ArgumentOutOfRangeException.
             String sCommand = (String)userHash["Command"];
@@ -44,7 +45,7 @@ namespace Serf
             if (!S.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
                 return;
 
-            editPool(sModuleID, sPosition, sItemID, sEventID, sSyllabusID, sPoolID, userHash, responseBodyArrayList);
+            editPool(sPoolID, sPosition, sModuleID, sItemID, sEventID, sSyllabusID, userHash, responseBodyArrayList);
         }
         //=====================
         public void editPool(String sPoolID, String sPoolPosition, String sModuleID, String sSyllabusPosition, String sEventID, String sReturnToSyllabusID,
@@ -166,7 +167,7 @@ namespace Serf
                 sSettings += " | Comment box " + ((iCommentBox == 1) ? "shown" : "not shown");
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sSettings, true, responseBodyArrayList);
 
-                HtmlDisplayItem(sItemID, c.DISPLAYforPOOL_EDIT, 0, 0, "0", sEventID, "", "", "", "", "", "", userHash, responseBodyArrayList);
+                HtmlDisplayItem(sItemID, c.DISPLAYforPOOL_EDIT, 0, 0, sModuleID, "" + iPosition, sSyllabusPosition, sEventID, sReturnToSyllabusID, "" + iPoolID, "", "", userHash, responseBodyArrayList);
 
                 ConcludeHtmlTableCell(responseBodyArrayList);
                 ConcludeHtmlTableRow(responseBodyArrayList);
@@ -339,6 +340,96 @@ namespace Serf
             // The user-level options are emitted after the form closes, matching the edit page.
             AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
         } // End method: displayDeletePoolForm.
+        //=====================
+        public void displayCreatePoolForm(Hashtable userHash, ArrayList responseBodyArrayList)
+        { // Begin method: displayCreatePoolForm.
+            // The command is parsed as ModuleID.ModuleIndex.EventID.SyllabusID after the
+            // 10-character prefix CreatePool, the layout of the Create a Pool links.
+            String sCommand = (String)userHash["Command"];
+
+            int next_index_start = sCommand.IndexOf(".");
+            String sModuleID = "" + sCommand.Substring(10, next_index_start - 10);
+
+            int second_index_start = sCommand.IndexOf(".", next_index_start + 1);
+            String sModuleIndex = "" + sCommand.Substring(next_index_start + 1, second_index_start - (next_index_start + 1));
+
+            int third_index_start = sCommand.IndexOf(".", (second_index_start) + 1);
+            String sEventID = "" + sCommand.Substring(second_index_start + 1, third_index_start - (second_index_start + 1));
+
+            String sSyllabusID = "" + sCommand.Substring(third_index_start + 1);
+
+            Syllabus S = new Syllabus();
+            if (!S.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
+                return;
+
+            // The form posts to createPool, which opens the pool editor on the new pool.
+            BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?createPool", responseBodyArrayList);
+            AppendHtmlHeading("Create a Pool", true, false, 2, userHash, responseBodyArrayList);
+            BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Enter the title of the new pool:", true, responseBodyArrayList);
+            AppendHtmlField("", 1, "Title", "", 40, 80, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Click the Create button to create the pool,", true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "or scroll down for other options.", true, responseBodyArrayList);
+            AppendHtmlSubmitButton("Create", false, responseBodyArrayList);
+
+            AppendHtmlField(null, 3, "ModuleID", sModuleID, 0, 0, true, responseBodyArrayList);
+            AppendHtmlField(null, 3, "Position", sModuleIndex, 0, 0, true, responseBodyArrayList);
+            AppendHtmlField(null, 3, "EventID", sEventID, 0, 0, true, responseBodyArrayList);
+            AppendHtmlField(null, 3, "SyllabusID", sSyllabusID, 0, 0, true, responseBodyArrayList);
+
+            String sTemp = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditPool" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sModuleIndex) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">Edit a Pool</a>";
+            sTemp += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+            AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, true, responseBodyArrayList);
+            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+            ConcludeHtmlForm(true, responseBodyArrayList);
+
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+        } // End method: displayCreatePoolForm.
+        //=====================
+        public void createPool(Hashtable userHash, ArrayList responseBodyArrayList)
+        { // Begin method: createPool.
+            // Posted by displayCreatePoolForm: the title of the new pool and the module, position,
+            // event and syllabus that the pool editor carries in its links.
+            HttpRequest httpRequest = (HttpRequest)userHash["HttpRequest"];
+            int iUserID = (int)userHash["ID"];
+            String sTitle = httpRequest["Title"];
+            String sModuleID = httpRequest["ModuleID"];
+            String sPosition = httpRequest["Position"];
+            String sEventID = httpRequest["EventID"];
+            String sSyllabusID = httpRequest["SyllabusID"];
+
+            if (sTitle == null || sTitle.Trim().CompareTo("") == 0)
+            {
+                AppendHtmlTotalFeedbackMessage("Create a Pool", "A field was left blank on the pool creation form.", "The pool cannot be created.", "", "", userHash, responseBodyArrayList);
+                return;
+            }
+
+            Syllabus S = new Syllabus();
+            if (!S.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
+                return;
+
+            int iPoolID = GetIdentityForColumnInTable("PoolIndex", "PoolID", userHash, responseBodyArrayList);
+            if (iPoolID == 0)
+                return;
+
+            String sTitleShortenedIfNecessary = ConvertCriticalCharsToHtmlHexCodes(sTitle);
+            if (sTitleShortenedIfNecessary.Length > 255)
+                sTitleShortenedIfNecessary = sTitleShortenedIfNecessary.Substring(0, 255);
+
+            Hashtable parameterHash = new Hashtable();
+            parameterHash["@PoolID"] = iPoolID;
+            parameterHash["@OwnerID"] = iUserID;
+            parameterHash["@TimeCreated"] = new JavaDate().getTime().ToString();
+            parameterHash["@Title"] = sTitleShortenedIfNecessary;
+            if (submitItemSqlNonQueryWithParameters("insert into PoolIndex values (@PoolID, @OwnerID, @TimeCreated, @Title)", parameterHash, userHash) == 0)
+            {
+                AppendHtmlTotalFeedbackMessage("Pool Not Created", "An error has occurred.", "The pool was not created.", "", "", userHash, responseBodyArrayList);
+                return;
+            }
+
+            editPool("" + iPoolID, "0", sModuleID, sPosition, sEventID, sSyllabusID, userHash, responseBodyArrayList);
+        } // End method: createPool.
         //=====================
         public void displayDeleteTestItemForm(Hashtable userHash, ArrayList responseBodyArrayList)
         { // Begin method: displayDeleteTestItemForm.
