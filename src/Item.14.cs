@@ -757,7 +757,7 @@ public partial class Item: Utility
 		object scalar1 = SubmitSqlExecuteScalar(search1, userHash);
 		if (scalar1 != null)
 		{
-			iDiagnosisDisplayTitleSetting = (int)scalar1;
+			iDiagnosisDisplayTitleSetting = Convert.ToInt32(scalar1);
 		}
 
 		return iDiagnosisDisplayTitleSetting;
@@ -785,7 +785,7 @@ public partial class Item: Utility
 		object scalar1 = SubmitSqlExecuteScalar(search1, userHash);
 		if (scalar1 != null)
 		{
-			iDiagnosisDisplayBorderSetting = (int)scalar1;
+			iDiagnosisDisplayBorderSetting = Convert.ToInt32(scalar1);
 		}
 
 		return iDiagnosisDisplayBorderSetting;
@@ -814,7 +814,7 @@ public partial class Item: Utility
 		object scalar1 = SubmitSqlExecuteScalar(search1, userHash);
 		if (scalar1 != null)
 		{
-			iDiagnosisFormatSetting = (int)scalar1;
+			iDiagnosisFormatSetting = Convert.ToInt32(scalar1);
 		}
 
 		return iDiagnosisFormatSetting;

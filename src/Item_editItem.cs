@@ -2003,6 +2003,7 @@ namespace Serf
               }
 
               ConcludeHtmlTable(responseBodyArrayList, true); // added to be able to change widths of elements.
+              appendHtmlElementForm("editElement", iItemID, i + 1, iParameter, sText, iPoints, sSecondaryText, sFeedback, sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, userHash, responseBodyArrayList);
               ConcludeHtmlTableCell( responseBodyArrayList);
               ConcludeHtmlTableRow( responseBodyArrayList);
               ConcludeHtmlTable( responseBodyArrayList, true);
@@ -2030,6 +2031,8 @@ namespace Serf
             ConcludeHtmlTableCell( responseBodyArrayList);
             ConcludeHtmlTableRow( responseBodyArrayList);
             ConcludeHtmlTable( responseBodyArrayList, true);
+
+            appendHtmlElementForm("insertSpecificElement", iItemID, i + 1, 0, "", 0, "", "", sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, userHash, responseBodyArrayList);
 
             ConcludeHtmlTableCell( responseBodyArrayList);
             ConcludeHtmlTableRow( responseBodyArrayList);
@@ -2115,6 +2118,76 @@ namespace Serf
             ConcludeHtmlTableCell(responseBodyArrayList);
 
             ConcludeHtmlTableRow(responseBodyArrayList);
+        }
+
+        //--------------------------------.
+        // appendHtmlElementForm.
+        //
+        // Writes the form of one element of an item in the item editor, with the fields that
+        // its handler reads: Text, Shuffle, Feedback and Wrongback, and the item, the position
+        // and the editor's return values as hidden fields. editElement changes the element at
+        // iPosition and keeps its parameter; insertSpecificElement inserts a new element at
+        // iPosition, of the kind chosen from the Parameter menu (the element kinds that
+        // getNameOfTestItemParameter names).
+        //
+        public void appendHtmlElementForm(string sAction,
+                                          int iItemID,
+                                          int iPosition,
+                                          int iParameter,
+                                          string sText,
+                                          int iShuffle,
+                                          string sFeedback,
+                                          string sWrongback,
+                                          string sEventID,
+                                          string sReturnToSyllabusID,
+                                          string sReturnToPoolID,
+                                          string sReturnToPoolPosition,
+                                          string sReturnToModuleID,
+                                          string sReturnToPosition,
+                                          Hashtable userHash,
+                                          ArrayList responseBodyArrayList)
+        {
+            string[] values = { sText, sFeedback, sWrongback };
+            for (int j = 0; j < values.Length; j++)
+            {
+              if (values[j] == null) values[j] = "";
+              if (values[j].StartsWith("~~file~~"))
+                values[j] = GetSegmentsFromLongStringIntoString(values[j].Substring(8), false, userHash, responseBodyArrayList);
+              values[j] = ConvertHtmlHexCodesToChars(values[j] == null ? "" : values[j], false);
+            }
+
+            BeginHtmlForm("post", false, "http://" + ServerVars.sMyIPAddress + "/Default.aspx?" + sAction, responseBodyArrayList);
+            if (sAction.CompareTo("insertSpecificElement") == 0)
+            {
+              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "To insert an element here, choose its kind, fill in its fields and click Insert:", true, responseBodyArrayList);
+              BeginHtmlDropdownMenu("Parameter", 1, responseBodyArrayList);
+              for (int iKind = 1; iKind <= 56; iKind++)
+              {
+                string sName = getNameOfTestItemParameter(iKind, userHash, responseBodyArrayList);
+                if (sName.CompareTo("") != 0)
+                  AppendHtmlDropdownMenu("" + iKind, iKind + ": " + sName, false, responseBodyArrayList);
+              }
+              ConcludeHtmlDropdownMenu(responseBodyArrayList);
+            }
+            else
+            {
+              AppendHtmlField(null, 3, "Parameter", "" + iParameter, 0, 0, false, responseBodyArrayList);
+            }
+            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Text", true, responseBodyArrayList);
+            AppendHtmlTextArea("Text", 2, 60, values[0], true, false, userHash, responseBodyArrayList);
+            AppendHtmlField("Shuffle ", 1, "Shuffle", "" + iShuffle, 6, 16, true, responseBodyArrayList);
+            AppendHtmlField("Feedback ", 1, "Feedback", values[1], 30, 255, true, responseBodyArrayList);
+            AppendHtmlField("Wrongback ", 1, "Wrongback", values[2], 30, 255, true, responseBodyArrayList);
+            AppendHtmlSubmitButton((sAction.CompareTo("editElement") == 0) ? "Change" : "Insert", false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "ItemID", "" + iItemID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "Position", "" + iPosition, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "EventID", sEventID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "SyllabusID", sReturnToSyllabusID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "PoolID", sReturnToPoolID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "PoolPosition", sReturnToPoolPosition, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "ModuleID", sReturnToModuleID, 0, 0, false, responseBodyArrayList);
+            AppendHtmlField(null, 3, "ReturnPosition", sReturnToPosition, 0, 0, false, responseBodyArrayList);
+            ConcludeHtmlForm(false, responseBodyArrayList);
         }
 
         //--------------------------------.
