@@ -1,0 +1,170 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Serf.Tests
+{
+    /// <summary>Test items, pools and diagnoses, authored from the module editor's links.</summary>
+    [Collection("Serf")]
+    public class ItemsTests
+    {
+        readonly SerfHost serf;
+        public ItemsTests(SerfHost serf) { this.serf = serf; }
+
+        /// <summary>Logs on as SerfAdmin in a new course on a syllabus of its own; returns the
+        /// module editor's link context "0.{index}.0.{SyllabusID}" and the syllabus ID.</summary>
+        string Start(out int syllabus)
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            serf.Post("createSyllabus", "OwnerID", "1", "Title", "I9 Syllabus");
+            syllabus = Int("select max(SyllabusID) from Syllabi where Title = 'I9 Syllabus'");
+            Assert.Contains("you've been switched into it", serf.Post("createCourse", "Prefix", "I9", "Suffix", "1", "Section", "1",
+                "Term", "T" + DateTime.Now.Ticks % 10000000000, "Title", "I9 Course", "Instructor", "1", "Roster", "0", "Syllabus", "" + syllabus,
+                "Room", "0", "Calendar", "0", "Style", "1"));
+            var module = serf.Get("EditModule>0.0." + syllabus);
+            return Regex.Match(module, @"CreatePool(0\.\d+\.0\.\d+)").Groups[1].Value;
+        }
+
+        int Int(string sql) { return Convert.ToInt32(serf.Scalar(sql)); }
+
+        /// <summary>The hidden fields ModuleID, EventID, SyllabusID (and Position, unless given)
+        /// of the context, then more.</summary>
+        static string[] Fields(string context, params string[] more)
+        {
+            var p = context.Split('.');
+            bool position = Array.IndexOf(more, "Position") % 2 == 0;
+            var all = new string[(position ? 6 : 8) + more.Length];
+            new[] { "ModuleID", p[0], "EventID", p[2], "SyllabusID", p[3], "Position", p[1] }.CopyTo(all, 0);
+            Array.Copy(more, 0, all, position ? 6 : 8, more.Length);
+            return all;
+        }
+
+        int NewPool(string context, string title)
+        {
+            Assert.Contains("Editing a Pool", serf.Post("createPool", Fields(context, "Title", title)));
+            return Int("select max(PoolID) from PoolIndex where Title = '" + title + "'");
+        }
+
+        [Fact]
+        public void PoolIsCreatedFilledReorderedAndDeleted()
+        {
+            var ctx = Start(out int syl);
+            Assert.Contains("name=\"Title\"", serf.Get("CreatePool" + ctx));
+            Assert.Contains("A field was left blank on the pool creation form.", serf.Post("createPool", Fields(ctx, "Title", "")));
+            int pool = NewPool(ctx, "I9 Pool A");
+            var tail = "." + ctx.Split('.')[0] + "." + ctx.Split('.')[1] + ".0." + syl;
+            Assert.Contains("I9 Pool A2", serf.Post("changePoolTitle", Fields(ctx, "Title", "I9 Pool A2", "PoolID", "" + pool, "PoolPosition", "0")));
+            // two items made from the pool's insert form, then one inserted from the item menu
+            Assert.Contains("create a new item", serf.Get("InsertPoolItem" + pool + ".1" + tail));
+            serf.Post("createItem", Fields(ctx, "Category", "13", "Title", "I9 Pool Item 1", "PoolID", "" + pool, "PoolPosition", "1"));
+            serf.Post("createItem", Fields(ctx, "Category", "16", "Title", "I9 Pool Item 2", "PoolID", "" + pool, "PoolPosition", "2"));
+            int item1 = Int("select ItemID from Pools where PoolID = " + pool + " and Position = 1");
+            var page = serf.Post("insertPoolItem", Fields(ctx, "ItemID", "" + item1, "Weight", "4", "Minutes", "1", "Seconds", "5", "CommentBox", "1", "PoolPos", "2", "PoolID", "" + pool));
+            Assert.Contains("Pool " + pool + " holds 3 items", page);
+            Assert.Contains("Weight 4 | Time limit 1 min 5 sec | Comment box shown", page);
+            // the third item moves in front of the first, keeping its settings
+            Assert.Contains("Move Pool Item", serf.Get("MovePoolItem" + pool + ".3" + tail));
+            serf.Post("MovePoolItem", Fields(ctx, "Position", "3", "Slot", "1", "Block", "3", "ItemID", "" + item1, "PoolID", "" + pool, "PoolPosition", "3", "SyllabusPosition", ctx.Split('.')[1]));
+            Assert.Equal(4, Int("select Weight from Pools where PoolID = " + pool + " and Position = 1"));
+            Assert.Contains("I9 Pool Item 2", serf.Get("EditPoolAtItem2." + pool + tail));
+            Assert.Contains("Pool " + pool + " holds 2 items", serf.Get("DeletePoolItem" + pool + ".3" + tail));
+            Assert.Contains("Editing a Pool", serf.Post("editPool", Fields(ctx, "PoolID", "" + pool)));
+            Assert.Contains("I9 Pool A2", serf.Get("EditPool" + ctx));
+            Assert.Contains("I9 Pool A2", serf.Get("DeletePool" + ctx));
+            Assert.Contains("The pool has been deleted.", serf.Post("deletePool", Fields(ctx, "PoolID", "" + pool)));
+            Assert.Equal(0, Int("select count(*) from Pools where PoolID = " + pool));
+            Assert.Equal("", serf.Scalar("select Title from PoolIndex where PoolID = " + pool));
+        }
+
+        [Fact]
+        public void ItemIsCreatedItsElementsEditedMovedCopiedAndItIsDeleted()
+        {
+            var ctx = Start(out int syl);
+            int pool = NewPool(ctx, "I9 Pool B");
+            var tail = "." + ctx.Split('.')[0] + "." + ctx.Split('.')[1] + ".0." + syl;
+            var form = serf.Get("CreateItem1." + pool + tail);
+            Assert.Contains("Multiple choice question", form);
+            Assert.Contains("A field was left blank on the item creation form.", serf.Post("createItem", Fields(ctx, "Category", "14", "Title", "", "PoolID", "" + pool, "PoolPosition", "1")));
+            Assert.Contains("Editing a Multiple Choice Question", serf.Post("createItem", Fields(ctx, "Category", "14", "Title", "I9 MC", "PoolID", "" + pool, "PoolPosition", "1")));
+            int item = Int("select max(ItemID) from ItemIndex where Title = 'I9 MC'");
+            Assert.Equal(14, Int("select Category from ItemIndex where ItemID = " + item));
+            string[] Element(string pos, params string[] more)
+            {
+                var f = Fields(ctx, "ItemID", "" + item, "Position", pos, "PoolID", "" + pool, "PoolPosition", "1", "ReturnPosition", ctx.Split('.')[1], "Shuffle", "0", "Wrongback", "");
+                var all = new string[f.Length + more.Length];
+                f.CopyTo(all, 0); more.CopyTo(all, f.Length);
+                return all;
+            }
+            serf.Post("insertSpecificElement", Element("1", "Parameter", "1", "Text", "What is two and two?", "Feedback", ""));
+            serf.Post("insertSpecificElement", Element("2", "Parameter", "8", "Text", "Four", "Feedback", "Right"));
+            var page = serf.Post("insertSpecificElement", Element("3", "Parameter", "9", "Text", "Five", "Feedback", "No"));
+            Assert.Contains("Distractor", page);
+            Assert.Contains("Default.aspx?editElement", page);
+            Assert.Contains("Specific Element Not Inserted", serf.Post("insertSpecificElement", Element("4", "Parameter", "9", "Text", "", "Feedback", "")));
+            serf.Post("editElement", Element("3", "Parameter", "9", "Text", "Three", "Feedback", "Nope"));
+            Assert.Equal("Three", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 3"));
+            // the distractor moves in front of the correct answer, then both are copied and pasted at the end
+            var el = item + ".3.0." + syl + "." + pool + ".1." + ctx.Split('.')[0] + "." + ctx.Split('.')[1];
+            Assert.Contains("Move Test Item Element", serf.Get("MoveElement" + el));
+            serf.Post("moveElement", Element("3", "Slot", "2", "Block", "3", "SyllabusPosition", ctx.Split('.')[1]));
+            Assert.Equal(9, Int("select Parameter from Items where ItemID = " + item + " and Position = 2"));
+            Assert.Contains("Copy Test Item Element", serf.Get("CopyElement" + el.Replace(item + ".3.", item + ".2.")));
+            Assert.Contains("PasteElement", serf.Post("copyElement", Element("2", "Block", "3", "SyllabusPosition", ctx.Split('.')[1])));
+            serf.Get("PasteElement" + el.Replace(item + ".3.", item + ".4.") + ".0");
+            Assert.Equal(5, Int("select count(*) from Items where ItemID = " + item));
+            Assert.Equal("Four", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 5"));
+            // the item's title and its pool settings
+            Assert.Contains("I9 MC2", serf.Post("ChangeItemEventParms", Element("", "Title", "I9 MC2", "Columns", "", "Weight", "3", "Minutes", "0", "Seconds", "9", "Days", "", "CommentBox", "0")));
+            Assert.Equal(9, Int("select TimeLimit from Pools where PoolID = " + pool + " and ItemID = " + item));
+            Assert.Contains("Delete an Item", serf.Get("DeleteItem>1." + pool + tail));
+            var del = Fields(ctx, "ItemID", "" + item, "SyllabusPosition", ctx.Split('.')[1], "PoolID", "" + pool, "PoolPosition", "1");
+            Assert.Contains("Item Is In Use", serf.Post("DeleteItem", del));
+            serf.Get("DeletePoolItem" + pool + ".1" + tail);
+            Assert.Contains("The item has been deleted.", serf.Post("DeleteItem", del));
+            Assert.Equal("", serf.Scalar("select Title from ItemIndex where ItemID = " + item));
+        }
+
+        [Fact]
+        public void DiagnosisIsCreatedEditedAndDeleted()
+        {
+            var ctx = Start(out int syl);
+            Assert.Contains("Create a Diagnosis", serf.Get("CreateDiagnosis>" + ctx));
+            Assert.Contains("A field was left blank on the diagnosis creation form.", serf.Post("CreateDiagnosis", Fields(ctx, "Title", "")));
+            Assert.Contains("The diagnosis got created successfully.", serf.Post("CreateDiagnosis", Fields(ctx, "Title", "I9 Diagnosis",
+                "TriggerWeight", "5", "DisplayTitle", "1", "Feedback", "Review chapter 1", "Format", "1", "DisplayBorder", "1")));
+            int d = Int("select max(DiagnosisID) from Diagnoses where Title = 'I9 Diagnosis'");
+            Assert.Contains("I9 Diagnosis", serf.Get("EditDiagnosis>" + ctx));
+            var form = serf.Post("EditThisDiagnosis", Fields(ctx, "DiagnosisID", "" + d));
+            Assert.Contains("Review chapter 1", form);
+            Assert.Contains("<option value='5' selected", form);
+            Assert.Contains("The diagnosis got modified successfully.", serf.Post("EditDiagnosis", Fields(ctx, "DiagnosisID", "" + d, "Title", "I9 Diagnosis B",
+                "TriggerWeight", "7", "DisplayTitle", "0", "Feedback", "Review chapter 2", "Format", "3", "DisplayBorder", "0")));
+            Assert.Equal(7, Int("select TriggerWeight from Diagnoses where DiagnosisID = " + d));
+            Assert.Equal(3, Int("select Formatting from Diagnoses where DiagnosisID = " + d));
+            Assert.Contains("I9 Diagnosis B", serf.Get("DeleteDiagnosis>" + ctx));
+            Assert.Contains("The diagnosis has been deleted.", serf.Post("DeleteDiagnosis", Fields(ctx, "DiagnosisID", "" + d)));
+            Assert.Equal(0, Int("select count(*) from Diagnoses where DiagnosisID = " + d));
+        }
+
+        [Fact]
+        public void ExternallyScoredItemHandsItsGradeAndFeedbackBack()
+        {
+            var ctx = Start(out int syl);
+            serf.Post("createItem", Fields(ctx, "Category", "31", "Title", "I9 External", "PoolID", "0", "PoolPosition", "0"));
+            int item = Int("select max(ItemID) from ItemIndex where Title = 'I9 External'");
+            string page = null;
+            string[][] elements = { new[] { "49", "ReturnAddress", "" }, new[] { "50", "Grade", "score" }, new[] { "51", "Feedback", "fb" }, new[] { "48", "Launch", "http://127.0.0.1:8080/ext" } };
+            for (int i = 0; i < elements.Length; i++)
+                page = serf.Post("insertSpecificElement", Fields(ctx, "ItemID", "" + item, "Position", "" + (i + 1), "PoolID", "0", "PoolPosition", "0", "ReturnPosition", "0",
+                    "Parameter", elements[i][0], "Text", elements[i][1], "Shuffle", "0", "Feedback", elements[i][2], "Wrongback", ""));
+            // the launch form hands the external process its return address and variable names
+            Assert.Contains("name=\"GradeReturn\" value=\"score\"", page);
+            var address = Regex.Match(page, "name=\"ReturnAddress\" value=\"[^\"]*\\?([^\"]*)\"").Groups[1].Value;
+            Assert.StartsWith("ReturnFromExternalItem" + item + ".0.", address);
+            page = serf.Post(address, "score", "85", "fb", "Well done");
+            Assert.Contains("Return From Externally Graded Process", page);
+            Assert.Matches("Grade:.*85", page);
+            Assert.Contains("Well done", page);
+        }
+    }
+}
