@@ -410,8 +410,6 @@ namespace Serf
                 return;
 
             int iPoolID = GetIdentityForColumnInTable("PoolIndex", "PoolID", userHash, responseBodyArrayList);
-            if (iPoolID == 0)   // the first identity of an empty table is 0; the second try can work
-                iPoolID = GetIdentityForColumnInTable("PoolIndex", "PoolID", userHash, responseBodyArrayList);
             if (iPoolID == 0)
                 return;
 

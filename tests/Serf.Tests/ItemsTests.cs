@@ -17,22 +17,12 @@ namespace Serf.Tests
         {
             serf.LogOn("SerfAdmin", "Serf");
             serf.Post("createSyllabus", "OwnerID", "1", "Title", "I9 Syllabus");
-            serf.Post("createSyllabus", "OwnerID", "1", "Title", "I9 Syllabus");
             syllabus = Int("select max(SyllabusID) from Syllabi where Title = 'I9 Syllabus'");
-            Assert.Contains("you've been switched into it", Create("createCourse", "you've been switched into it", "Prefix", "I9", "Suffix", "1", "Section", "1",
+            Assert.Contains("you've been switched into it", serf.Post("createCourse", "Prefix", "I9", "Suffix", "1", "Section", "1",
                 "Term", "T" + DateTime.Now.Ticks % 10000000000, "Title", "I9 Course", "Instructor", "1", "Roster", "0", "Syllabus", "" + syllabus,
                 "Room", "0", "Calendar", "0", "Style", "1"));
             var module = serf.Get("EditModule>0.0." + syllabus);
             return Regex.Match(module, @"CreatePool(0\.\d+\.0\.\d+)").Groups[1].Value;
-        }
-
-        /// <summary>Posts a creation form; posts it once more when the page lacks the expected
-        /// text, since the first row of an empty table gets the identity 0, which the creating
-        /// handlers take as a failure (GetIdentityForColumnInTable after a MAX of -1).</summary>
-        string Create(string command, string expected, params string[] fields)
-        {
-            var page = serf.Post(command, fields);
-            return page.Contains(expected) ? page : serf.Post(command, fields);
         }
 
         int Int(string sql) { return Convert.ToInt32(serf.Scalar(sql)); }
@@ -140,7 +130,7 @@ namespace Serf.Tests
             var ctx = Start(out int syl);
             Assert.Contains("Create a Diagnosis", serf.Get("CreateDiagnosis>" + ctx));
             Assert.Contains("A field was left blank on the diagnosis creation form.", serf.Post("CreateDiagnosis", Fields(ctx, "Title", "")));
-            Assert.Contains("The diagnosis got created successfully.", Create("CreateDiagnosis", "The diagnosis got created successfully.", Fields(ctx, "Title", "I9 Diagnosis",
+            Assert.Contains("The diagnosis got created successfully.", serf.Post("CreateDiagnosis", Fields(ctx, "Title", "I9 Diagnosis",
                 "TriggerWeight", "5", "DisplayTitle", "1", "Feedback", "Review chapter 1", "Format", "1", "DisplayBorder", "1")));
             int d = Int("select max(DiagnosisID) from Diagnoses where Title = 'I9 Diagnosis'");
             Assert.Contains("I9 Diagnosis", serf.Get("EditDiagnosis>" + ctx));
