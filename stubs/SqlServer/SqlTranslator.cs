@@ -74,6 +74,13 @@ namespace SerfStubs.SqlServer
         static readonly Regex DropIndex =
             new Regex(@"\bDROP\s+INDEX\s+([A-Za-z0-9_]+)\s*\.\s*([A-Za-z0-9_]+)", Opt);
 
+        // Rule 6. Forum.cs getUserIDwhoWroteMessageInForum sends
+        //   Select UserID from ForumContents where ForumID = 5and TopicID = 1and ResponseID = 0
+        // (so do Course.cs switchCourse, Syllabus.7.cs and Syllabus.9.cs with "12order by").
+        // SQL Server ends a number where a letter begins; SQLite refuses the token. A space goes
+        // between a number and the keyword that follows it.
+        static readonly Regex NumberThenKeyword = new Regex(@"\b(\d+)(and|or|order)\b", Opt);
+
         public static string Translate(string sql)
         {
             if (string.IsNullOrEmpty(sql))
@@ -88,6 +95,7 @@ namespace SerfStubs.SqlServer
             s = RewriteConvertInt(s);
             s = CreateIndex.Replace(s, m => "CREATE INDEX \"" + m.Groups[2].Value + "." + m.Groups[1].Value + "\" ON " + m.Groups[2].Value);
             s = DropIndex.Replace(s, m => "DROP INDEX \"" + m.Groups[1].Value + "." + m.Groups[2].Value + "\"");
+            s = NumberThenKeyword.Replace(s, "$1 $2");
 
             return Unmask(s, saved);
         }
