@@ -16,20 +16,19 @@ namespace Serf.Tests
         public ForumsTests(SerfHost serf)
         {
             this.serf = serf;
-            if (ann > 0) return;
+            if (ann > 0 && Number("select count(*) from Courses where CourseID = 12001") > 0) return;
             // The users through the administrator's forms; course 12001 and its roster straight
             // into the tables (the course forms belong to another issue).
             serf.LogOn("SerfAdmin", "Serf");
             int teach = User("createInstructor", "Tom", "I12Teach");
             ann = User("createStudent", "Ann", "I12Ann");
             bob = User("createStudent", "Bob", "I12Bob");
-            if (Number("select count(*) from Courses where CourseID = 12001") == 0)
-            {
-                serf.Scalar("insert into RosterIndex values (12001, " + teach + ", 'I12 Roster')");
-                serf.Scalar("insert into Rosters values (12001, " + ann + ")");
-                serf.Scalar("insert into Rosters values (12001, " + bob + ")");
-                serf.Scalar("insert into Courses values (12001, 'I12', '101', '1', 'F26', 'I12 Course', " + teach + ", 12001, 0, 0, 1, 0)");
-            }
+            foreach (var table in new[] { "Courses where CourseID", "RosterIndex where RosterID", "Rosters where RosterID" })
+                serf.Scalar("delete from " + table + " = 12001");
+            serf.Scalar("insert into RosterIndex values (12001, " + teach + ", 'I12 Roster')");
+            serf.Scalar("insert into Rosters values (12001, " + ann + ")");
+            serf.Scalar("insert into Rosters values (12001, " + bob + ")");
+            serf.Scalar("insert into Courses values (12001, 'I12', '101', '1', 'F26', 'I12 Course', " + teach + ", 12001, 0, 0, 1, 0)");
             foreach (var name in new[] { "Tom", "Ann", "Bob" })
             {
                 As(name == "Tom" ? "I12Teach" : "I12" + name);
