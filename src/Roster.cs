@@ -446,7 +446,7 @@ namespace Serf
 
 		if (queryResults != 0)
 			{
-				displayDeleteRosterFormGuts("RosterDeleted", userHash, responseBodyArrayList);
+				displayDeleteRosterFormGuts("Roster Deleted", userHash, responseBodyArrayList);
 				AppendHtmlOptionsForUserTypeAndLevel(true, userHash, bCenteringDueToSidebar, responseBodyArrayList);
 				return;
 			}

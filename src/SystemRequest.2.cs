@@ -456,7 +456,7 @@ namespace Serf
 								   true,
 								   responseBodyArrayList);
 
-					sTemp = "<a href=\"http://" + c.sMyIPAddress + "/DropStudentFromRoster\">Drop from Roster</a> option to remove this student from the roster.";
+					sTemp = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DropStudentFromRoster\">Drop from Roster</a> option to remove this student from the roster.";
 					AppendHtmlText("",
 								   c.SCREENTEXTCOLOR,
 								   userHash,

@@ -1491,8 +1491,8 @@ namespace Serf
 			//************************************
 			ArrayList returnedLabelsArrayList = new ArrayList();
 
-			// Each field gets the current largest ID in its table, or -1 if the table is missing
-			// or empty. Example: UserIDs 1 to 7 give 7, and an empty Users table gives -1.
+			// Each field gets the current largest ID in its table, 0 if the table is empty (so the
+			// first new ID is 1), or -1 if it is missing. Example: UserIDs 1 to 7 give 7.
 			ii_db.identityUserIDinUsersTable = getMaxValueForColumnFromTable( "UserID", "Users", userHash, returnedLabelsArrayList );
 			ii_db.identityCourseIDinCoursesTable = getMaxValueForColumnFromTable( "CourseID", "Courses", userHash, returnedLabelsArrayList );
 			ii_db.identityRoomIDinRoomsTable = getMaxValueForColumnFromTable( "RoomID", "Rooms", userHash, returnedLabelsArrayList );
@@ -1526,9 +1526,9 @@ namespace Serf
 		//************************************
 		public int getMaxValueForColumnFromTable( string sColumnName, string sTableName, Hashtable userHash, ArrayList errorReportArrayList )
 		{
-			// -1 covers both a missing table and a table with no rows, since MAX over no rows
-			// returns DBNull, which is not a value type.
-			int iReturnValue = -1;
+			// 0 covers a table with no rows, since MAX over no rows returns DBNull, which is not a
+			// value type; the first identity handed out is then 1, not the failure value 0.
+			int iReturnValue = 0;
 			string sReport;
 			string sQuery = "";
 			bool bProblemCreating = false;
