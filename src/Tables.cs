@@ -1526,8 +1526,8 @@ namespace Serf
 		//************************************
 		public int getMaxValueForColumnFromTable( string sColumnName, string sTableName, Hashtable userHash, ArrayList errorReportArrayList )
 		{
-			// A table with no rows gives 0 (MAX over no rows returns DBNull, which is not a value
-			// type), so its first identity is 1; a missing table gives -1 below.
+			// A table with no rows gives 0, since MAX over no rows returns DBNull, which is not a
+			// value type; the first ID handed out is then 1. A missing table gives -1.
 			int iReturnValue = 0;
 			string sReport;
 			string sQuery = "";
