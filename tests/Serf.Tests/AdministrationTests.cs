@@ -101,15 +101,15 @@ namespace Serf.Tests
         string ExportAndImport(string kind, string idField, string id, string newTitle)
         {
             var result = serf.Post("export" + kind, idField, id);
-            var name = Regex.Match(result, "/(Exported" + kind + "ID" + id + "\\.txt)\"").Groups[1].Value;
+            var name = Regex.Match(result, "/SerfWeb/(Course\\d+/User\\d+/Exported" + kind + "ID" + id + "\\.txt)\"").Groups[1].Value;
             Assert.NotEqual("", name);
-            var path = Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb", "Course0", "User1", name);
+            var path = Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb", name);
             var file = serf.Get(path);
             Assert.StartsWith("Serf Exported " + kind, file);
             var form = new MultipartFormDataContent();
             form.Add(new StringContent("1"), "OwnerID");
             form.Add(new StringContent(newTitle), "Title");
-            form.Add(new ByteArrayContent(File.ReadAllBytes(path)), "ImportFrom", name);
+            form.Add(new ByteArrayContent(File.ReadAllBytes(path)), "ImportFrom", Path.GetFileName(path));
             Send(new HttpRequestMessage(HttpMethod.Post, SerfHost.Address + "?import" + kind) { Content = form });
             Admin();
             return file;
