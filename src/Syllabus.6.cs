@@ -325,5 +325,201 @@ namespace Serf
          ConcludeHtmlForm(true,responseBodyArrayList);
          AppendHtmlOptionsForUserTypeAndLevel(true,userHash,SerfEngine.bCenteringDueToSidebar,responseBodyArrayList);
       }
+
+      /////////////////////////////////////////////////////////////////////////////////////////////
+      // PROTOTYPE displayCreateEventForm()
+      // The second step of inserting an event (createEvent): the Insert Syllabus Event menu posts
+      // the chosen Category and the EventID to insert before (-1 appends).  Titles, text items,
+      // assignments, multimedia and modules get the form of their insert handler; question,
+      // layout and service items get a new item node, their event, and the item editor.
+
+      public void displayCreateEventForm(Hashtable userHash,ArrayList responseBodyArrayList)
+      {
+         HttpRequest httpRequest        = (HttpRequest   )userHash["HttpRequest"];
+         int         iUserID            = (int           )userHash["ID"];
+         int         iCourseID          = (int           )userHash["Course"];
+         int         iSyllabusID        = (int           )userHash["Syllabus"];
+         string      sCategory          = httpRequest["Category"];
+         string      sEventID           = httpRequest["EventID"];
+         if (sEventID == null || sEventID.Length == 0)
+            sEventID = "-1";
+         int iType;
+         if (iSyllabusID == 0)
+         {
+            DisplaySyllabusNotConnectedError(userHash,responseBodyArrayList);
+            return;
+         }
+         if (sCategory == null || !Int32.TryParse(sCategory,out iType))
+         {
+            AppendHtmlHeading("Event Not Inserted",true,false,2,userHash,responseBodyArrayList);
+            BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"The event was not inserted because no category was specified.<p>",true,responseBodyArrayList);
+            ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
+            editSyllabus(0,userHash,responseBodyArrayList);
+            return;
+         }
+         if (doesUserHaveRightToEditCurrentSyllabus(userHash,responseBodyArrayList) == false)
+            return;
+
+         bool bTitle      = (iType == 2 || iType == 4 || iType == 7);
+         bool bAssignment = (iType == 5 || iType == 8 || iType == 9 || iType == 22);
+         bool bMultimedia = (iType == 10 || iType == 11 || iType == 12 || iType == 21);
+         bool bModule     = (iType == 19 || iType == 20 || iType == 28 || iType == 29);
+         bool bText       = (iType == 1 || iType == 3 || iType == 6 || (!bAssignment && iType == SerfEngine.ITEM_INCLUDE_FILE));
+         if (!bTitle && !bAssignment && !bMultimedia && !bModule && !bText)
+         {
+            // an item event: its Text holds the ItemID of a new item node, built in the item editor
+            Item item = new Item();
+            int iItemID = item.createItemInItemIndex("New Item",sCategory,userHash,responseBodyArrayList);
+            int iNewEventID = 0;
+            if (iItemID > 0)
+               iNewEventID = insertEventIntoSyllabus(sEventID,-1,sCategory,"","","","" + iItemID," ","1","3","0",
+                                                     iSyllabusID,false,userHash,responseBodyArrayList);
+            if (iNewEventID == 0)
+            {
+               if (iItemID == 0)
+                  AppendHtmlTotalFeedbackMessage("Event Not Inserted","The new item could not be created.",
+                                                 "Please report this problem to your Serf system staff.","","",userHash,responseBodyArrayList);
+               return;
+            }
+            item.editItem("" + iNewEventID,"" + iItemID,"","" + iSyllabusID,"","","","",userHash,responseBodyArrayList);
+            return;
+         }
+
+         string[] sKinds   = {"Class Item","Class Title","Generic Item","Generic Title","Web Portfolio Assignment","Preamble Item",
+                              "Preamble Title","Observational Assignment","Web Query Assignment","Multimedia Graphic",
+                              "Multimedia Movie","Multimedia Sound"};
+         string   sKind    = (iType >= 1 && iType <= 12) ? sKinds[iType - 1] : "Include File";
+         string   sHandler = "insertEventItem";
+         if (bTitle)           sHandler = "insertEventTitle";
+         else if (bAssignment) sHandler = "insertEventAssignment";
+         else if (bMultimedia) sHandler = "insertEventMultimedia";
+         else if (bModule)     sHandler = "insertEventAssignment";
+         if (iType == 21) sKind = "Multimedia Web site";
+         else if (iType == 22) sKind = "Submit File Assignment";
+         else if (iType == 19) sKind = "Examination";
+         else if (iType == 20) sKind = "Strand of Instruction";
+         else if (iType == 28) sKind = "Survey";
+         else if (iType == 29) sKind = "Self-assessment";
+
+         BeginHtmlForm("post",true,"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?" + sHandler,responseBodyArrayList);
+         AppendHtmlHeading("Insert a " + sKind,true,false,2,userHash,responseBodyArrayList);
+         BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
+         if (bModule)
+         {
+            // the event's Heading holds the ModuleID of the module it launches
+            int iModuleType = (iType == 19) ? 1 : (iType == 20) ? 2 : (iType == 28) ? 3 : 4;
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Use the following menu to choose the " + sKind.ToLower() +
+                           " this event will launch:",true,responseBodyArrayList);
+            string sWhere = "(ModuleType = " + iModuleType + ") and ((OwnerID = " + iUserID +
+               ") or OwnerID in (Select InstructorID from TeamTeaching where " +
+               "CourseID = " + iCourseID + ") or OwnerID in (Select InstructorID from " +
+               "Courses where CourseID = " + iCourseID + "))";
+            AppendHtmlDropdownMenuFedFromTable("Heading",1,"ModuleIndex","","","ModuleID",sWhere,
+                                               sKind + " ","ModuleID",": ","Title","","","","","","",60,
+                                               userHash,responseBodyArrayList);
+            AppendHtmlField(null,3,"Text","",0,0,false,responseBodyArrayList);
+            AppendHtmlField(null,3,"Format","3",0,0,false,responseBodyArrayList);
+            AppendHtmlField(null,3,"Gallery","0",0,0,false,responseBodyArrayList);
+         }
+         else
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the heading, or title, that will identify this event in the index:",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Leave this field blank if you do not want the event to appear in the index.",true,responseBodyArrayList);
+            AppendHtmlTextArea("Heading",2,30,"",true,false,userHash,responseBodyArrayList);
+         }
+         if (bText || bAssignment)
+         {
+            if (iType == SerfEngine.ITEM_INCLUDE_FILE && !bAssignment)
+            {
+               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the URL of the file to be included.",true,responseBodyArrayList);
+               AppendHtmlTextArea("Text",2,70,"",true,false,userHash,responseBodyArrayList);
+               AppendHtmlField(null,3,"Format","3",0,0,false,responseBodyArrayList);
+            }
+            else
+            {
+               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the block of text that will appear on screen to provide",true,responseBodyArrayList);
+               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"the content for this event.  The text may contain HTML tags.",true,responseBodyArrayList);
+               AppendHtmlTextArea("Text",5,70,"",true,false,userHash,responseBodyArrayList);
+               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"In what format do you want this content to flow onto the screen?",true,responseBodyArrayList);
+               AppendHtmlRadioButton("Format","1",false,"Plain text (preserves carriage returns)",responseBodyArrayList);
+               AppendHtmlRadioButton("Format","2",false,"Preformatted (preserves all formatting)",responseBodyArrayList);
+               AppendHtmlRadioButton("Format","3",true,"HTML (ignores carriage returns)",responseBodyArrayList);
+            }
+         }
+         if (bMultimedia)
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the block of text that will introduce this event, up to but not including",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"the words that will serve as the hypertext trigger that will launch it:",true,responseBodyArrayList);
+            AppendHtmlTextArea("Prefix",5,70,"",true,false,userHash,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the words the user will click to trigger this multimedia event:",true,responseBodyArrayList);
+            AppendHtmlTextArea("Hypertext",2,50,"",true,false,userHash,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the rest of the text that comes after the hyperwords in this event:",true,responseBodyArrayList);
+            AppendHtmlTextArea("Suffix",5,70,"",true,false,userHash,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the URL (Web address) of the multimedia event the hypertext will trigger:",true,responseBodyArrayList);
+            AppendHtmlTextArea("Link",2,50,"",true,false,userHash,responseBodyArrayList);
+         }
+         if (!bTitle)
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
+            AppendHtmlRadioButton("Columns","1",true,"Display the Title Column",responseBodyArrayList);
+            AppendHtmlRadioButton("Columns","2",false,"Fill the Screen",responseBodyArrayList);
+         }
+         if (bText || bMultimedia || iType == 8 || iType == 20)
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Check the tracking box if you want students to log their progress on this event.",true,responseBodyArrayList);
+            AppendHtmlCheckbox("Trackbox","Yes",false,"Tracking",false,responseBodyArrayList);
+         }
+         else if (iType == 5 || iType == 22)
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Check this option if you want a text box to appear on screen along with the answer field,",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"so that the student writes an explanation or a commentary regarding this assignment.",true,responseBodyArrayList);
+            AppendHtmlCheckbox("Trackbox","Yes",false,"Provide a text box",false,responseBodyArrayList);
+         }
+         if (iType == 5 || iType == 9 || iType == 22)
+         {
+            string[] sGalleries = {"Do not put this in the gallery","Galleried student names and submissions",
+                                   "Galleried named submissions and feedbacks","Galleried named submissions and grades",
+                                   "Galleried named submissions, grades, and feedbacks","Galleried anonymous submissions",
+                                   "Galleried anonymous submissions and feedbacks","Galleried anonymous submissions and grades",
+                                   "Galleried anonymous submissions, grades and feedbacks"};
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If you want students to be able to view each other's work on this assignment,",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"use the following menu to select the appropriate gallery option.",true,responseBodyArrayList);
+            BeginHtmlDropdownMenu("Gallery",1,responseBodyArrayList);
+            for (int i = 0; i < sGalleries.Length; i++)
+               AppendHtmlDropdownMenu("" + i,sGalleries[i],(i == 0),responseBodyArrayList);
+            ConcludeHtmlDropdownMenu(responseBodyArrayList);
+         }
+         else if (iType == 8)
+            AppendHtmlField(null,3,"Gallery","0",0,0,false,responseBodyArrayList);
+         if (bAssignment || iType == 19 || iType == 20)
+         {
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If this event counts toward the student's grade in the course, specify the relative weight.",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If it has a deadline, specify how many days the student has to complete it.",true,responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Weight:",false,responseBodyArrayList);
+            BeginHtmlDropdownMenu("Weight",1,responseBodyArrayList);
+            for (int i = 0; i <= 1000; i++)
+               AppendHtmlDropdownMenu("" + i,(i == 0) ? "None" : "" + i,(i == 0),responseBodyArrayList);
+            ConcludeHtmlDropdownMenu(responseBodyArrayList);
+            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;Days Allowed:",false,responseBodyArrayList);
+            BeginHtmlDropdownMenu("Days",1,responseBodyArrayList);
+            for (int i = 0; i <= 365; i++)
+               AppendHtmlDropdownMenu("" + i,(i == 0) ? "No Limit" : "" + i,(i == 0),responseBodyArrayList);
+            ConcludeHtmlDropdownMenu(responseBodyArrayList);
+         }
+         else if (bModule)
+         {
+            AppendHtmlField(null,3,"Weight","0",0,0,false,responseBodyArrayList);
+            AppendHtmlField(null,3,"Days","0",0,0,false,responseBodyArrayList);
+         }
+         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this event, or scroll down for other options.",true,responseBodyArrayList);
+         AppendHtmlSubmitButton("Insert",false,responseBodyArrayList);
+         AppendHtmlField(null,3,"EventID",sEventID,0,0,true,responseBodyArrayList);
+         AppendHtmlField(null,3,"Category",sCategory,0,0,true,responseBodyArrayList);
+         ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
+         ConcludeHtmlForm(true,responseBodyArrayList);
+         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,SerfEngine.bCenteringDueToSidebar,responseBodyArrayList);
+      }
    }
 }

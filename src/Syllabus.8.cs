@@ -261,6 +261,7 @@ namespace Serf
 				sEventType.CompareTo("28") == 0 ||
 				sEventType.CompareTo("29") == 0)
 			{
+				sText = sOwnerHeading; // a module event's Heading holds the ModuleID it launches
 				sHeading = "The title of the " + sModuleType +
 					" currently on your syllabus is:";
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sHeading, true, responseBodyArrayList);

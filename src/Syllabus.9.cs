@@ -688,6 +688,46 @@ public void editEventItem(Hashtable userHash, ArrayList responseBodyArrayList)
 	
 	//***************************************************************************
 
+	// editEventExam, editEventStrand, editEventSurvey and editEventDiagnostic: the event's Heading
+	// holds the ModuleID it launches; the form's ModuleID menu replaces it ("0" keeps it) and the
+	// event's own Text stays.
+    public void editEventModule(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+		HttpRequest httpRequest = (HttpRequest)userHash["HttpRequest"];
+		string sModuleID = httpRequest["ModuleID"];
+		string sColumns = httpRequest["Columns"];
+		string sTrackbox = httpRequest["Trackbox"];
+		string sWeight = httpRequest["Weight"];
+		string sDays = httpRequest["Days"];
+		string sEventID = httpRequest["EventID"];
+		string sCategory = httpRequest["Category"];
+		string sHeading = sModuleID;
+		string sText = "";
+		int intEventID;
+		if (sEventID == null || !Int32.TryParse(sEventID, out intEventID))
+			{
+			editSyllabus(0, userHash, responseBodyArrayList);
+			return;
+			}
+		SqlDataReader events = SubmitSqlExecuteReader("Select Heading, Text from Events where EventID = " + intEventID, true, userHash);
+		if (events != null)
+			{
+			if (events.Read())
+				{
+				if (sHeading == null || sHeading.Trim().Length == 0 || sHeading.Trim().CompareTo("0") == 0)
+					sHeading = ConvertHtmlHexCodesToChars(((string)events["Heading"]).Trim(), false);
+				if (events["Text"] != System.DBNull.Value)
+					sText = ConvertHtmlHexCodesToChars(((string)events["Text"]).Trim(), false);
+				}
+			events.Close();
+			}
+
+		editEvent(sHeading, sText, "3", sColumns, "0", sTrackbox, sWeight, sDays,
+				  sEventID, sCategory, userHash, responseBodyArrayList);
+		} // end editEventModule
+	
+	//***************************************************************************
+
 public void editEvent(string sHeading, string sText, string sFormat,
 					  string sColumns, string sGallery, string sTrackbox, string sWeight, string sDays,
 					  string sEventID,

@@ -726,21 +726,22 @@ namespace Serf
         /// </summary>
 
         // <add Version 1.1.1776 13dec05>
-        public static int ITEM_DATABASE_VIEWER = 0;
+        public static int ITEM_DATABASE_VIEWER = 41;
         // </add Version 1.1.1776 13dec05>
 
-        public static int ITEM_LEFT_SIDEBAR = 1;
+        public static int ITEM_LEFT_SIDEBAR = 42;
         /// <summary>
-        /// Item kinds run from ITEM_DATABASE_VIEWER = 0 through ITEM_INCLUDE_FILE = 8 with no gaps.
-        /// A new kind goes in at 9 so the existing codes keep their meaning.
+        /// Item kinds run from ITEM_DATABASE_VIEWER = 41 through ITEM_INCLUDE_FILE = 49 with no gaps.
+        /// They are also syllabus event types (the Insert Syllabus Event menu), so they stay clear
+        /// of the event types 1 through 33 and of the item kinds 34 through 40.
         /// </summary>
-        public static int ITEM_RIGHT_SIDEBAR = 2;
-        public static int ITEM_LOGON_FORM = 3;
-        public static int ITEM_LOGOUT_FORM = 4;
-        public static int ITEM_SEARCH_FORM = 5;
-        public static int ITEM_SWITCH_CHANNELS = 6;
-        public static int ITEM_EMAIL_GRID = 7;
-        public static int ITEM_INCLUDE_FILE = 8;
+        public static int ITEM_RIGHT_SIDEBAR = 43;
+        public static int ITEM_LOGON_FORM = 44;
+        public static int ITEM_LOGOUT_FORM = 45;
+        public static int ITEM_SEARCH_FORM = 46;
+        public static int ITEM_SWITCH_CHANNELS = 47;
+        public static int ITEM_EMAIL_GRID = 48;
+        public static int ITEM_INCLUDE_FILE = 49;
 
         /// <summary>
         /// CONSTANTS FOR DIFFERENT KINDS OF CONTENT ELEMENTS
