@@ -376,6 +376,7 @@ namespace Serf
 				new SerfCommand("Search", STUDENT, PAGE, (u, r) => new Syllabus().displaySearchSyllabusForm(u, r)),
 				new SerfCommand("searchSyllabus", STUDENT, PAGE, (u, r) => new Syllabus().searchSyllabus(u, r)),
 				new SerfCommand("DoneEvent", STUDENT, PAGE, (u, r) => new Syllabus().doneEvent(u, r)),
+				new SerfCommand("Gallery", STUDENT, PAGE, (u, r) => new Syllabus().displayGallery(u, r)),
 				new SerfCommand("UndoEvent", STUDENT, PAGE, (u, r) => new Syllabus().undoEvent(u, r)),
 				new SerfCommand("Grades", STUDENT, PAGE, (u, r) => new Records().listPersonalGrades(u, r)),
 
@@ -449,7 +450,7 @@ namespace Serf
 				new SerfCommand("ResumeModule", STUDENT, PAGE, (u, r) => new Exam().resumeModule(u, r)),
 				new SerfCommand("ExamBreakout", STUDENT, PAGE, (u, r) => new Exam().examBreakout(u, r)),
 				new SerfCommand("ModuleComment", STUDENT, PAGE, (u, r) => new Exam().displayModuleUserCommentScreen(u, r)),
-				new SerfCommand("ReturnFromModuleToSyllabus", STUDENT, PAGE, (u, r) => new Exam().returnFromModuleToSyllabus(SerfFormField(u, "EventID"), u, r)),
+				new SerfCommand("ReturnFromModuleToSyllabus", STUDENT, PAGE, (u, r) => new Exam().returnFromModuleToSyllabus(null, u, r)),
 
 				// items: answering them
 				new SerfCommand("Judge", STUDENT, PAGE, (u, r) => new Item().judge(u, r)),

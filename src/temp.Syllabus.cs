@@ -270,6 +270,83 @@ namespace Serf
             viewSyllabus(5, iSyllabusItemEntry, null, userHash, responseBodyArrayList);
 		}
 		/// <summary>
+		/// Gallery{EventID}, the link of an assignment whose Gallery code is above GALLERIED_NONE:
+		/// the classmates' latest submissions to the event in the user's course, named or
+		/// numbered (codes 5 to 8 are the anonymous twins of 1 to 4), with their grades (codes 3,
+		/// 4, 7, 8) and feedbacks (codes 2, 4, 6, 8), then the way back to the syllabus.
+		/// </summary>
+		public void displayGallery(Hashtable userHash, ArrayList responseBodyArrayList)
+		{
+			int iEventID;
+			int iSyllabus = (int)userHash["Syllabus"];
+			int iCourse = (int)userHash["Course"];
+			if (!Int32.TryParse(((string)userHash["Command"]).Substring(7), out iEventID) || iSyllabus == 0
+				|| GetSyllabusIDofSyllabusEvent("" + iEventID, userHash, responseBodyArrayList) != iSyllabus)
+			{
+				DisplaySyllabusNotConnectedError(userHash, responseBodyArrayList);
+				return;
+			}
+			int iGallery = GetGallerySettingOfSyllabusEvent("" + iEventID, userHash, responseBodyArrayList);
+			bool bAnonymous = iGallery > c.GALLERIED_NAMED_SUBMITS_GRADES_FEEDBACKS;
+			int iNamedCode = bAnonymous ? iGallery - 4 : iGallery;
+			bool bGrades = iNamedCode == c.GALLERIED_NAMED_SUBMITS_GRADES || iNamedCode == c.GALLERIED_NAMED_SUBMITS_GRADES_FEEDBACKS;
+			bool bFeedbacks = iNamedCode == c.GALLERIED_NAMED_SUBMITS_FEEDBACKS || iNamedCode == c.GALLERIED_NAMED_SUBMITS_GRADES_FEEDBACKS;
+
+			AppendHtmlHeading(GetTranslatedOrDefaultText(c.TRANS_GalleryTitle, userHash, responseBodyArrayList), true, false, 2, userHash, responseBodyArrayList);
+			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+			int iShown = 0;
+			if (iGallery > c.GALLERIED_NONE)
+			{
+				// the newest row of each student comes last, so it replaces the older ones
+				Hashtable htLatest = new Hashtable();
+				ArrayList alStudents = new ArrayList();
+				SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
+				SqlCommand sqlCommand = new SqlCommand("select r.UserID, u.FirstName, u.LastName, r.Grade, r.Answer, r.Feedback from Records r, Users u"
+					+ " where r.UserID = u.UserID and r.CourseID = @CourseID and r.SyllabusID = @SyllabusID and r.EventID = @EventID"
+					+ " order by r.UserID, datalength(r.DateTime), r.DateTime", conn);
+				sqlCommand.Parameters.Add(new SqlParameter("@CourseID", iCourse));
+				sqlCommand.Parameters.Add(new SqlParameter("@SyllabusID", iSyllabus));
+				sqlCommand.Parameters.Add(new SqlParameter("@EventID", iEventID));
+				conn.Open();
+				SqlDataReader reader = sqlCommand.ExecuteReader();
+				while (reader.Read())
+				{
+					string[] sRow = new string[5];
+					for (int i = 0; i < 5; i++)
+						sRow[i] = (reader[i + 1] == System.DBNull.Value) ? "" : ConvertHtmlHexCodesToChars(((string)reader[i + 1]).Trim(), false);
+					int iUser = (int)reader["UserID"];
+					if (!htLatest.ContainsKey(iUser)) alStudents.Add(iUser);
+					htLatest[iUser] = sRow;
+				}
+				reader.Close();
+				conn.Close();
+				foreach (int iUser in alStudents)
+				{
+					string[] sRow = (string[])htLatest[iUser];
+					if (sRow[3].Length == 0) continue;
+					iShown++;
+					string sWho = bAnonymous ? GetTranslatedOrDefaultText(c.TRANS_GalleryAnonymous, userHash, responseBodyArrayList) + iShown
+						: sRow[0] + " " + sRow[1];
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<b>" + sWho + "</b>", true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sRow[3], true, responseBodyArrayList);
+					if (bGrades)
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, GetTranslatedOrDefaultText(c.TRANS_GalleryGradeLabel, userHash, responseBodyArrayList) + ": "
+							+ ((sRow[2].Length > 0) ? sRow[2] : GetTranslatedOrDefaultText(c.TRANS_GalleryNoGradeYet, userHash, responseBodyArrayList)), true, responseBodyArrayList);
+					if (bFeedbacks && sRow[4].Length > 0)
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, GetTranslatedOrDefaultText(c.TRANS_GalleryInstructorFeed, userHash, responseBodyArrayList) + ": " + sRow[4], true, responseBodyArrayList);
+				}
+			}
+			if (iShown == 0)
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, GetTranslatedOrDefaultText(c.TRANS_GalleryNothingYet, userHash, responseBodyArrayList), true, responseBodyArrayList);
+			int iPosition = WhatSyllabusPositionIsThisEventID(iSyllabus, iEventID, userHash, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusBegin, userHash, responseBodyArrayList)
+				+ "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?Event" + ((iPosition > 0) ? iPosition - 1 : 0) + "\">"
+				+ GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusHyper, userHash, responseBodyArrayList) + "</a>"
+				+ GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusEnd, userHash, responseBodyArrayList), true, responseBodyArrayList);
+			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+		}
+		/// <summary>
 		/// Reverses doneEvent: it clears the user's rows for the event (except Retry 1 rows) and
 		/// rewrites one only if there is data to keep.
 		/// </summary>
@@ -357,7 +434,7 @@ namespace Serf
 			{
 				JavaDate d = new JavaDate();
 				long ltimems = d.getTime();
-				string sInsertClause = "insert into Records values (" + iCourse + ", " + iUser + ", " + iSyllabus + ", " + iEventID + ", '" + ltimems + "', '" + sActualGrade.Replace("'", "''") + "', 1, " + sAnswerFormat + ", " + sFeedbackFormat + ", " + iRetry + ", '" + sYourAnswer.Replace("'", "''") + "', '" + sAppliedFeedback.Replace("'", "''") + "')";
+				string sInsertClause = "insert into Records values (" + iCourse + ", " + iUser + ", " + iSyllabus + ", " + iEventID + ", '" + ltimems + "', '" + sActualGrade.Replace("'", "''") + "', 0, " + sAnswerFormat + ", " + sFeedbackFormat + ", " + iRetry + ", '" + sYourAnswer.Replace("'", "''") + "', '" + sAppliedFeedback.Replace("'", "''") + "')";
 				iSuccessFail3 = SubmitSQLExecuteNonQuery(sInsertClause, userHash);
 				if (iSuccessFail3 == 0)
 				{

@@ -74,6 +74,13 @@ namespace SerfStubs.SqlServer
         static readonly Regex DropIndex =
             new Regex(@"\bDROP\s+INDEX\s+([A-Za-z0-9_]+)\s*\.\s*([A-Za-z0-9_]+)", Opt);
 
+        // Rule 6. Syllabus.9.cs moveEvent sends
+        //   Select EventID from Events where SyllabusID = 1order by Position
+        // SQL Server ends a number at the first letter after it; SQLite refuses "1order". A
+        // space goes between a number and the keyword run onto it.
+        static readonly Regex NumberRunOntoKeyword =
+            new Regex(@"(?<![A-Za-z0-9_.])(\d+)(order|and|or|group|from)\b", Opt);
+
         public static string Translate(string sql)
         {
             if (string.IsNullOrEmpty(sql))
@@ -88,6 +95,7 @@ namespace SerfStubs.SqlServer
             s = RewriteConvertInt(s);
             s = CreateIndex.Replace(s, m => "CREATE INDEX \"" + m.Groups[2].Value + "." + m.Groups[1].Value + "\" ON " + m.Groups[2].Value);
             s = DropIndex.Replace(s, m => "DROP INDEX \"" + m.Groups[1].Value + "." + m.Groups[2].Value + "\"");
+            s = NumberRunOntoKeyword.Replace(s, "$1 $2");
 
             return Unmask(s, saved);
         }
