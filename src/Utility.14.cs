@@ -376,6 +376,7 @@ namespace Serf
 				new SerfCommand("Search", STUDENT, PAGE, (u, r) => new Syllabus().displaySearchSyllabusForm(u, r)),
 				new SerfCommand("searchSyllabus", STUDENT, PAGE, (u, r) => new Syllabus().searchSyllabus(u, r)),
 				new SerfCommand("DoneEvent", STUDENT, PAGE, (u, r) => new Syllabus().doneEvent(u, r)),
+				new SerfCommand("Gallery", STUDENT, PAGE, (u, r) => new Syllabus().displayGallery(u, r)),
 				new SerfCommand("UndoEvent", STUDENT, PAGE, (u, r) => new Syllabus().undoEvent(u, r)),
 				new SerfCommand("Grades", STUDENT, PAGE, (u, r) => new Records().listPersonalGrades(u, r)),
 
@@ -385,6 +386,7 @@ namespace Serf
 				new SerfCommand("DetailedEditIndex", INSTRUCTOR, PAGE, (u, r) => new Syllabus().viewSyllabus((int) ViewSyllabusType.EDITEVENTS, 0, null, u, r)),
 				new SerfCommand("EditEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().displayEditEventForm(u, r)),
 				new SerfCommand("InsertEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().displayInsertEventForm(u, r)),
+				new SerfCommand("createEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().displayCreateEventForm(u, r)),
 				new SerfCommand("DeleteEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().deleteEvent(u, r)),
 				new SerfCommand("MoveEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().displayMoveEventForm(u, r)),
 				new SerfCommand("moveEvent", INSTRUCTOR, PAGE, (u, r) => new Syllabus().moveEvent(u, r)),
@@ -399,6 +401,10 @@ namespace Serf
 				new SerfCommand("editEventItem", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventItem(u, r)),
 				new SerfCommand("editEventAssignment", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventAssignment(u, r)),
 				new SerfCommand("editEventMultimedia", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventMultimedia(u, r)),
+				new SerfCommand("editEventExam", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventModule(u, r)),
+				new SerfCommand("editEventStrand", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventModule(u, r)),
+				new SerfCommand("editEventSurvey", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventModule(u, r)),
+				new SerfCommand("editEventDiagnostic", INSTRUCTOR, PAGE, (u, r) => new Syllabus().editEventModule(u, r)),
 				new SerfCommand("AuthorModuleMenu", INSTRUCTOR, PAGE, (u, r) => new Syllabus().displayAuthorModuleMenu(u, r)),
 				new SerfCommand("AuthorTranslationMenu", INSTRUCTOR, PAGE, (u, r) => new Translations().displayAuthorTranslationMenu(u, r)),
 				new SerfCommand("editTranslation", INSTRUCTOR, PAGE, (u, r) => new Translations().displayEditTranslationForm(u, r)),
@@ -445,7 +451,7 @@ namespace Serf
 				new SerfCommand("ResumeModule", STUDENT, PAGE, (u, r) => new Exam().resumeModule(u, r)),
 				new SerfCommand("ExamBreakout", STUDENT, PAGE, (u, r) => new Exam().examBreakout(u, r)),
 				new SerfCommand("ModuleComment", STUDENT, PAGE, (u, r) => new Exam().displayModuleUserCommentScreen(u, r)),
-				new SerfCommand("ReturnFromModuleToSyllabus", STUDENT, PAGE, (u, r) => new Exam().returnFromModuleToSyllabus(SerfFormField(u, "EventID"), u, r)),
+				new SerfCommand("ReturnFromModuleToSyllabus", STUDENT, PAGE, (u, r) => new Exam().returnFromModuleToSyllabus(null, u, r)),
 
 				// items: answering them
 				new SerfCommand("Judge", STUDENT, PAGE, (u, r) => new Item().judge(u, r)),
