@@ -20,6 +20,18 @@ namespace Serf
             string strMessage;
             int syllabusID = (int) userHash["Syllabus"];
             int modulePhase = (int) userHash["ModulePhase"];
+            // A phase of -1 means no module is in progress, so nothing is recorded and only an
+            // explanatory message is shown, before the module settings (absent then) are read.
+            if (modulePhase == -1)
+            {
+                strMessage = GetTranslatedOrDefaultText(c.TRANS_ModuleNoNeedToBreakExam, userHash, responseBodyArrayList);
+                AppendHtmlHeading(strMessage, c.INCLUDE_NO_ICON, c.NO_WARNING_ICON, 2, userHash, responseBodyArrayList);
+                BeginHtmlGenericFieldFrame(c.NO_ICON, "", 7, userHash, responseBodyArrayList);
+                strMessage = GetTranslatedOrDefaultText(c.TRANS_ModuleNoNeedToBreakExamMsg, userHash, responseBodyArrayList);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, strMessage, c.PLAY_SOUND, responseBodyArrayList);
+                ConcludeHtmlGenericFieldFrame(c.NO_SOUND_TRIGGER, responseBodyArrayList);
+                return;
+            }
             int moduleID = (int) userHash["ModuleID"];      int moduleMode = (int) userHash["ModuleMode"];
             int moduleCriterion = (int) userHash["ModuleCriterion"];
             int moduleReviewing = (int) userHash["ModuleReviewing"];
@@ -36,18 +48,6 @@ namespace Serf
             int intCourseID = (int) userHash["Course"]; 
             string strModuleTitle = (string) userHash["ModuleTitle"];
             
-            // A phase of -1 means no module is in progress, so nothing is recorded and only an
-            // explanatory message is shown.
-            if (modulePhase == -1)
-            {
-                strMessage = GetTranslatedOrDefaultText(c.TRANS_ModuleNoNeedToBreakExam, userHash, responseBodyArrayList);
-                AppendHtmlHeading(strMessage, c.INCLUDE_NO_ICON, c.NO_WARNING_ICON, 2, userHash, responseBodyArrayList);
-                BeginHtmlGenericFieldFrame(c.NO_ICON, "", 7, userHash, responseBodyArrayList);
-                strMessage = GetTranslatedOrDefaultText(c.TRANS_ModuleNoNeedToBreakExamMsg, userHash, responseBodyArrayList);
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, strMessage, c.PLAY_SOUND, responseBodyArrayList);
-                ConcludeHtmlGenericFieldFrame(c.NO_SOUND_TRIGGER, responseBodyArrayList);
-                return;
-            }
             // The syllabus position and item ID must be looked up before the status row is
             // deleted, because fillHashWithModuleStatusValues below reloads userHash and the
             // earlier locals are the only remaining copy of the running state.
@@ -234,19 +234,19 @@ namespace Serf
              }
             string strCommand = (string) userHash["Command"];
             // Substring(13) strips the prefix "CancelModule/" of the link that carries the pending
-            // command, which beginModule then reads as the command.
-            string strBaseCommand = "" + strCommand.Substring(13);
+            // command, which beginModule then reads as the command; ResumeModule carries none.
+            string strBaseCommand = "" + strCommand.Substring(Math.Min(13, strCommand.Length));
             userHash["Command"] = strBaseCommand;
             deleteUserFromModuleStatusTable(intUserID, userHash, responseBodyArrayList);
             fillHashWithModuleStatusValues(userHash);
             
             if (strBaseCommand.StartsWith("takeExam"))
             {
-                // The phase is only set to 0 when a real module ID (neither -1 nor 0) was held
-                // before the reset.
+                // The phase is only set when a real module ID (neither -1 nor 0) was held before
+                // the reset: to -1, no module, since beginModule refuses an exam while a phase is held.
                 if (intModuleID != -1 && intModuleID != 0)
                 {
-                    updateModuleStatusPhase(0, intUserID, userHash, responseBodyArrayList);
+                    updateModuleStatusPhase(-1, intUserID, userHash, responseBodyArrayList);
                 }
                 beginModule(c.MODULE_TYPE_EXAM, "-1", userHash, responseBodyArrayList);    
                 return ;

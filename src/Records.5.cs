@@ -563,6 +563,85 @@ namespace Serf
 
     } // end of method inspectDiagnostic
 
+    // The grade form of one student (displayGradeSpecificEventForm) links an exam or a strand as
+    // InspectExam{UserID}.{CourseID}.{SyllabusID}.{EventID}.{EventType}>{Window} (InspectStrand
+    // likewise). The student's most recent try on the module is shown section by section, with
+    // the answers, feedbacks and comments, as the student's own review shows them.
+
+    public void inspectModule(int iModuleType, Hashtable userHash, ArrayList responseBodyArrayList)
+    {
+      string command = (string) userHash["Command"];
+      int start = 0;
+      while (start < command.Length && Char.IsLetter(command[start])) start++;
+      string[] parts = command.Substring(start).Split('>')[0].Split('.');
+      int userID = 0, courseID = 0, syllabusID = 0, eventID = 0;
+      if (parts.Length < 4 || !int.TryParse(parts[0], out userID) || !int.TryParse(parts[1], out courseID)
+        || !int.TryParse(parts[2], out syllabusID) || !int.TryParse(parts[3], out eventID))
+      {
+        AppendHtmlTotalFeedbackMessage("Inspection Not Possible", "The student and the event to inspect could not be identified.",
+          "", "", "", userHash, responseBodyArrayList);
+        return;
+      }
+      if (!this.isThisUserPermittedAccessToGradesInCourse(courseID,userHash,responseBodyArrayList))
+      {
+        AppendHtmlTotalFeedbackMessage(
+          "Access to Grades Denied",
+          "You are not authorized to submit grades in this course.",
+          "If you think you should be, consult your Serf system staff.",
+          "",
+          "",
+          userHash,
+          responseBodyArrayList);
+        return;
+      }
+
+      // The Events heading of a module event holds the ModuleID, as inspectDiagnostic reads it.
+      Exam exam = new Exam();
+      Hashtable hashParameters = new Hashtable();
+      hashParameters.Add("@SyllabusID", syllabusID);
+      hashParameters.Add("@EventID", eventID);
+      object tempObject = exam.SubmitModuleSqlExecuteScalar("select Heading from Events where SyllabusID = @SyllabusID and EventID = @EventID",
+        hashParameters, userHash);
+      string moduleID = (tempObject == null) ? "" : ((string) tempObject).Trim();
+      hashParameters = new Hashtable();
+      hashParameters.Add("@UserID", userID);
+      string studentName = "";
+      foreach (string column in new string[] {"FirstName", "LastName"})
+      {
+        tempObject = exam.SubmitModuleSqlExecuteScalar("select " + column + " from Users where UserID = @UserID", hashParameters, userHash);
+        if (tempObject != null) studentName = (studentName + " " + ((string) tempObject).Trim()).Trim();
+      }
+
+      string heading = (iModuleType == c.MODULE_TYPE_STRAND) ? "Inspect a Strand" : "Inspect an Exam";
+      AppendHtmlHeading(heading, true, false, 2, userHash, responseBodyArrayList);
+      AppendHtmlHeading(StripHtml(GetModuleTitle(moduleID, userHash, responseBodyArrayList)) + " (" +
+        ConvertHtmlHexCodesToChars(studentName, false) + ")", true, true, 0, userHash, responseBodyArrayList);
+      AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
+
+      int iTry = exam.getMostRecentTryOnModule(moduleID, userID, courseID, "" + syllabusID, "" + eventID, userHash, responseBodyArrayList);
+      if (iTry < 1)
+      {
+        AppendHtmlTotalFeedbackMessage("Nothing to Inspect", "No answers have been recorded for this student on this module.",
+          "", "", "", userHash, responseBodyArrayList);
+      }
+      else
+      {
+        int sections = exam.getNumberOfSectionsInModule(moduleID, userHash);
+        for (int section = 1; section <= sections; section++)
+        {
+          exam.displaySectionItems(userID, Convert.ToInt32(moduleID), iModuleType, section, iTry, -1, syllabusID, courseID, eventID,
+            0, 0, true, userHash, responseBodyArrayList);
+        }
+      }
+
+      BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+      string htmlComm = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?GradeEvent" + HttpUtility.HtmlAttributeEncode(command.Substring(start)) +
+        "\">Return to the grade form</a> | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?ClassGrades\">Return to the Gradebook</a>";
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlComm, true, responseBodyArrayList);
+      ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
+    } // end of method inspectModule
+
     public void listGradesForIndividualStudent(Hashtable userHash, ArrayList responseBodyArrayList)
     {
       // use the command to extract the userName

@@ -529,6 +529,8 @@ namespace Serf
 				new SerfCommand("GetSubmittedFile", ASSISTANT, PAGE, (u, r) => new Records().getSubmittedFile(u, r)),
 				new SerfCommand("ListGradesFor", ASSISTANT, PAGE, (u, r) => new Records().listGradesForIndividualStudent(u, r)),
 				new SerfCommand("InspectTracking", ASSISTANT, PAGE, (u, r) => new Records().inspectTracking(u, r)),
+				new SerfCommand("InspectExam", ASSISTANT, PAGE, (u, r) => new Records().inspectModule(c.MODULE_TYPE_EXAM, u, r)),
+				new SerfCommand("InspectStrand", ASSISTANT, PAGE, (u, r) => new Records().inspectModule(c.MODULE_TYPE_STRAND, u, r)),
 				new SerfCommand("InspectSurvey", ASSISTANT, PAGE, (u, r) => new Records().inspectSurvey(u, r)),
 				new SerfCommand("InspectDiagnostic", ASSISTANT, PAGE, (u, r) => new Records().inspectDiagnostic(u, r)),
 				new SerfCommand("ItemAnalysis", ASSISTANT, PAGE, (u, r) => new ItemAnalysis().processItemAnalysis(u, r)),

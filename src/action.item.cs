@@ -302,6 +302,8 @@ namespace Serf {
 
 					int intNewModuleType = intModuleType;
 
+					// beginModule reads the module, event and syllabus from the strand's begin command.
+					userHash["Command"] = "beginStrand" + (int)userHash["ModuleLaunchMode"] + "." + intModuleID + "." + intEventID + "." + intSyllabusID;
 					exam.beginModule(intNewModuleType, "" + intReturnToEventID, userHash, responseBodyArrayList);
 				} else {
 					// if we get here, moveBackOneItem has changed userHash items intStoredPosition

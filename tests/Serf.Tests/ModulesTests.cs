@@ -16,37 +16,66 @@ namespace Serf.Tests
 
         int Id(string sql) { return System.Convert.ToInt32(serf.Scalar(sql)); }
 
+        int Pool(string title) { return Id("select max(PoolID) from PoolIndex where Title = '" + title + "'"); }
+        int Item(string title) { return Id("select max(ItemID) from ItemIndex where Title = '" + title + "'"); }
+
+        /// <summary>POSTs the fields after the item editor's context ModuleID 0, EventID 0, SyllabusID 9101.</summary>
+        string Form(string command, params object[] fields)
+        {
+            var all = new string[fields.Length + 6];
+            new[] { "ModuleID", "0", "EventID", "0", "SyllabusID", "9101" }.CopyTo(all, 0);
+            for (int i = 0; i < fields.Length; i++) all[i + 6] = "" + fields[i];
+            return serf.Post(command, all);
+        }
+
+        /// <summary>Creates an item of the category in the pool at the position (pool 0: none) with
+        /// the elements (parameter, text ...) by the item editor's forms.</summary>
+        int NewItem(int pool, int position, int category, string title, params string[] elements)
+        {
+            Form("createItem", "Position", 0, "Category", category, "Title", title, "PoolID", pool, "PoolPosition", position);
+            int item = Item(title);
+            for (int i = 0; i < elements.Length; i += 2)
+                Form("insertSpecificElement", "Position", i / 2 + 1, "ItemID", item, "PoolID", pool, "PoolPosition", position, "ReturnPosition", 0,
+                    "Shuffle", 0, "Wrongback", "", "Parameter", elements[i], "Text", elements[i + 1], "Feedback", "");
+            return item;
+        }
+
         /// <summary>Instructor i10teach and student i10stu (made by the forms), course 9101 with
-        /// syllabus and roster, a pool 9101 of two true/false items ("True" right, then "False").</summary>
+        /// syllabus and roster; made by the item editor: pool "I10 Pool" of two true/false items
+        /// ("True" right, then "False", the second with a comment box) and pool "I10 Frames" of two
+        /// expository frames.</summary>
         void Seed()
         {
-            if (serf.Scalar("select UserID from Users where SerfName = 'i10stu'") != null) return;
+            if (serf.Scalar("select PoolID from PoolIndex where Title = 'I10 Frames'") != null) return;
             serf.Get("LogOut");
             serf.LogOn("SerfAdmin", "Serf");
             serf.Post("createInstructor", "FirstName", "Ian", "LastName", "Ten", "SerfName", "i10teach", "Password", "pw10", "Token", "");
             serf.Post("createStudent", "FirstName", "Ann", "LastName", "Ten", "SerfName", "i10stu", "Password", "pw10", "Token", "");
             int teach = Id("select UserID from Users where SerfName = 'i10teach'");
             int stu = Id("select UserID from Users where SerfName = 'i10stu'");
-            foreach (var sql in new[] {
-                "insert into Syllabi values (9101, " + teach + ", 'I10 Syllabus')",
-                "insert into RosterIndex values (9101, " + teach + ", 'I10 Roster')",
-                "insert into Rosters values (9101, " + stu + ")",
-                "insert into Courses values (9101, 'I10', '101', '1', 'T', 'I10 Course', " + teach + ", 9101, 9101, 0, 1, 0)",
-                "insert into ItemIndex values (9101, 13, " + teach + ", '0', 'I10 TF One')",
-                "insert into Items values (9101, 1, 'Is the sky blue?', 1, 0, '', '')",
-                "insert into Items values (9101, 5, 'True', 2, 0, '', '')",
-                "insert into ItemIndex values (9102, 13, " + teach + ", '0', 'I10 TF Two')",
-                "insert into Items values (9102, 1, 'Is fire cold?', 1, 0, '', '')",
-                "insert into Items values (9102, 5, 'False', 2, 0, '', '')",
-                "insert into PoolIndex values (9101, " + teach + ", '0', 'I10 Pool')",
-                "insert into Pools values (9101, 9101, 1, 1, 0, 0)",
-                "insert into Pools values (9101, 9102, 2, 1, 0, 0)" })
-                serf.Scalar(sql);
+            if (serf.Scalar("select CourseID from Courses where CourseID = 9101") == null)
+                foreach (var sql in new[] {
+                    "insert into Syllabi values (9101, " + teach + ", 'I10 Syllabus')",
+                    "insert into RosterIndex values (9101, " + teach + ", 'I10 Roster')",
+                    "insert into Rosters values (9101, " + stu + ")",
+                    "insert into Courses values (9101, 'I10', '101', '1', 'T', 'I10 Course', " + teach + ", 9101, 9101, 0, 1, 0)" })
+                    serf.Scalar(sql);
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            Form("createPool", "Position", 0, "Title", "I10 Pool");
+            int pool = Pool("I10 Pool");
+            NewItem(pool, 1, 13, "I10 TF One", "1", "Is the sky blue?", "5", "True");
+            int two = NewItem(0, 0, 13, "I10 TF Two", "1", "Is fire cold?", "5", "False");
+            Form("insertPoolItem", "Position", 0, "ItemID", two, "Weight", 1, "Minutes", 0, "Seconds", 0, "CommentBox", 1, "PoolPos", 2, "PoolID", pool);
+            Form("createPool", "Position", 0, "Title", "I10 Frames");
+            NewItem(Pool("I10 Frames"), 1, 18, "I10 Frame One", "1", "Frame one text");
+            NewItem(Pool("I10 Frames"), 2, 18, "I10 Frame Two", "1", "Frame two text");
         }
 
-        /// <summary>Creates a module of the kind from the module menu, adds a section on pool 9101
-        /// and names it; returns its id.</summary>
-        int Author(string kind, string title)
+        /// <summary>Creates a module of the kind from the module menu, adds a section on the pool
+        /// (with the time limit in seconds, competency and changing settings) and names it; with
+        /// bEvent, puts it on the syllabus as event 91000 + its id. Returns its id.</summary>
+        int Author(string kind, string title, bool bEvent = false, string pool = "I10 Pool", string seconds = "0", string competency = "1", string changing = "1")
         {
             Seed();
             serf.Get("LogOut");
@@ -57,15 +86,44 @@ namespace Serf.Tests
             Assert.True(add.Success, page);
             int module = int.Parse(add.Groups[1].Value);
             Assert.Contains("changeModuleSection2", serf.Get(add.Value));
-            serf.Post("changeModuleSection2", "Title", "Part One", "Weight", "1", "PoolID", "9101", "Generation", "1",
-                "Competency", "1", "Length", "0", "Criterion", "0", "Origin", "1", "Scoring", "1", "FeedbackMode", "1",
-                "Hours", "0", "Minutes", "0", "Seconds", "0", "Skipping", "1", "Changing", "1", "Foreward", "Answer all.",
+            serf.Post("changeModuleSection2", "Title", "Part One", "Weight", "1", "PoolID", "" + Pool(pool), "Generation", "1",
+                "Competency", competency, "Length", "0", "Criterion", "0", "Origin", "1", "Scoring", "1", "FeedbackMode", "1",
+                "Hours", "0", "Minutes", "0", "Seconds", seconds, "Skipping", "1", "Changing", changing, "Foreward", "Answer all.",
                 "Afterward", "Done.", "FailedLink", "http://", "PassedLink", "http://", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", "9101");
             page = serf.Post("changeModuleSection1", "Title", title, "Mode", "2", "Weight", "10", "Criterion", "0", "Retries", "1",
                 "Reviewing", "Yes", "Format", "0", "Triggering", "0", "DelayDays", "0", "AheadDays", "0", "StartHour", "-1",
                 "StartMinute", "-1", "StopHour", "-1", "StopMinute", "-1", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", "9101");
             Assert.Contains(title, page);
+            int[] types = { 19, 20, 28, 29 };
+            if (bEvent)
+                serf.Scalar("insert into Events values (" + (91000 + module) + ", 9101, 0, " + types[Id("select ModuleType from ModuleIndex where ModuleID = " + module) - 1] +
+                    ", '" + module + "', 1, 10, 0, 1, 1, 0, '" + title + "')");
             return module;
+        }
+
+        /// <summary>A row of an item analysis table: the answer, its frequency and percent.</summary>
+        static string Row(string answer, int n, int percent)
+        {
+            return answer + "</center></td>\\s*<td[^>]*><center>" + n + "</center></td>\\s*<td[^>]*><center>" + percent + "%";
+        }
+
+        /// <summary>The command of the page's link that begins with the word.</summary>
+        static string Link(string page, string word) { return Regex.Match(page, "\\?(" + word + "[\\d.]+)").Groups[1].Value; }
+
+        /// <summary>Logs the student on and begins the module with the command word.</summary>
+        string Begin(string word, int module)
+        {
+            serf.Get("LogOut");
+            serf.LogOn("i10stu", "pw10");
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "0");
+            return serf.Get(word + "0." + module + "." + (91000 + module) + ".9101");
+        }
+
+        /// <summary>Answers the item at the pool position of "I10 Pool" as the item form posts it.</summary>
+        string Judge(string answer, string item, int purpose, int position, string var4 = "")
+        {
+            return serf.Post("Judge", "Answer", answer, "ItemID", "" + Item(item), "Purpose", "" + purpose, "Var1", "" + Pool("I10 Pool"),
+                "Var2", "" + position, "Var3", "", "Var4", var4, "Var5", "", "Var6", "");
         }
 
         [Fact]
@@ -74,7 +132,7 @@ namespace Serf.Tests
             int exam = Author("Exam", "I10 Authored Exam");
             Assert.Equal("I10 Authored Exam", serf.Scalar("select Title from ModuleIndex where ModuleID = " + exam));
             Assert.Equal(1, Id("select ModuleType from ModuleIndex where ModuleID = " + exam));
-            Assert.Equal(9101, Id("select PoolID from Modules where ModuleID = " + exam + " and Section = 2"));
+            Assert.Equal(Pool("I10 Pool"), Id("select PoolID from Modules where ModuleID = " + exam + " and Section = 2"));
             Assert.Equal("Part One", serf.Scalar("select Title from Modules where ModuleID = " + exam + " and Section = 2"));
             string[] kinds = { "Strand", "Survey", "Diagnostic" };
             for (int i = 0; i < 3; i++)
@@ -104,34 +162,156 @@ namespace Serf.Tests
         }
 
         [Fact]
-        public void StudentTakesAnExamSkippingAnItemAndTheScoreIsRecorded()
+        public void StudentTakesAnExamSkippingChangingAndCommentingAndTheScoreIsRecorded()
         {
-            int exam = Author("Exam", "I10 Taken Exam");
+            int exam = Author("Exam", "I10 Taken Exam", true);
             int ev = 91000 + exam;
-            serf.Scalar("insert into Events values (" + ev + ", 9101, 0, 19, '" + exam + "', 1, 10, 0, 1, 1, 0, 'I10 exam')");
-            serf.Get("LogOut");
-            serf.LogOn("i10stu", "pw10");
-            serf.Post("ReturnFromModuleToSyllabus", "EventID", "0");
-            string take = "takeExam0." + exam + "." + ev + ".9101";
-            Assert.Contains("Default.aspx?BeginNextSection", serf.Get(take));
+            Assert.Contains("Default.aspx?BeginNextSection", Begin("takeExam", exam));
             Assert.Contains("Default.aspx?AskNextItem", serf.Post("BeginNextSection"));
             var page = serf.Post("AskNextItem");
             Assert.Contains("Is the sky blue?", page);
             Assert.Contains("Default.aspx?SkipItem", page);
             // a skipped item counts as asked; it comes back once the others are answered
             Assert.Contains("Is fire cold?", serf.Get("SkipItem"));
-            Assert.Equal("1", serf.Scalar("select Response from ItemResults where ItemID = 9101 and ParameterID = 25 and ModuleID = " + exam));
-            serf.Post("Judge", "Answer", "True", "ItemID", "9102", "Purpose", "4", "Var1", "9101", "Var2", "2", "Var3", "", "Var4", "", "Var5", "", "Var6", "");
+            Assert.Equal("1", serf.Scalar("select Response from ItemResults where ParameterID = 25 and ModuleID = " + exam));
+            Judge("True", "I10 TF Two", 4, 2);
             Assert.Contains("Is the sky blue?", serf.Post("AskNextItem"));
-            serf.Post("Judge", "Answer", "True", "ItemID", "9101", "Purpose", "4", "Var1", "9101", "Var2", "1", "Var3", "", "Var4", "", "Var5", "", "Var6", "");
-            // the review of the section lets the answer be changed before it is scored
-            Assert.Contains("Default.aspx?ConcludeReviewSection", serf.Post("AskNextItem"));
-            Assert.Contains("Default.aspx?BeginNextSection", serf.Post("ConcludeReviewSection"));
-            Assert.Equal(50, Id("select Score from ModuleResults where ModuleID = " + exam + " and Section = 1"));
-            Assert.Contains("Default.aspx?ReturnFromModuleToSyllabus", serf.Post("BeginNextSection"));
-            Assert.Equal("50", serf.Scalar("select Grade from Records where EventID = " + ev));
+            Judge("True", "I10 TF One", 4, 1);
+            // the review of the section lets an answer be changed before it is scored
+            page = serf.Post("AskNextItem");
+            Assert.Contains("Default.aspx?ConcludeReviewSection2", page);
+            Assert.Contains("Default.aspx?ChangeAnswers", Judge("False", "I10 TF Two", 7, 2, "2"));
+            Assert.Contains("Default.aspx?ConcludeReviewSection2", serf.Post("ChangeAnswers"));
+            Assert.Contains("Default.aspx?BeginNextSection", serf.Post("ConcludeReviewSection2"));
+            Assert.Equal(100, Id("select Score from ModuleResults where ModuleID = " + exam + " and Section = 1"));
+            // the end screen offers a comment on the item whose pool shows a comment box
+            Assert.Contains("Default.aspx?ModuleComment", serf.Post("BeginNextSection"));
+            page = serf.Post("ModuleComment", "UserComment", "I10 too easy", "Section", "1", "Position", "2");
+            Assert.Contains(">I10 too easy</textarea>", page);
+            Assert.Single(Regex.Matches(page, "name=\"UserComment\""));
+            Assert.Equal("I10 too easy", serf.Scalar("select UserComment from ItemResults where Position = 2 and ModuleID = " + exam));
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + ev));
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
             Assert.Equal(0, Id("select count(*) from ModuleStatus where ModuleID = " + exam));
+        }
+
+        [Fact]
+        public void CancelResumeBreakoutAndTimeoutFollowTheModuleStatus()
+        {
+            int exam = Author("Exam", "I10 Cancelled Exam", true);
+            string take = "takeExam0." + exam + "." + (91000 + exam) + ".9101";
+            // an instructor takes the exam; resuming it before its first section resets it
+            serf.Get(take);
+            Assert.DoesNotContain("Serf Error", serf.Get("ResumeModule"));
+            Assert.Equal(0, Id("select count(*) from ModuleStatus where ModuleID = " + exam));
+            Assert.Contains("Default.aspx?BeginNextSection", serf.Get(take));
+            // taken again, it must be resumed or cancelled; the cancel begins the new one
+            var page = serf.Get(take);
+            Assert.Contains("Default.aspx?ResumeModule", page);
+            Assert.Contains("Default.aspx?CancelModule/" + take, page);
+            Assert.Contains("Default.aspx?BeginNextSection", serf.Get("CancelModule/" + take));
+            Assert.Equal(0, Id("select Phase from ModuleStatus where ModuleID = " + exam));
+            // a student breaks out of a competency section, recorded with ParameterID 28
+            int comp = Author("Exam", "I10 Competency Exam", true, competency: "2");
+            Begin("takeExam", comp);
+            serf.Post("BeginNextSection");
+            Assert.Contains("Default.aspx?ExamBreakout", serf.Post("AskNextItem"));
+            serf.Get("ExamBreakout");
+            Assert.Equal(1, Id("select count(*) from ItemResults where ParameterID = 28 and ModuleID = " + comp));
+            Assert.Equal(0, Id("select count(*) from ModuleStatus where ModuleID = " + comp));
+            Assert.DoesNotContain("Serf Error", serf.Get("ExamBreakout"));
+            // a section of one second runs out: the late answer and the unasked item score 0
+            int timed = Author("Exam", "I10 Timed Exam", true, seconds: "1");
+            Begin("takeExam", timed);
+            serf.Post("BeginNextSection");
+            serf.Post("AskNextItem");
+            System.Threading.Thread.Sleep(1500);
+            Assert.Contains("exceeded the time limit", Judge("True", "I10 TF One", 4, 1));
+            Assert.Contains("Default.aspx?BeginNextSection", serf.Post("AskNextItem"));
+            Assert.Equal(2, Id("select count(*) from ItemResults where Result = 0 and ModuleID = " + timed));
+            Assert.Equal(0, Id("select Score from ModuleResults where ModuleID = " + timed));
+        }
+
+        [Fact]
+        public void StudentTakesASurveyAStrandAndADiagnosticToTheirEndsAndTheyAreReviewedAndInspected()
+        {
+            // a survey ends on the syllabus with its grade; its review takes a changed answer
+            int survey = Author("Survey", "I10 Survey", true, changing: "0");
+            Assert.Contains("Default.aspx?AskNextItem", Begin("takeSurvey", survey));
+            Assert.Contains("Is the sky blue?", serf.Post("AskNextItem"));
+            Assert.Contains("Is fire cold?", Judge("True", "I10 TF One", 10, 1));
+            Judge("True", "I10 TF Two", 10, 2);
+            serf.Post("BeginNextSection");
+            Assert.Equal(0, Id("select count(*) from ModuleStatus where ModuleID = " + survey));
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + (91000 + survey)));
+            var review = serf.Get("reviewSurvey0." + survey + "." + (91000 + survey) + ".9101");
+            var fields = Regex.Matches(Regex.Match(review, "ChangeSurveyAnswer#" + Item("I10 TF Two") + "\"(.*?)</form>", RegexOptions.Singleline).Value, "hidden\" name=\"(\\w+)\" value=\"([^\"]*)\"");
+            var post = new System.Collections.Generic.List<string> { "Answer", "False" };
+            foreach (Match f in fields) { post.Add(f.Groups[1].Value); post.Add(f.Groups[2].Value); }
+            Assert.Contains("ChangeSurveyAnswer", serf.Post("ChangeSurveyAnswer", post.ToArray()));
+            Assert.Equal("False", serf.Scalar("select Response from ItemResults where Position = 2 and ModuleID = " + survey));
+            // a strand of two frames: Next, Back to its beginning, Next through to its end screen
+            int strand = Author("Strand", "I10 Strand", true, "I10 Frames", changing: "0");
+            Begin("beginStrand", strand);
+            var page = serf.Post("AskNextItem");
+            Assert.Contains("Frame one text", page);
+            page = serf.Get(Link(page, "StrandNext"));
+            Assert.Contains("Frame two text", page);
+            Assert.Contains("Default.aspx?AskNextItem", serf.Get(Link(page, "StrandBack")));
+            page = serf.Get(Link(serf.Post("AskNextItem"), "StrandNext"));
+            Assert.Contains("Default.aspx?BeginNextSection", serf.Get(Link(page, "StrandNext")));
+            Assert.Contains("Default.aspx?ReturnFromModuleToSyllabus", serf.Post("BeginNextSection"));
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + (91000 + strand));
+            Assert.Contains("Frame two text", serf.Get("reviewStrand0." + strand + "." + (91000 + strand) + ".9101"));
+            // a diagnostic to its end screen
+            int diag = Author("Diagnostic", "I10 Diagnostic", true, changing: "0");
+            Begin("beginDiagnostic", diag);
+            serf.Post("AskNextItem");
+            Judge("True", "I10 TF One", 11, 1);
+            Judge("False", "I10 TF Two", 11, 2);
+            Assert.Contains("Default.aspx?ReturnFromModuleToSyllabus", serf.Post("BeginNextSection"));
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + (91000 + diag));
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + (91000 + diag)));
+            Assert.Contains("Is fire cold?", serf.Get("reviewDiagnostic0." + diag + "." + (91000 + diag) + ".9101"));
+            // the instructor's gradebook inspects them
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            Assert.Single(Regex.Matches(serf.Post("InspectSurvey", "EventID", "" + (91000 + survey)), Row("False", 1, 100)));
+            Assert.Contains("Diagnoses for Ann Ten", serf.Post("InspectDiagnostic", "EventID", "" + (91000 + diag)));
+            Assert.Contains("Frame two text", serf.Get("InspectStrand" + Id("select UserID from Users where SerfName = 'i10stu'") + ".9101.9101." + (91000 + strand) + ".20>2"));
+        }
+
+        [Fact]
+        public void ExamResultsAreReviewedInspectedAndAnalysedFromTheStoredAnswers()
+        {
+            int exam = Author("Exam", "I10 Analysed Exam", true, changing: "0");
+            int ev = 91000 + exam;
+            Begin("takeExam", exam);
+            serf.Post("BeginNextSection");
+            serf.Post("AskNextItem");
+            Judge("True", "I10 TF One", 4, 1);
+            serf.Post("AskNextItem");
+            Judge("True", "I10 TF Two", 4, 2);
+            serf.Post("AskNextItem");
+            serf.Post("BeginNextSection");
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
+            Assert.Contains("Is fire cold?", serf.Get("reviewExam0." + exam + "." + ev + ".9101"));
+            Assert.Contains("Access Denied", serf.Get("ItemAnalysis2." + ev + ".19.9101.9101"));
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            int stu = Id("select UserID from Users where SerfName = 'i10stu'");
+            string rest = stu + ".9101.9101." + ev + ".19>2";
+            Assert.Contains("Default.aspx?InspectExam" + rest, serf.Get("GradeEvent" + rest));
+            var page = serf.Get("InspectExam" + rest);
+            Assert.Contains("I10 Analysed Exam (Ann Ten)", page);
+            Assert.Contains("Is fire cold?", page);
+            Assert.Contains("boxcheck.gif", serf.Post("InspectTracking", "EventID", "" + ev));
+            // one student answered True to both: item one 1 of 1 right, item two 0 of 1
+            foreach (var analysis in new[] { "ItemAnalysis1." + ev + ".19." + stu + ".9101.9101", "ItemAnalysis2." + ev + ".19.9101.9101" })
+            {
+                page = serf.Get(analysis);
+                Assert.Equal(2, Regex.Matches(page, Row("True", 1, 100)).Count);
+            }
         }
     }
 }
