@@ -42,11 +42,11 @@ namespace Serf.Tests
 
         /// <summary>Instructor i10teach and student i10stu (made by the forms), course 9101 with
         /// syllabus and roster; made by the item editor: pool "I10 Pool" of two true/false items
-        /// ("True" right, then "False", the second with a comment box) and pool "I10 Frames" of two
-        /// expository frames.</summary>
+        /// ("True" right, then "False", the second with a comment box), pool "I10 Frames" of two
+        /// expository frames and pool "I10 MC" of a multiple choice item (Four right).</summary>
         void Seed()
         {
-            if (serf.Scalar("select PoolID from PoolIndex where Title = 'I10 Frames'") != null) return;
+            if (serf.Scalar("select PoolID from PoolIndex where Title = 'I10 MC'") != null) return;
             serf.Get("LogOut");
             serf.LogOn("SerfAdmin", "Serf");
             serf.Post("createInstructor", "FirstName", "Ian", "LastName", "Ten", "SerfName", "i10teach", "Password", "pw10", "Token", "");
@@ -70,6 +70,8 @@ namespace Serf.Tests
             Form("createPool", "Position", 0, "Title", "I10 Frames");
             NewItem(Pool("I10 Frames"), 1, 18, "I10 Frame One", "1", "Frame one text");
             NewItem(Pool("I10 Frames"), 2, 18, "I10 Frame Two", "1", "Frame two text");
+            Form("createPool", "Position", 0, "Title", "I10 MC");
+            NewItem(Pool("I10 MC"), 1, 14, "I10 MC", "1", "Two and two?", "8", "Four", "9", "Five", "9", "Three");
         }
 
         /// <summary>Creates a module of the kind from the module menu, adds a section on the pool
@@ -98,6 +100,13 @@ namespace Serf.Tests
             if (bEvent)
                 serf.Scalar("insert into Events values (" + (91000 + module) + ", 9101, 0, " + types[Id("select ModuleType from ModuleIndex where ModuleID = " + module) - 1] +
                     ", '" + module + "', 1, 10, 0, 1, 1, 0, '" + title + "')");
+            if (!bEvent) return module;
+            // the event was written outside Serf: the administrator reloads the cached syllabi
+            serf.Get("LogOut");
+            serf.LogOn("SerfAdmin", "Serf");
+            serf.Get("ReloadSyllabi");
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
             return module;
         }
 
@@ -119,10 +128,10 @@ namespace Serf.Tests
             return serf.Get(word + "0." + module + "." + (91000 + module) + ".9101");
         }
 
-        /// <summary>Answers the item at the pool position of "I10 Pool" as the item form posts it.</summary>
-        string Judge(string answer, string item, int purpose, int position, string var4 = "")
+        /// <summary>Answers the item at the pool position as the item form posts it.</summary>
+        string Judge(string answer, string item, int purpose, int position, string var4 = "", string pool = "I10 Pool")
         {
-            return serf.Post("Judge", "Answer", answer, "ItemID", "" + Item(item), "Purpose", "" + purpose, "Var1", "" + Pool("I10 Pool"),
+            return serf.Post("Judge", "Answer", answer, "ItemID", "" + Item(item), "Purpose", "" + purpose, "Var1", "" + Pool(pool),
                 "Var2", "" + position, "Var3", "", "Var4", var4, "Var5", "", "Var6", "");
         }
 
@@ -284,18 +293,17 @@ namespace Serf.Tests
         [Fact]
         public void ExamResultsAreReviewedInspectedAndAnalysedFromTheStoredAnswers()
         {
-            int exam = Author("Exam", "I10 Analysed Exam", true, changing: "0");
+            int exam = Author("Exam", "I10 Analysed Exam", true, "I10 MC", changing: "0");
             int ev = 91000 + exam;
             Begin("takeExam", exam);
             serf.Post("BeginNextSection");
-            serf.Post("AskNextItem");
-            Judge("True", "I10 TF One", 4, 1);
-            serf.Post("AskNextItem");
-            Judge("True", "I10 TF Two", 4, 2);
+            Assert.Contains("name=\"Answer\" value=\"1\"", serf.Post("AskNextItem"));
+            Judge("1", "I10 MC", 4, 1, "", "I10 MC");
             serf.Post("AskNextItem");
             serf.Post("BeginNextSection");
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
-            Assert.Contains("Is fire cold?", serf.Get("reviewExam0." + exam + "." + ev + ".9101"));
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + ev));
+            Assert.Contains("Two and two?", serf.Get("reviewExam0." + exam + "." + ev + ".9101"));
             Assert.Contains("Access Denied", serf.Get("ItemAnalysis2." + ev + ".19.9101.9101"));
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
@@ -304,13 +312,14 @@ namespace Serf.Tests
             Assert.Contains("Default.aspx?InspectExam" + rest, serf.Get("GradeEvent" + rest));
             var page = serf.Get("InspectExam" + rest);
             Assert.Contains("I10 Analysed Exam (Ann Ten)", page);
-            Assert.Contains("Is fire cold?", page);
+            Assert.Contains("Two and two?", page);
             Assert.Contains("boxcheck.gif", serf.Post("InspectTracking", "EventID", "" + ev));
-            // one student answered True to both: item one 1 of 1 right, item two 0 of 1
+            // the one answer was the right choice (Response 1, the element "Four"), none the two distractors
             foreach (var analysis in new[] { "ItemAnalysis1." + ev + ".19." + stu + ".9101.9101", "ItemAnalysis2." + ev + ".19.9101.9101" })
             {
                 page = serf.Get(analysis);
-                Assert.Equal(2, Regex.Matches(page, Row("True", 1, 100)).Count);
+                Assert.Single(Regex.Matches(page, Row("Yes", 1, 100)));
+                Assert.Equal(2, Regex.Matches(page, Row("No", 0, 0)).Count);
             }
         }
     }
