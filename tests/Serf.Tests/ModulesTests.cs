@@ -5,8 +5,9 @@ namespace Serf.Tests
 {
     /// <summary>
     /// Exams, surveys, strands and diagnostics: authored by an instructor from the module menu,
-    /// taken by a student. The course, syllabus, roster, items and pool they rest on belong to
-    /// other issues' forms, so they are written straight into the tables here (ids 9101 ...).
+    /// taken by a student, reviewed, inspected and analysed. Items and pools are made by the item
+    /// editor; the course, syllabus, roster and syllabus events belong to other issues' forms, so
+    /// they are written straight into the tables here (ids 9101, events 91000 + module).
     /// </summary>
     [Collection("Serf")]
     public class ModulesTests
