@@ -148,7 +148,7 @@ namespace Serf.Tests
             for (int i = 0; i < 3; i++)
             {
                 serf.Get("Create" + kinds[i]);
-                Assert.Equal(i + 2, Id("select ModuleType from ModuleIndex where ModuleID = (select max(ModuleID) from ModuleIndex)"));
+                Assert.Equal(i + 2, Id("select ModuleType from ModuleIndex where ModuleID = " + (exam + i + 1)));
             }
             // the menu lists the exam; its Edit button opens it; a second section moves in front
             var menu = serf.Get("AuthorModuleMenu");
