@@ -73,7 +73,7 @@ namespace Serf
             hashParameters.Add("@Position", iPosition);
             string strSQL = "Select ItemID from ItemResults where " + sCurrentSectionCondition +
                 " and Round = @Round and Position = @Position";
-            object objResult = SubmitModuleSqlExecuteScalar(strSQL, hashParameters, userHash);
+            object objResult = SubmitSqlExecuteScalarWithParameters(strSQL, hashParameters, userHash);
             return (objResult != null);
         }
 
@@ -90,7 +90,7 @@ namespace Serf
             hashParameters.Add("@ParameterID", iSkippedItemParameterID);
             string strSQL = "Select Position, ItemID from ItemResults where " + sCurrentSectionCondition +
                 " and ParameterID = @ParameterID order by datalength(DateTime), DateTime";
-            SqlDataReader readerSQLDataReader = SubmitModuleSqlExecuteReader(strSQL, hashParameters, userHash);
+            SqlDataReader readerSQLDataReader = SubmitSqlExecuteReaderWithParameters(strSQL, hashParameters, userHash);
             if (readerSQLDataReader == null)
             {
                 AppendHtmlTotalFeedbackMessage("Module Problem",
@@ -133,7 +133,7 @@ namespace Serf
             string strSQL = "update ItemResults set Response = @Response where " + sCurrentSectionCondition +
                 " and ParameterID = @ParameterID and Position = @Position";
             // No row is updated when the item was never skipped; the userHash value serves then.
-            SubmitModuleSQLExecuteNonQuery(strSQL, hashParameters, userHash);
+            SubmitSQLExecuteNonQueryWithParameters(strSQL, hashParameters, userHash);
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace Serf
             hashParameters.Add("@Position", iPosition);
             string strSQL = "Select Response from ItemResults where " + sCurrentSectionCondition +
                 " and ParameterID = @ParameterID and Position = @Position";
-            object objResult = SubmitModuleSqlExecuteScalar(strSQL, hashParameters, userHash);
+            object objResult = SubmitSqlExecuteScalarWithParameters(strSQL, hashParameters, userHash);
             if (objResult == null)
             {
                 return 0;
@@ -474,7 +474,7 @@ namespace Serf
             Hashtable hashParameters = new Hashtable();
             hashParameters.Add("@PoolID", iPoolID);
             hashParameters.Add("@ItemID", iItemID);
-            object objResult = SubmitModuleSqlExecuteScalar(
+            object objResult = SubmitSqlExecuteScalarWithParameters(
                 "Select CommentBox from Pools where PoolID = @PoolID and ItemID = @ItemID order by Position", hashParameters, userHash);
             if (objResult != null)
             {
@@ -512,7 +512,7 @@ namespace Serf
                 " and ModuleID = @ModuleID and Section > 0 and Section <= @Section and Retry = @Retry" +
                 " and SyllabusID = @SyllabusID and CourseID = @CourseID and EventID = @EventID" +
                 " and ParameterID <> 28 and ParameterID <> @Skipped order by Section, Position";
-            SqlDataReader readerSQLDataReader = SubmitModuleSqlExecuteReader(strSQL, hashParameters, userHash);
+            SqlDataReader readerSQLDataReader = SubmitSqlExecuteReaderWithParameters(strSQL, hashParameters, userHash);
             if (readerSQLDataReader == null)
             {
                 return 0;
@@ -709,7 +709,7 @@ namespace Serf
                     {
                         hashParameters["@UserComment"] = ((string) hashParameters["@UserComment"]).Substring(0, 255);
                     }
-                    SubmitModuleSQLExecuteNonQuery("update ItemResults set UserComment = @UserComment where " + sCurrentSectionCondition +
+                    SubmitSQLExecuteNonQueryWithParameters("update ItemResults set UserComment = @UserComment where " + sCurrentSectionCondition +
                         " and Position = @Position", hashParameters, userHash);
                 }
             }
@@ -765,7 +765,7 @@ namespace Serf
                 hashParameters.Add("@CourseID", iCourseID);
                 hashParameters.Add("@Retry", iModuleTry);
                 hashParameters.Add("@Position", intPosition);
-                object objComment = SubmitModuleSqlExecuteScalar("Select UserComment from ItemResults where " + sCurrentSectionCondition +
+                object objComment = SubmitSqlExecuteScalarWithParameters("Select UserComment from ItemResults where " + sCurrentSectionCondition +
                     " and Position = @Position order by datalength(DateTime) desc, DateTime desc", hashParameters, userHash);
                 string strComment = "";
                 if (objComment != null)
@@ -931,7 +931,7 @@ namespace Serf
             hashParameters.Add("@CourseID", iCourseID);
             hashParameters.Add("@SyllabusID", iSyllabusID);
             hashParameters.Add("@EventID", iEventID);
-            object objResult = SubmitModuleSqlExecuteScalar("Select Retry from ItemResults where UserID = @UserID and ModuleID = @ModuleID" +
+            object objResult = SubmitSqlExecuteScalarWithParameters("Select Retry from ItemResults where UserID = @UserID and ModuleID = @ModuleID" +
                 " and CourseID = @CourseID and SyllabusID = @SyllabusID and EventID = @EventID order by Retry desc", hashParameters, userHash);
             if (objResult == null)
             {
@@ -957,7 +957,7 @@ namespace Serf
             hashParameters.Add("@EventID", iEventID);
             hashParameters.Add("@SyllabusID", iSyllabusID);
             hashParameters.Add("@CourseID", iCourseID);
-            SqlDataReader readerSQLDataReader = SubmitModuleSqlExecuteReader("Select DiagnosisID, Weight from DiagnosticResults" +
+            SqlDataReader readerSQLDataReader = SubmitSqlExecuteReaderWithParameters("Select DiagnosisID, Weight from DiagnosticResults" +
                 " where UserID = @UserID and ModuleID = @ModuleID and Retry = @Retry and EventID = @EventID" +
                 " and SyllabusID = @SyllabusID and CourseID = @CourseID order by datalength(DateTime), DateTime", hashParameters, userHash);
             // Diagnoses keep the order in which they were first weighted.
@@ -1067,7 +1067,7 @@ namespace Serf
             string strSQL = "Select ItemID, ParameterID, PoolID, Position, Round, Response, Result, UserComment from ItemResults where " +
                 sCurrentSectionCondition + " and Position >= @FirstItem and ParameterID <> 28 and ParameterID <> @Skipped" +
                 " order by Position, datalength(DateTime), DateTime";
-            SqlDataReader readerSQLDataReader = SubmitModuleSqlExecuteReader(strSQL, hashParameters, userHash);
+            SqlDataReader readerSQLDataReader = SubmitSqlExecuteReaderWithParameters(strSQL, hashParameters, userHash);
             if (readerSQLDataReader == null)
             {
                 return false;
@@ -1175,14 +1175,14 @@ namespace Serf
                 Hashtable hashParameters = getCurrentSectionParameters(userHash);
                 hashParameters.Add("@ParameterID", iSkippedItemParameterID);
                 hashParameters.Add("@Position", iPosition);
-                SubmitModuleSQLExecuteNonQuery("delete from ItemResults where " + sCurrentSectionCondition +
+                SubmitSQLExecuteNonQueryWithParameters("delete from ItemResults where " + sCurrentSectionCondition +
                     " and ParameterID = @ParameterID and Position = @Position", hashParameters, userHash);
                 hashParameters.Add("@ItemID", getItemIDforItemInPool(iPosition, iPoolID, userHash, responseBodyArrayList));
                 hashParameters.Add("@PoolID", iPoolID);
                 hashParameters.Add("@Round", (int) userHash["ModuleRound"]);
                 hashParameters.Add("@Purpose", (short) c.DISPLAYforEXAM);
                 hashParameters.Add("@DateTime", "" + new JavaDate().getTime());
-                SubmitModuleSQLExecuteNonQuery("insert into ItemResults (UserID, ItemID, ParameterID, ModuleID, Section, PoolID, Position, CourseID, SyllabusID, EventID, Retry, Round, Response, Result, Purpose, DateTime, UserComment)" +
+                SubmitSQLExecuteNonQueryWithParameters("insert into ItemResults (UserID, ItemID, ParameterID, ModuleID, Section, PoolID, Position, CourseID, SyllabusID, EventID, Retry, Round, Response, Result, Purpose, DateTime, UserComment)" +
                     " values (@UserID, @ItemID, @ParameterID, @ModuleID, @Section, @PoolID, @Position, @CourseID, @SyllabusID, @EventID, @Retry, @Round, '1', 0, @Purpose, @DateTime, '')", hashParameters, userHash);
                 updateModuleStatusPhase(c.MODULE_PHASE_JUDGED_HIDE_FEEDBACK, iUserID, userHash, responseBodyArrayList);
                 fillHashWithModuleStatusValues(userHash);
@@ -1201,92 +1201,6 @@ namespace Serf
             hashParameters.Add("@CourseID", (int) userHash["Course"]);
             hashParameters.Add("@Retry", (int) userHash["ModuleTry"]);
             return hashParameters;
-        }
-
-        /// <summary>
-        /// Opens a command on a connection of its own, with each entry of hashParameters (name
-        /// such as "@UserID", value) as an SqlParameter of sQuery.
-        /// </summary>
-        private SqlCommand openModuleSqlCommand(string sQuery, Hashtable hashParameters, Hashtable userHash)
-        {
-            if ((c.bSystemTrace) && (c.bTraceSql))
-            {
-                WriteTraceMessage("Submitting query: " + sQuery, userHash);
-            }
-            SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
-            SqlCommand cmd = new SqlCommand(sQuery, conn);
-            foreach (DictionaryEntry entry in hashParameters)
-            {
-                object objValue = entry.Value;
-                if (objValue == null)
-                {
-                    objValue = DBNull.Value;
-                }
-                cmd.Parameters.Add(new SqlParameter((string) entry.Key, objValue));
-            }
-            cmd.Connection.Open();
-            return cmd;
-        }
-
-        /// <summary>
-        /// Runs a parameterized query and returns its reader, which closes the connection when it
-        /// is closed, or null after reporting the error to the monitor table.
-        /// </summary>
-        public SqlDataReader SubmitModuleSqlExecuteReader(string sQuery, Hashtable hashParameters, Hashtable userHash)
-        {
-            SqlCommand cmd = openModuleSqlCommand(sQuery, hashParameters, userHash);
-            try
-            {
-                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            }
-            catch (Exception ex)
-            {
-                cmd.Connection.Close();
-                AppendToSerfMonitorTable("While executing the command " + sQuery + " during SubmitModuleSqlExecuteReader," +
-                    " the following error occurred: " + ex.ToString());
-                return null;
-            }
-        }
-
-        /// <summary>
-        /// Runs a parameterized query and returns the first column of its first row, or null when
-        /// there is no row or the value is NULL.
-        /// </summary>
-        public object SubmitModuleSqlExecuteScalar(string sQuery, Hashtable hashParameters, Hashtable userHash)
-        {
-            SqlCommand cmd = openModuleSqlCommand(sQuery, hashParameters, userHash);
-            object objFirstRowFirstColumn = null;
-            try
-            {
-                objFirstRowFirstColumn = cmd.ExecuteScalar();
-            }
-            finally
-            {
-                cmd.Connection.Close();
-            }
-            if (objFirstRowFirstColumn == DBNull.Value)
-            {
-                objFirstRowFirstColumn = null;
-            }
-            return objFirstRowFirstColumn;
-        }
-
-        /// <summary>
-        /// Runs a parameterized insert, update or delete and returns the number of rows affected.
-        /// </summary>
-        public int SubmitModuleSQLExecuteNonQuery(string sQuery, Hashtable hashParameters, Hashtable userHash)
-        {
-            SqlCommand cmd = openModuleSqlCommand(sQuery, hashParameters, userHash);
-            int iRecordsAffectedCount = 0;
-            try
-            {
-                iRecordsAffectedCount = cmd.ExecuteNonQuery();
-            }
-            finally
-            {
-                cmd.Connection.Close();
-            }
-            return iRecordsAffectedCount;
         }
     }
 }

@@ -422,7 +422,7 @@ namespace Serf
             parameterHash["@OwnerID"] = iUserID;
             parameterHash["@TimeCreated"] = new JavaDate().getTime().ToString();
             parameterHash["@Title"] = sTitleShortenedIfNecessary;
-            if (submitItemSqlNonQueryWithParameters("insert into PoolIndex values (@PoolID, @OwnerID, @TimeCreated, @Title)", parameterHash, userHash) == 0)
+            if (SubmitSQLExecuteNonQueryWithParameters("insert into PoolIndex values (@PoolID, @OwnerID, @TimeCreated, @Title)", parameterHash, userHash) == 0)
             {
                 AppendHtmlTotalFeedbackMessage("Pool Not Created", "An error has occurred.", "The pool was not created.", "", "", userHash, responseBodyArrayList);
                 return;

@@ -435,23 +435,11 @@ namespace Serf
             return 0;
          string sqlString = "Select Parameter, Text, Position, Shuffle, Feedback, Wrongback from Items" +
                             " where ItemID = @ItemID order by Position";
-         SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
-         SqlCommand cmd = new SqlCommand(sqlString, conn);
-         cmd.Parameters.Add(new SqlParameter("@ItemID", itemNumber));
-         cmd.Connection.Open();
-         SqlDataReader returnReader = null;
-         try
-         {
-            returnReader = cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
-         }
-         catch (Exception ex)
-         {
-            conn.Close();
-            AppendToSerfMonitorTable("While executing the command " + sqlString + 
-                                     " during collectItemEntriesIntoArrayLists," +
-                                     " the following error occurred: " + ex.ToString());
+         Hashtable parameterHash = new Hashtable();
+         parameterHash["@ItemID"] = itemNumber;
+         SqlDataReader returnReader = SubmitSqlExecuteReaderWithParameters(sqlString, parameterHash, userHash);
+         if (returnReader == null)
             return 0;
-         }
          while (returnReader.Read())
          {
             i = i + 1;

@@ -906,17 +906,20 @@ namespace Serf
             string sWorkItemID = "";
             if (sModuleID.Equals ("-1"))
             {
-                sSQL = "Select Text from Events where EventID = " + SqlInteger (sEventID);
-                object oItemIDCheck = this.SubmitSqlExecuteScalar (sSQL, userHash);
+                Hashtable eventHash = new Hashtable ();
+                eventHash.Add ("@EventID", SqlInteger (sEventID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sEventID));
+                object oItemIDCheck = SubmitSqlExecuteScalarWithParameters ("Select Text from Events where EventID = @EventID", eventHash, userHash);
                 if (oItemIDCheck != null)
                 {
-                    sWorkItemID = "" + (int)oItemIDCheck;
+                    sWorkItemID = ((string)oItemIDCheck).Trim ();
                 }
             }
             else
             {
-                sSQL = "Select ItemID from Pools where PoolID = " + SqlInteger (sPoolID) + " and Position = " + SqlInteger (sPoolPosition);
-                object oItemIDCheck = this.SubmitSqlExecuteScalar (sSQL, userHash);
+                Hashtable poolHash = new Hashtable ();
+                poolHash.Add ("@PoolID", SqlInteger (sPoolID).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sPoolID));
+                poolHash.Add ("@Position", SqlInteger (sPoolPosition).Equals ("NULL") ? (object)DBNull.Value : System.Convert.ToInt32 (sPoolPosition));
+                object oItemIDCheck = SubmitSqlExecuteScalarWithParameters ("Select ItemID from Pools where PoolID = @PoolID and Position = @Position", poolHash, userHash);
                 if (oItemIDCheck != null)
                 {
                     sWorkItemID = "" + (int)oItemIDCheck;
@@ -1008,7 +1011,7 @@ namespace Serf
             sSQL = "Select Response from ItemResults where ItemID = @ItemID and (ParameterID = @CorrectParameter or ParameterID = @IncorrectParameter)" +
                     " and EventID = @EventID and SyllabusID = @SyllabusID and CourseID = @CourseID" +
                     " and ModuleID = @ModuleID and Section = @Section and PoolID = @PoolID and Position = @Position";
-            SqlDataReader cnnRecordset = iItem.submitItemSqlReaderWithParameters (sSQL, parameterHash, userHash);
+            SqlDataReader cnnRecordset = SubmitSqlExecuteReaderWithParameters (sSQL, parameterHash, userHash);
             if (cnnRecordset != null)
             {
                 while (cnnRecordset.Read())

@@ -825,39 +825,27 @@ namespace Serf
 			string sQuery = "select DateTime, FormatAns, FormatFdbk, Retry, Answer, Feedback from Records"
 				+ " where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID and EventID = @EventID"
 				+ " order by datalength(DateTime), DateTime";
-			if ( c.bSystemTrace && c.bTraceSql )
-			{
-				WriteTraceMessage( "Submitting query: " + sQuery, userHash );
-			}
+			Hashtable parameterHash = new Hashtable();
+			parameterHash[ "@UserID" ] = iStudent;
+			parameterHash[ "@CourseID" ] = iCourse;
+			parameterHash[ "@SyllabusID" ] = iSyllabus;
+			parameterHash[ "@EventID" ] = iEvent;
 			Hashtable recordHash = null;
-			SqlConnection conn = new SqlConnection( c.sSqlConnectionString );
-			SqlCommand cmd = new SqlCommand( sQuery, conn );
-			cmd.Parameters.Add( new SqlParameter( "@UserID", iStudent ) );
-			cmd.Parameters.Add( new SqlParameter( "@CourseID", iCourse ) );
-			cmd.Parameters.Add( new SqlParameter( "@SyllabusID", iSyllabus ) );
-			cmd.Parameters.Add( new SqlParameter( "@EventID", iEvent ) );
-			cmd.Connection.Open();
-			try
+			SqlDataReader reader = SubmitSqlExecuteReaderWithParameters( sQuery, parameterHash, userHash );
+			if ( reader == null )
 			{
-				SqlDataReader reader = cmd.ExecuteReader();
-				// Each row overwrites the one before, so the last (newest) row is kept.
-				while ( reader.Read() )
+				return null;
+			}
+			// Each row overwrites the one before, so the last (newest) row is kept.
+			while ( reader.Read() )
+			{
+				recordHash = new Hashtable();
+				for ( int i = 0; i < reader.FieldCount; i++ )
 				{
-					recordHash = new Hashtable();
-					for ( int i = 0; i < reader.FieldCount; i++ )
-					{
-						recordHash[ reader.GetName( i ) ] = reader.GetValue( i );
-					}
+					recordHash[ reader.GetName( i ) ] = reader.GetValue( i );
 				}
-				reader.Close();
 			}
-			catch ( System.Exception ex )
-			{
-				AppendToSerfMonitorTable( "While executing the command " + sQuery
-					+ " in Students, the following error occurred: " + ex.ToString() );
-				recordHash = null;
-			}
-			cmd.Connection.Close();
+			reader.Close();
 			return recordHash;
 		}
 		// ------------------------------------------------------------------

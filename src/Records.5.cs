@@ -600,7 +600,7 @@ namespace Serf
       Hashtable hashParameters = new Hashtable();
       hashParameters.Add("@SyllabusID", syllabusID);
       hashParameters.Add("@EventID", eventID);
-      object tempObject = exam.SubmitModuleSqlExecuteScalar("select Heading from Events where SyllabusID = @SyllabusID and EventID = @EventID",
+      object tempObject = SubmitSqlExecuteScalarWithParameters("select Heading from Events where SyllabusID = @SyllabusID and EventID = @EventID",
         hashParameters, userHash);
       string moduleID = (tempObject == null) ? "" : ((string) tempObject).Trim();
       hashParameters = new Hashtable();
@@ -608,7 +608,7 @@ namespace Serf
       string studentName = "";
       foreach (string column in new string[] {"FirstName", "LastName"})
       {
-        tempObject = exam.SubmitModuleSqlExecuteScalar("select " + column + " from Users where UserID = @UserID", hashParameters, userHash);
+        tempObject = SubmitSqlExecuteScalarWithParameters("select " + column + " from Users where UserID = @UserID", hashParameters, userHash);
         if (tempObject != null) studentName = (studentName + " " + ((string) tempObject).Trim()).Trim();
       }
 

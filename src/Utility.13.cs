@@ -806,6 +806,92 @@ namespace Serf
 			return objFirstRowFirstColumn;
 		}
 
+		/// <summary>
+		/// Opens a command on a connection of its own, with each entry of hashParameters (name
+		/// such as "@UserID", value) as an SqlParameter of sQuery.
+		/// </summary>
+		private SqlCommand OpenSqlCommandWithParameters(string sQuery, Hashtable hashParameters, Hashtable userHash)
+		{
+			if ((c.bSystemTrace) && (c.bTraceSql))
+			{
+				WriteTraceMessage("Submitting query: " + sQuery, userHash);
+			}
+			SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
+			SqlCommand cmd = new SqlCommand(sQuery, conn);
+			foreach (DictionaryEntry entry in hashParameters)
+			{
+				object objValue = entry.Value;
+				if (objValue == null)
+				{
+					objValue = DBNull.Value;
+				}
+				cmd.Parameters.Add(new SqlParameter((string) entry.Key, objValue));
+			}
+			cmd.Connection.Open();
+			return cmd;
+		}
+
+		/// <summary>
+		/// Runs a parameterized query and returns its reader, which closes the connection when it
+		/// is closed, or null after reporting the error to the monitor table.
+		/// </summary>
+		public SqlDataReader SubmitSqlExecuteReaderWithParameters(string sQuery, Hashtable hashParameters, Hashtable userHash)
+		{
+			SqlCommand cmd = OpenSqlCommandWithParameters(sQuery, hashParameters, userHash);
+			try
+			{
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+			}
+			catch (Exception ex)
+			{
+				cmd.Connection.Close();
+				AppendToSerfMonitorTable("While executing the command " + sQuery + " during SubmitSqlExecuteReaderWithParameters," +
+					" the following error occurred: " + ex.ToString());
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Runs a parameterized query and returns the first column of its first row, or null when
+		/// there is no row or the value is NULL.
+		/// </summary>
+		public object SubmitSqlExecuteScalarWithParameters(string sQuery, Hashtable hashParameters, Hashtable userHash)
+		{
+			SqlCommand cmd = OpenSqlCommandWithParameters(sQuery, hashParameters, userHash);
+			object objFirstRowFirstColumn = null;
+			try
+			{
+				objFirstRowFirstColumn = cmd.ExecuteScalar();
+			}
+			finally
+			{
+				cmd.Connection.Close();
+			}
+			if (objFirstRowFirstColumn == DBNull.Value)
+			{
+				objFirstRowFirstColumn = null;
+			}
+			return objFirstRowFirstColumn;
+		}
+
+		/// <summary>
+		/// Runs a parameterized insert, update or delete and returns the number of rows affected.
+		/// </summary>
+		public int SubmitSQLExecuteNonQueryWithParameters(string sQuery, Hashtable hashParameters, Hashtable userHash)
+		{
+			SqlCommand cmd = OpenSqlCommandWithParameters(sQuery, hashParameters, userHash);
+			int iRecordsAffectedCount = 0;
+			try
+			{
+				iRecordsAffectedCount = cmd.ExecuteNonQuery();
+			}
+			finally
+			{
+				cmd.Connection.Close();
+			}
+			return iRecordsAffectedCount;
+		}
+
 		public int SubmitSQLExecuteNonQuery(string sQuery, Hashtable userHash)
 		{   
 			if ((Context.bSystemTrace)

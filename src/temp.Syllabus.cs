@@ -300,15 +300,13 @@ namespace Serf
 				// the newest row of each student comes last, so it replaces the older ones
 				Hashtable htLatest = new Hashtable();
 				ArrayList alStudents = new ArrayList();
-				SqlConnection conn = new SqlConnection(c.sSqlConnectionString);
-				SqlCommand sqlCommand = new SqlCommand("select r.UserID, u.FirstName, u.LastName, r.Grade, r.Answer, r.Feedback from Records r, Users u"
+				Hashtable parameterHash = new Hashtable();
+				parameterHash["@CourseID"] = iCourse;
+				parameterHash["@SyllabusID"] = iSyllabus;
+				parameterHash["@EventID"] = iEventID;
+				SqlDataReader reader = SubmitSqlExecuteReaderWithParameters("select r.UserID, u.FirstName, u.LastName, r.Grade, r.Answer, r.Feedback from Records r, Users u"
 					+ " where r.UserID = u.UserID and r.CourseID = @CourseID and r.SyllabusID = @SyllabusID and r.EventID = @EventID"
-					+ " order by r.UserID, datalength(r.DateTime), r.DateTime", conn);
-				sqlCommand.Parameters.Add(new SqlParameter("@CourseID", iCourse));
-				sqlCommand.Parameters.Add(new SqlParameter("@SyllabusID", iSyllabus));
-				sqlCommand.Parameters.Add(new SqlParameter("@EventID", iEventID));
-				conn.Open();
-				SqlDataReader reader = sqlCommand.ExecuteReader();
+					+ " order by r.UserID, datalength(r.DateTime), r.DateTime", parameterHash, userHash);
 				while (reader.Read())
 				{
 					string[] sRow = new string[5];
@@ -319,7 +317,6 @@ namespace Serf
 					htLatest[iUser] = sRow;
 				}
 				reader.Close();
-				conn.Close();
 				foreach (int iUser in alStudents)
 				{
 					string[] sRow = (string[])htLatest[iUser];
