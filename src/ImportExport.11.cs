@@ -550,7 +550,7 @@ namespace Serf
 			writeArrayList.Add(str);
 			writeArrayList.Add("\r");
 			string poolTitle = GetPoolTitle(sPoolIDtoExport,userHash,responseBodyArrayList);
-			str = poolTitle + "\r";
+			str = poolTitle;
 			s = "     Title: ";
 			str = ConvertHtmlHexCodesToChars(str,false);
 			AppendHtmlStringForExport(str,s,writeArrayList,userHash);
@@ -631,7 +631,7 @@ namespace Serf
 			ArrayList Wrongback = new ArrayList();
 			Item it = new Item();
 
-			it.collectItemEntriesIntoArrayLists(sItemIDtoExport,Paramx,Text,Shuffle,Feedback,NewText,Wrongback, userHash, responseBodyArrayList);	
+			it.collectItemEntriesIntoArrayLists(sItemIDtoExport,Paramx,Text,NewText,Shuffle,Feedback,Wrongback, userHash, responseBodyArrayList);	
 
 			string str = "Serf Exported Item Type=" + sItemType + " ID=" + sItemIDtoExport + "\r";
 			writeArrayList.Add(str);

@@ -52,6 +52,9 @@ namespace Serf
 		private const int PAGE = 0;
 		private const int ENDS = 1;
 		private const int WHOLE = 2;
+		// FLUSH handlers are PAGE handlers that also write straight to the response and flush it, so
+		// the headers leave with the first flush: the controller sends the Token cookie before them.
+		private const int FLUSH = 3;
 
 		private static SerfCommand[] serfCommandTable;
 
@@ -146,18 +149,20 @@ namespace Serf
 					{
 						BeginHtmlFile(responseBodyArrayList, false, userHash);
 					}
+					if (command.iPage == FLUSH && (int) userHash["Type"] > 0)
+						CreateHtmlHeader(true, false, true, userHash, responseBodyArrayList);
 					command.handler(userHash, responseBodyArrayList);
 					if (userHash.ContainsKey("ServedLocalFile"))
 					{
 						return;
 					}
-					if (command.iPage == PAGE)
+					if (command.iPage == PAGE || command.iPage == FLUSH)
 					{
 						ConcludeHtmlFile(false, false, 3, userHash, responseBodyArrayList);
 					}
 					// Record the state of a logged-on user again, with what the command changed
 					// (course, level, style ...), and send the Token cookie.
-					if (command.iPage != WHOLE && userHash.ContainsKey("Type") && (int) userHash["Type"] > 0)
+					if (command.iPage < WHOLE && userHash.ContainsKey("Type") && (int) userHash["Type"] > 0)
 					{
 						CreateHtmlHeader(true, false, true, userHash, responseBodyArrayList);
 					}
@@ -617,27 +622,27 @@ namespace Serf
 				new SerfCommand("ImportStrand", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportStrandForm(u, r)),
 				new SerfCommand("ImportSurvey", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportSurveyForm(u, r)),
 				new SerfCommand("ImportDiagnostic", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportDiagnosticForm(u, r)),
-				new SerfCommand("importModule", INSTRUCTOR, PAGE, (u, r) => new ImportExport().importModule(u, r)),
+				new SerfCommand("importModule", INSTRUCTOR, FLUSH, (u, r) => new ImportExport().importModule(u, r)),
 				new SerfCommand("ImportItemPool", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportItemPoolForm(u, r)),
-				new SerfCommand("importPool", INSTRUCTOR, PAGE, (u, r) => new ImportExport().importPool(u, r)),
+				new SerfCommand("importPool", INSTRUCTOR, FLUSH, (u, r) => new ImportExport().importPool(u, r)),
 				new SerfCommand("ImportTestItem", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportTestItemForm(u, r)),
-				new SerfCommand("importItem", INSTRUCTOR, PAGE, (u, r) => new ImportExport().importItem(u, r)),
+				new SerfCommand("importItem", INSTRUCTOR, FLUSH, (u, r) => new ImportExport().importItem(u, r)),
 				new SerfCommand("ExportSyllabus", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayExportSyllabusForm(u, r)),
 				new SerfCommand("exportSyllabus", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().exportSyllabus(u, r)),
 				new SerfCommand("ImportSyllabus", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayImportSyllabusForm(u, r)),
-				new SerfCommand("importSyllabus", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().importSyllabus(u, r)),
+				new SerfCommand("importSyllabus", ADMINISTRATOR, FLUSH, (u, r) => new ImportExport().importSyllabus(u, r)),
 				new SerfCommand("ExportCalendar", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayExportCalendarForm(u, r)),
 				new SerfCommand("exportCalendar", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().exportCalendar(u, r)),
 				new SerfCommand("ImportCalendar", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayImportCalendarForm(u, r)),
-				new SerfCommand("importCalendar", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().importCalendar(u, r)),
+				new SerfCommand("importCalendar", ADMINISTRATOR, FLUSH, (u, r) => new ImportExport().importCalendar(u, r)),
 				new SerfCommand("ExportStyle", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayExportStyleForm(u, r)),
 				new SerfCommand("exportStyle", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().exportStyle(u, r)),
 				new SerfCommand("ImportStyle", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayImportStyleForm(u, r)),
-				new SerfCommand("importStyle", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().importStyle(u, r)),
+				new SerfCommand("importStyle", ADMINISTRATOR, FLUSH, (u, r) => new ImportExport().importStyle(u, r)),
 				new SerfCommand("ExportTranslation", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayExportTranslationForm(u, r)),
 				new SerfCommand("exportTranslation", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().exportTranslation(u, r)),
 				new SerfCommand("ImportTranslation", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().displayImportTranslationForm(u, r)),
-				new SerfCommand("importTranslation", ADMINISTRATOR, PAGE, (u, r) => new ImportExport().importTranslation(u, r)),
+				new SerfCommand("importTranslation", ADMINISTRATOR, FLUSH, (u, r) => new ImportExport().importTranslation(u, r)),
 				new SerfCommand("ImportRoster", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayImportRosterForm(u, r)),
 				new SerfCommand("importRoster", INSTRUCTOR, PAGE, (u, r) => new ImportExport().importRoster(u, r)),
 				new SerfCommand("DropAddWizard", INSTRUCTOR, PAGE, (u, r) => new ImportExport().displayDropAddWizardForm(u, r)),
@@ -812,12 +817,12 @@ namespace Serf
 				// the system
 				new SerfCommand("CreateTables", SYSTEM, PAGE, (u, r) => SerfCreateTables(u, r)),
 				new SerfCommand("Backup", SYSTEM, PAGE, (u, r) => new SystemRequest().displayBackupForm(u, r)),
-				new SerfCommand("backupNew", SYSTEM, PAGE, (u, r) => new SystemRequest().backupNew(false, u, r)),
+				new SerfCommand("backupNew", SYSTEM, FLUSH, (u, r) => new SystemRequest().backupNew(false, u, r)),
 				new SerfCommand("deleteBackup", SYSTEM, PAGE, (u, r) => new SystemRequest().deleteBackup(u, r)),
 				new SerfCommand("Restore", SYSTEM, PAGE, (u, r) => new SystemRequest().displayRestoreForm(u, r)),
-				new SerfCommand("restoreFromBackup", SYSTEM, PAGE, (u, r) => new SystemRequest().restoreFromBackup(u, r)),
+				new SerfCommand("restoreFromBackup", SYSTEM, FLUSH, (u, r) => new SystemRequest().restoreFromBackup(u, r)),
 				new SerfCommand("Clean", SYSTEM, PAGE, (u, r) => new SystemRequest().displayCleanForm(u, r)),
-				new SerfCommand("clean", SYSTEM, PAGE, (u, r) => new SystemRequest().clean(u, r)),
+				new SerfCommand("clean", SYSTEM, FLUSH, (u, r) => new SystemRequest().clean(u, r)),
 				new SerfCommand("Indexes", SYSTEM, PAGE, (u, r) => new SystemRequest().displayIndexes(u, r)),
 				new SerfCommand("updateIndexes", SYSTEM, PAGE, (u, r) => new SystemRequest().createOrUpdateIndexes(u, r)),
 				new SerfCommand("dropIndexes", SYSTEM, PAGE, (u, r) => new SystemRequest().dropIndexes(u, r)),

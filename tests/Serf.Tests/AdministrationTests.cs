@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -96,32 +101,61 @@ namespace Serf.Tests
             Assert.DoesNotContain("I14 Francais" + Run, serf.Get("ListTranslations"));
         }
 
-        /// <summary>Export through the form, fetch the file as the served local file named in the
-        /// request, and post it back to the import form with a new title.</summary>
-        string ExportAndImport(string kind, string idField, string id, string newTitle)
+        /// <summary>Export through the form (export + the kind, or the given export word), fetch
+        /// the file as the served local file named in the request, and post it back to the import
+        /// form with a new title; the same browser is still logged on after the import, which
+        /// writes straight to the response. The ID the import reports.</summary>
+        string ExportAndImport(string kind, string idField, string id, string newTitle, out string file, string export = null)
         {
-            var result = serf.Post("export" + kind, idField, id);
+            var result = serf.Post("export" + (export ?? kind), idField, id);
             var name = Regex.Match(result, "/SerfWeb/(Course\\d+/User\\d+/Exported" + kind + "ID" + id + "\\.txt)\"").Groups[1].Value;
             Assert.NotEqual("", name);
             var path = Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb", name);
-            var file = serf.Get(path);
+            file = serf.Get(path);
             Assert.StartsWith("Serf Exported " + kind, file);
-            var form = new MultipartFormDataContent();
-            form.Add(new StringContent("1"), "OwnerID");
-            form.Add(new StringContent(newTitle), "Title");
-            form.Add(new ByteArrayContent(File.ReadAllBytes(path)), "ImportFrom", Path.GetFileName(path));
-            Send(new HttpRequestMessage(HttpMethod.Post, SerfHost.Address + "?import" + kind) { Content = form });
+            var page = Import(kind, newTitle, File.ReadAllBytes(path), out HttpClient browser);
+            Assert.Contains("Version=", browser.GetStringAsync(SerfHost.Address + "?Version").Result);
             Admin();
-            return file;
+            return Regex.Match(page, "has been imported into \\w+ID (\\d+)\\.").Groups[1].Value;
         }
 
-        /// <summary>The host's client sends no files and shows no headers: this one carries the
-        /// administrator's token itself.</summary>
+        string Import(string kind, string title, byte[] content, out HttpClient browser)
+        {
+            var form = new MultipartFormDataContent();
+            form.Add(new StringContent("1"), "OwnerID");
+            form.Add(new StringContent(title), "Title");
+            form.Add(new ByteArrayContent(content), "ImportFrom", "i14.txt");
+            browser = Browser();
+            return browser.PostAsync(SerfHost.Address + "?import" + kind, form).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>The host's client sends no files and shows no headers: this one starts with the
+        /// administrator's token and keeps the cookies it is sent.</summary>
+        HttpClient Browser()
+        {
+            var jar = new CookieContainer();
+            jar.Add(new Uri(SerfHost.Site), new Cookie("TOKEN", "" + serf.Scalar("select Token from States where ID = 1")));
+            return new HttpClient(new HttpClientHandler { CookieContainer = jar });
+        }
+
         HttpResponseMessage Send(HttpRequestMessage request)
         {
-            request.Headers.Add("Cookie", "TOKEN=" + serf.Scalar("select Token from States where ID = 1"));
-            using (var client = new HttpClient())
+            using (var client = Browser())
                 return client.SendAsync(request).Result;
+        }
+
+        /// <summary>Every row the query reads, one line each.</summary>
+        static string Rows(string sql)
+        {
+            using (var connection = new SqlConnection(SerfHost.ConnectionString))
+            {
+                connection.Open();
+                var reader = new SqlCommand(sql, connection).ExecuteReader();
+                var rows = "";
+                while (reader.Read())
+                    for (int i = 0; i < reader.FieldCount; i++) rows += reader[i] + (i + 1 < reader.FieldCount ? "|" : "\n");
+                return rows;
+            }
         }
 
         [Fact]
@@ -130,16 +164,214 @@ namespace Serf.Tests
             Admin();
             var t = CreateTranslation("I14 Export" + Run);
             Translate(t, "Logon", "Name", "I14 Nom");
-            var file = ExportAndImport("Translation", "TransID", t, "I14 Imported" + Run);
+            var t2 = ExportAndImport("Translation", "TransID", t, "I14 Imported" + Run, out string file);
             Assert.Contains("Value: I14 Nom", file);
-            var t2 = serf.Scalar("select TransID from TransIndex where Title = 'I14 Imported" + Run + "'").ToString();
+            Assert.Equal("I14 Imported" + Run, serf.Scalar("select Title from TransIndex where TransID = " + t2));
             Assert.Equal("LogonName", serf.Scalar("select Parameter from Translations where TransID = " + t2 + " and Value = 'I14 Nom'"));
 
-            ExportAndImport("Style", "StyleID", "1", "I14 Style Copy" + Run);
-            var s2 = serf.Scalar("select StyleID from StyleIndex where Title = 'I14 Style Copy" + Run + "'").ToString();
+            var s2 = ExportAndImport("Style", "StyleID", "1", "I14 Style Copy" + Run, out file);
+            Assert.Equal("I14 Style Copy" + Run, serf.Scalar("select Title from StyleIndex where StyleID = " + s2));
             Assert.Equal(serf.Scalar("select count(*) from Styles where StyleID = 1"), serf.Scalar("select count(*) from Styles where StyleID = " + s2));
             Assert.Equal(serf.Scalar("select Value from Styles where StyleID = 1 and Parameter = 'AnnouncementIcon'"),
                 serf.Scalar("select Value from Styles where StyleID = " + s2 + " and Parameter = 'AnnouncementIcon'"));
+        }
+
+        static int made;
+        int Int(string sql) { return Convert.ToInt32(serf.Scalar(sql)); }
+
+        /// <summary>Through Serf's own forms, as SerfAdmin: a syllabus, a calendar with a holiday
+        /// and a class date, a roster with student Ann Fourteen, a course on them (the
+        /// administrator is switched into it), a pool holding a multiple choice item of three
+        /// elements, and an exam whose second section draws on the pool.</summary>
+        (string n, int syl, int cal, int pool, int item, int exam) Authored()
+        {
+            Admin();
+            var n = "I14" + Run + " " + ++made;
+            serf.Post("createSyllabus", "OwnerID", "1", "Title", n + " Syl");
+            int syl = Int("select max(SyllabusID) from Syllabi where Title = '" + n + " Syl'");
+            serf.Post("createCalendar", "OwnerID", "1", "Title", n + " Cal");
+            int cal = Int("select max(CalendarID) from CalendarIndex where Title = '" + n + " Cal'");
+            var student = "i14s" + n.Replace(" ", "");
+            serf.Post("createStudent", "FirstName", "Ann", "LastName", "Fourteen", "SerfName", student, "Password", "pw14", "Token", "");
+            serf.Post("createRoster", "OwnerID", "1", "Title", n + " Roster");
+            int roster = Int("select max(RosterID) from RosterIndex where Title = '" + n + " Roster'");
+            serf.Post("addStudentToRoster", "RosterID", "" + roster, "UserID", "" + Int("select UserID from Users where SerfName = '" + student + "'"));
+            Assert.Contains("you've been switched into it", serf.Post("createCourse", "Prefix", "I14", "Suffix", "" + made, "Section", "1",
+                "Term", "T" + Run.Trim(), "Title", n, "Instructor", "1", "Roster", "" + roster, "Syllabus", "" + syl, "Room", "0", "Calendar", "" + cal, "Style", "1"));
+            serf.Post("insertDateNonClass", "Year", "2009", "Month", "9", "Date", "12", "Hour", "0", "Minute", "0", "Second", "0",
+                "Title", "I14 Holiday", "Text", "I14 day off", "Format", "3", "Columns", "1", "DateID", "-1", "Category", "2");
+            serf.Post("insertDateClass", "Year", "2009", "Month", "9", "Date", "13", "Hour", "9", "Minute", "30", "Second", "0", "DateID", "-1", "Category", "1");
+            string[] At(params string[] more)
+            {
+                var all = new List<string> { "ModuleID", "0", "EventID", "0", "SyllabusID", "" + syl };
+                all.AddRange(more);
+                return all.ToArray();
+            }
+            serf.Post("createPool", At("Position", "0", "Title", n + " Pool"));
+            int pool = Int("select max(PoolID) from PoolIndex where Title = '" + n + " Pool'");
+            serf.Post("createItem", At("Position", "0", "Category", "14", "Title", n + " MC", "PoolID", "" + pool, "PoolPosition", "1"));
+            int item = Int("select max(ItemID) from ItemIndex where Title = '" + n + " MC'");
+            string[] element = { "1", "1", "What is two and two?", "", "2", "8", "Four", "Right", "3", "9", "Five", "No" };
+            for (int i = 0; i < 12; i += 4)
+                serf.Post("insertSpecificElement", At("ItemID", "" + item, "PoolID", "" + pool, "PoolPosition", "1", "ReturnPosition", "0", "Shuffle", "0",
+                    "Wrongback", "", "Position", element[i], "Parameter", element[i + 1], "Text", element[i + 2], "Feedback", element[i + 3]));
+            var add = Regex.Match(serf.Get("CreateExam"), "InsertSection(\\d+)\\.2\\.-1\\." + syl);
+            int exam = int.Parse(add.Groups[1].Value);
+            serf.Get(add.Value);
+            string[] Section(params string[] more) => new[] { "ModuleID", "" + exam, "EventID", "-1", "SyllabusID", "" + syl }.Concat(more).ToArray();
+            serf.Post("changeModuleSection2", Section("Title", "Part One", "Weight", "1", "PoolID", "" + pool, "Generation", "1", "Competency", "1",
+                "Length", "0", "Criterion", "0", "Origin", "1", "Scoring", "1", "FeedbackMode", "1", "Hours", "0", "Minutes", "0", "Seconds", "0",
+                "Skipping", "1", "Changing", "1", "Foreward", "Answer all.", "Afterward", "Done.", "FailedLink", "http://", "PassedLink", "http://"));
+            serf.Post("changeModuleSection1", Section("Title", n + " Exam", "Mode", "2", "Weight", "10", "Criterion", "0", "Retries", "1", "Reviewing", "Yes",
+                "Format", "0", "Triggering", "0", "DelayDays", "0", "AheadDays", "0", "StartHour", "-1", "StartMinute", "-1", "StopHour", "-1", "StopMinute", "-1"));
+            Assert.Equal(2, Int("select count(*) from Modules where ModuleID = " + exam));
+            return (n, syl, cal, pool, item, exam);
+        }
+
+        static string Elements(object item) { return Rows("select Parameter, Text, Position, Shuffle, Feedback, Wrongback from Items where ItemID = " + item + " order by Position"); }
+
+        static string Sections(object exam)
+        {
+            return Rows("select Section, Weight, OwnerID, Title, Foreward, Afterward, Generation, Length, Competency, Criterion, Origin, Scoring, FeedbackMode, Retries, "
+                + "Format, Triggering, Mode, DelayDays, AheadDays, TimeLimit, FailedLink, PassedLink, Reviewing, Skipping, Changing from Modules where ModuleID = " + exam + " order by Section");
+        }
+
+        [Fact]
+        public void ExportedTestItemAndPoolImportAgainTheSame()
+        {
+            var a = Authored();
+            var item = ExportAndImport("Item", "ItemID", "" + a.item, a.n + " MC Copy", out string file, "TestItem");
+            Assert.Contains("Text: Four", file);
+            Assert.Contains("8|Four|2|0|Right|\n", Elements(item));
+            Assert.Equal(Elements(a.item), Elements(item));
+            Assert.Equal(14, Int("select Category from ItemIndex where ItemID = " + item));
+
+            var pool = ExportAndImport("Pool", "PoolID", "" + a.pool, a.n + " Pool Copy", out file);
+            Assert.Equal(a.n + " Pool", serf.Scalar("select Title from PoolIndex where PoolID = " + pool));
+            string Slots(object p) => Rows("select Position, Weight, TimeLimit, CommentBox from Pools where PoolID = " + p);
+            Assert.Equal(Slots(a.pool), Slots(pool));
+            var copy = serf.Scalar("select ItemID from Pools where PoolID = " + pool);
+            Assert.NotEqual(a.item, copy);
+            Assert.Equal(Elements(a.item), Elements(copy));
+        }
+
+        [Fact]
+        public void ExportedExamImportsAgainTheSameWithANewPool()
+        {
+            var a = Authored();
+            var exam = ExportAndImport("Module", "ModuleID", "" + a.exam, a.n + " Exam Copy", out string file);
+            Assert.Contains("Serf Exported Pool ID=" + a.pool, file);
+            Assert.Equal(a.n + " Exam Copy", serf.Scalar("select Title from ModuleIndex where ModuleID = " + exam));
+            Assert.Equal(1, Int("select ModuleType from ModuleIndex where ModuleID = " + exam));
+            Assert.Equal(Sections(a.exam), Sections(exam));
+            var pool = Int("select PoolID from Modules where Section = 2 and ModuleID = " + exam);
+            Assert.NotEqual(a.pool, pool);
+            Assert.Equal(Elements(a.item), Elements(serf.Scalar("select ItemID from Pools where PoolID = " + pool)));
+        }
+
+        [Fact]
+        public void ExportedCalendarImportsAgainTheSame()
+        {
+            var a = Authored();
+            Assert.Contains("<option value='" + a.cal + "'> " + a.n + " Cal", serf.Get("ExportCalendar"));
+            var cal = ExportAndImport("Calendar", "CalendarID", "" + a.cal, a.n + " Cal Copy", out string file);
+            string Dates(object c) => Rows("select DateTime, Type, Title, Columns, Formatting, Text from Calendars where CalendarID = " + c + " order by DateTime");
+            Assert.Contains("|2|I14 Holiday|1|3|I14 day off\n", Dates(cal));
+            Assert.Equal(Dates(a.cal), Dates(cal));
+            Assert.Equal(a.n + " Cal Copy", serf.Scalar("select Title from CalendarIndex where CalendarID = " + cal));
+            Assert.Contains("is already in use", Import("Calendar", a.n + " Cal Copy", Encoding.ASCII.GetBytes(file), out _));
+            Admin();
+        }
+
+        /// <summary>Events cannot yet be created through the syllabus editor on main (createEvent
+        /// is not routed), so the syllabus's three events are written straight into Events.</summary>
+        [Fact]
+        public void ExportedSyllabusImportsAgainTheSameWithItsExamAndItem()
+        {
+            var a = Authored();
+            var max = serf.Scalar("select max(EventID) from Events");
+            int e = (max is DBNull ? 0 : Convert.ToInt32(max)) + 1000;
+            serf.Scalar("insert into Events values (" + (e + 1) + ", " + a.syl + ", 1, 7, 'I14 Preamble', 0, 0, 0, 1, 3, 0, 'I14 preamble text')");
+            serf.Scalar("insert into Events values (" + (e + 2) + ", " + a.syl + ", 2, 19, '" + a.exam + "', 1, 10, 0, 1, 3, 0, 'I14 exam')");
+            serf.Scalar("insert into Events values (" + (e + 3) + ", " + a.syl + ", 3, 14, 'I14 question', 1, 5, 0, 1, 3, 0, '" + a.item + "')");
+            serf.Get("ReloadSyllabi");
+            var syl = ExportAndImport("Syllabus", "SyllabusID", "" + a.syl, a.n + " Syl Copy", out string file);
+            string Events(object s) => Rows("select Position, Type, Tracking, Weight, Deadline, Columns, Formatting, Gallery from Events where SyllabusID = " + s + " order by Position");
+            Assert.Equal(Events(a.syl), Events(syl));
+            Assert.Equal("I14 preamble text", serf.Scalar("select Text from Events where Position = 1 and SyllabusID = " + syl));
+            var exam = serf.Scalar("select Heading from Events where Position = 2 and SyllabusID = " + syl);
+            Assert.NotEqual("" + a.exam, exam);
+            Assert.Equal(Sections(a.exam), Sections(exam));
+            var item = serf.Scalar("select Text from Events where Position = 3 and SyllabusID = " + syl);
+            Assert.NotEqual("" + a.item, item);
+            Assert.Equal(Elements(a.item), Elements(item));
+        }
+
+        [Fact]
+        public void ExportImportAndArchiveMenusLeadToTheirForms()
+        {
+            var a = Authored();
+            Assert.Contains("Default.aspx?exportObject", serf.Get("InstructorExport"));
+            Assert.Contains("ExportedCalendarID" + a.cal + ".txt", serf.Post("exportObject", "ExportObject", "Calendar"));
+            Assert.Contains("ExportedSyllabusID" + a.syl + ".txt", serf.Post("exportObject", "ExportObject", "Syllabus"));
+            Assert.Contains("name=\"ExportObject\" value=\"Survey\"", serf.Get("ExportModuleMenu"));
+            Assert.Contains("Default.aspx?exportModule", serf.Post("exportObject", "ExportObject", "Survey"));
+            Assert.Contains("<option value='" + a.pool + "'> Pool " + a.pool, serf.Post("exportObject", "ExportObject", "ItemPool"));
+            Assert.Contains("Default.aspx?exportTestItem", serf.Post("exportObject", "ExportObject", "TestItem"));
+            Assert.Contains("name=\"ImportObject\" value=\"Strand\"", serf.Get("ImportModuleMenu"));
+            Assert.Contains("Default.aspx?importModule", serf.Post("importObject", "ImportObject", "Strand"));
+            Assert.Contains("Default.aspx?importPool", serf.Post("importObject", "ImportObject", "ItemPool"));
+            Assert.Contains("Default.aspx?importItem", serf.Post("importObject", "ImportObject", "TestItem"));
+
+            Assert.Contains("Default.aspx?archiveObject", serf.Get("InstructorArchive"));
+            var archive = serf.Post("archiveObject", "Object", "GradesOnly");
+            Assert.Contains("Course Archive", archive);
+            Assert.Contains("Ann Fourteen&#39;s Grades", archive);
+            Assert.Contains("I14-" + made + "-1-T" + Run.Trim(), archive);
+        }
+
+        [Fact]
+        public void CleanDeletesOnlyTheCheckedOrphansAndKeepsTheSession()
+        {
+            Admin();
+            var form = serf.Get("Clean");
+            Assert.Contains("Default.aspx?clean", form);
+            Assert.Contains("name=\"DeleteTeams\"", form);
+            serf.Scalar("insert into TeamTeaching values (-14, 1)");
+            Assert.DoesNotContain("assignments deleted", serf.Post("clean"));
+            Assert.Equal(1, Int("select count(*) from TeamTeaching where CourseID = -14"));
+            var done = serf.Post("clean", "DeleteTeams", "Yes");
+            Assert.Matches("team teaching assignments deleted: [1-9]", done);
+            Assert.Contains("Serf is all done cleaning the database.", done);
+            Assert.Equal(0, Int("select count(*) from TeamTeaching where CourseID = -14"));
+            // The clean writes straight to the response; its Token cookie went out before that.
+            Assert.Contains("Version=", serf.Get("Version"));
+        }
+
+        [Fact]
+        public void ExportsAndImportsRefuseWhatIsMissing()
+        {
+            Admin();
+            foreach (var kind in new[] { "Calendar", "Pool", "Item:Test Item", "Module", "Syllabus" })
+                Assert.Contains("A field was left blank on the " + kind.Split(':').Last() + " Import form.",
+                    serf.Post("import" + kind.Split(':')[0], "OwnerID", "1", "Title", "I14 Nothing"));
+            Assert.Contains("You did not choose a pool to export.", serf.Post("exportPool", "PoolID", "0"));
+            Assert.Contains("You did not choose an item to export.", serf.Post("exportTestItem", "ItemID", "0"));
+            Assert.Contains("You did not choose an exam to export.", serf.Post("exportModule", "ModuleID", "0"));
+            Assert.Contains("You left a field blank on the Export Calendar page.", serf.Post("exportCalendar"));
+            Assert.Contains("You left a field blank on the Export Syllabus page.", serf.Post("exportSyllabus"));
+            Assert.Contains("First line of header invalid", Import("Pool", "I14 Junk", Encoding.ASCII.GetBytes("not an export\r"), out _));
+            Assert.Null(serf.Scalar("select PoolID from PoolIndex where Title = 'I14 Junk'"));
+
+            Admin();
+            var student = "i14e" + Run.Trim();
+            serf.Post("createStudent", "FirstName", "Eve", "LastName", "Fourteen", "SerfName", student, "Password", "pw14", "Token", "");
+            serf.Get("LogOut");
+            serf.LogOn(student, "pw14");
+            Assert.Contains("Access Denied", serf.Get("InstructorExport"));
+            Assert.Contains("Access Denied", serf.Post("exportCalendar", "CalendarID", "1"));
+            Assert.Contains("Access Denied", serf.Post("clean", "DeleteTeams", "Yes"));
+            Admin();
         }
 
         [Fact]
