@@ -166,5 +166,130 @@ namespace Serf.Tests
             Assert.Matches("Grade:.*85", page);
             Assert.Contains("Well done", page);
         }
+
+        /// <summary>A syllabus and a course of their own (with the given roster) that SerfAdmin,
+        /// their instructor, is switched into; returns the syllabus ID.</summary>
+        int Course(string title, string roster = "0")
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            string term = "" + DateTime.Now.Ticks % 10000000000;
+            serf.Post("createSyllabus", "OwnerID", "1", "Title", title + term);
+            int syl = Int("select SyllabusID from Syllabi where Title = '" + title + term + "'");
+            Assert.Contains("you've been switched into it", serf.Post("createCourse", "Prefix", "I9E", "Suffix", "1", "Section", "1", "Term", term,
+                "Title", title, "Instructor", "1", "Roster", roster, "Syllabus", "" + syl, "Room", "0", "Calendar", "0", "Style", "1"));
+            return syl;
+        }
+
+        /// <summary>Insert Syllabus Event menu -> createEvent with an item kind -> the editor of the
+        /// new item; returns the event ID and the item ID.</summary>
+        int[] ItemEvent(string category, string heading)
+        {
+            Assert.Contains("Default.aspx?createEvent", serf.Get("InsertEvent-1"));
+            var page = serf.Post("createEvent", "Category", category, "EventID", "-1");
+            Assert.Contains(heading, page);
+            return new[] { int.Parse(Regex.Match(page, "name=\"EventID\" value=\"(\\d+)\"").Groups[1].Value), int.Parse(Regex.Match(page, "ItemID=(\\d+)").Groups[1].Value) };
+        }
+
+        /// <summary>The item editor's forms (an element inserted, or the event's parameters) posted
+        /// for an item event, with the editor's hidden fields.</summary>
+        string Editor(string command, int[] ev, int syl, params string[] more)
+        {
+            var all = new string[16 + more.Length];
+            new[] { "ItemID", "" + ev[1], "EventID", "" + ev[0], "SyllabusID", "" + syl, "PoolID", "", "PoolPosition", "", "ModuleID", "", "ReturnPosition", "", "Shuffle", "0" }.CopyTo(all, 0);
+            more.CopyTo(all, 16);
+            return serf.Post(command, all);
+        }
+
+        string Parms(int[] ev, int syl, string title, string weight, string days)
+        {
+            return Editor("ChangeItemEventParms", ev, syl, "Title", title, "Columns", "1", "Weight", weight, "Minutes", "", "Seconds", "", "Days", days);
+        }
+
+        string Element(int[] ev, int syl, int position, string parameter, string text, string feedback)
+        {
+            return Editor("insertSpecificElement", ev, syl, "Position", "" + position, "Parameter", parameter, "Text", text, "Feedback", feedback, "Wrongback", "");
+        }
+
+        [Fact]
+        public void ItemEventIsMadeFromTheInsertEventMenuAndEdited()
+        {
+            int syl = Course("I9 Event Syl");
+            Assert.Contains("no category was specified", serf.Post("createEvent", "EventID", "-1"));
+            ItemEvent("30", "Editing a Custom Table");
+            ItemEvent("33", "Editing a ticket office");
+            var ev = ItemEvent("14", "Editing a Multiple Choice Question");
+            Assert.Equal("14|" + ev[1], serf.Scalar("select Type || '|' || Text from Events where EventID = " + ev[0]));
+            Assert.Equal(14, Int("select Category from ItemIndex where ItemID = " + ev[1]));
+            Element(ev, syl, 1, "1", "I9 two and two?", "");
+            Assert.Contains("Correct Answer", Element(ev, syl, 2, "8", "Four", "Yes"));
+            Assert.Contains("I9 Event MC", Parms(ev, syl, "I9 Event MC", "5", "3"));
+            Assert.Equal("5|3", serf.Scalar("select Weight || '|' || Deadline from Events where EventID = " + ev[0]));
+            Assert.Equal("I9 Event MC", serf.Scalar("select Title from ItemIndex where ItemID = " + ev[1]));
+            var view = serf.Get("Syllabus");
+            Assert.Contains("I9 two and two?", view);
+            Assert.Contains("This counts 5 points", view);
+            Assert.Contains("Four", serf.Get("EditItem>" + ev[0] + "." + ev[1] + "." + syl));
+        }
+
+        [Fact]
+        public void EditIndexesLinkTitlesAndEventsToTheSyllabusEditor()
+        {
+            int syl = Course("I9 Index Syl");
+            Assert.Contains("Default.aspx?insertEventTitle", serf.Post("createEvent", "Category", "2", "EventID", "-1"));
+            serf.Post("insertEventTitle", "Heading", "I9 Week One", "EventID", "-1", "Category", "2");
+            var ev = ItemEvent("13", "Editing a True/false Question");
+            Parms(ev, syl, "I9 Index TF", "1", "0");
+            var brief = serf.Get("BriefEditIndex");
+            Assert.Contains("Categories Index", brief);
+            Assert.Contains("?EditSyllabus:0\">I9 Week One</a>", brief);
+            Assert.DoesNotContain("I9 Index TF", brief);
+            var detailed = serf.Get("DetailedEditIndex");
+            Assert.Contains("Events Index", detailed);
+            Assert.Contains("?EditSyllabus:0\">I9 Week One</a>", detailed);
+            Assert.Contains("?EditSyllabus:1\">I9 Index TF</a>", detailed);
+            Assert.Contains("?EditItem>" + ev[0] + "." + ev[1] + "." + syl + "\"", serf.Get("EditSyllabus:1"));
+        }
+
+        [Fact]
+        public void StudentLaunchesAnExternallyScoredEventAndItsResultIsRecorded()
+        {
+            string stu = "I9X" + DateTime.Now.Ticks % 100000000;
+            serf.LogOn("SerfAdmin", "Serf");
+            serf.Post("createStudent", "FirstName", "Ext", "LastName", "Nine", "SerfName", stu, "Password", "pw9", "Token", "");
+            serf.Post("createRoster", "OwnerID", "1", "Title", stu);
+            string roster = "" + serf.Scalar("select RosterID from RosterIndex where Title = '" + stu + "'");
+            int user = Int("select UserID from Users where SerfName = '" + stu + "'");
+            Assert.Contains("Student Added to Roster", serf.Post("addStudentToRoster", "RosterID", roster, "UserID", "" + user));
+            int syl = Course("I9 Ext Syl", roster);
+            var ev = ItemEvent("31", "Editing an externally graded object");
+            Element(ev, syl, 1, "49", "ReturnAddress", "");
+            Element(ev, syl, 2, "50", "Grade", "score");
+            Element(ev, syl, 3, "51", "Feedback", "fb");
+            Element(ev, syl, 4, "48", "Launch", "http://127.0.0.1:8080/ext");
+            Parms(ev, syl, "I9 Ext Item", "10", "0");
+            string page = "";
+            for (int i = 0; i < 20 && !page.Contains("I9 Ext Item"); i++, System.Threading.Thread.Sleep(250))
+            {
+                serf.LogOn(stu, "pw9");
+                page = serf.Get("Syllabus");
+            }
+            Assert.Contains("You have not yet completed this externally scored process", page);
+            // the launch form hands the external process the student's return address
+            Assert.Contains("<form method=\"post\" action=\"http://127.0.0.1:8080/ext\">", page);
+            var address = Regex.Match(page, "name=\"ReturnAddress\" value=\"[^\"]*\\?([^\"]*)\"").Groups[1].Value;
+            Assert.Equal("ReturnFromExternalItem" + ev[1] + ".2.0." + ev[0] + ".-1.-1.-1.-1", address);
+            Assert.Contains("could not be converted", serf.Post(address, "score", "lots", "fb", "x"));
+            Assert.Contains("External Return Mode Not Recognized", serf.Post(address.Replace(".2.0.", ".5.0."), "score", "50", "fb", "x"));
+            Assert.Equal(0, Int("select count(*) from Records where EventID = " + ev[0]));
+            Assert.Contains("Well done", serf.Post(address, "score", "85", "fb", "Well done"));
+            Assert.Equal("85|Well done", serf.Scalar("select Grade || '|' || Answer from Records where UserID = " + user + " and EventID = " + ev[0]));
+            Assert.Equal(85, Int("select Result from ItemResults where UserID = " + user + " and ItemID = " + ev[1]));
+            Assert.Contains("your previous answer is the one that counts", serf.Post(address, "score", "90", "fb", "Again"));
+            page = serf.Get("Syllabus");
+            Assert.Contains("returned the message: Well done", page);
+            Assert.Contains("Your grade is 85", page);
+            Assert.Contains("Access Denied", serf.Post("createEvent", "Category", "14", "EventID", "-1"));
+            Assert.Contains("Access Denied", serf.Get("BriefEditIndex"));
+        }
     }
 }
