@@ -413,10 +413,11 @@ namespace Serf
         public static bool bCenteringDueToSidebar;
 
         /// <summary>
-        /// The count of style cells is fixed at 15 unless some other code reassigns it. Anything
-        /// that loops over style cells is bounded by this value.
+        /// The count of style cells: the size of the bucket that Styles.loadParameterNameAndTitleArrays
+        /// fills with every style parameter and section heading (495 of them), so it must not be
+        /// smaller than that.
         /// </summary>
-        public static int NumberOfStyleCells = 15;
+        public static int NumberOfStyleCells = 500;
 
         /// <summary>
         /// PER APPLICATION WIDE SERVER COLLECTIONS
