@@ -2075,7 +2075,7 @@ namespace Serf
 
 				// serve the file straight to the browser
 				WebServerRequest wsrequest = new WebServerRequest ();
-				wsrequest.serveLocalFile (sURI, sExtension, userHash, responseBodyArrayList);
+				wsrequest.serveLocalFile (fullFilename, sExtension, userHash, responseBodyArrayList);
 				responseBodyArrayList.Clear ();
 				return;
 			}

@@ -73,11 +73,11 @@ namespace Serf
 
 			Hashtable stateHash = new Hashtable ();
 			stateHash = GetUserStateValuesFromStatesTable (userHash, request);
-			if ((stateHash == null) || (stateHash.Count == 0))
+			if ((stateHash == null) || ((stateHash.Count == 0) && !userHash.ContainsKey ("PortalID")))
 			{
 				return 0;
 			}
-			else
+			else if (stateHash.Count > 0)
 			{
 			  iUserID       = (int)  stateHash ["iUserID"];
 			  iUserType     = (short)  stateHash ["iUserType"];
