@@ -2539,8 +2539,7 @@ namespace Serf
 
 				while (bContinue)
 				{
-					iDataSourceID = (int)myReader["DataSourceID"];
-					iDSIDarrayList.Add(iDataSourceID);
+					iDSIDarrayList.Add((int)myReader["DataSourceID"]);
 					bContinue = myReader.Read();
 				}
 			}
