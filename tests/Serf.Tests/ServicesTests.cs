@@ -328,6 +328,8 @@ namespace Serf.Tests
             string office = Id("select TicketOfficeID from TicketOfficeIndex where Title = '" + u + "'").ToString();
             string item = Id("select ItemID from TicketOfficeIndex where TicketOfficeID = " + office).ToString();
             Assert.Equal(33, Id("select Category from ItemIndex where ItemID = " + item));
+            // SqlStandInTests writes an office stamped as a date, not as the Java time Serf writes and lists
+            serf.Scalar("update TicketOfficeIndex set TimeCreated = '0' where TimeCreated like '%-%'");
             Assert.Contains(u, serf.Get("ListTicketOffices"));
             var page = serf.Post("reconfigureSpecificTicketOffice", "TicketOfficeID", office);
             Assert.Contains("reconfigured as you requested", serf.Post("reconfigureTicketOffice", Fields(page, "Title", u + "X")));
