@@ -230,14 +230,14 @@ namespace Serf.Tests
             // needs the field, a button; a search form 9132 over Notes.Note
             foreach (var sql in new[] {
                 "delete from Items where ItemID in (9131, 9132)", "delete from ItemIndex where ItemID in (9131, 9132)",
-                "insert into ItemIndex values (9131, 0, 1, '0', 'I13 Viewer')",
-                "insert into Items values (9131, 12, 'select Note from Notes where Who = ''SerfUserName''', 1, " + ds + ", 'Shown', '')",
-                "insert into Items values (9131, 14, 'Note', 2, 40, '1', 'Notes~~|~~Shown.Note')",
-                "insert into Items values (9131, 11, 'insert into Notes values (''SerfUserName'', ''~Notes.Note~'')', 3, " + ds + ", '~Notes.Note~', '')",
-                "insert into Items values (9131, 8, 'Save', 4, 0, '', '')",
-                "insert into ItemIndex values (9132, 5, 1, '0', 'I13 Search')",
-                "insert into Items values (9132, 35, '1', 1, 30, '', '')",
-                "insert into Items values (9132, 38, 'Note', 2, " + ds + ", '', 'Notes')" })
+                "insert into ItemIndex values (9131, " + c.ITEM_DATABASE_VIEWER + ", 1, '0', 'I13 Viewer')",
+                "insert into Items values (9131, " + c.ELEMENT_DB_RETRIEVE_RECORD + ", 'select Note from Notes where Who = ''SerfUserName''', 1, " + ds + ", 'Shown', '')",
+                "insert into Items values (9131, " + c.ELEMENT_DB_ENTRY_FIELD + ", 'Note', 2, 40, '1', 'Notes~~|~~Shown.Note')",
+                "insert into Items values (9131, " + c.ELEMENT_DB_QUEUE_SQL + ", 'insert into Notes values (''SerfUserName'', ''~Notes.Note~'')', 3, " + ds + ", '~Notes.Note~', '')",
+                "insert into Items values (9131, " + c.ELEMENT_DB_ACTION_BUTTON + ", 'Save', 4, 0, '', '')",
+                "insert into ItemIndex values (9132, " + c.ITEM_SEARCH_FORM + ", 1, '0', 'I13 Search')",
+                "insert into Items values (9132, " + c.ELEMENT_SEARCH_PHRASE + ", '1', 1, 30, '', '')",
+                "insert into Items values (9132, " + c.ELEMENT_SEARCH_IN + ", 'Note', 2, " + ds + ", '', 'Notes')" })
                 serf.Scalar(sql);
             var page = serf.Get("EditItem>0.9131.0");
             Assert.Contains("value=\"first " + u + "\"", page);
@@ -338,6 +338,7 @@ namespace Serf.Tests
             Assert.Contains("Ticket Office Deleted", serf.Post("deleteTicketOffice", "TicketOfficeID", office));
             Assert.Equal("", serf.Scalar("select Title from TicketOfficeIndex where TicketOfficeID = " + office));
             Assert.Null(serf.Scalar("select ItemID from ItemIndex where ItemID = " + item));
+            serf.Scalar("delete from TicketOfficeIndex where TicketOfficeID = " + office); // SqlStandInTests counts on an unused 9002
             // a ticket: the form, then each way the validation refuses it
             string ticket = "T13" + u.Substring(3);
             serf.Post("createStudent", "FirstName", "Tia", "LastName", "Ket", "SerfName", u, "Password", "pw", "Token", ticket);
