@@ -747,89 +747,90 @@ namespace Serf
         /// <summary>
         /// CONSTANTS FOR DIFFERENT KINDS OF CONTENT ELEMENTS
         /// When an element in item.element.item Content is retrieved it is flagged to
-        /// be one of these kinds.
+        /// be one of these kinds. They lie above the test-item elements 1-56
+        /// (ELEMENT_TEXT_BLOCK ... ELEMENT_EMAIL_ADDRESS), which share the Parameter column of Items.
         /// </summary>
 
-        public static int ELEMENT_INPUT_FIELD = 0;
+        public static int ELEMENT_INPUT_FIELD = 100;
         /// <summary>
         /// Element codes run from 0 through 58 with no gaps. Some codes come in begin/end pairs
         /// that must enclose a block: 15/16 for the sequencer, 44/45 for the switch-courses loop,
         /// 54/55 for do-on-condition and 57/58 for the if block. The end code is always the begin
         /// code plus one.
         /// </summary>
-        public static int ELEMENT_SQL_COMMAND = 1;
-        public static int ELEMENT_REGISTER_BUTTON = 2;
-        public static int ELEMENT_PASSWORD_FIELD = 3;
-        public static int ELEMENT_LOGON_NAME_FIELD = 4;
-        public static int ELEMENT_FIRST_NAME_FIELD = 5;
-        public static int ELEMENT_LAST_NAME_FIELD = 6;
-        public static int ELEMENT_EMAIL_FIELD = 7;
-        public static int ELEMENT_DB_ACTION_BUTTON = 8;
-        public static int ELEMENT_DB_DISPLAY_FIELD = 9;
-        public static int ELEMENT_DB_EDIT_FIELD = 10;
-        public static int ELEMENT_DB_QUEUE_SQL = 11;
-        public static int ELEMENT_DB_RETRIEVE_RECORD = 12;
-        public static int ELEMENT_DB_DISPLAY_MENU = 13;
-        public static int ELEMENT_DB_ENTRY_FIELD = 14;
+        public static int ELEMENT_SQL_COMMAND = 101;
+        public static int ELEMENT_REGISTER_BUTTON = 102;
+        public static int ELEMENT_PASSWORD_FIELD = 103;
+        public static int ELEMENT_LOGON_NAME_FIELD = 104;
+        public static int ELEMENT_FIRST_NAME_FIELD = 105;
+        public static int ELEMENT_LAST_NAME_FIELD = 106;
+        public static int ELEMENT_EMAIL_FIELD = 107;
+        public static int ELEMENT_DB_ACTION_BUTTON = 108;
+        public static int ELEMENT_DB_DISPLAY_FIELD = 109;
+        public static int ELEMENT_DB_EDIT_FIELD = 110;
+        public static int ELEMENT_DB_QUEUE_SQL = 111;
+        public static int ELEMENT_DB_RETRIEVE_RECORD = 112;
+        public static int ELEMENT_DB_DISPLAY_MENU = 113;
+        public static int ELEMENT_DB_ENTRY_FIELD = 114;
         /// <summary>
-        /// Loop-body fields 46 through 50 (course title, prefix, suffix, term and section) come
-        /// right after ELEMENT_END_SWITCH_COURSES_LOOP = 45.
+        /// Loop-body fields 146 through 150 (course title, prefix, suffix, term and section) come
+        /// right after ELEMENT_END_SWITCH_COURSES_LOOP = 145.
         /// </summary>
-        public static int ELEMENT_DB_BEGIN_SEQUENCER = 15;
-        public static int ELEMENT_DB_END_SEQUENCER = 16;
-        public static int ELEMENT_DB_NEXT_SEQUENCER_BUTTON = 17;
-        public static int ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON = 18;
-        public static int ELEMENT_DB_UPDATE_SEQUENCER_BUTTON = 19;
+        public static int ELEMENT_DB_BEGIN_SEQUENCER = 115;
+        public static int ELEMENT_DB_END_SEQUENCER = 116;
+        public static int ELEMENT_DB_NEXT_SEQUENCER_BUTTON = 117;
+        public static int ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON = 118;
+        public static int ELEMENT_DB_UPDATE_SEQUENCER_BUTTON = 119;
         /// <summary>
-        /// The two custom sidebar codes, 20 and 21, have no ELEMENT_ prefix but still belong to
+        /// The two custom sidebar codes, 120 and 121, have no ELEMENT_ prefix but still belong to
         /// this same numbering.
         /// </summary>
-        public static int CUSTOM_LEFT_SIDEBAR_AS_ELEMENT = 20;
-        public static int CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT = 21;
-        public static int ELEMENT_LOGON_FORM_USER_NAME_FIELD = 22;
-        public static int ELEMENT_LOGON_FORM_PASSWORD_FIELD = 23;
-        public static int ELEMENT_LOGON_FORM_BUTTON = 24;
-        public static int ELEMENT_LOGOUT_FORM_BUTTON = 25;
+        public static int CUSTOM_LEFT_SIDEBAR_AS_ELEMENT = 120;
+        public static int CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT = 121;
+        public static int ELEMENT_LOGON_FORM_USER_NAME_FIELD = 122;
+        public static int ELEMENT_LOGON_FORM_PASSWORD_FIELD = 123;
+        public static int ELEMENT_LOGON_FORM_BUTTON = 124;
+        public static int ELEMENT_LOGOUT_FORM_BUTTON = 125;
         /// <summary>
-        /// The ticket-office redirect codes occupy 26 through 30 as one block.
+        /// The ticket-office redirect codes occupy 126 through 130 as one block.
         /// </summary>
-        public static int ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT = 26;
-        public static int ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT = 27;
-        public static int ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT = 28;
-        public static int ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT = 29;
-        public static int ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT = 30;
-        public static int ELEMENT_DB_DATE_DISPLAY_FIELD = 31;
-        public static int ELEMENT_DB_DATE_ENTRY_FIELD = 32;
-        public static int ELEMENT_DB_DATE_EDIT_FIELD = 33;
-        public static int ELEMENT_DB_DISPLAY_FIELD_AS_URL = 34;
+        public static int ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT = 126;
+        public static int ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT = 127;
+        public static int ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT = 128;
+        public static int ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT = 129;
+        public static int ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT = 130;
+        public static int ELEMENT_DB_DATE_DISPLAY_FIELD = 131;
+        public static int ELEMENT_DB_DATE_ENTRY_FIELD = 132;
+        public static int ELEMENT_DB_DATE_EDIT_FIELD = 133;
+        public static int ELEMENT_DB_DISPLAY_FIELD_AS_URL = 134;
         /// <summary>
-        /// Search-form element codes occupy 35 through 41 as one block. ELEMENT_SEARCH_BUTTON is
-        /// 40, and retrieving the results is 41.
+        /// Search-form element codes occupy 135 through 141 as one block. ELEMENT_SEARCH_BUTTON is
+        /// 140, and retrieving the results is 141.
         /// </summary>
-        public static int ELEMENT_SEARCH_PHRASE = 35;
-        public static int ELEMENT_SEARCH_AND = 36;
-        public static int ELEMENT_SEARCH_NOT = 37;
-        public static int ELEMENT_SEARCH_IN = 38;
-        public static int ELEMENT_SEARCH_IN_CHECKBOX = 39;
-        public static int ELEMENT_SEARCH_BUTTON = 40;
-        public static int ELEMENT_RETRIEVE_SEARCH_RESULTS = 41;
-        public static int ELEMENT_TRANSPARENT_SPACER = 42;
-        public static int ELEMENT_DB_BRANCH_ON_CONDITION = 43;
-        public static int ELEMENT_BEGIN_SWITCH_COURSES_LOOP = 44;
-        public static int ELEMENT_END_SWITCH_COURSES_LOOP = 45;
-        public static int ELEMENT_THIS_LOOP_COURSE_TITLE = 46;
-        public static int ELEMENT_THIS_LOOP_COURSE_PREFIX = 47;
-        public static int ELEMENT_THIS_LOOP_COURSE_SUFFIX = 48;
-        public static int ELEMENT_THIS_LOOP_COURSE_TERM = 49;
-        public static int ELEMENT_THIS_LOOP_COURSE_SECTION = 50;
-        public static int ELEMENT_EMAIL_GRID_BORDER = 51;
-        public static int ELEMENT_EMAIL_GRID_COLORS = 52;
-        public static int ELEMENT_XML_XSL_TRANSFORM = 53;
-        public static int ELEMENT_DB_BEGIN_DO_ON_CONDITION = 54;
-        public static int ELEMENT_DB_END_DO_ON_CONDITION = 55;
-        public static int ELEMENT_VARIABLE_ASSIGN_VALUE = 56;
-        public static int ELEMENT_BEGIN_IF_BLOCK = 57;
-        public static int ELEMENT_END_IF_BLOCK = 58;
+        public static int ELEMENT_SEARCH_PHRASE = 135;
+        public static int ELEMENT_SEARCH_AND = 136;
+        public static int ELEMENT_SEARCH_NOT = 137;
+        public static int ELEMENT_SEARCH_IN = 138;
+        public static int ELEMENT_SEARCH_IN_CHECKBOX = 139;
+        public static int ELEMENT_SEARCH_BUTTON = 140;
+        public static int ELEMENT_RETRIEVE_SEARCH_RESULTS = 141;
+        public static int ELEMENT_TRANSPARENT_SPACER = 142;
+        public static int ELEMENT_DB_BRANCH_ON_CONDITION = 143;
+        public static int ELEMENT_BEGIN_SWITCH_COURSES_LOOP = 144;
+        public static int ELEMENT_END_SWITCH_COURSES_LOOP = 145;
+        public static int ELEMENT_THIS_LOOP_COURSE_TITLE = 146;
+        public static int ELEMENT_THIS_LOOP_COURSE_PREFIX = 147;
+        public static int ELEMENT_THIS_LOOP_COURSE_SUFFIX = 148;
+        public static int ELEMENT_THIS_LOOP_COURSE_TERM = 149;
+        public static int ELEMENT_THIS_LOOP_COURSE_SECTION = 150;
+        public static int ELEMENT_EMAIL_GRID_BORDER = 151;
+        public static int ELEMENT_EMAIL_GRID_COLORS = 152;
+        public static int ELEMENT_XML_XSL_TRANSFORM = 153;
+        public static int ELEMENT_DB_BEGIN_DO_ON_CONDITION = 154;
+        public static int ELEMENT_DB_END_DO_ON_CONDITION = 155;
+        public static int ELEMENT_VARIABLE_ASSIGN_VALUE = 156;
+        public static int ELEMENT_BEGIN_IF_BLOCK = 157;
+        public static int ELEMENT_END_IF_BLOCK = 158;
 
         /// <summary>
         /// CONSTANTS FOR DISPLAYING ITEMS
