@@ -242,6 +242,7 @@ namespace Serf.Tests
             var page = serf.Get("EditItem>0.9131.0");
             Assert.Contains("value=\"first " + u + "\"", page);
             Assert.Contains("Default.aspx?UpdateDatabaseViewer", page);
+            Assert.Contains("DBbutton", page);
             page = serf.Post("UpdateDatabaseViewer", Fields(page.Substring(page.IndexOf("?UpdateDatabaseViewer")), "DB1", "second " + u, "DBbutton3", "Save"));
             Assert.Equal(1, Convert.ToInt32(Second("select count(*) from Notes where Note = 'second " + u + "' and Who = 'SerfAdmin'")));
             Assert.Contains("ItemID=9131", page);
