@@ -774,7 +774,7 @@ namespace Serf
 		public void quickGrades( Hashtable userHash, ArrayList responseBodyArrayList )
 		{
 			int iRosterID = 0;
-			int iEventCodeMask = 0;
+			int iEventCodeMask = -1;
 			string sCommand = (string)userHash[ "Command" ];			
 			int iFind1 = sCommand.IndexOf( "." );
 			if ( iFind1 != -1 )

@@ -15,7 +15,7 @@ using static Serf.c;
             int iSyllabusID = (int)userHash["Syllabus"];
             int iCourseID = (int)userHash["Course"];
             HttpRequest rq = (HttpRequest)userHash["HttpRequest"];
-            string sAssignmentID = rq["Assignments"];
+            string sAssignmentID = rq["Assignment"];
             int iAssignmentID = Convert.ToInt32(sAssignmentID);
             if (sRestartEventID != null) iAssignmentID = Convert.ToInt32(sRestartEventID);
             Roster ro = new Roster();
