@@ -181,7 +181,7 @@ namespace Serf
 				// Undo damage: display page originally requested by the instructor.
 				if ( sRequestedPage.CompareTo( "1" ) == 0 )
 				{
-					string sQueryConditions = "Assignments=" + sLessEvents;
+					string sQueryConditions = sLessEvents;
 					displayGradeSpecificAssignmentForm( sQueryConditions, userHash, responseBodyArrayList );
 				}
 				else if ( sRequestedPage.CompareTo( "2" ) == 0 )

@@ -55,7 +55,7 @@ namespace Serf
 
             if (File.Exists(sPhysicalFilePath))
             {
-                oHttpResponse.WriteFile(sPhysicalFilePath);
+                oHttpResponse.WriteFile(Path.GetFullPath(sPhysicalFilePath));
                 userHash.Remove("ServedLocalFile");
                 userHash.Add("ServedLocalFile", true);
             }
