@@ -18,6 +18,9 @@ using static Serf.c;
             string sAssignmentID = rq["Assignment"];
             int iAssignmentID = Convert.ToInt32(sAssignmentID);
             if (sRestartEventID != null) iAssignmentID = Convert.ToInt32(sRestartEventID);
+            // GradeEvent reads the event type after the event id.
+            object oEventType = SubmitSqlExecuteScalar("select Type from Events where EventID = " + iAssignmentID, userHash);
+            int iEventType = (oEventType == null) ? 0 : (int)(Int16)oEventType;
             Roster ro = new Roster();
             int iRosterID = ro.getRosterIDforCourse(iCourseID, userHash, responseBodyArrayList);
             if (iRosterID == 0)
@@ -88,6 +91,8 @@ using static Serf.c;
                 //grade
                 sDisplayGradeImageOrLinkToGrade = (string)scoreValuesHashMap[itheseuserid.ToString()];
                 sAnchorForURL = (string)fileLengthValuesHashMap[itheseuserid.ToString()];
+                // The student's commentary follows the URL; the URL column shows the address only.
+                if (sAnchorForURL != null && sAnchorForURL.IndexOf("~~Commentary~~") != -1) sAnchorForURL = sAnchorForURL.Substring(0, sAnchorForURL.IndexOf("~~Commentary~~"));
                 sAnchorForDateTime = "";
                 if (sDisplayGradeImageOrLinkToGrade == null)
                      seemsNothingWasGradedYet = true;
@@ -109,7 +114,7 @@ using static Serf.c;
                    sAnchorForDateTime = "<a href=\"" +
                         "http://" + sMyIPAddress +
                         "/Default.aspx?GradeEvent" + itheseuserid + "." +
-                        iCourseID + "." + iSyllabusID + "." + iAssignmentID +
+                        iCourseID + "." + iSyllabusID + "." + iAssignmentID + "." + iEventType +
                         ">1\">" + sDisplayGradeImageOrLinkToGrade + "</a>";
                 if (seemsNothingWasSubmittedYet)
                     sTimeMillisValue = "&nbsp;";
@@ -130,7 +135,7 @@ using static Serf.c;
                       ltimemills = (long)studentValuesHashMap[itheseuserid.ToString()];
                    if (ltimemills == -1) ltimemills = 0;
 				   jdatetimemillis = new JavaDate(ltimemills);
-                   sdatetime = jdatetimemillis.ToString();
+                   sdatetime = SerfDateString(jdatetimemillis.getTime(), false, true);
                 }
                 BeginHtmlTableRow(responseBodyArrayList);
                 CreateHtmlTableCell(thisuserfullname, true, responseBodyArrayList);

@@ -207,7 +207,7 @@ namespace Serf {
 			if (objReader != null) {
 				while (objReader.Read()) {
 					
-					sUserID = (String)objReader["UserID"];
+					sUserID = objReader["UserID"].ToString();
 					if (sUserID != null) { sUserID = sUserID.Trim(); }
 					else {sUserID = "";}
 					
@@ -227,7 +227,7 @@ namespace Serf {
 					gradeHash.Remove(sUserID);
 					gradeHash.Add(sUserID, sTemp);
 					
-					iTracking = (int)objReader["Tracking"];
+					iTracking = (objReader["Tracking"] is DBNull) ? -1 : (short)objReader["Tracking"];
 					trackingHash.Remove(sUserID);
 					trackingHash.Add(sUserID, iTracking);
 					
