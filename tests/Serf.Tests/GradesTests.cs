@@ -39,6 +39,10 @@ namespace Serf.Tests
             folio = Event("5", "I11 Folio", "Post your portfolio.");
             file = Event("22", "I11 File", "Hand in your essay.");
             observe = Event("8", "I11 Observe", "Observed in class.");
+            // The assignments belong to a class held on 4 January 2010, so their deadline is long past.
+            Make("select EventID from Events where SyllabusID = " + syllabus + " and Type = 2", "insertEventTitle", "Category", "2", "Heading", "I11 Class", "EventID", query.ToString());
+            Make("select DateID from Calendars where CalendarID = " + calendar, "insertDateClass", "Category", "1", "Year", "2010", "Month", "0", "Date", "4",
+                "Hour", "9", "Minute", "0", "Second", "0", "DateID", "1");
         }
 
         int Make(string find, string command, params string[] fields)
@@ -162,6 +166,7 @@ namespace Serf.Tests
             Assert.Contains("Serfs were bound to the land.", inspect);
             Assert.Contains("Default.aspx?SubmitWebfolio" + folio, inspect);
             serf.LogOn("i11inst", "pw11");
+            Assert.Matches("Serfs were bound to the land\\.[^\\n]{0,900}?This assignment was submitted [0-9]+ days late\\.", serf.Get("GradeEvent" + Code(stu1, query, 9) + ">2"));
             serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "B", "Percent", "-1", "Retry", "0", "EventCode", Code(stu2, query, 9) + ">2");
             serf.LogOn("i11stu2", "pw11");
             Assert.Contains("Assignment Not Submitted", serf.Post("submitWebquery", "EventID", query.ToString(), "Text", "Too late", "Format", "1"));
