@@ -181,7 +181,7 @@ namespace Serf
 				// Undo damage: display page originally requested by the instructor.
 				if ( sRequestedPage.CompareTo( "1" ) == 0 )
 				{
-					string sQueryConditions = "Assignments=" + sLessEvents;
+					string sQueryConditions = sLessEvents;
 					displayGradeSpecificAssignmentForm( sQueryConditions, userHash, responseBodyArrayList );
 				}
 				else if ( sRequestedPage.CompareTo( "2" ) == 0 )
@@ -774,7 +774,7 @@ namespace Serf
 		public void quickGrades( Hashtable userHash, ArrayList responseBodyArrayList )
 		{
 			int iRosterID = 0;
-			int iEventCodeMask = 0;
+			int iEventCodeMask = -1;
 			string sCommand = (string)userHash[ "Command" ];			
 			int iFind1 = sCommand.IndexOf( "." );
 			if ( iFind1 != -1 )
