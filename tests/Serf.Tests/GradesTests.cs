@@ -19,8 +19,7 @@ namespace Serf.Tests
         }
 
         // A course with a roster of two students and a syllabus of four assignments, made through Serf's
-        // forms; a form is posted again while its row has not appeared (the first request of a form can
-        // come back empty).
+        // forms.
         void SetUp()
         {
             serf.LogOn("SerfAdmin", "Serf");
@@ -47,11 +46,7 @@ namespace Serf.Tests
 
         int Make(string find, string command, params string[] fields)
         {
-            for (int i = 0; i < 60 && serf.Scalar(find) == null; i++)
-            {
-                if (i % 20 == 0) serf.Post(command, fields);
-                System.Threading.Thread.Sleep(100);
-            }
+            if (serf.Scalar(find) == null) serf.Post(command, fields);
             return Id(find);
         }
 
