@@ -267,12 +267,8 @@ namespace Serf.Tests
             Element(ev, syl, 3, "51", "Feedback", "fb");
             Element(ev, syl, 4, "48", "Launch", "http://127.0.0.1:8080/ext");
             Parms(ev, syl, "I9 Ext Item", "10", "0");
-            string page = "";
-            for (int i = 0; i < 20 && !page.Contains("I9 Ext Item"); i++, System.Threading.Thread.Sleep(250))
-            {
-                serf.LogOn(stu, "pw9");
-                page = serf.Get("Syllabus");
-            }
+            serf.LogOn(stu, "pw9");
+            string page = serf.Get("Syllabus");
             Assert.Contains("You have not yet completed this externally scored process", page);
             // the launch form hands the external process the student's return address
             Assert.Contains("<form method=\"post\" action=\"http://127.0.0.1:8080/ext\">", page);

@@ -12,18 +12,14 @@ namespace Serf.Tests
 
         string Id(string sql) { return Convert.ToString(serf.Scalar(sql)); }
 
-        // Log on until the next request knows who we are and, for the course's own people, sees
-        // their course: a row just written can take a moment to reach the stand-in's other
-        // connections, and the logon reads the course of the instructor or student once.
+        // Log on, and check that the next request knows who we are and, for the course's own people,
+        // sees their course.
         void As(string name, string password)
         {
             string check = name == "I7TInst" ? "EditSyllabus" : name == "I7TStud" ? "Syllabus" : "StudentOptions";
             string expect = name == "I7TInst" ? "Editing Syllabus" : name == "I7TStud" ? "Course Syllabus" : "?LogOut";
-            for (int i = 0; i < 20; i++, System.Threading.Thread.Sleep(250))
-            {
-                serf.LogOn(name, password);
-                if (serf.Get(check).Contains(expect)) return;
-            }
+            serf.LogOn(name, password);
+            Assert.Contains(expect, serf.Get(check));
         }
 
         // An instructor I7TInst who owns the syllabus of course "I7 Course T", whose roster holds
