@@ -329,8 +329,6 @@ namespace Serf.Tests
             string office = Id("select TicketOfficeID from TicketOfficeIndex where Title = '" + u + "'").ToString();
             string item = Id("select ItemID from TicketOfficeIndex where TicketOfficeID = " + office).ToString();
             Assert.Equal(33, Id("select Category from ItemIndex where ItemID = " + item));
-            // SqlStandInTests writes an office stamped as a date, not as the Java time Serf writes and lists
-            serf.Scalar("update TicketOfficeIndex set TimeCreated = '0' where TimeCreated like '%-%'");
             Assert.Contains(u, serf.Get("ListTicketOffices"));
             var page = serf.Post("reconfigureSpecificTicketOffice", "TicketOfficeID", office);
             Assert.Contains("reconfigured as you requested", serf.Post("reconfigureTicketOffice", Fields(page, "Title", u + "X")));
@@ -339,7 +337,6 @@ namespace Serf.Tests
             Assert.Contains("Ticket Office Deleted", serf.Post("deleteTicketOffice", "TicketOfficeID", office));
             Assert.Equal("", serf.Scalar("select Title from TicketOfficeIndex where TicketOfficeID = " + office));
             Assert.Null(serf.Scalar("select ItemID from ItemIndex where ItemID = " + item));
-            serf.Scalar("delete from TicketOfficeIndex where TicketOfficeID = " + office); // SqlStandInTests counts on an unused 9002
             // a ticket: the form, then each way the validation refuses it
             string ticket = "T13" + u.Substring(3);
             serf.Post("createStudent", "FirstName", "Tia", "LastName", "Ket", "SerfName", u, "Password", "pw", "Token", ticket);

@@ -34,7 +34,7 @@ namespace Serf.Tests
             var userHash = new Hashtable();
             utility.SubmitSQLExecuteNonQuery("delete from TicketOfficeIndex where TicketOfficeID = 9001", userHash);
             Assert.Equal(1, utility.SubmitSQLExecuteNonQuery(
-                "insert into TicketOfficeIndex values (9001, 1, 77, '2026-12-13 10:00:00', 'Box Office')", userHash));
+                "insert into TicketOfficeIndex values (9001, 1, 77, '1765620000000', 'Box Office')", userHash));
 
             Assert.Equal(77, utility.GetItemIDofTicketOffice("9001", userHash, new ArrayList()));
             Assert.Equal(-1, utility.GetItemIDofTicketOffice("9002", userHash, new ArrayList()));
@@ -47,6 +47,7 @@ namespace Serf.Tests
                 Assert.Equal("Box Office", reader.GetValue(1));
                 Assert.IsType<short>(reader.GetValue(2));
             }
+            utility.SubmitSQLExecuteNonQuery("delete from TicketOfficeIndex where TicketOfficeID = 9001", userHash);
         }
     }
 }
