@@ -36,6 +36,14 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void HandlerThatThrowsGetsTheErrorPageAndTheConsoleMessage()
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            Assert.Contains("An error occurred while Serf was processing the command", serf.Get("GradeEvent.zz"));
+            Assert.Contains("(GradeEvent.zz) failed", serf.Get("Console"));
+        }
+
+        [Fact]
         public void ExamplePagePlacesTheWebControls()
         {
             serf.Get("LogOut");
