@@ -1219,8 +1219,9 @@ namespace Serf
                                                     responseBodyArrayList);
 
                     // j is the 1-based section number used in titles and in the ItemResults
-                    // Section column, while iSectionID is the pool ID of that section.
-                    string sSectionTitle = "Section " + j + ": " + GetModuleSectionTitle ("" + iModuleID, j, userHash, responseBodyArrayList);
+                    // Section column, while iSectionID is the pool ID of that section; its title is
+                    // in Modules row j + 1, as row 1 holds the module's own title.
+                    string sSectionTitle = "Section " + j + ": " + GetModuleSectionTitle ("" + iModuleID, j + 1, userHash, responseBodyArrayList);
 
                     AppendHtmlHeading (sSectionTitle, true, true, 1, userHash, responseBodyArrayList);
                     AppendHtmlTransparentSpacer (4, userHash, responseBodyArrayList);

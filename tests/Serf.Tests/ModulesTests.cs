@@ -323,5 +323,60 @@ namespace Serf.Tests
                 Assert.Equal(2, Regex.Matches(page, Row("No", 0, 0)).Count);
             }
         }
+
+        [Fact]
+        public void SliderAndImageMapAnswersAreAnalysedByNotchAndByArea()
+        {
+            Seed();
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            if (serf.Scalar("select PoolID from PoolIndex where Title = 'I10 Choices'") == null)
+            {
+                Form("createPool", "Position", 0, "Title", "I10 Choices");
+                int pool = Pool("I10 Choices");
+                // element (parameter, text, shuffle, alternate text) after the item's stem
+                System.Action<int, int, string, string, int, string> add = (item, at, parameter, text, shuffle, alt) =>
+                    Form("insertSpecificElement", "Position", at, "ItemID", item, "PoolID", pool, "PoolPosition", 0, "ReturnPosition", 0,
+                        "Shuffle", shuffle, "Wrongback", alt, "Parameter", parameter, "Text", text, "Feedback", "");
+                int slider = NewItem(pool, 1, 17, "I10 Slider", "1", "How warm is tea?", "22", "Cold");
+                add(slider, 3, "23", "n", 0, "Icy");
+                add(slider, 4, "23", "n", 1, "Hot");
+                add(slider, 5, "23", "n", 0, "Boiling");
+                int map = NewItem(pool, 2, 23, "I10 Map", "1", "Click the door.", "30", "house.gif");
+                add(map, 3, "31", "0,0,10,10", 0, "Door");
+                add(map, 4, "32", "10,10,20,20", 0, "Wall");
+            }
+            int exam = Author("Exam", "I10 Choices Exam", true, "I10 Choices", changing: "0");
+            int ev = 91000 + exam;
+            Begin("takeExam", exam);
+            serf.Post("BeginNextSection");
+            // the student clicks the second notch, then the wall (the area at position 4)
+            var page = serf.Post("AskNextItem");
+            Assert.Contains("alt=\"Hot\"", page);
+            serf.Get(Regex.Match(page, "\\?(Slider2[^\"]+)").Groups[1].Value);
+            page = serf.Post("AskNextItem");
+            serf.Get(Regex.Match(page, "href=\"(Area3[^\"]+)").Groups[1].Value);
+            serf.Post("AskNextItem");
+            serf.Post("BeginNextSection");
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
+            Assert.Equal("2", serf.Scalar("select Response from ItemResults where ParameterID = 23 and ModuleID = " + exam));
+            Assert.Equal("3", serf.Scalar("select Response from ItemResults where ParameterID = 32 and ModuleID = " + exam));
+            Assert.Equal("50", serf.Scalar("select Grade from Records where EventID = " + ev));
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            string yes = "</center></td>\\s*<td[^>]*><center>Yes", no = "</center></td>\\s*<td[^>]*><center>No";
+            // the student's grade form links to the analysis; the gradebook's takes no student
+            string rest = Id("select UserID from Users where SerfName = 'i10stu'") + ".9101.9101." + ev + ".19>2";
+            foreach (var analysis in new[] { Link(serf.Get("GradeEvent" + rest), "ItemAnalysis1"), "ItemAnalysis2." + ev + ".19.9101.9101" })
+            {
+                page = serf.Get(analysis);
+                Assert.Contains("Section 1: Part One", page);
+                Assert.Single(Regex.Matches(page, Row("Hot" + yes, 1, 100)));
+                Assert.Single(Regex.Matches(page, Row("Icy" + no, 0, 0)));
+                Assert.Single(Regex.Matches(page, Row("Boiling" + no, 0, 0)));
+                Assert.Single(Regex.Matches(page, Row("Door" + yes, 0, 0)));
+                Assert.Single(Regex.Matches(page, Row("Wall" + no, 1, 100)));
+            }
+        }
     }
 }
