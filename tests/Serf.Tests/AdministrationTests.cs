@@ -211,10 +211,7 @@ namespace Serf.Tests
             int pool = Int("select max(PoolID) from PoolIndex where Title = '" + n + " Pool'");
             serf.Post("createItem", At("Position", "0", "Category", "14", "Title", n + " MC", "PoolID", "" + pool, "PoolPosition", "1"));
             int item = Int("select max(ItemID) from ItemIndex where Title = '" + n + " MC'");
-            string[] element = { "1", "1", "What is two and two?", "", "2", "8", "Four", "Right", "3", "9", "Five", "No" };
-            for (int i = 0; i < 12; i += 4)
-                serf.Post("insertSpecificElement", At("ItemID", "" + item, "PoolID", "" + pool, "PoolPosition", "1", "ReturnPosition", "0", "Shuffle", "0",
-                    "Wrongback", "", "Position", element[i], "Parameter", element[i + 1], "Text", element[i + 2], "Feedback", element[i + 3]));
+            MultipleChoice(At("ItemID", "" + item, "PoolID", "" + pool, "PoolPosition", "1"));
             var add = Regex.Match(serf.Get("CreateExam"), "InsertSection(\\d+)\\.2\\.-1\\." + syl);
             int exam = int.Parse(add.Groups[1].Value);
             serf.Get(add.Value);
@@ -226,6 +223,16 @@ namespace Serf.Tests
                 "Format", "0", "Triggering", "0", "DelayDays", "0", "AheadDays", "0", "StartHour", "-1", "StartMinute", "-1", "StopHour", "-1", "StopMinute", "-1"));
             Assert.Equal(2, Int("select count(*) from Modules where ModuleID = " + exam));
             return (n, syl, cal, pool, item, exam);
+        }
+
+        /// <summary>Posts the multiple choice item's three elements to the item editor, after its
+        /// hidden fields.</summary>
+        void MultipleChoice(params string[] at)
+        {
+            string[] element = { "1", "1", "What is two and two?", "", "2", "8", "Four", "Right", "3", "9", "Five", "No" };
+            for (int i = 0; i < 12; i += 4)
+                serf.Post("insertSpecificElement", at.Concat(new[] { "ReturnPosition", "0", "Shuffle", "0", "Wrongback", "",
+                    "Position", element[i], "Parameter", element[i + 1], "Text", element[i + 2], "Feedback", element[i + 3] }).ToArray());
         }
 
         static string Elements(object item) { return Rows("select Parameter, Text, Position, Shuffle, Feedback, Wrongback from Items where ItemID = " + item + " order by Position"); }
@@ -283,18 +290,22 @@ namespace Serf.Tests
             Admin();
         }
 
-        /// <summary>Events cannot yet be created through the syllabus editor on main (createEvent
-        /// is not routed), so the syllabus's three events are written straight into Events.</summary>
+        /// <summary>The syllabus's three events through the Insert Syllabus Event menu (createEvent):
+        /// a text, the exam, and a question whose new item gets the elements of the authored one.</summary>
         [Fact]
         public void ExportedSyllabusImportsAgainTheSameWithItsExamAndItem()
         {
             var a = Authored();
-            var max = serf.Scalar("select max(EventID) from Events");
-            int e = (max is DBNull ? 0 : Convert.ToInt32(max)) + 1000;
-            serf.Scalar("insert into Events values (" + (e + 1) + ", " + a.syl + ", 1, 7, 'I14 Preamble', 0, 0, 0, 1, 3, 0, 'I14 preamble text')");
-            serf.Scalar("insert into Events values (" + (e + 2) + ", " + a.syl + ", 2, 19, '" + a.exam + "', 1, 10, 0, 1, 3, 0, 'I14 exam')");
-            serf.Scalar("insert into Events values (" + (e + 3) + ", " + a.syl + ", 3, 14, 'I14 question', 1, 5, 0, 1, 3, 0, '" + a.item + "')");
-            serf.Get("ReloadSyllabi");
+            void Insert(string category, string handler, params string[] more)
+            {
+                Assert.Contains("?" + handler, serf.Post("createEvent", "Category", category, "EventID", "-1"));
+                serf.Post(handler, more.Concat(new[] { "EventID", "-1", "Category", category, "Columns", "1", "Format", "3" }).ToArray());
+            }
+            Insert("1", "insertEventItem", "Heading", "I14 Preamble", "Text", "I14 preamble text");
+            Insert("19", "insertEventAssignment", "Heading", "" + a.exam, "Text", "", "Gallery", "0", "Weight", "10", "Days", "0");
+            var q = serf.Post("createEvent", "Category", "14", "EventID", "-1");
+            MultipleChoice("ModuleID", "0", "EventID", Regex.Match(q, "name=\"EventID\" value=\"(\\d+)\"").Groups[1].Value, "SyllabusID", "" + a.syl,
+                "ItemID", Regex.Match(q, "ItemID=(\\d+)").Groups[1].Value, "PoolID", "", "PoolPosition", "");
             var syl = ExportAndImport("Syllabus", "SyllabusID", "" + a.syl, a.n + " Syl Copy", out string file);
             string Events(object s) => Rows("select Position, Type, Tracking, Weight, Deadline, Columns, Formatting, Gallery from Events where SyllabusID = " + s + " order by Position");
             Assert.Equal(Events(a.syl), Events(syl));

@@ -11,24 +11,28 @@ namespace Serf.Tests
     {
         readonly SerfHost serf;
         static readonly string Tag = DateTime.Now.Ticks.ToString("x");
-        static int ann, bob;
+        static int ann, bob, course;
 
         public ForumsTests(SerfHost serf)
         {
             this.serf = serf;
-            if (ann > 0 && Number("select count(*) from Courses where CourseID = 12001") > 0) return;
-            // The users through the administrator's forms; course 12001 and its roster straight
-            // into the tables (the course forms belong to another issue).
+            if (course > 0) return;
+            // The users, and once per database the course "I12 Course" with its roster, through the
+            // administrator's forms.
             serf.LogOn("SerfAdmin", "Serf");
             int teach = User("createInstructor", "Tom", "I12Teach");
             ann = User("createStudent", "Ann", "I12Ann");
             bob = User("createStudent", "Bob", "I12Bob");
-            foreach (var table in new[] { "Courses where CourseID", "RosterIndex where RosterID", "Rosters where RosterID" })
-                serf.Scalar("delete from " + table + " = 12001");
-            serf.Scalar("insert into RosterIndex values (12001, " + teach + ", 'I12 Roster')");
-            serf.Scalar("insert into Rosters values (12001, " + ann + ")");
-            serf.Scalar("insert into Rosters values (12001, " + bob + ")");
-            serf.Scalar("insert into Courses values (12001, 'I12', '101', '1', 'F26', 'I12 Course', " + teach + ", 12001, 0, 0, 1, 0)");
+            if (Number("select count(*) from Courses where Title = 'I12 Course'") == 0)
+            {
+                serf.Post("createRoster", "OwnerID", "" + teach, "Title", "I12 Roster");
+                int roster = Number("select max(RosterID) from RosterIndex where Title = 'I12 Roster'");
+                foreach (int user in new[] { ann, bob })
+                    serf.Post("addStudentToRoster", "RosterID", "" + roster, "UserID", "" + user);
+                serf.Post("createCourse", "Prefix", "I12", "Suffix", "101", "Section", "1", "Term", "F26", "Title", "I12 Course", "Instructor", "" + teach,
+                    "Roster", "" + roster, "Syllabus", "0", "Room", "0", "Calendar", "0", "Style", "1");
+            }
+            course = Number("select max(CourseID) from Courses where Title = 'I12 Course'");
             foreach (var name in new[] { "Tom", "Ann", "Bob" })
             {
                 As(name == "Tom" ? "I12Teach" : "I12" + name);
@@ -48,14 +52,14 @@ namespace Serf.Tests
         void As(string name)
         {
             serf.LogOn(name, "pw12");
-            serf.Get("switchCourse.12001");
+            serf.Get("switchCourse." + course);
         }
 
         int NewForum(string title)
         {
             As("I12Teach");
             Assert.Contains("New Forum Created", serf.Post("createForum", "Title", title));
-            return Number("select ForumID from ForumIndex where CourseID = 12001 and Title = '" + title + "'");
+            return Number("select ForumID from ForumIndex where CourseID = " + course + " and Title = '" + title + "'");
         }
 
         [Fact]
@@ -91,9 +95,9 @@ namespace Serf.Tests
             int id = NewForum("I12 Private " + Tag);
             Assert.Contains("<option value='" + id + "'", serf.Get("EditForumAccess"));
             var form = serf.Post("editForumAccess", "ForumID", "" + id);
-            Assert.Contains("?ChangeForumAccess.12001." + id + "\"", form);
+            Assert.Contains("?ChangeForumAccess." + course + "." + id + "\"", form);
             Assert.Contains("name=\"ID" + bob + "\"", form);
-            Assert.Contains("Forum Access Changed Successfully", serf.Post("ChangeForumAccess.12001." + id,
+            Assert.Contains("Forum Access Changed Successfully", serf.Post("ChangeForumAccess." + course + "." + id,
                 "AccessRadio", "Individuals", "ID" + ann, "Yes", "ID" + bob, "No"));
             Assert.Equal(1, Number("select count(*) from ForumMembers where ForumID = " + id + " and AccessCode = 1 and Member = " + ann));
             Assert.Equal(0, Number("select count(*) from ForumMembers where ForumID = " + id + " and AccessCode = 2"));

@@ -119,28 +119,33 @@ namespace Serf.Tests
             Assert.Contains("no category was specified", serf.Post("createEvent", "EventID", "-1"));
         }
 
+        // The instructor's exam of that title, made once from the module menu (CreateExam) and named.
+        string Exam(string title)
+        {
+            string id = Id("select max(ModuleID) from ModuleIndex where Title = '" + title + "'");
+            if (id != "") return id;
+            id = System.Text.RegularExpressions.Regex.Match(serf.Get("CreateExam"), "InsertSection(\\d+)\\.").Groups[1].Value;
+            serf.Post("changeModuleSection1", "ModuleID", id, "Title", title, "StartHour", "-1", "StopHour", "-1");
+            return id;
+        }
+
         [Fact]
         public void ModuleEventsKeepTheirModuleInTheHeading()
         {
             Course();
-            string inst = Id("select UserID from Users where SerfName = 'I7TInst'");
-            if (Id("select count(*) from ModuleIndex where ModuleID = 970071") == "0")
-            {
-                serf.Scalar("insert into ModuleIndex values (970071, " + inst + ", 1, '0', 'I7 Midterm')");
-                serf.Scalar("insert into ModuleIndex values (970072, " + inst + ", 1, '0', 'I7 Final')");
-            }
             As("I7TInst", "pw7");
+            string mid = Exam("I7 Midterm"), fin = Exam("I7 Final");
             Assert.Contains("I7 Midterm", serf.Post("createEvent", "Category", "19", "EventID", "-1"));
-            Assert.Contains("I7 Midterm", Insert("19", "insertEventAssignment", "Heading", "970071", "Text", "", "Format", "3", "Gallery", "0",
+            Assert.Contains("I7 Midterm", Insert("19", "insertEventAssignment", "Heading", mid, "Text", "", "Format", "3", "Gallery", "0",
                 "Columns", "1", "Weight", "20", "Days", "3"));
-            string exam = Ev("970071");
+            string exam = Ev(mid);
             string form = serf.Get("EditEvent" + exam);
             Assert.Contains("?editEventExam", form);
-            Assert.Contains("EditModule>" + exam + ".970071.", form);
-            serf.Post("editEventExam", "ModuleID", "970072", "Columns", "1", "Weight", "25", "Days", "4", "EventID", exam, "Category", "19");
-            Assert.Equal("970072|25", Id("select Heading || '|' || Weight from Events where EventID = " + exam));
+            Assert.Contains("EditModule>" + exam + "." + mid + ".", form);
+            serf.Post("editEventExam", "ModuleID", fin, "Columns", "1", "Weight", "25", "Days", "4", "EventID", exam, "Category", "19");
+            Assert.Equal(fin + "|25", Id("select Heading || '|' || Weight from Events where EventID = " + exam));
             serf.Post("editEventExam", "ModuleID", "0", "Columns", "1", "Weight", "30", "Days", "4", "EventID", exam, "Category", "19");
-            Assert.Equal("970072|30", Id("select Heading || '|' || Weight from Events where EventID = " + exam));
+            Assert.Equal(fin + "|30", Id("select Heading || '|' || Weight from Events where EventID = " + exam));
         }
 
         [Fact]
