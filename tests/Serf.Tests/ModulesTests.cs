@@ -6,8 +6,8 @@ namespace Serf.Tests
     /// <summary>
     /// Exams, surveys, strands and diagnostics: authored by an instructor from the module menu,
     /// taken by a student, reviewed, inspected and analysed. Items and pools are made by the item
-    /// editor; the course, syllabus, roster and syllabus events belong to other issues' forms, so
-    /// they are written straight into the tables here (ids 9101, events 91000 + module).
+    /// editor; the course "I10 Course" with its syllabus and roster by the administrator's forms, and
+    /// the syllabus events by the Insert Syllabus Event menu.
     /// </summary>
     [Collection("Serf")]
     public class ModulesTests
@@ -19,12 +19,16 @@ namespace Serf.Tests
 
         int Pool(string title) { return Id("select max(PoolID) from PoolIndex where Title = '" + title + "'"); }
         int Item(string title) { return Id("select max(ItemID) from ItemIndex where Title = '" + title + "'"); }
+        // the syllabus of I10 Course, "course.syllabus" of the commands, and a module's syllabus event
+        string Syl => "" + serf.Scalar("select SyllabusID from Syllabi where Title = 'I10 Syllabus'");
+        string CS => serf.Scalar("select CourseID from Courses where Title = 'I10 Course'") + "." + Syl;
+        int Ev(int module) { return Id("select EventID from Events where Heading = '" + module + "' and SyllabusID = " + Syl); }
 
-        /// <summary>POSTs the fields after the item editor's context ModuleID 0, EventID 0, SyllabusID 9101.</summary>
+        /// <summary>POSTs the fields after the item editor's context ModuleID 0, EventID 0, SyllabusID of I10 Course.</summary>
         string Form(string command, params object[] fields)
         {
             var all = new string[fields.Length + 6];
-            new[] { "ModuleID", "0", "EventID", "0", "SyllabusID", "9101" }.CopyTo(all, 0);
+            new[] { "ModuleID", "0", "EventID", "0", "SyllabusID", Syl }.CopyTo(all, 0);
             for (int i = 0; i < fields.Length; i++) all[i + 6] = "" + fields[i];
             return serf.Post(command, all);
         }
@@ -41,8 +45,8 @@ namespace Serf.Tests
             return item;
         }
 
-        /// <summary>Instructor i10teach and student i10stu (made by the forms), course 9101 with
-        /// syllabus and roster; made by the item editor: pool "I10 Pool" of two true/false items
+        /// <summary>Instructor i10teach and student i10stu (made by the forms), course "I10 Course"
+        /// with syllabus and roster; made by the item editor: pool "I10 Pool" of two true/false items
         /// ("True" right, then "False", the second with a comment box), pool "I10 Frames" of two
         /// expository frames and pool "I10 MC" of a multiple choice item (Four right).</summary>
         void Seed()
@@ -52,15 +56,16 @@ namespace Serf.Tests
             serf.LogOn("SerfAdmin", "Serf");
             serf.Post("createInstructor", "FirstName", "Ian", "LastName", "Ten", "SerfName", "i10teach", "Password", "pw10", "Token", "");
             serf.Post("createStudent", "FirstName", "Ann", "LastName", "Ten", "SerfName", "i10stu", "Password", "pw10", "Token", "");
-            int teach = Id("select UserID from Users where SerfName = 'i10teach'");
-            int stu = Id("select UserID from Users where SerfName = 'i10stu'");
-            if (serf.Scalar("select CourseID from Courses where CourseID = 9101") == null)
-                foreach (var sql in new[] {
-                    "insert into Syllabi values (9101, " + teach + ", 'I10 Syllabus')",
-                    "insert into RosterIndex values (9101, " + teach + ", 'I10 Roster')",
-                    "insert into Rosters values (9101, " + stu + ")",
-                    "insert into Courses values (9101, 'I10', '101', '1', 'T', 'I10 Course', " + teach + ", 9101, 9101, 0, 1, 0)" })
-                    serf.Scalar(sql);
+            string teach = "" + serf.Scalar("select UserID from Users where SerfName = 'i10teach'");
+            if (serf.Scalar("select CourseID from Courses where Title = 'I10 Course'") == null)
+            {
+                serf.Post("createSyllabus", "OwnerID", teach, "Title", "I10 Syllabus");
+                serf.Post("createRoster", "OwnerID", teach, "Title", "I10 Roster");
+                string roster = "" + serf.Scalar("select RosterID from RosterIndex where Title = 'I10 Roster'");
+                serf.Post("addStudentToRoster", "RosterID", roster, "UserID", "" + serf.Scalar("select UserID from Users where SerfName = 'i10stu'"));
+                serf.Post("createCourse", "Prefix", "I10", "Suffix", "101", "Section", "1", "Term", "T", "Title", "I10 Course", "Instructor", teach,
+                    "Roster", roster, "Syllabus", Syl, "Room", "0", "Calendar", "0", "Style", "1");
+            }
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
             Form("createPool", "Position", 0, "Title", "I10 Pool");
@@ -77,7 +82,7 @@ namespace Serf.Tests
 
         /// <summary>Creates a module of the kind from the module menu, adds a section on the pool
         /// (with the time limit in seconds, competency and changing settings) and names it; with
-        /// bEvent, puts it on the syllabus as event 91000 + its id. Returns its id.</summary>
+        /// bEvent, puts it on the syllabus by the Insert Syllabus Event menu. Returns its id.</summary>
         int Author(string kind, string title, bool bEvent = false, string pool = "I10 Pool", string seconds = "0", string competency = "1", string changing = "1")
         {
             Seed();
@@ -85,29 +90,24 @@ namespace Serf.Tests
             serf.LogOn("i10teach", "pw10");
             Assert.Contains("Default.aspx?Create" + kind + "\"", serf.Get("AuthorModuleMenu"));
             var page = serf.Get("Create" + kind);
-            var add = Regex.Match(page, "InsertSection(\\d+)\\.2\\.-1\\.9101");
+            var add = Regex.Match(page, "InsertSection(\\d+)\\.2\\.-1\\." + Syl);
             Assert.True(add.Success, page);
             int module = int.Parse(add.Groups[1].Value);
             Assert.Contains("changeModuleSection2", serf.Get(add.Value));
             serf.Post("changeModuleSection2", "Title", "Part One", "Weight", "1", "PoolID", "" + Pool(pool), "Generation", "1",
                 "Competency", competency, "Length", "0", "Criterion", "0", "Origin", "1", "Scoring", "1", "FeedbackMode", "1",
                 "Hours", "0", "Minutes", "0", "Seconds", seconds, "Skipping", "1", "Changing", changing, "Foreward", "Answer all.",
-                "Afterward", "Done.", "FailedLink", "http://", "PassedLink", "http://", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", "9101");
+                "Afterward", "Done.", "FailedLink", "http://", "PassedLink", "http://", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", Syl);
             page = serf.Post("changeModuleSection1", "Title", title, "Mode", "2", "Weight", "10", "Criterion", "0", "Retries", "1",
                 "Reviewing", "Yes", "Format", "0", "Triggering", "0", "DelayDays", "0", "AheadDays", "0", "StartHour", "-1",
-                "StartMinute", "-1", "StopHour", "-1", "StopMinute", "-1", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", "9101");
+                "StartMinute", "-1", "StopHour", "-1", "StopMinute", "-1", "ModuleID", "" + module, "EventID", "-1", "SyllabusID", Syl);
             Assert.Contains(title, page);
-            int[] types = { 19, 20, 28, 29 };
-            if (bEvent)
-                serf.Scalar("insert into Events values (" + (91000 + module) + ", 9101, 0, " + types[Id("select ModuleType from ModuleIndex where ModuleID = " + module) - 1] +
-                    ", '" + module + "', 1, 10, 0, 1, 1, 0, '" + title + "')");
             if (!bEvent) return module;
-            // the event was written outside Serf: the administrator reloads the cached syllabi
-            serf.Get("LogOut");
-            serf.LogOn("SerfAdmin", "Serf");
-            serf.Get("ReloadSyllabi");
-            serf.Get("LogOut");
-            serf.LogOn("i10teach", "pw10");
+            string category = "" + new[] { 19, 20, 28, 29 }[Id("select ModuleType from ModuleIndex where ModuleID = " + module) - 1];
+            serf.Get("InsertEvent-1");
+            Assert.Contains(title, serf.Post("createEvent", "Category", category, "EventID", "-1"));
+            serf.Post("insertEventAssignment", "Category", category, "Heading", "" + module, "Text", "", "Format", "3", "Gallery", "0",
+                "Columns", "1", "Weight", "10", "Days", "0", "EventID", "-1");
             return module;
         }
 
@@ -126,7 +126,7 @@ namespace Serf.Tests
             serf.Get("LogOut");
             serf.LogOn("i10stu", "pw10");
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "0");
-            return serf.Get(word + "0." + module + "." + (91000 + module) + ".9101");
+            return serf.Get(word + "0." + module + "." + Ev(module) + "." + Syl);
         }
 
         /// <summary>Answers the item at the pool position as the item form posts it.</summary>
@@ -155,15 +155,15 @@ namespace Serf.Tests
             Assert.Contains("Exam " + exam + ": I10 Authored Exam", menu);
             Assert.Contains("Editing Exam", serf.Post("editModule", "ExamID", "" + exam, "StrandID", "0", "SurveyID", "0", "DiagnosticID", "0"));
             Assert.Contains("You did not choose a module to edit.", serf.Post("editModule", "ExamID", "0", "StrandID", "0", "SurveyID", "0", "DiagnosticID", "0"));
-            serf.Get("InsertSection" + exam + ".3.-1.9101");
-            Assert.Contains("Move Exam Section", serf.Get("MoveSection" + exam + ".3.-1.9101"));
-            serf.Post("MoveSection", "Slot", "2", "Block", "3", "ModuleID", "" + exam, "Position", "3", "EventID", "-1", "SyllabusID", "9101");
+            serf.Get("InsertSection" + exam + ".3.-1." + Syl);
+            Assert.Contains("Move Exam Section", serf.Get("MoveSection" + exam + ".3.-1." + Syl));
+            serf.Post("MoveSection", "Slot", "2", "Block", "3", "ModuleID", "" + exam, "Position", "3", "EventID", "-1", "SyllabusID", Syl);
             Assert.Equal("New Section", serf.Scalar("select Title from Modules where ModuleID = " + exam + " and Section = 2"));
             Assert.Equal("Part One", serf.Scalar("select Title from Modules where ModuleID = " + exam + " and Section = 3"));
             // delete: the form, a missing choice, then the exam
-            Assert.Contains("name=\"DeleteModuleID\"", serf.Get("DeleteExam>" + exam + ".4.-1.9101"));
-            Assert.Contains("Exam Not Deleted", serf.Post("deleteExam", "DeleteModuleID", "", "ReturnToModuleID", "", "EventID", "-1", "SyllabusID", "9101"));
-            Assert.Contains("The exam has been deleted.", serf.Post("deleteExam", "DeleteModuleID", "" + exam, "ReturnToModuleID", "" + exam, "EventID", "-1", "SyllabusID", "9101"));
+            Assert.Contains("name=\"DeleteModuleID\"", serf.Get("DeleteExam>" + exam + ".4.-1." + Syl));
+            Assert.Contains("Exam Not Deleted", serf.Post("deleteExam", "DeleteModuleID", "", "ReturnToModuleID", "", "EventID", "-1", "SyllabusID", Syl));
+            Assert.Contains("The exam has been deleted.", serf.Post("deleteExam", "DeleteModuleID", "" + exam, "ReturnToModuleID", "" + exam, "EventID", "-1", "SyllabusID", Syl));
             Assert.Equal(0, Id("select count(*) from Modules where ModuleID = " + exam));
             // a student may not author
             serf.Get("LogOut");
@@ -175,7 +175,7 @@ namespace Serf.Tests
         public void StudentTakesAnExamSkippingChangingAndCommentingAndTheScoreIsRecorded()
         {
             int exam = Author("Exam", "I10 Taken Exam", true);
-            int ev = 91000 + exam;
+            int ev = Ev(exam);
             Assert.Contains("Default.aspx?BeginNextSection", Begin("takeExam", exam));
             Assert.Contains("Default.aspx?AskNextItem", serf.Post("BeginNextSection"));
             var page = serf.Post("AskNextItem");
@@ -209,7 +209,7 @@ namespace Serf.Tests
         public void CancelResumeBreakoutAndTimeoutFollowTheModuleStatus()
         {
             int exam = Author("Exam", "I10 Cancelled Exam", true);
-            string take = "takeExam0." + exam + "." + (91000 + exam) + ".9101";
+            string take = "takeExam0." + exam + "." + Ev(exam) + "." + Syl;
             // an instructor takes the exam; resuming it before its first section resets it
             serf.Get(take);
             Assert.DoesNotContain("Serf Error", serf.Get("ResumeModule"));
@@ -253,8 +253,8 @@ namespace Serf.Tests
             Judge("True", "I10 TF Two", 10, 2);
             serf.Post("BeginNextSection");
             Assert.Equal(0, Id("select count(*) from ModuleStatus where ModuleID = " + survey));
-            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + (91000 + survey)));
-            var review = serf.Get("reviewSurvey0." + survey + "." + (91000 + survey) + ".9101");
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + Ev(survey)));
+            var review = serf.Get("reviewSurvey0." + survey + "." + Ev(survey) + "." + Syl);
             var fields = Regex.Matches(Regex.Match(review, "ChangeSurveyAnswer#" + Item("I10 TF Two") + "\"(.*?)</form>", RegexOptions.Singleline).Value, "hidden\" name=\"(\\w+)\" value=\"([^\"]*)\"");
             var post = new System.Collections.Generic.List<string> { "Answer", "False" };
             foreach (Match f in fields) { post.Add(f.Groups[1].Value); post.Add(f.Groups[2].Value); }
@@ -271,8 +271,8 @@ namespace Serf.Tests
             page = serf.Get(Link(serf.Post("AskNextItem"), "StrandNext"));
             Assert.Contains("Default.aspx?BeginNextSection", serf.Get(Link(page, "StrandNext")));
             Assert.Contains("Default.aspx?ReturnFromModuleToSyllabus", serf.Post("BeginNextSection"));
-            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + (91000 + strand));
-            Assert.Contains("Frame two text", serf.Get("reviewStrand0." + strand + "." + (91000 + strand) + ".9101"));
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + Ev(strand));
+            Assert.Contains("Frame two text", serf.Get("reviewStrand0." + strand + "." + Ev(strand) + "." + Syl));
             // a diagnostic to its end screen
             int diag = Author("Diagnostic", "I10 Diagnostic", true, changing: "0");
             Begin("beginDiagnostic", diag);
@@ -280,22 +280,22 @@ namespace Serf.Tests
             Judge("True", "I10 TF One", 11, 1);
             Judge("False", "I10 TF Two", 11, 2);
             Assert.Contains("Default.aspx?ReturnFromModuleToSyllabus", serf.Post("BeginNextSection"));
-            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + (91000 + diag));
-            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + (91000 + diag)));
-            Assert.Contains("Is fire cold?", serf.Get("reviewDiagnostic0." + diag + "." + (91000 + diag) + ".9101"));
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + Ev(diag));
+            Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + Ev(diag)));
+            Assert.Contains("Is fire cold?", serf.Get("reviewDiagnostic0." + diag + "." + Ev(diag) + "." + Syl));
             // the instructor's gradebook inspects them
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
-            Assert.Single(Regex.Matches(serf.Post("InspectSurvey", "EventID", "" + (91000 + survey)), Row("False", 1, 100)));
-            Assert.Contains("Diagnoses for Ann Ten", serf.Post("InspectDiagnostic", "EventID", "" + (91000 + diag)));
-            Assert.Contains("Frame two text", serf.Get("InspectStrand" + Id("select UserID from Users where SerfName = 'i10stu'") + ".9101.9101." + (91000 + strand) + ".20>2"));
+            Assert.Single(Regex.Matches(serf.Post("InspectSurvey", "EventID", "" + Ev(survey)), Row("False", 1, 100)));
+            Assert.Contains("Diagnoses for Ann Ten", serf.Post("InspectDiagnostic", "EventID", "" + Ev(diag)));
+            Assert.Contains("Frame two text", serf.Get("InspectStrand" + Id("select UserID from Users where SerfName = 'i10stu'") + "." + CS + "." + Ev(strand) + ".20>2"));
         }
 
         [Fact]
         public void ExamResultsAreReviewedInspectedAndAnalysedFromTheStoredAnswers()
         {
             int exam = Author("Exam", "I10 Analysed Exam", true, "I10 MC", changing: "0");
-            int ev = 91000 + exam;
+            int ev = Ev(exam);
             Begin("takeExam", exam);
             serf.Post("BeginNextSection");
             Assert.Contains("name=\"Answer\" value=\"1\"", serf.Post("AskNextItem"));
@@ -304,19 +304,19 @@ namespace Serf.Tests
             serf.Post("BeginNextSection");
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
             Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + ev));
-            Assert.Contains("Two and two?", serf.Get("reviewExam0." + exam + "." + ev + ".9101"));
-            Assert.Contains("Access Denied", serf.Get("ItemAnalysis2." + ev + ".19.9101.9101"));
+            Assert.Contains("Two and two?", serf.Get("reviewExam0." + exam + "." + ev + "." + Syl));
+            Assert.Contains("Access Denied", serf.Get("ItemAnalysis2." + ev + ".19." + CS));
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
             int stu = Id("select UserID from Users where SerfName = 'i10stu'");
-            string rest = stu + ".9101.9101." + ev + ".19>2";
+            string rest = stu + "." + CS + "." + ev + ".19>2";
             Assert.Contains("Default.aspx?InspectExam" + rest, serf.Get("GradeEvent" + rest));
             var page = serf.Get("InspectExam" + rest);
             Assert.Contains("I10 Analysed Exam (Ann Ten)", page);
             Assert.Contains("Two and two?", page);
             Assert.Contains("boxcheck.gif", serf.Post("InspectTracking", "EventID", "" + ev));
             // the one answer was the right choice (Response 1, the element "Four"), none the two distractors
-            foreach (var analysis in new[] { "ItemAnalysis1." + ev + ".19." + stu + ".9101.9101", "ItemAnalysis2." + ev + ".19.9101.9101" })
+            foreach (var analysis in new[] { "ItemAnalysis1." + ev + ".19." + stu + "." + CS, "ItemAnalysis2." + ev + ".19." + CS })
             {
                 page = serf.Get(analysis);
                 Assert.Single(Regex.Matches(page, Row("Yes", 1, 100)));
@@ -347,7 +347,7 @@ namespace Serf.Tests
                 add(map, 4, "32", "10,10,20,20", 0, "Wall");
             }
             int exam = Author("Exam", "I10 Choices Exam", true, "I10 Choices", changing: "0");
-            int ev = 91000 + exam;
+            int ev = Ev(exam);
             Begin("takeExam", exam);
             serf.Post("BeginNextSection");
             // the student clicks the second notch, then the wall (the area at position 4)
@@ -366,8 +366,8 @@ namespace Serf.Tests
             serf.LogOn("i10teach", "pw10");
             string yes = "</center></td>\\s*<td[^>]*><center>Yes", no = "</center></td>\\s*<td[^>]*><center>No";
             // the student's grade form links to the analysis; the gradebook's takes no student
-            string rest = Id("select UserID from Users where SerfName = 'i10stu'") + ".9101.9101." + ev + ".19>2";
-            foreach (var analysis in new[] { Link(serf.Get("GradeEvent" + rest), "ItemAnalysis1"), "ItemAnalysis2." + ev + ".19.9101.9101" })
+            string rest = Id("select UserID from Users where SerfName = 'i10stu'") + "." + CS + "." + ev + ".19>2";
+            foreach (var analysis in new[] { Link(serf.Get("GradeEvent" + rest), "ItemAnalysis1"), "ItemAnalysis2." + ev + ".19." + CS })
             {
                 page = serf.Get(analysis);
                 Assert.Contains("Section 1: Part One", page);

@@ -12,8 +12,8 @@ namespace Serf.Tests
     /// <summary>
     /// Services (issue 13): backpacks, website upload, datasets and variables, data sources with
     /// their permissions and the items that use them, roles and privileges, portals, ticket offices
-    /// and tickets. The course, roster and items the jobs rest on belong to other issues' forms, so
-    /// they are written straight into the tables here (ids 9131 ...).
+    /// and tickets. The course and roster the jobs rest on are made by the administrator's forms; the
+    /// items of the database viewer and search form by createItem, their elements straight into the tables.
     /// </summary>
     [Collection("Serf")]
     public class ServicesTests
@@ -70,7 +70,7 @@ namespace Serf.Tests
 
         static string Get(HttpClient b, string command) { return b.GetStringAsync(SerfHost.Address + "?" + command).Result; }
 
-        /// <summary>Course 9131 (roster 9131, no instructor) with the student i13stu enrolled.</summary>
+        /// <summary>Course "I13 Course" (no instructor) with the student i13stu on its roster.</summary>
         int Student()
         {
             if (serf.Scalar("select UserID from Users where SerfName = 'i13stu'") == null)
@@ -78,9 +78,11 @@ namespace Serf.Tests
                 Admin();
                 serf.Post("createStudent", "FirstName", "Sam", "LastName", "Thirteen", "SerfName", "i13stu", "Password", "pw13", "Token", "");
                 int stu = Id("select UserID from Users where SerfName = 'i13stu'");
-                serf.Scalar("insert into RosterIndex values (9131, 1, 'I13 Roster')");
-                serf.Scalar("insert into Rosters values (9131, " + stu + ")");
-                serf.Scalar("insert into Courses values (9131, 'I13', '101', '1', 'T', 'I13 Course', 0, 9131, 0, 0, 0, 0)");
+                serf.Post("createRoster", "OwnerID", "1", "Title", "I13 Roster");
+                string roster = Id("select max(RosterID) from RosterIndex where Title = 'I13 Roster'").ToString();
+                serf.Post("addStudentToRoster", "RosterID", roster, "UserID", "" + stu);
+                serf.Post("createCourse", "Prefix", "I13", "Suffix", "101", "Section", "1", "Term", "T", "Title", "I13 Course", "Instructor", "0",
+                    "Roster", roster, "Syllabus", "0", "Room", "0", "Calendar", "0", "Style", "0");
             }
             return Id("select UserID from Users where SerfName = 'i13stu'");
         }
@@ -226,30 +228,33 @@ namespace Serf.Tests
         public void DatabaseViewerAndSearchFormWorkOnTheSecondDatabase()
         {
             string ds = DataSource();
-            // a database viewer 9131: retrieve the notes, an entry field showing the first, a queued insert that
-            // needs the field, a button; a search form 9132 over Notes.Note
+            // a database viewer: retrieve the notes, an entry field showing the first, a queued insert that
+            // needs the field, a button; a search form over Notes.Note (no form makes these elements)
+            string Item(int category, string title)
+            {
+                serf.Post("createItem", "Category", "" + category, "Title", title, "Position", "0", "PoolID", "0", "PoolPosition", "0", "ModuleID", "0", "EventID", "0", "SyllabusID", "0");
+                return Id("select ItemID from ItemIndex where Title = '" + title + "'").ToString();
+            }
+            string v = Item(c.ITEM_DATABASE_VIEWER, u + "V"), s = Item(c.ITEM_SEARCH_FORM, u + "S");
             foreach (var sql in new[] {
-                "delete from Items where ItemID in (9131, 9132)", "delete from ItemIndex where ItemID in (9131, 9132)",
-                "insert into ItemIndex values (9131, " + c.ITEM_DATABASE_VIEWER + ", 1, '0', 'I13 Viewer')",
-                "insert into Items values (9131, " + c.ELEMENT_DB_RETRIEVE_RECORD + ", 'select Note from Notes where Who = ''SerfUserName''', 1, " + ds + ", 'Shown', '')",
-                "insert into Items values (9131, " + c.ELEMENT_DB_ENTRY_FIELD + ", 'Note', 2, 40, '1', 'Notes~~|~~Shown.Note')",
-                "insert into Items values (9131, " + c.ELEMENT_DB_QUEUE_SQL + ", 'insert into Notes values (''SerfUserName'', ''~Notes.Note~'')', 3, " + ds + ", '~Notes.Note~', '')",
-                "insert into Items values (9131, " + c.ELEMENT_DB_ACTION_BUTTON + ", 'Save', 4, 0, '', '')",
-                "insert into ItemIndex values (9132, " + c.ITEM_SEARCH_FORM + ", 1, '0', 'I13 Search')",
-                "insert into Items values (9132, " + c.ELEMENT_SEARCH_PHRASE + ", '1', 1, 30, '', '')",
-                "insert into Items values (9132, " + c.ELEMENT_SEARCH_IN + ", 'Note', 2, " + ds + ", '', 'Notes')" })
+                "insert into Items values (" + v + ", " + c.ELEMENT_DB_RETRIEVE_RECORD + ", 'select Note from Notes where Who = ''SerfUserName''', 1, " + ds + ", 'Shown', '')",
+                "insert into Items values (" + v + ", " + c.ELEMENT_DB_ENTRY_FIELD + ", 'Note', 2, 40, '1', 'Notes~~|~~Shown.Note')",
+                "insert into Items values (" + v + ", " + c.ELEMENT_DB_QUEUE_SQL + ", 'insert into Notes values (''SerfUserName'', ''~Notes.Note~'')', 3, " + ds + ", '~Notes.Note~', '')",
+                "insert into Items values (" + v + ", " + c.ELEMENT_DB_ACTION_BUTTON + ", 'Save', 4, 0, '', '')",
+                "insert into Items values (" + s + ", " + c.ELEMENT_SEARCH_PHRASE + ", '1', 1, 30, '', '')",
+                "insert into Items values (" + s + ", " + c.ELEMENT_SEARCH_IN + ", 'Note', 2, " + ds + ", '', 'Notes')" })
                 serf.Scalar(sql);
-            var page = serf.Get("EditItem>0.9131.0");
+            var page = serf.Get("EditItem>0." + v + ".0");
             Assert.Contains("value=\"first " + u + "\"", page);
             Assert.Contains("Default.aspx?UpdateDatabaseViewer", page);
             Assert.Contains("DBbutton", page);
             page = serf.Post("UpdateDatabaseViewer", Fields(page.Substring(page.IndexOf("?UpdateDatabaseViewer")), "DB1", "second " + u, "DBbutton3", "Save"));
             Assert.Equal(1, Convert.ToInt32(Second("select count(*) from Notes where Note = 'second " + u + "' and Who = 'SerfAdmin'")));
-            Assert.Contains("ItemID=9131", page);
-            serf.Post("UpdateDatabaseViewer", "ItemID", "9131", "Purpose", "0", "Var1", "0", "DB1", "", "DBbutton3", "Save");
+            Assert.Contains("ItemID=" + v, page);
+            serf.Post("UpdateDatabaseViewer", "ItemID", v, "Purpose", "0", "Var1", "0", "DB1", "", "DBbutton3", "Save");
             Assert.Equal(2, Convert.ToInt32(Second("select count(*) from Notes")));
             Assert.Contains("The view did not occur because you left a field blank", serf.Post("UpdateDatabaseViewer", "ItemID", ""));
-            Assert.Contains("ItemID=9132", serf.Post("ProcessSearchForm", "ItemID", "9132", "Purpose", "0", "Var1", "0", "Search0", "second"));
+            Assert.Contains("ItemID=" + s, serf.Post("ProcessSearchForm", "ItemID", s, "Purpose", "0", "Var1", "0", "Search0", "second"));
             Assert.DoesNotContain("charindex", serf.Get("Console"));
             Assert.Contains("The view did not occur because you left a field blank", serf.Post("ProcessSearchForm", "ItemID", ""));
         }
@@ -292,12 +297,13 @@ namespace Serf.Tests
         public void APortalsDomainLeadsIntoItsCourse()
         {
             Student();
+            string course = Id("select CourseID from Courses where Title = 'I13 Course'").ToString();
             Admin();
             Assert.Contains("Default.aspx?CreatePortal\"", serf.Get("PortalMenu"));
             string domain = u + ".example:8080";
             var page = serf.Get("CreatePortal");
-            Assert.Contains("<option value='9131'> I13 Course", page);
-            Assert.Contains("The portal was created as you requested.", serf.Post("createPortal", Fields(page, "Title", u, "DomainName", "http://" + u + ".example", "OwnerID", "1", "CourseID", "9131")));
+            Assert.Contains("<option value='" + course + "'> I13 Course", page);
+            Assert.Contains("The portal was created as you requested.", serf.Post("createPortal", Fields(page, "Title", u, "DomainName", "http://" + u + ".example", "OwnerID", "1", "CourseID", course)));
             string portal = Id("select PortalID from PortalIndex where Title = '" + u + "'").ToString();
             Assert.Contains("http://" + u + ".example", serf.Get("ListPortals"));
             page = serf.Post("reconfigureSpecificPortal", "PortalID", portal);
@@ -309,8 +315,8 @@ namespace Serf.Tests
             page = visitor.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
             Assert.Contains("Serf Student Options", page);
             Assert.Contains("http://" + domain + "/Default.aspx?Syllabus", page);
-            Assert.Equal(9131, Id("select CourseID from Visits where PortalID = " + portal));
-            Assert.Equal(9131, Id("select Course from States where Type = 5 and ID < 0"));
+            Assert.Equal(course, "" + Id("select CourseID from Visits where PortalID = " + portal));
+            Assert.Equal(course, "" + Id("select Course from States where Type = 5 and ID < 0"));
             Assert.Contains("name=\"Password\"", serf.Get("StudentOptions"));
             Admin();
             Assert.Contains("Portal Deleted", serf.Post("deletePortal", "PortalID", portal));
