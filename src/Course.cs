@@ -472,7 +472,7 @@ namespace Serf {
 			dataReader.Close();
 			// Let's look for this course in this student's roster as well.
 			if (rosterID != -1) {
-				sqlcommand = "select UserID from Rosters where RosterID = " + rosterID + " and UserID = " + userID;
+				sqlcommand = "select UserID from Rosters where RosterID = " + rosterID + "and UserID = " + userID;
 				object testResult = SubmitSqlExecuteScalar(sqlcommand, userHash);
 				if (testResult != null) 
 					isUserInStudentRosterForThisCourse = true;

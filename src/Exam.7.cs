@@ -11,7 +11,7 @@ namespace Serf
     /// changing answers, user comments), survey and exam review, and self-assessment diagnoses.
     /// Like the other Exam files, each method reads the learner's module state from userHash and
     /// appends HTML fragments to responseBodyArrayList. The queries written here pass their values
-    /// as SqlParameters through the SubmitModule* helpers at the end of the file.
+    /// as parameters through the ...WithParameters calls of Utility.13.cs.
     /// </summary>
     public partial class Exam : Utility
     {

@@ -753,9 +753,9 @@ namespace Serf
 
         public static int ELEMENT_INPUT_FIELD = 100;
         /// <summary>
-        /// Element codes run from 0 through 58 with no gaps. Some codes come in begin/end pairs
-        /// that must enclose a block: 15/16 for the sequencer, 44/45 for the switch-courses loop,
-        /// 54/55 for do-on-condition and 57/58 for the if block. The end code is always the begin
+        /// Element codes run from 100 through 158 with no gaps. Some codes come in begin/end pairs
+        /// that must enclose a block: 115/116 for the sequencer, 144/145 for the switch-courses loop,
+        /// 154/155 for do-on-condition and 157/158 for the if block. The end code is always the begin
         /// code plus one.
         /// </summary>
         public static int ELEMENT_SQL_COMMAND = 101;
