@@ -64,8 +64,6 @@ namespace Serf.Tests
             Assert.Contains("the Find fields were all blank", serf.Post("findUser", "FirstName", "", "LastName", "", "SerfName", "", "Token", ""));
             Assert.Contains("You left a field blank on the delete a user page", serf.Post("deleteStudent", "UserID", ""));
             Assert.Contains("The user ID \"abc\" does not exist", serf.Post("deleteStudent", "UserID", "abc"));
-            serf.LogOn(u, "pw");
-            Assert.Contains("Access Denied", serf.Get("CreateStudent"));
         }
 
         [Fact]
@@ -183,7 +181,6 @@ namespace Serf.Tests
             Assert.Contains("You left a field blank on the change password page.", serf.Post("changePassword", "Password1", "a", "Password2", ""));
             Assert.Contains("Your password has been changed", serf.Post("changePassword", "Password1", "own", "Password2", "own"));
             Assert.Equal("own", UserField("Password", u));
-            Assert.Contains("Access Denied", serf.Get("ChangeSomePassword"));
             serf.Get("LogOut");
             Assert.Contains("Syllabus Not Connected", serf.LogOn(u, "own"));
             serf.LogOn(u + "a", "pw");

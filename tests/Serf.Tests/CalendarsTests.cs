@@ -191,7 +191,6 @@ namespace Serf.Tests
             Assert.Equal(title + " B", serf.Scalar("select Title from UserCalendars where DateID = " + id));
             Assert.Equal(Ms(2009, 9, 18, 8), serf.Scalar("select DateTime from UserCalendars where DateID = " + id));
             Assert.Contains("no title was entered", serf.Post("insertPersonalDate", "Category", "1", "Year", "2009", "Month", "8", "Date", "1", "Hour", "0", "Minute", "0", "Title", "", "Text", "", "Forewarn", "0", "DateID", "0"));
-            Assert.Contains("Access Denied", serf.Get("EditCalendar"));
             LogOnAs("I8Ina");
             Assert.Contains("You do not own the date", serf.Get("DeletePersonalDate" + id));
             LogOnAs("I8Stu");

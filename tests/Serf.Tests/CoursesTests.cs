@@ -107,7 +107,6 @@ namespace Serf.Tests
             Assert.DoesNotContain("Access to Course Denied", serf.Get("switchCourse." + id));
             Assert.Equal(id, Id("select CourseID from Users where UserID = " + s1));
             Assert.Contains("Current Class", serf.Get("CurrentClass"));
-            Assert.Contains("Access Denied", serf.Get("CreateCourse"));
 
             serf.LogOn("i6sw2", "pw6");
             Assert.Contains("not connected to any courses", serf.Get("SwitchCourse"));

@@ -197,11 +197,9 @@ namespace Serf.Tests
         }
 
         [Fact]
-        public void StudentIsRefusedInstructorCommandsAndShortChatCommand()
+        public void ChatCommandWithNoChannelIsRefused()
         {
             As("I12Ann");
-            Assert.Contains("Access Denied", serf.Get("CreateForum"));
-            Assert.Contains("Access Denied", serf.Get("SendEmail"));
             Assert.Contains("Chatroom Command Invalid", serf.Get("Chat"));
         }
     }

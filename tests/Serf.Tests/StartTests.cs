@@ -36,6 +36,15 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void UserBelowTheCommandsTypeIsDenied()
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            serf.Post("createStudent", "FirstName", "Stu", "LastName", "Start", "SerfName", "startstu", "Password", "pw", "Token", "");
+            serf.LogOn("startstu", "pw");
+            Assert.Contains("Access Denied", serf.Get("CreateCourse"));
+        }
+
+        [Fact]
         public void HandlerThatThrowsGetsTheErrorPageAndTheConsoleMessage()
         {
             serf.LogOn("SerfAdmin", "Serf");
