@@ -922,10 +922,10 @@ namespace Serf
                     drType = (drDataReader[iColumn - 1]).GetType();
                     String sType = drType.ToString();
 
-                    if (sType.ToLower().Equals("system.string"))
+                    if (sType.ToLower().Equals("system.string") || sType.ToLower().Equals("system.dbnull"))
                     {
 
-                        sData = (string)drDataReader[iColumn - 1];
+                        sData = drDataReader[iColumn - 1] as string;
                         if (sData != null)
                         {
                             sData = sData.Trim();
