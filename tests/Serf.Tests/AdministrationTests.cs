@@ -465,6 +465,21 @@ namespace Serf.Tests
             Assert.DoesNotContain("began at", serf.Get("inspectTrace"));
         }
 
+        /// <summary>A grade writes its Records row with a NULL Tracking; the Records monitor and the
+        /// SQL screen list it with an empty cell.</summary>
+        [Fact]
+        public void GradedRecordIsListedByTheRecordsMonitorAndTheSqlScreen()
+        {
+            var a = Authored();
+            serf.Post("insertEventAssignment", "Category", "8", "Heading", "I14 Observe", "Text", "Observed.", "Format", "1", "Columns", "0",
+                "Trackbox", "No", "Gallery", "0", "Weight", "10", "Days", "7", "EventID", "-1");
+            var code = Int("select UserID from Users where SerfName = 'i14s" + a.n.Replace(" ", "") + "'") + "." + Int("select CourseID from Courses where Title = '" + a.n + "'")
+                + "." + a.syl + "." + Int("select EventID from Events where SyllabusID = " + a.syl + " and Heading = 'I14 Observe'") + ".8>2";
+            Assert.Contains("Grade Recorded", serf.Post("SubmitGrade", "Text", a.n, "Format", "1", "LetterGrade", "0", "Percent", "85", "Retry", "0", "EventCode", code));
+            Assert.Contains("<center>" + a.n + "</center>", serf.Get("ListRecords"));
+            Assert.Contains("<center>" + a.n + "</center>", Sql("select * from Records"));
+        }
+
         [Fact]
         public void SqlIndexesLocksVersionAndShutDownScreens()
         {
