@@ -11,20 +11,32 @@ namespace Serf
 {
 	/// <summary>
 	/// One row of the command table: the command word that begins the query string, the highest
-	/// user type allowed to give it (0 = anyone, 1 = system staff ... 5 = students) and how much of
-	/// the page the handler writes itself.  RunSerfCommand calls the handler of the word.
+	/// user type allowed to give it (0 = anyone, 1 = system staff ... 5 = students), how much of
+	/// the page the handler writes itself, and the privilege (a PRIVILEGE_ code of c, -1 for none)
+	/// that lets a user of a higher type give it when one of the user's roles holds it.
+	/// RunSerfCommand calls the handler of the word.
 	/// </summary>
 	public class SerfCommand
 	{
 		public string sWord;
 		public int iAccess;
 		public int iPage;
+		public int iPrivilege;
 
 		public SerfCommand(string sWord, int iAccess, int iPage)
 		{
 			this.sWord = sWord;
 			this.iAccess = iAccess;
 			this.iPage = iPage;
+			this.iPrivilege = -1;
+		}
+
+		public SerfCommand(string sWord, int iAccess, int iPage, int iPrivilege)
+		{
+			this.sWord = sWord;
+			this.iAccess = iAccess;
+			this.iPage = iPage;
+			this.iPrivilege = iPrivilege;
 		}
 	}
 
@@ -129,7 +141,7 @@ namespace Serf
 						VirginRequest(userHash, responseBodyArrayList);
 					}
 				}
-				else if (command.iAccess != ANYONE && iUserType > command.iAccess)
+				else if (command.iAccess != ANYONE && iUserType > command.iAccess && !DoesUserRoleHavePrivilege(command.iPrivilege, userHash))
 				{
 					BeginHtmlFile(responseBodyArrayList, false, userHash);
 					AppendHtmlTotalFeedbackMessage("Access Denied", "Your logon does not permit the command", "<i>" + HttpUtility.HtmlEncode(sCommand) + "</i>", "If you think it should, consult your Serf system staff.", "", userHash, responseBodyArrayList);
@@ -196,6 +208,20 @@ namespace Serf
 				if (sTitle == null) sTitle = (sCommand.Length == 0) ? "Serf's Up!" : "Serf" + HttpUtility.HtmlEncode(sCommand);
 				responseHeadArrayList.Add("<title>" + sTitle + "</title>\r");
 			}
+		}
+
+		/// <summary>
+		/// Whether one of the roles of the logged-on user holds the privilege (a PRIVILEGE_ code of
+		/// c), as the Roles and Privileges tables keep them; never for -1.
+		/// </summary>
+		private bool DoesUserRoleHavePrivilege(int iPrivilege, Hashtable userHash)
+		{
+			if (iPrivilege < 0) return false;
+			Hashtable hashParameters = new Hashtable();
+			hashParameters.Add("@UserID", (int) userHash["ID"]);
+			hashParameters.Add("@PrivilegeCode", iPrivilege);
+			object oScalar = SubmitSqlExecuteScalarWithParameters("select Roles.RoleID from Roles, Privileges where Roles.UserID = @UserID and Privileges.RoleID = Roles.RoleID and Privileges.PrivilegeCode = @PrivilegeCode", hashParameters, userHash);
+			return (oScalar != null);
 		}
 
 		/// <summary>
@@ -667,9 +693,9 @@ namespace Serf
 				new SerfCommand("editCourse", INSTRUCTOR, PAGE),
 				new SerfCommand("DeleteCourse", ADMINISTRATOR, PAGE),
 				new SerfCommand("deleteCourse", ADMINISTRATOR, PAGE),
-				new SerfCommand("TeamTeaching", INSTRUCTOR, PAGE),
-				new SerfCommand("addTeamTeacher", INSTRUCTOR, PAGE),
-				new SerfCommand("removeTeamTeacher", INSTRUCTOR, PAGE),
+				new SerfCommand("TeamTeaching", INSTRUCTOR, PAGE, c.PRIVILEGE_TEAM_TEACHING),
+				new SerfCommand("addTeamTeacher", INSTRUCTOR, PAGE, c.PRIVILEGE_TEAM_TEACHING),
+				new SerfCommand("removeTeamTeacher", INSTRUCTOR, PAGE, c.PRIVILEGE_TEAM_TEACHING),
 				new SerfCommand("ListRooms", ADMINISTRATOR, PAGE),
 				new SerfCommand("CreateRoom", ADMINISTRATOR, PAGE),
 				new SerfCommand("createRoom", ADMINISTRATOR, PAGE),
@@ -683,34 +709,34 @@ namespace Serf
 				new SerfCommand("ReconfigureRoster", ADMINISTRATOR, PAGE),
 				new SerfCommand("reconfigureSpecificRoster", ADMINISTRATOR, PAGE),
 				new SerfCommand("reconfigureRoster", ADMINISTRATOR, PAGE),
-				new SerfCommand("AddStudentToRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("addStudentToRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("DropStudentFromRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("dropStudentFromRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("AssignAssistantToRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("assignAssistantToRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("UnassignAssistantFromRoster", INSTRUCTOR, PAGE),
-				new SerfCommand("unassignAssistantFromRoster", INSTRUCTOR, PAGE),
+				new SerfCommand("AddStudentToRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_ADD_STUDENT_TO_ROSTER),
+				new SerfCommand("addStudentToRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_ADD_STUDENT_TO_ROSTER),
+				new SerfCommand("DropStudentFromRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_DROP_STUDENT_FROM_ROSTER),
+				new SerfCommand("dropStudentFromRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_DROP_STUDENT_FROM_ROSTER),
+				new SerfCommand("AssignAssistantToRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_ASSIGN_ASSISTANT),
+				new SerfCommand("assignAssistantToRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_ASSIGN_ASSISTANT),
+				new SerfCommand("UnassignAssistantFromRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_UNASSIGN_ASSISTANT),
+				new SerfCommand("unassignAssistantFromRoster", INSTRUCTOR, PAGE, c.PRIVILEGE_UNASSIGN_ASSISTANT),
 
 				// people
 				new SerfCommand("ListAllUsers", ADMINISTRATOR, PAGE),
-				new SerfCommand("ListSystemStaff", SYSTEM, PAGE),
-				new SerfCommand("ListAdministrators", ADMINISTRATOR, PAGE),
-				new SerfCommand("ListInstructors", ADMINISTRATOR, PAGE),
-				new SerfCommand("ListAssistants", ADMINISTRATOR, PAGE),
-				new SerfCommand("ListStudents", ADMINISTRATOR, PAGE),
+				new SerfCommand("ListSystemStaff", SYSTEM, PAGE, c.PRIVILEGE_LIST_SYSTEM_STAFF),
+				new SerfCommand("ListAdministrators", ADMINISTRATOR, PAGE, c.PRIVILEGE_LIST_ADMINISTRATORS),
+				new SerfCommand("ListInstructors", ADMINISTRATOR, PAGE, c.PRIVILEGE_LIST_INSTRUCTORS),
+				new SerfCommand("ListAssistants", ADMINISTRATOR, PAGE, c.PRIVILEGE_LIST_ASSISTANTS),
+				new SerfCommand("ListStudents", ADMINISTRATOR, PAGE, c.PRIVILEGE_LIST_STUDENTS),
 				new SerfCommand("FindUser", ADMINISTRATOR, PAGE),
 				new SerfCommand("findUser", ADMINISTRATOR, PAGE),
 				new SerfCommand("CreateSystemStaff", SYSTEM, PAGE),
 				new SerfCommand("createSystemStaff", SYSTEM, PAGE),
 				new SerfCommand("CreateAdministrator", ADMINISTRATOR, PAGE),
 				new SerfCommand("createAdministrator", ADMINISTRATOR, PAGE),
-				new SerfCommand("CreateInstructor", ADMINISTRATOR, PAGE),
-				new SerfCommand("createInstructor", ADMINISTRATOR, PAGE),
-				new SerfCommand("CreateAssistant", ADMINISTRATOR, PAGE),
-				new SerfCommand("createAssistant", ADMINISTRATOR, PAGE),
-				new SerfCommand("CreateStudent", ADMINISTRATOR, PAGE),
-				new SerfCommand("createStudent", ADMINISTRATOR, PAGE),
+				new SerfCommand("CreateInstructor", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_INSTRUCTOR),
+				new SerfCommand("createInstructor", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_INSTRUCTOR),
+				new SerfCommand("CreateAssistant", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_ASSISTANT),
+				new SerfCommand("createAssistant", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_ASSISTANT),
+				new SerfCommand("CreateStudent", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_STUDENT),
+				new SerfCommand("createStudent", ADMINISTRATOR, PAGE, c.PRIVILEGE_CREATE_STUDENT),
 				new SerfCommand("CreateAddStudentToRoster", INSTRUCTOR, PAGE),
 				new SerfCommand("createAddStudentToRoster", INSTRUCTOR, PAGE),
 				new SerfCommand("DeleteSystemStaff", SYSTEM, PAGE),

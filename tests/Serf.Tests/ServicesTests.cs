@@ -294,6 +294,25 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void ARolesPrivilegeOpensItsCommandToAStudent()
+        {
+            Admin();
+            serf.Post("createStudent", "FirstName", "Ro", "LastName", "Le", "SerfName", u, "Password", "pw", "Token", "");
+            string stu = Id("select UserID from Users where SerfName = '" + u + "'").ToString();
+            serf.Post("createRole", "Title", u, "OwnerID", "1");
+            string role = Id("select RoleID from RolesIndex where Title = '" + u + "'").ToString();
+            serf.Post("giveSpecificRolePrivileges", Fields(serf.Post("GiveSpecificRolePrivileges", "RoleID", role), "" + c.PRIVILEGE_LIST_STUDENTS, "Yes"));
+            serf.Post("assignRolesToUser", Fields(serf.Post("AssignRolesToUser", "UserID", stu), role, "Yes"));
+            serf.LogOn(u, "pw");
+            Assert.Contains("Serf Student Listing", serf.Get("ListStudents"));
+            // the privilege withdrawn, the student's type decides again
+            Admin();
+            serf.Post("giveSpecificRolePrivileges", "RoleID", role);
+            serf.LogOn(u, "pw");
+            Assert.Contains("Access Denied", serf.Get("ListStudents"));
+        }
+
+        [Fact]
         public void APortalsDomainLeadsIntoItsCourse()
         {
             Student();
