@@ -45,6 +45,9 @@ using Globals = Serf.c;
                         sEndMessage = "Request "+lCounter+" finished serving local file at "+DateTime.Now.ToLongTimeString();
                         serfUtl.WriteTraceMessage(sEndMessage,userHash);
                     }
+                    Globals.currentCommandProcessingHashtable.Remove(lCounter.ToString());
+                    Globals.currentCommandUrlSourceHashtable.Remove(lCounter.ToString());
+                    Globals.currentCommandProcessingTimestampHashtable.Remove(lCounter.ToString());
                     return;
                 }
                 if (Globals.bSystemTrace) {

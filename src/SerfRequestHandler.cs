@@ -43,6 +43,9 @@ namespace Serf
                     		util.WriteTraceMessage(message, userHash);
                 	}
 
+                c.currentCommandProcessingHashtable.Remove(lRequestCounter.ToString());
+                c.currentCommandUrlSourceHashtable.Remove(lRequestCounter.ToString());
+                c.currentCommandProcessingTimestampHashtable.Remove(lRequestCounter.ToString());
                 return;
             }
 
