@@ -74,6 +74,8 @@ using Globals = Serf.c;
                 iCalendar               = 0;
                 Hashtable userHash2;
                 userHash2 = new Hashtable();
+                // the visitor's States row is found by the address the controller keeps as URL
+                ht.Add("URL",Context.Request.UserHostAddress);
                 userHash2 = utl.GetUserStateValuesFromStatesTable(ht,Context.Request);
                 if (userHash2!=null) {
                     if (userHash2.Count > 0) {
