@@ -44,14 +44,14 @@ namespace Serf
 					ID = (int) userHash["ID"];
 				}
 				int CourseID = -1;
-				if ( userHash.ContainsKey("CourseID") == true)
+				if ( userHash.ContainsKey("Course") == true)
 				{
-					CourseID = (int) userHash["CourseID"];
+					CourseID = (int) userHash["Course"];
 				}
 				int EventID = -1;
-				if ( userHash.ContainsKey("EventID") == true)
+				if ( userHash.ContainsKey("Event") == true)
 				{
-					EventID = (int) userHash["EventID"];
+					EventID = (int) userHash["Event"];
 				}
 				//
 				// We need to send the user info and the
