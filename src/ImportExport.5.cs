@@ -177,7 +177,7 @@ namespace Serf
 							+ NewPoolID + ", "
 							+ sOwnerID     + ", '"
 							+ lTimeCreated.ToString ( ) + "', '"
-							+ ConvertCriticalCharsToHtmlHexCodes ( ReplaceCRLFCodeWithCRLF( Title, userHash , responseBodyArrayList)) + "')";
+							+ ConvertCriticalCharsToHtmlHexCodes ( ReplaceCRLFCodeWithCRLF( title, userHash , responseBodyArrayList)) + "')";
 
 			returnedCode = SubmitSQLExecuteNonQuery ( sSQLCommand , userHash ) ;
 			if ( returnedCode == 0) {
@@ -523,7 +523,7 @@ namespace Serf
 							+ itemTypeNumber.ToString () + ", "				// category
 							+ sOwnerID + ", '"
 							+ lTimeCreated.ToString ( ) + "', '"
-							+ ConvertCriticalCharsToHtmlHexCodes ( ReplaceCRLFCodeWithCRLF( Title, userHash , responseBodyArrayList)) + "')" ;
+							+ ConvertCriticalCharsToHtmlHexCodes ( ReplaceCRLFCodeWithCRLF( title, userHash , responseBodyArrayList)) + "')" ;
 		
 			returnedCode = SubmitSQLExecuteNonQuery ( sSQLCommand , userHash ) ;
 			if ( returnedCode == 0) {
