@@ -1970,14 +1970,15 @@ namespace Serf
 				return;
 			}
 
-			// write the contents of the array list to the file
+			// write the contents of the array list to the file, each entry a line that lost its end;
+			// from a web server each char is one byte, which Latin-1 writes back as that byte
 			try
 			{
-				StreamWriter sW = new StreamWriter (fsWriteToHere);
+				StreamWriter sW = new StreamWriter (fsWriteToHere, bDownloadSucceeded ? System.Text.Encoding.GetEncoding (28591) : new System.Text.UTF8Encoding ());
 				for (int i = 0; i < alFileContents.Count; i++)
 				{
 					sText = (string)alFileContents[i];
-					sW.Write (sText);
+					sW.Write (sText + "\n");
 				}
 				sW.Close ();
 			}
