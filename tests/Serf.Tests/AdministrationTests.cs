@@ -252,9 +252,10 @@ namespace Serf.Tests
             Assert.Contains("8|Four|2|0|Right|\n", Elements(item));
             Assert.Equal(Elements(a.item), Elements(item));
             Assert.Equal(14, Int("select Category from ItemIndex where ItemID = " + item));
+            Assert.Equal(a.n + " MC Copy", serf.Scalar("select Title from ItemIndex where ItemID = " + item));
 
             var pool = ExportAndImport("Pool", "PoolID", "" + a.pool, a.n + " Pool Copy", out file);
-            Assert.Equal(a.n + " Pool", serf.Scalar("select Title from PoolIndex where PoolID = " + pool));
+            Assert.Equal(a.n + " Pool Copy", serf.Scalar("select Title from PoolIndex where PoolID = " + pool));
             string Slots(object p) => Rows("select Position, Weight, TimeLimit, CommentBox from Pools where PoolID = " + p);
             Assert.Equal(Slots(a.pool), Slots(pool));
             var copy = serf.Scalar("select ItemID from Pools where PoolID = " + pool);
@@ -403,6 +404,16 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void ServedLocalFileLeavesTheBusyThreads()
+        {
+            Admin();
+            var path = Path.Combine(Path.GetTempPath(), "i19-busy" + Run.Trim() + ".txt");
+            File.WriteAllText(path, "I19 busy");
+            Assert.Equal("I19 busy", serf.Get(path));
+            Assert.DoesNotContain("i19-busy" + Run.Trim(), serf.Get("MonitorThreads"));
+        }
+
+        [Fact]
         public void HistoryLogsEveryRequestShowsItByDatesAndTruncates()
         {
             Admin();
@@ -427,6 +438,20 @@ namespace Serf.Tests
             var all = serf.Post("truncateHistory", "TruncateYear", (now.Year + 1).ToString(), "TruncateMonth", "0", "TruncateDate", "1", "TruncateHour", "0", "TruncateMinute", "0");
             Assert.Matches("Number of history records deleted: [1-9]", all);
             Assert.Equal(0, Convert.ToInt32(serf.Scalar("select count(*) from History where Command = 'Version'")));
+        }
+
+        [Fact]
+        public void HistoryFindsARequestByItsCourse()
+        {
+            Admin();
+            Assert.Contains("you've been switched into it", serf.Post("createCourse", "Prefix", "I19", "Suffix", Run.Trim(), "Section", "1", "Term", "T",
+                "Title", "I19 History" + Run, "Instructor", "1", "Roster", "0", "Syllabus", "0", "Room", "0", "Calendar", "0", "Style", "0"));
+            serf.Get("Version");
+            int year = DateTime.Now.Year;
+            var view = serf.Post("viewHistory", "StartYear", "" + year, "StartMonth", "0", "StartDate", "1", "StartHour", "0", "StartMinute", "0",
+                "StopYear", "" + (year + 1), "StopMonth", "0", "StopDate", "1", "StopHour", "0", "StopMinute", "0", "UserID", "", "EventID", "", "SourceURL", "",
+                "CourseID", "" + Int("select CourseID from Courses where Title = 'I19 History" + Run + "'"), "Command", "Version");
+            Assert.Contains("<center>Version</center>", view);
         }
 
         [Fact]

@@ -116,6 +116,20 @@ namespace Serf.Tests
             Assert.Contains("Access to Web Space Denied", Upload(Browser(u, "pw"), "UploadToBackpack", "a.txt", new byte[1], "Directory", "x"));
         }
 
+        /// <summary>Issue 19: a two-line text file with a byte e9, served by nginx from the SerfWeb folder.</summary>
+        [Fact]
+        public void DownloadToBackpackKeepsTheLinesAndBytesTheServerSent()
+        {
+            int stu = Student();
+            byte[] sent = { 0x6f, 0x6e, 0x65, 0xe9, 0x0a, 0x74, 0x77, 0x6f, 0xe9, 0x0a };
+            string web = Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb");
+            Directory.CreateDirectory(web);
+            File.WriteAllBytes(Path.Combine(web, u + ".txt"), sent);
+            var page = Upload(Browser("i13stu", "pw13"), "DownloadToBackpack", null, null, "WebAddress", SerfHost.Site + "SerfWeb/" + u + ".txt", "Filename", u + ".txt", "Directory", u);
+            Assert.Contains("File Downloaded Successfully", page);
+            Assert.Equal(sent, File.ReadAllBytes(Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfBackpack", "User" + stu, u, u + ".txt")));
+        }
+
         [Fact]
         public void SystemStaffUploadsIntoTheWebSpace()
         {

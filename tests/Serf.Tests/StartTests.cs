@@ -51,5 +51,17 @@ namespace Serf.Tests
             Assert.Contains("<head><title>", page);
             Assert.Contains("name=\"Password\"", page);
         }
+
+        [Fact]
+        public void ExamplePageShowsTheLoggedOnUsersLocalDrive()
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            var name = "i19cd" + System.DateTime.Now.Ticks % 1000000;
+            serf.Post("createStudent", "FirstName", "Cee", "LastName", "Dee", "SerfName", name, "Password", "pw19", "Token", "");
+            serf.Get("LogOut");
+            serf.LogOn(name, "pw19");
+            Assert.Contains("Your CD-ROM setup has been changed.", serf.Post("cdInfo", "CDdrive", "G", "CDname", ""));
+            Assert.Contains("<p>Your local drive: G</p>", serf.GetPage("Example.aspx"));
+        }
     }
 }
