@@ -471,7 +471,7 @@ namespace Serf
 				sNameValuePairs += ConvertHtmlHexCodesToChars(name, true);
 				sNameValuePairs += "=";
 				string value = httpRequest.Form.Get(name);
-				sNameValuePairs += ConvertHtmlHexCodesToChars(value, true);
+				sNameValuePairs += value;
 				
 				if (i < httpRequest.Form.Count)
 				{
@@ -671,7 +671,7 @@ namespace Serf
 					;
 					if ( sPreviousGrade.CompareTo( sGrade ) != 0 )
 					{
-						int iEventCode = Convert.ToInt32( sLessEvents );
+						int iEventCode = Convert.ToInt32( sCodes.Substring( iStart ) );
 						if ( iEventCode == 5
 							|| iEventCode == 22
 							|| iEventCode == 9 )
@@ -790,7 +790,8 @@ namespace Serf
 					iEventCodeMask = iEventCodeMask2;
 				};
 			};
-			classGrades( "", 2, iRosterID, iEventCodeMask, false, userHash, responseBodyArrayList );
+			// With no assignment chosen, the gradebook shows its menu to choose one for the quick grades.
+			classGrades( "", ( iEventCodeMask == -1 && ( (HttpRequest)userHash[ "HttpRequest" ] )[ "Assignment" ] == null ) ? 1 : 2, iRosterID, iEventCodeMask, false, userHash, responseBodyArrayList );
 		}
 		// ------------------------------------------------------------------
 		// Doubles single quotes so a value can sit inside a quoted SQL literal.
@@ -1156,7 +1157,7 @@ namespace Serf
 		}
 		// ------------------------------------------------------------------
 		// The record of one student on one event, as a small table of six cells: the date of the
-		// newest record, its grade (a link to the grading form), whether the student may retry,
+		// newest record, its grade (a link to the grading form for a grader), whether the student may retry,
 		// whether the event is tracked (and, with the student's tracking list, marked done), the
 		// event's weight and its deadline (days after the class the event belongs to, with the
 		// due date when the course calendar has that class day).
@@ -1188,8 +1189,9 @@ namespace Serf
 					sRetry = "Yes";
 				}
 			}
-			sGrade = "<a href=\"http://" + sMyIPAddress + "/Default.aspx?GradeEvent" + iStudentID + "." + intCourseID + "."
-				+ intSyllabusID + "." + iEventID + "." + iEventType + ">2\">" + sGrade + "</a>";
+			if ( (int)userHash[ "Type" ] <= 4 )
+				sGrade = "<a href=\"http://" + sMyIPAddress + "/Default.aspx?GradeEvent" + iStudentID + "." + intCourseID + "."
+					+ intSyllabusID + "." + iEventID + "." + iEventType + ">2\">" + sGrade + "</a>";
 
 			string sTracking = "No";
 			int iWeight = 0;

@@ -448,7 +448,7 @@ namespace Serf {
 								ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 							}
 							else if (iGradingMode == 1) {
-								BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?GradeAssignmentForAll", responseBodyArrayList);
+								BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?" + (sCommand.StartsWith("QuickGrades") ? "QuickGrades" : "GradeAssignmentForAll"), responseBodyArrayList);
 								AppendHtmlHeading("Class Grades", true, false, 2, userHash, responseBodyArrayList);
 								
 								sString = "Printed below is the grade report for this class. "+ 

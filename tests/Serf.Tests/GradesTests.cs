@@ -112,19 +112,29 @@ namespace Serf.Tests
         }
 
         [Fact]
-        public void QuickGradesGradesTheChosenAssignmentForTheClass()
+        public void QuickGradesOfTheAssignmentChosenFromTheMenuKeepThePlusAndGoByItsType()
         {
             serf.LogOn("i11inst", "pw11");
-            string form = serf.Post("QuickGrades", "Assignment", observe.ToString());
-            Assert.Contains("Quick Grade an Assignment", form);
+            // the menu's Quick Grades shows the gradebook's menu of assignments, which posts the choice to QuickGrades
+            string form = serf.Get("QuickGrades");
+            Assert.Contains("action=\"http://127.0.0.1:8080/Default.aspx?QuickGrades\"", form);
+            Assert.Contains("<option value='" + observe + "'> I11 Observe", form);
+            form = serf.Post("QuickGrades", "Assignment", observe.ToString());
             Assert.Contains("<b>I11 Observe</b>", form);
             Assert.Contains("name=\"" + Code(stu2, observe, 8) + "\"", form);
             string before = Grade(stu2, observe);
-            string page = serf.Post("SubmitQuickGrades", "Screen", "0", Code(stu2, observe, 8), "0", "Percent2", "70");
+            string page = serf.Post("SubmitQuickGrades", "Screen", "0", Code(stu2, observe, 8), "B+", "Percent1", "-1");
             Assert.Contains("Quick Grade Results", page);
-            if (before != "70") Assert.Contains("\"i11stu2\" was assigned a grade of 70", page);
-            Assert.Equal("70", Grade(stu2, observe));
-            Assert.Contains("<option value='70' selected>", serf.Get("QuickGrades.0." + observe));
+            if (before != "B+") Assert.Contains("\"i11stu2\" was assigned a grade of B+.", page);
+            Assert.Equal("B+", Grade(stu2, observe));
+            Assert.Contains("<option value='B+' selected>", serf.Get("QuickGrades.0." + observe));
+            // the type (the name's fifth part), not the event ID, marks a Web assignment, whose record takes the grade in place
+            serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "A", "Percent", "-1", "Retry", "1", "EventCode", Code(stu2, file, 22) + ">2");
+            string records = "select count(*) from Records where UserID = " + stu2 + " and EventID = " + file;
+            int count = Id(records);
+            serf.Post("SubmitQuickGrades", "Screen", "0", Code(stu2, file, 22), "C", "Percent1", "-1");
+            Assert.Equal("C", Grade(stu2, file));
+            Assert.Equal(count, Id(records));
         }
 
         [Fact]
