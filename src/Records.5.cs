@@ -514,8 +514,8 @@ namespace Serf
         for (int i = 0; i < userNumbersArrayList.Count; i++)
         {
           userID = (int) userNumbersArrayList[i];
-          int iMaxNumberOfTryOnExam = exam.GetTimesThisModuleTaken(
-            numberOfTriesOnModule, course, syllabus, Convert.ToInt32(eventID), userID,
+          int iMaxNumberOfTryOnExam = exam.getMostRecentTryOnModule(
+            numberOfTriesOnModule.ToString(), userID, course, syllabus.ToString(), eventID,
             userHash, responseBodyArrayList);
           maxNumberOfTryOnExam.Add(iMaxNumberOfTryOnExam);
         }

@@ -95,25 +95,19 @@ namespace Serf
 			int iEventID = 0;
 			if ( Int32.TryParse( sEventID, out iEventID ) )
 			{
-				SqlConnection conn = new SqlConnection( c.sSqlConnectionString );
-				SqlCommand cmd = new SqlCommand( "select Heading, Text from Events where EventID = @EventID and SyllabusID = @SyllabusID and Type = @Type", conn );
-				cmd.Parameters.Add( new SqlParameter( "@EventID", iEventID ) );
-				cmd.Parameters.Add( new SqlParameter( "@SyllabusID", (int)userHash[ "Syllabus" ] ) );
-				cmd.Parameters.Add( new SqlParameter( "@Type", iEventType ) );
-				try
+				Hashtable parameterHash = new Hashtable();
+				parameterHash[ "@EventID" ] = iEventID;
+				parameterHash[ "@SyllabusID" ] = (int)userHash[ "Syllabus" ];
+				parameterHash[ "@Type" ] = iEventType;
+				SqlDataReader reader = SubmitSqlExecuteReaderWithParameters( "select Heading, Text from Events where EventID = @EventID and SyllabusID = @SyllabusID and Type = @Type", parameterHash, userHash );
+				if ( reader != null )
 				{
-					conn.Open();
-					SqlDataReader reader = cmd.ExecuteReader();
 					if ( reader.Read() )
 					{
 						sHeading = reader[ "Heading" ] as string;
 						sText = reader[ "Text" ] as string;
 					}
 					reader.Close();
-				}
-				finally
-				{
-					conn.Close();
 				}
 			}
 			if ( sHeading == null )
@@ -218,17 +212,15 @@ namespace Serf
 			string sGrade = "";
 			int iRetry = 0;
 			int iAttempts = 0;
-			SqlConnection conn = new SqlConnection( c.sSqlConnectionString );
-			SqlCommand cmd = new SqlCommand( "select Grade, Retry from Records where UserID = @UserID and CourseID = @CourseID"
-				+ " and SyllabusID = @SyllabusID and EventID = @EventID order by datalength(DateTime), DateTime", conn );
-			cmd.Parameters.Add( new SqlParameter( "@UserID", iUserID ) );
-			cmd.Parameters.Add( new SqlParameter( "@CourseID", iCourseID ) );
-			cmd.Parameters.Add( new SqlParameter( "@SyllabusID", iSyllabusID ) );
-			cmd.Parameters.Add( new SqlParameter( "@EventID", iEventID ) );
-			try
+			Hashtable parameterHash = new Hashtable();
+			parameterHash[ "@UserID" ] = iUserID;
+			parameterHash[ "@CourseID" ] = iCourseID;
+			parameterHash[ "@SyllabusID" ] = iSyllabusID;
+			parameterHash[ "@EventID" ] = iEventID;
+			SqlDataReader reader = SubmitSqlExecuteReaderWithParameters( "select Grade, Retry from Records where UserID = @UserID and CourseID = @CourseID"
+				+ " and SyllabusID = @SyllabusID and EventID = @EventID order by datalength(DateTime), DateTime", parameterHash, userHash );
+			if ( reader != null )
 			{
-				conn.Open();
-				SqlDataReader reader = cmd.ExecuteReader();
 				while ( reader.Read() )
 				{
 					iAttempts++;
@@ -236,10 +228,6 @@ namespace Serf
 					iRetry = ( reader[ "Retry" ] == DBNull.Value ) ? 0 : Convert.ToInt32( reader[ "Retry" ] );
 				}
 				reader.Close();
-			}
-			finally
-			{
-				conn.Close();
 			}
 			if ( sGrade.Length > 0 && iRetry != 1 )
 			{
@@ -262,8 +250,8 @@ namespace Serf
 				sAnswer = sAnswer + "~~Commentary~~" + sCommentary;
 			}
 			// An ungraded earlier submission is replaced; a graded one with a retry stays on record.
-			ExecuteRecordsNonQuery( "delete from Records where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID"
-				+ " and EventID = @EventID and Grade = ''", iCourseID, iUserID, iSyllabusID, iEventID, null, 0, null );
+			SubmitSQLExecuteNonQueryWithParameters( "delete from Records where UserID = @UserID and CourseID = @CourseID and SyllabusID = @SyllabusID"
+				+ " and EventID = @EventID and Grade = ''", parameterHash, userHash );
 			int iAttempt = iAttempts + 1;
 			sAnswer = ConvertCriticalCharsToHtmlHexCodes( sAnswer );
 			DeleteLongStringFromLongStringsTable( c.ANSWERSTRINGS, iSyllabusID, iEventID, iUserID, iAttempt,
@@ -280,8 +268,11 @@ namespace Serf
 				}
 				sAnswer = "~~file~~AnswerSyl" + iSyllabusID + "Event" + iEventID + "User" + iUserID + "Attempt" + iAttempt + ".txt";
 			}
-			int iOutcome = ExecuteRecordsNonQuery( "insert into Records values (@CourseID, @UserID, @SyllabusID, @EventID, @DateTime, '', null, @FormatAns, 1, 0, @Answer, '')",
-				iCourseID, iUserID, iSyllabusID, iEventID, new JavaDate().getTime().ToString(), Convert.ToInt32( sFormat ), sAnswer );
+			parameterHash[ "@DateTime" ] = new JavaDate().getTime().ToString();
+			parameterHash[ "@FormatAns" ] = Convert.ToInt32( sFormat );
+			parameterHash[ "@Answer" ] = sAnswer;
+			int iOutcome = SubmitSQLExecuteNonQueryWithParameters( "insert into Records values (@CourseID, @UserID, @SyllabusID, @EventID, @DateTime, '', null, @FormatAns, 1, 0, @Answer, '')",
+				parameterHash, userHash );
 			if ( iOutcome == 0 )
 			{
 				AppendHtmlTotalFeedbackMessage( "Assignment Not Submitted", "The assignment was not recorded because of a system problem.",
@@ -292,32 +283,6 @@ namespace Serf
 				GetTranslatedOrDefaultText( c.TRANS_AssignSubmittedMessage, userHash, responseBodyArrayList ),
 				"<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?InspectAssignments\">"
 				+ GetTranslatedOrDefaultText( c.TRANS_InspectAssTitle, userHash, responseBodyArrayList ) + "</a>", "", "", userHash, responseBodyArrayList );
-		}
-		// ------------------------------------------------------------------
-		private int ExecuteRecordsNonQuery( string sQuery, int iCourseID, int iUserID, int iSyllabusID, int iEventID,
-			string sDateTime, int iFormatAns, string sAnswer )
-		{
-			SqlConnection conn = new SqlConnection( c.sSqlConnectionString );
-			SqlCommand cmd = new SqlCommand( sQuery, conn );
-			cmd.Parameters.Add( new SqlParameter( "@CourseID", iCourseID ) );
-			cmd.Parameters.Add( new SqlParameter( "@UserID", iUserID ) );
-			cmd.Parameters.Add( new SqlParameter( "@SyllabusID", iSyllabusID ) );
-			cmd.Parameters.Add( new SqlParameter( "@EventID", iEventID ) );
-			if ( sDateTime != null )
-			{
-				cmd.Parameters.Add( new SqlParameter( "@DateTime", sDateTime ) );
-				cmd.Parameters.Add( new SqlParameter( "@FormatAns", iFormatAns ) );
-				cmd.Parameters.Add( new SqlParameter( "@Answer", sAnswer ) );
-			}
-			try
-			{
-				conn.Open();
-				return cmd.ExecuteNonQuery();
-			}
-			finally
-			{
-				conn.Close();
-			}
 		}
 		// ------------------------------------------------------------------
 		// The student's own assignments: for each one its title, what it asks, the submission,

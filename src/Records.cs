@@ -19,7 +19,9 @@ using static Serf.c;
             int iAssignmentID = Convert.ToInt32(sAssignmentID);
             if (sRestartEventID != null) iAssignmentID = Convert.ToInt32(sRestartEventID);
             // GradeEvent reads the event type after the event id.
-            object oEventType = SubmitSqlExecuteScalar("select Type from Events where EventID = " + iAssignmentID, userHash);
+            Hashtable parameterHash = new Hashtable();
+            parameterHash["@EventID"] = iAssignmentID;
+            object oEventType = SubmitSqlExecuteScalarWithParameters("select Type from Events where EventID = @EventID", parameterHash, userHash);
             int iEventType = (oEventType == null) ? 0 : (int)(Int16)oEventType;
             Roster ro = new Roster();
             int iRosterID = ro.getRosterIDforCourse(iCourseID, userHash, responseBodyArrayList);
