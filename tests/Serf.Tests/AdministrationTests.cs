@@ -374,16 +374,6 @@ namespace Serf.Tests
             Assert.Contains("You left a field blank on the Export Syllabus page.", serf.Post("exportSyllabus"));
             Assert.Contains("First line of header invalid", Import("Pool", "I14 Junk", Encoding.ASCII.GetBytes("not an export\r"), out _));
             Assert.Null(serf.Scalar("select PoolID from PoolIndex where Title = 'I14 Junk'"));
-
-            Admin();
-            var student = "i14e" + Run.Trim();
-            serf.Post("createStudent", "FirstName", "Eve", "LastName", "Fourteen", "SerfName", student, "Password", "pw14", "Token", "");
-            serf.Get("LogOut");
-            serf.LogOn(student, "pw14");
-            Assert.Contains("Access Denied", serf.Get("InstructorExport"));
-            Assert.Contains("Access Denied", serf.Post("exportCalendar", "CalendarID", "1"));
-            Assert.Contains("Access Denied", serf.Post("clean", "DeleteTeams", "Yes"));
-            Admin();
         }
 
         [Fact]

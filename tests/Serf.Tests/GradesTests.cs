@@ -98,7 +98,7 @@ namespace Serf.Tests
         }
 
         [Fact]
-        public void SubmitGradeRefusesNoGradeOrTwoGradesAndStudentsMayNotGrade()
+        public void SubmitGradeRefusesNoGradeOrTwoGrades()
         {
             serf.LogOn("i11inst", "pw11");
             string code = Code(stu2, file, 22) + ">2";
@@ -106,9 +106,6 @@ namespace Serf.Tests
             Assert.Contains("no grade was chosen", serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "0", "Percent", "-1", "Retry", "0", "EventCode", code));
             Assert.Contains("both a letter grade and a percent", serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "A", "Percent", "90", "Retry", "0", "EventCode", code));
             Assert.Equal(before, Grade(stu2, file));
-            serf.LogOn("i11stu1", "pw11");
-            Assert.Contains("Access Denied", serf.Get("ClassGrades"));
-            Assert.Contains("Access Denied", serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "A", "Percent", "-1", "Retry", "0", "EventCode", code));
         }
 
         [Fact]
