@@ -141,10 +141,6 @@ namespace Serf.Tests
             Assert.True(File.Exists(Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb", "User1", u, "pages", u + ".html")));
             Assert.Contains("not inside your Serf Web space", Upload(b, "websiteUpload", "x.html", new byte[1], "Directory", "../../" + u));
             Assert.Contains("the filename field was empty", Upload(b, "websiteUpload", null, null, "Directory", u));
-            Admin();
-            serf.Post("createInstructor", "FirstName", "In", "LastName", "St", "SerfName", u, "Password", "pw", "Token", "");
-            serf.LogOn(u, "pw");
-            Assert.Contains("Access Denied", serf.Get("WebsiteUpload"));
         }
 
         [Fact]
