@@ -294,6 +294,14 @@ namespace Serf
 		/// </summary>
 		public void reviewChangeSectionAnswers(Hashtable userHash, ArrayList responseBodyArrayList)
 			{
+			// With no module running (phase -1) there are no answers to change; the learner gets the
+			// message that askNextItem gives then.
+			if ((int)userHash["ModulePhase"] == -1)
+				{
+				displayResumeModuleMessage(1, userHash, responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
+				return;
+				}
 			int ModuleID = (int)userHash["ModuleID"];
 			int moduleSection = (int)userHash["ModuleSection"];
 			int poolID = (int)userHash["SectionPoolID"];

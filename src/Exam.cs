@@ -757,6 +757,15 @@ namespace Serf
 			userHash.Remove("ModuleRound");
 			userHash.Add("ModuleRound", -1);
 
+			// The module and section settings that the module commands read before their own
+			// no-module branch are written as -1 too, unless a module of this request loaded them.
+			string[] sSettingKeys = {"ModuleCriterion", "ModuleReviewing", "ModuleSectionCount", "ModuleType", "SectionPoolID",
+				"SectionGeneration", "SectionCompetency", "SectionSkipping", "SectionOrigin", "SectionChanging", "SectionScoring"};
+			for (int i = 0; i < sSettingKeys.Length; i++)
+			{
+				if (!userHash.ContainsKey(sSettingKeys[i])) userHash.Add(sSettingKeys[i], -1);
+			}
+
 			// A false result here means the learner has no saved progress. It is not an error.
 			return false;
 		} // end of fillHashWithModuleStatusValues method

@@ -243,6 +243,18 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void ModuleButtonsWithNoModuleRunningShowTheSyllabus()
+        {
+            Seed();
+            serf.Get("LogOut");
+            serf.LogOn("i10stu", "pw10");
+            serf.Post("ReturnFromModuleToSyllabus", "EventID", "0");
+            // Finish of an ended exam pressed again, and the other module buttons, find no module
+            foreach (var command in new[] { "BeginNextSection", "AskNextItem", "SkipItem", "ChangeAnswers" })
+                Assert.Contains("Course Syllabus", serf.Post(command));
+        }
+
+        [Fact]
         public void StudentTakesASurveyAStrandAndADiagnosticToTheirEndsAndTheyAreReviewedAndInspected()
         {
             // a survey ends on the syllabus with its grade; its review takes a changed answer
