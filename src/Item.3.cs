@@ -510,11 +510,7 @@ namespace Serf
             BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Use the menu to select the item you want to delete:", true, responseBodyArrayList);
             String sAux = "(OwnerID = " + ID + ") or OwnerID in (Select InstructorID from TeamTeaching where CourseID = " + Course + ") or OwnerID in (Select InstructorID from Courses where CourseID = " + Course + ")";
-            String sColumnName = "OwnerID";
-            String sColumnValue = "" + ID;
-            // Unlike the pool menus, this call also passes OwnerID and the current user's ID as
-            // the column name and value pair.
-            AppendHtmlDropdownMenuFedFromTable("ItemID", 1, "ItemIndex", "Menu of Items", "0", "ItemID", sAux, "Item ", "ItemID", ": ", "Title", "", "", "", "", sColumnName, sColumnValue, 60, userHash, responseBodyArrayList);
+            AppendHtmlDropdownMenuFedFromTable("ItemID", 1, "ItemIndex", "Menu of Items", "0", "ItemID", sAux, "Item ", "ItemID", ": ", "Title", "", "", "", "", "", "", 60, userHash, responseBodyArrayList);
 
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Click the Delete button to delete the item,", true, responseBodyArrayList);
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "or scroll down for other options.", true, responseBodyArrayList);
