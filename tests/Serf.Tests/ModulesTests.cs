@@ -250,8 +250,9 @@ namespace Serf.Tests
             serf.LogOn("i10stu", "pw10");
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "0");
             // Finish of an ended exam pressed again, and the other module buttons, find no module
+            // and show the syllabus (its heading is Current Class while it has no events)
             foreach (var command in new[] { "BeginNextSection", "AskNextItem", "SkipItem", "ChangeAnswers" })
-                Assert.Contains("Course Syllabus", serf.Post(command));
+                Assert.Matches("&nbsp;(Course Syllabus|Current Class)&nbsp;", serf.Post(command));
         }
 
         [Fact]
