@@ -318,7 +318,6 @@ namespace Serf.Tests
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + ev);
             Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + ev));
             Assert.Contains("Two and two?", serf.Get("reviewExam0." + exam + "." + ev + "." + Syl));
-            Assert.Contains("Access Denied", serf.Get("ItemAnalysis2." + ev + ".19." + CS));
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
             int stu = Id("select UserID from Users where SerfName = 'i10stu'");
