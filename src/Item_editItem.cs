@@ -2161,7 +2161,7 @@ namespace Serf
             {
               AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "To insert an element here, choose its kind, fill in its fields and click Insert:", true, responseBodyArrayList);
               BeginHtmlDropdownMenu("Parameter", 1, responseBodyArrayList);
-              for (int iKind = 1; iKind <= 56; iKind++)
+              for (int iKind = 1; iKind <= c.ELEMENT_END_IF_BLOCK; iKind++)
               {
                 string sName = getNameOfTestItemParameter(iKind, userHash, responseBodyArrayList);
                 if (sName.CompareTo("") != 0)

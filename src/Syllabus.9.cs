@@ -709,7 +709,9 @@ public void editEventItem(Hashtable userHash, ArrayList responseBodyArrayList)
 			editSyllabus(0, userHash, responseBodyArrayList);
 			return;
 			}
-		SqlDataReader events = SubmitSqlExecuteReader("Select Heading, Text from Events where EventID = " + intEventID, true, userHash);
+		Hashtable parameterHash = new Hashtable();
+		parameterHash["@EventID"] = intEventID;
+		SqlDataReader events = SubmitSqlExecuteReaderWithParameters("Select Heading, Text from Events where EventID = @EventID", parameterHash, userHash);
 		if (events != null)
 			{
 			if (events.Read())

@@ -2477,7 +2477,7 @@ namespace Serf {
 						}
 						if (!bFinishedWeekRow) {
 							dayNumberOffset = DaysSinceBaseline(lWeekStart,lCalendarTime);
-							iFillExcessToThisColumn = dayNumberOffset - iWeekColumnPointer;
+							iFillExcessToThisColumn = dayNumberOffset + 1; // the date's column, counted as iWeekColumnCounter counts the cells begun.
 							if (iFillExcessToThisColumn > iWeekColumnCounter) {
 								numberToFillWithBlanks = iFillExcessToThisColumn - iWeekColumnCounter;
 								if (numberToFillWithBlanks - iWeekColumnCounter > 7) {

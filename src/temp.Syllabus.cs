@@ -304,19 +304,21 @@ namespace Serf
 				parameterHash["@CourseID"] = iCourse;
 				parameterHash["@SyllabusID"] = iSyllabus;
 				parameterHash["@EventID"] = iEventID;
-				SqlDataReader reader = SubmitSqlExecuteReaderWithParameters("select r.UserID, u.FirstName, u.LastName, r.Grade, r.Answer, r.Feedback from Records r, Users u"
+				SqlDataReader reader = SubmitSqlExecuteReaderWithParameters("select r.UserID, u.FirstName, u.LastName, r.Grade, r.Answer, r.Feedback, r.FormatAns from Records r, Users u"
 					+ " where r.UserID = u.UserID and r.CourseID = @CourseID and r.SyllabusID = @SyllabusID and r.EventID = @EventID"
 					+ " order by r.UserID, datalength(r.DateTime), r.DateTime", parameterHash, userHash);
 				while (reader.Read())
 				{
-					string[] sRow = new string[5];
+					string[] sRow = new string[6];
 					for (int i = 0; i < 5; i++)
 						sRow[i] = (reader[i + 1] == System.DBNull.Value) ? "" : ConvertHtmlHexCodesToChars(((string)reader[i + 1]).Trim(), false);
+					sRow[5] = "" + reader["FormatAns"];
 					int iUser = (int)reader["UserID"];
 					if (!htLatest.ContainsKey(iUser)) alStudents.Add(iUser);
 					htLatest[iUser] = sRow;
 				}
 				reader.Close();
+				bool bFolio = GetTypeOfSyllabusEvent("" + iEventID, userHash, responseBodyArrayList) == c.EVENT_WEBFOLIO_ITEM;
 				foreach (int iUser in alStudents)
 				{
 					string[] sRow = (string[])htLatest[iUser];
@@ -325,6 +327,25 @@ namespace Serf
 					string sWho = bAnonymous ? GetTranslatedOrDefaultText(c.TRANS_GalleryAnonymous, userHash, responseBodyArrayList) + iShown
 						: sRow[0] + " " + sRow[1];
 					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<b>" + sWho + "</b>", true, responseBodyArrayList);
+					if (bFolio)
+					{
+						// a web folio's answer is its address, then the commentary, shown as the syllabus's folio view shows them
+						if (sRow[3].StartsWith("~~file~~"))
+							sRow[3] = ConvertHtmlHexCodesToChars(GetSegmentsFromLongStringIntoString(sRow[3].Substring(8), false, userHash, responseBodyArrayList), false);
+						int iCommentary = sRow[3].IndexOf("~~Commentary~~");
+						string sCommentary = (iCommentary != -1) ? sRow[3].Substring(iCommentary + 14) : "";
+						if (iCommentary != -1)
+							sRow[3] = sRow[3].Substring(0, iCommentary);
+						sRow[3] = "<a href=\"" + HttpUtility.HtmlAttributeEncode(sRow[3]) + "\">" + HttpUtility.HtmlEncode(sRow[3]) + "</a>";
+						if (sCommentary.Length > 0)
+						{
+							if (sRow[5] == "1")
+								sCommentary = FormatAsciiForHtmlAppearance(sCommentary, true, true);
+							else if (sRow[5] == "2")
+								sCommentary = "<pre>" + ReformatStringSoLongestLineIsLimitedInLength(68, sCommentary, false, userHash, responseBodyArrayList) + "</pre>";
+							sRow[3] = sRow[3] + "<p>" + sCommentary;
+						}
+					}
 					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sRow[3], true, responseBodyArrayList);
 					if (bGrades)
 						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, GetTranslatedOrDefaultText(c.TRANS_GalleryGradeLabel, userHash, responseBodyArrayList) + ": "

@@ -95,6 +95,17 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void AnInstructorAtTheStudentLevelSeesTheStudentsOptions()
+        {
+            Create("Instructor", u, "pw");
+            serf.LogOn(u, "pw");
+            var page = serf.Get("StudentOptions");
+            Assert.Contains("Default.aspx?WeeklyCalendar", page);
+            Assert.DoesNotContain("Default.aspx?EditSyllabus", page);
+            Assert.Contains("Default.aspx?EditSyllabus", serf.Get("InstructorOptions"));
+        }
+
+        [Fact]
         public void WrongOrBlankLogonIsRefusedWithTheCodesMessage()
         {
             serf.Get("LogOut");

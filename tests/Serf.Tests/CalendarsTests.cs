@@ -222,6 +222,19 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void WeeklyViewShowsALaterDateOfTheWeekInItsOwnCell()
+        {
+            LogOnAs("I8Stu");
+            var quiz = Unique("I8 Quiz");
+            var hike = Unique("I8 Hike");
+            serf.Post("insertPersonalDate", "Category", "1", "Year", "2010", "Month", "8", "Date", "15", "Hour", "10", "Minute", "0", "Title", quiz, "Text", "", "Forewarn", "0", "DateID", "0");
+            serf.Post("insertPersonalDate", "Category", "1", "Year", "2010", "Month", "8", "Date", "18", "Hour", "9", "Minute", "0", "Title", hike, "Text", "", "Forewarn", "0", "DateID", "0");
+            var week = serf.Get("WeeklyCalendar" + Ms(2010, 9, 15));
+            Assert.Contains(quiz, CellUnder(week, "15 Sep 10"));
+            Assert.Contains(hike, CellUnder(week, "18 Sep 10"));
+        }
+
+        [Fact]
         public void VisitorRequestsAnInstructorJumpstart()
         {
             serf.Get("LogOut");

@@ -232,6 +232,18 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void ItemEditorOffersTheContentElementsAndTheyDrawOnTheSyllabus()
+        {
+            int syl = Course("I9 Office Syl");
+            var ev = ItemEvent("33", "Editing a ticket office");
+            var page = Element(ev, syl, 1, "102", "I9 Register", "");
+            Assert.Contains("<option value='102'> 102: Register Button", page);
+            Assert.Contains("<option value='158'> 158: End If Block", page);
+            Parms(ev, syl, "I9 Office", "0", "0");
+            Assert.Contains("value=\"I9 Register\"", serf.Get("Syllabus"));
+        }
+
+        [Fact]
         public void EditIndexesLinkTitlesAndEventsToTheSyllabusEditor()
         {
             int syl = Course("I9 Index Syl");

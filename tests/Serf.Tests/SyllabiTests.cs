@@ -181,6 +181,20 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void TheGalleryOfAWebFolioLinksTheAddressAndShowsTheCommentary()
+        {
+            Course();
+            As("I7TInst", "pw7");
+            Insert("5", "insertEventAssignment", "Heading", "I7 Folio", "Text", "Post a page", "Format", "3", "Columns", "1",
+                "Gallery", "1", "Weight", "0", "Days", "0");
+            string folio = Ev("I7 Folio");
+            As("I7TStud", "pw7");
+            serf.Post("submitWebfolio", "EventID", folio, "URL", "http://example.org/i7.html", "Text", "I7 my commentary", "Format", "1");
+            string gallery = serf.Get("Gallery" + folio);
+            Assert.Contains("<a href=\"http://example.org/i7.html\">http://example.org/i7.html</a><p>I7 my commentary", gallery);
+        }
+
+        [Fact]
         public void SearchFindsEventsByKeyword()
         {
             Course();
