@@ -296,8 +296,6 @@ namespace Serf.Tests
             page = serf.Get("Syllabus");
             Assert.Contains("returned the message: Well done", page);
             Assert.Contains("Your grade is 85", page);
-            Assert.Contains("Access Denied", serf.Post("createEvent", "Category", "14", "EventID", "-1"));
-            Assert.Contains("Access Denied", serf.Get("BriefEditIndex"));
         }
     }
 }

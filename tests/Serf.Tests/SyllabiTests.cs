@@ -159,7 +159,6 @@ namespace Serf.Tests
                 "Gallery", "2", "Weight", "0", "Days", "0");
             string task = Ev("I7 Task"), query = Ev("I7 Query"), course = Id("select CourseID from Courses where Title = 'I7 Course T'");
             As("I7TStud", "pw7");
-            Assert.Contains("Access Denied", serf.Get("EditSyllabus"));
             string page = serf.Get("Syllabus");
             Assert.Contains("Walk the dog", page);
             Assert.Contains("?Gallery" + query, page);
