@@ -2575,7 +2575,7 @@ namespace Serf {
 									if (iRowRemainder == 0) {
 										BeginHtmlTableRow(responseBodyArrayList);
 										for (int j=0; j<7; j++) {
-											JavaDate instanceMonthViewDate = new JavaDate(iYearOfFirstDayOfThisMonth,iMonthOfFirstDayOfThisMonth,(iDateOfFirstDayOfThisMonth+j+iMonthCellCounter));
+											JavaDate instanceMonthViewDate = new JavaDate(iYearOfFirstDayOfThisMonth,iMonthOfFirstDayOfThisMonth,(1-dayOfWeekOfStartOfMonth+j+iMonthCellCounter));
 											lDate = instanceMonthViewDate.getTime();
 					   						myDateString = SerfDateString(lDate,true,false).Substring(4);
 									   		if (lDate < lStartOfThisMonth || lDate >= lStartOfMonthAfterThisMonth) { sCellColor = sTableColor; } else { sCellColor = sCol1BG; }
@@ -2594,7 +2594,7 @@ namespace Serf {
 							}
 						}
 						if (!bFinishedMonth) {
-							iFillExcessToThisColumn = DaysSinceBaseline(lMonthStart,lCalendarTime);
+							iFillExcessToThisColumn = DaysSinceBaseline(lMonthStart,lCalendarTime) + 1; // the date's cell, counted as iMonthCellCounter counts the cells begun.
 							if (iFillExcessToThisColumn == 0 && iMonthCellCounter == 0) {
 								iFillExcessToThisColumn = 1;
 							}

@@ -234,6 +234,20 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void MonthlyViewShowsDatesSoonAfterAnotherInTheirOwnCells()
+        {
+            // June 2011 begins on a Wednesday: Thu 2 takes the cell after Wed 1's, and the second row of days begins between Sat 4 and Tue 7.
+            LogOnAs("I8Stu");
+            var days = new[] { 1, 2, 4, 7 };
+            var titles = days.Select(d => Unique("I8 June " + d)).ToArray();
+            for (int i = 0; i < days.Length; i++)
+                serf.Post("insertPersonalDate", "Category", "1", "Year", "2011", "Month", "5", "Date", "" + days[i], "Hour", "9", "Minute", "0", "Title", titles[i], "Text", "", "Forewarn", "0", "DateID", "0");
+            var month = serf.Get("MonthlyCalendar" + Ms(2011, 6, 1));
+            for (int i = 0; i < days.Length; i++)
+                Assert.Contains(titles[i], CellUnder(month, days[i] + " Jun 11"));
+        }
+
+        [Fact]
         public void VisitorRequestsAnInstructorJumpstart()
         {
             serf.Get("LogOut");
