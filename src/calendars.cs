@@ -2595,9 +2595,6 @@ namespace Serf {
 						}
 						if (!bFinishedMonth) {
 							iFillExcessToThisColumn = DaysSinceBaseline(lMonthStart,lCalendarTime) + 1; // the date's cell, counted as iMonthCellCounter counts the cells begun.
-							if (iFillExcessToThisColumn == 0 && iMonthCellCounter == 0) {
-								iFillExcessToThisColumn = 1;
-							}
 							if (iFillExcessToThisColumn > iMonthCellCounter) {
 								numberToFillWithBlanks = iFillExcessToThisColumn - iMonthCellCounter;
 								if (numberToFillWithBlanks - iWeekColumnCounter > iMonthViewRows) {
