@@ -173,6 +173,13 @@ namespace Serf.Tests
             Assert.Contains("Date Not Deleted", serf.Get("DeleteDate" + id));
         }
 
+        // A new personal date of the user logged on, on day d of month mo (1-12) of year y at hour h.
+        void AddPersonalDate(string category, int y, int mo, int d, int h, string title, string text)
+        {
+            serf.Post("insertPersonalDate", "Category", category, "Year", "" + y, "Month", "" + (mo - 1), "Date", "" + d, "Hour", "" + h, "Minute", "0",
+                "Title", title, "Text", text, "Forewarn", "0", "DateID", "0");
+        }
+
         [Fact]
         public void PersonalDatesAreAddedChangedAndDeleted()
         {
@@ -205,8 +212,8 @@ namespace Serf.Tests
             LogOnAs("I8Stu");
             var exam = Unique("I8 Exam");
             var trip = Unique("I8 Trip");
-            serf.Post("insertPersonalDate", "Category", "1", "Year", "2010", "Month", "8", "Date", "3", "Hour", "10", "Minute", "0", "Title", exam, "Text", "Room 8", "Forewarn", "0", "DateID", "0");
-            serf.Post("insertPersonalDate", "Category", "2", "Year", "2010", "Month", "8", "Date", "25", "Hour", "0", "Minute", "0", "Title", trip, "Text", "", "Forewarn", "0", "DateID", "0");
+            AddPersonalDate("1", 2010, 9, 3, 10, exam, "Room 8");
+            AddPersonalDate("2", 2010, 9, 25, 0, trip, "");
             var daily = serf.Get("DailyCalendar" + Ms(2010, 9, 1));
             Assert.Contains("Reminder: Fri 3 Sep 2010 10:00 am", daily);
             Assert.Contains(trip, daily);
@@ -226,8 +233,8 @@ namespace Serf.Tests
             LogOnAs("I8Stu");
             var quiz = Unique("I8 Quiz");
             var hike = Unique("I8 Hike");
-            serf.Post("insertPersonalDate", "Category", "1", "Year", "2010", "Month", "8", "Date", "15", "Hour", "10", "Minute", "0", "Title", quiz, "Text", "", "Forewarn", "0", "DateID", "0");
-            serf.Post("insertPersonalDate", "Category", "1", "Year", "2010", "Month", "8", "Date", "18", "Hour", "9", "Minute", "0", "Title", hike, "Text", "", "Forewarn", "0", "DateID", "0");
+            AddPersonalDate("1", 2010, 9, 15, 10, quiz, "");
+            AddPersonalDate("1", 2010, 9, 18, 9, hike, "");
             var week = serf.Get("WeeklyCalendar" + Ms(2010, 9, 15));
             Assert.Contains(quiz, CellUnder(week, "15 Sep 10"));
             Assert.Contains(hike, CellUnder(week, "18 Sep 10"));
@@ -241,7 +248,7 @@ namespace Serf.Tests
             var days = new[] { 1, 2, 4, 7 };
             var titles = days.Select(d => Unique("I8 June " + d)).ToArray();
             for (int i = 0; i < days.Length; i++)
-                serf.Post("insertPersonalDate", "Category", "1", "Year", "2011", "Month", "5", "Date", "" + days[i], "Hour", "9", "Minute", "0", "Title", titles[i], "Text", "", "Forewarn", "0", "DateID", "0");
+                AddPersonalDate("1", 2011, 6, days[i], 9, titles[i], "");
             var month = serf.Get("MonthlyCalendar" + Ms(2011, 6, 1));
             for (int i = 0; i < days.Length; i++)
                 Assert.Contains(titles[i], CellUnder(month, days[i] + " Jun 11"));
