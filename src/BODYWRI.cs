@@ -27,8 +27,7 @@ using Globals = Serf.c;
                 httpResponse		= Context.Response;
                 userHash = new Hashtable();
                 sOut				= "";
-                Globals.lRequestCounter=Globals.lRequestCounter+1;
-                lCounter			= Globals.lRequestCounter;
+                lCounter			= System.Threading.Interlocked.Increment(ref Globals.lRequestCounter);
                 userHash.Add("RequestCounter",lCounter);
                 Utility serfUtl = new Utility();
                 if (Globals.bSystemTrace) {
