@@ -507,7 +507,7 @@ namespace Serf
 			string sTitle = "";
 			string sql = "Select OwnerID, Title from Datasets where DatasetID = " + ToSqlIntegerLiteral(sDatasetID);
 			SqlDataReader dr = SubmitSqlExecuteReader (sql, true, userHash);
-			if (dr.Read())
+			if (dr != null && dr.Read())
 			{
 				sOwnerID = ""+(int)dr["OwnerID"];
 				sTitle = (string)dr["Title"];
@@ -604,7 +604,7 @@ namespace Serf
 			}
 			else  // no decode needed
 			{
-				string sText = "Dataset "+sDatasetID+"does not exist, so it was not updated.<p>";
+				string sText = "Dataset "+HttpUtility.HtmlEncode(sDatasetID)+"does not exist, so it was not updated.<p>";
 				AppendHtmlHeading ("Dataset Not Modified", true, false, 2, userHash, responseBodyArrayList);
 
 				BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -799,7 +799,7 @@ namespace Serf
 			string sql = "select * from Variables where datasetid = " + ToSqlIntegerLiteral(sDataset) + " and Varname = '" + ConvertCriticalCharsToHtmlHexCodes(sVarName) + "'";
 			bool bVariableExists = false;
 			SqlDataReader dr1 = SubmitSqlExecuteReader(sql, true, userHash);
-			if (dr1.Read())
+			if (dr1 != null && dr1.Read())
 			{
 				bVariableExists = true;
 				dr1.Close ();
@@ -1178,7 +1178,7 @@ namespace Serf
 				if (dr1.Read())
 				{
 					string vNewName = "The variable could not be named \"";
-					vNewName += sVarName + "\" because another variable has this name.";
+					vNewName += HttpUtility.HtmlEncode(sVarName) + "\" because another variable has this name.";
 					AppendHtmlHeading ("Variable Not Modified", true, false, 2, userHash, responseBodyArrayList);
 
 					BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -1200,7 +1200,7 @@ namespace Serf
 
 					// update the variables table
 					bool bChangedNameMatchesABackpackEntry = false;
-					if (vCurrentName.Equals(ConvertCriticalCharsToHtmlHexCodes(sVarName.ToString())))
+					if (!vCurrentName.Equals(ConvertCriticalCharsToHtmlHexCodes(sVarName.ToString())))
 					{
 						bChangedNameMatchesABackpackEntry = true;
 					}
@@ -1208,7 +1208,7 @@ namespace Serf
 					sql = "update Variables set VarName = '"
 							+ ConvertCriticalCharsToHtmlHexCodes(sVarName.ToString())
 							+ "', Access = " + ToSqlIntegerLiteral(sAccess) + ", Type = " + ToSqlIntegerLiteral(sType)
-							+ " where VarID = " + ToSqlIntegerLiteral(sVarID);
+							+ " where VarID = " + ToSqlIntegerLiteral(sVarID) + " and DatasetID = " + ToSqlIntegerLiteral(sDataset);
 					int iAffectedRows = SubmitSQLExecuteNonQuery (sql, userHash);
 					if (iAffectedRows != 0)
 					{
@@ -1220,7 +1220,7 @@ namespace Serf
 
 						String sText;
 						sText = "The variable named \"";
-						sText += sVarName + "\" has been updated.";
+						sText += HttpUtility.HtmlEncode(sVarName) + "\" has been updated.";
 						AppendHtmlHeading ("Variable Modified", true, false, 2, userHash, responseBodyArrayList);
 
 						BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -1229,7 +1229,7 @@ namespace Serf
 					}
 					else  // no decode needed
 					{
-						string sText = "Variable "+sVarID+"does not exist, so it was not updated.<p>";
+						string sText = "Variable "+HttpUtility.HtmlEncode(sVarID)+"does not exist, so it was not updated.<p>";
 						AppendHtmlHeading ("Variable Not Modified", true, false, 2, userHash, responseBodyArrayList);
 
 						BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -1444,13 +1444,13 @@ namespace Serf
 			}
 
 			// display the submitted form data
-			string sFrameList1 = "frame1 = " + sFrame1 + " "
-					+ "frame2 = " + sFrame2 + " "
-					+ "frame3 = " + sFrame3;
-			string sFrameList2 = "frame4 = " + sFrame4 + " "
-					+ "frame5 = " + sFrame5 + " "
-					+ "frame6 = " + sFrame6;
-			AppendHtmlTotalFeedbackMessage ("Capture Frame to Backpack", "The URL to be captured is:", sURL, sFrameList1, sFrameList2, userHash, responseBodyArrayList);
+			string sFrameList1 = "frame1 = " + HttpUtility.HtmlEncode(sFrame1) + " "
+					+ "frame2 = " + HttpUtility.HtmlEncode(sFrame2) + " "
+					+ "frame3 = " + HttpUtility.HtmlEncode(sFrame3);
+			string sFrameList2 = "frame4 = " + HttpUtility.HtmlEncode(sFrame4) + " "
+					+ "frame5 = " + HttpUtility.HtmlEncode(sFrame5) + " "
+					+ "frame6 = " + HttpUtility.HtmlEncode(sFrame6);
+			AppendHtmlTotalFeedbackMessage ("Capture Frame to Backpack", "The URL to be captured is:", HttpUtility.HtmlEncode(sURL), sFrameList1, sFrameList2, userHash, responseBodyArrayList);
 		}  // end of CaptureFrameToBackpack
 
 
@@ -1623,8 +1623,7 @@ namespace Serf
 
 			// abort if the filename is empty
 			bool bIncompleteForm = false;
-			if (realFullFileName == null || realFullFileName.Length == 0
-					|| sDirectory == null || sDirectory.Length == 0)
+			if (realFullFileName == null || realFullFileName.Length == 0)
 			{
 				bIncompleteForm = true;
 			}
@@ -1669,7 +1668,7 @@ namespace Serf
 			}
 
 			// build subfolders to appear under the backpack directory
-			if (sDirectory.Trim ().Length > 0)
+			if (sDirectory != null && sDirectory.Trim ().Length > 0)
 			{
 				string temp = sDirectory.Trim ();
 				while (temp.EndsWith ("/"))
@@ -1806,8 +1805,7 @@ namespace Serf
 			// abort if the filename is empty
 			bool bIncompleteForm = false;
 			if (sWebAddress == null || sWebAddress.Length == 0
-					|| sFilename == null || sFilename.Length == 0
-					|| sDirectory == null || sDirectory.Length == 0)
+					|| sFilename == null || sFilename.Length == 0)
 			{
 				bIncompleteForm = true;
 			}
@@ -1824,8 +1822,8 @@ namespace Serf
 			ImportExport importExport = new ImportExport ();
 			bool bDownloadSucceeded = false;
 
-			// if the file was found on the local machine, use it
-			if (File.Exists (sWebAddress))
+			// if the file was found in the user's own backpack, use it
+			if (File.Exists (sWebAddress) && IsPathInsideFolder (c.sSerfBackpackDirectory + "User" + self + "\\", sWebAddress))
 			{
 				GetFileIntoArrayList(sWebAddress, alFileContents);
 			}
@@ -1833,7 +1831,11 @@ namespace Serf
 			// if the file exists on another machine on the web, use that one
 			else
 			{
-				bDownloadSucceeded = importExport.getFileFromSocketIntoArrayList(false, sWebAddress, alFileContents, userHash, responseBodyArrayList);
+				Uri uriWebAddress = null;
+				if (Uri.TryCreate (sWebAddress, UriKind.Absolute, out uriWebAddress) && !uriWebAddress.IsFile)
+				{
+					bDownloadSucceeded = importExport.getFileFromSocketIntoArrayList(false, sWebAddress, alFileContents, userHash, responseBodyArrayList);
+				}
 				if (!bDownloadSucceeded)
 				{
 					alErrorLog.Add ("The download source file did not return any data.");
@@ -1900,7 +1902,7 @@ namespace Serf
 			}
 
 			// build subfolders to appear under the backpack directory
-			if (sDirectory.Trim().Length > 0)
+			if (sDirectory != null && sDirectory.Trim().Length > 0)
 			{
 				string temp = sDirectory.Trim ();
 				while (temp.EndsWith ("\\"))
