@@ -2145,7 +2145,7 @@ namespace Serf
 							     userHash);
 			// Copy the data from the tables to arraylists so 
 			// we don't need to worry about cursors.
-			if (myReader.Read())
+			if ((null != myReader) && myReader.Read())
 			{
 				bool bContinue = true;
 
@@ -2467,7 +2467,7 @@ namespace Serf
 							     userHash);
 			// Copy the data from the tables to arraylists so 
 			// we don't need to worry about cursors.
-			if (myReader.Read())
+			if ((null != myReader) && myReader.Read())
 			{
 				bool bContinue = true;
 
@@ -3042,7 +3042,7 @@ namespace Serf
 								     userHash);
 				// Copy the data from the tables to arraylists so 
 				// we don't need to worry about cursors.
-				if (myReader.Read())
+				if ((null != myReader) && myReader.Read())
 				{
 					bool bContinue = true;
 
@@ -3310,7 +3310,7 @@ namespace Serf
 					sSerfUserSerfName =  (string)myReader["SerfName"];
                                         sSerfUserFirstName =  (string)myReader["FirstName"];
                                         sSerfUserLastName =  (string)myReader["LastName"];
-                                        sSerfUserEmail =  (string)myReader["Email"];
+                                        sSerfUserEmail =  myReader["Email"] as string;
                                         sSerfUserPassword =  (string)myReader["Password"];
                                 }
                                 myReader.Close();
@@ -3724,15 +3724,15 @@ namespace Serf
 					}
 
 					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfUserID",iSU_ID.ToString(),userHash,responseBodyArrayList);
-					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfFirstName",sSerfUserFirstName,userHash,responseBodyArrayList);
-					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfLastName",sSerfUserLastName,userHash,responseBodyArrayList);
-					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfEmail",sSerfUserEmail,userHash,responseBodyArrayList);
-					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfUserName",sSerfUserSerfName,userHash,responseBodyArrayList);
+					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfFirstName",sqlTextValue(sSerfUserFirstName),userHash,responseBodyArrayList);
+					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfLastName",sqlTextValue(sSerfUserLastName),userHash,responseBodyArrayList);
+					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfEmail",sqlTextValue(sSerfUserEmail),userHash,responseBodyArrayList);
+					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfUserName",sqlTextValue(sSerfUserSerfName),userHash,responseBodyArrayList);
 
 					// The command as it may be reported, without the user's password
 					string sReportedCommand = sRetrieveCommand;
 
-					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfPassword",sSerfUserPassword,userHash,responseBodyArrayList);
+					sRetrieveCommand = ReplaceSubstringInString(sRetrieveCommand,"SerfPassword",sqlTextValue(sSerfUserPassword),userHash,responseBodyArrayList);
 
 					string sConnectionString =
 						GetDataSourceConnectionString(iElementNumber,userHash,responseBodyArrayList);
@@ -3868,11 +3868,11 @@ namespace Serf
 					bool bExecute = true;
 
 					sCommand = ReplaceSubstringInString(sCommand,"SerfUserID",iSU_ID.ToString(),userHash,responseBodyArrayList);
-					sCommand = ReplaceSubstringInString(sCommand,"SerfFirstName",sSerfUserFirstName,userHash,responseBodyArrayList);
-					sCommand = ReplaceSubstringInString(sCommand,"SerfLastName",sSerfUserLastName,userHash,responseBodyArrayList);
-					sCommand = ReplaceSubstringInString(sCommand,"SerfEmail",sSerfUserEmail,userHash,responseBodyArrayList);
-					sCommand = ReplaceSubstringInString(sCommand,"SerfUserName",sSerfUserSerfName,userHash,responseBodyArrayList);
-					sCommand = ReplaceSubstringInString(sCommand,"SerfPassword",sSerfUserPassword,userHash,responseBodyArrayList);
+					sCommand = ReplaceSubstringInString(sCommand,"SerfFirstName",sqlTextValue(sSerfUserFirstName),userHash,responseBodyArrayList);
+					sCommand = ReplaceSubstringInString(sCommand,"SerfLastName",sqlTextValue(sSerfUserLastName),userHash,responseBodyArrayList);
+					sCommand = ReplaceSubstringInString(sCommand,"SerfEmail",sqlTextValue(sSerfUserEmail),userHash,responseBodyArrayList);
+					sCommand = ReplaceSubstringInString(sCommand,"SerfUserName",sqlTextValue(sSerfUserSerfName),userHash,responseBodyArrayList);
+					sCommand = ReplaceSubstringInString(sCommand,"SerfPassword",sqlTextValue(sSerfUserPassword),userHash,responseBodyArrayList);
 					commandArrayList.Add(sCommand);
 
 					// Put the submitted field values into the commands.  A
