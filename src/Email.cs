@@ -240,7 +240,7 @@ namespace Serf {
         // Names and addresses are appended in step, so index i of both lists describes the same
         // person. The grid depends on that pairing, and an unregistered user keeps an "" slot.
         sNameArrayList.Add(name);
-		string emailAddress = (string)myReader["Email"];
+		string emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -307,7 +307,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList.Add(name);
-		string emailAddress = (string)myReader["Email"];
+		string emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -328,7 +328,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList.Add(name);
-		string emailAddress = (string)myReader["Email"];
+		string emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -393,7 +393,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList.Add(name);
-		string emailAddress = (string)myReader["Email"];
+		string emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -843,7 +843,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList.Add(name);
-		emailAddress = (string)myReader["Email"];
+		emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -864,7 +864,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList.Add(name);
-		emailAddress = (string)myReader["Email"];
+		emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList.Add(emailAddress);
@@ -885,7 +885,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList2.Add(name);
-		emailAddress = (string)myReader["Email"];
+		emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = "";}
         sEmailArrayList2.Add(emailAddress);
@@ -917,7 +917,7 @@ namespace Serf {
 		else {lastName = "";}
         name = firstName + " " + lastName;
         sNameArrayList3.Add(name);
-		emailAddress = (string)myReader["Email"];
+		emailAddress = myReader["Email"] as string;
 		if (emailAddress != null) {emailAddress = emailAddress.Trim();}
 		else {emailAddress = ""; }
         sEmailArrayList3.Add(emailAddress);
