@@ -232,8 +232,6 @@ namespace Serf
 		}
 
 
-		deleteUserFromModuleStatusTable(userID, userHash, responseBodyArrayList);
-
 		theDate = new JavaDate();
 		long TimeNow;
 		TimeNow = theDate.getTime();
@@ -261,6 +259,8 @@ namespace Serf
 			
 			return;
 		}
+
+		deleteUserFromModuleStatusTable(userID, userHash, responseBodyArrayList);
 
 		int launchedFromID, returnToID;
 		if (!int.TryParse(badModuleNumber, out launchedFromID) || !int.TryParse(sReturnToID, out returnToID))
@@ -349,10 +349,10 @@ namespace Serf
 			int SyllabusID = (int)userHash["Syllabus"];
 			int iModuleType = this.GetModuleType(badModuleNumber, userHash);
 
-				     if (iModuleType == c.MODULE_TYPE_EXAM) 	       ModuleName = "/Default.aspx?takeExam";
-			else if (iModuleType == c.MODULE_TYPE_STRAND)	   ModuleName = "/Default.aspx?beginStrand";
-			else if (iModuleType == c.MODULE_TYPE_SURVEY)      ModuleName = "/Default.aspx?takeSurvey";
-			else if (iModuleType == c.MODULE_TYPE_DIAGNOSTIC)  ModuleName = "/Default.aspx?beginDiagnostic";
+				     if (iModuleType == c.MODULE_TYPE_EXAM) 	       ModuleName = "takeExam";
+			else if (iModuleType == c.MODULE_TYPE_STRAND)	   ModuleName = "beginStrand";
+			else if (iModuleType == c.MODULE_TYPE_SURVEY)      ModuleName = "takeSurvey";
+			else if (iModuleType == c.MODULE_TYPE_DIAGNOSTIC)  ModuleName = "beginDiagnostic";
 
 			ModuleName = ModuleName + c.MODULE_LAUNCHED_FROM_SYLLABUS + "." + badModuleNumber + "." + CourseNumber + "." + SyllabusID;
 			//now determine whether the student is entering a survey he has already taken:
@@ -369,6 +369,7 @@ namespace Serf
 			
 			//now we can treat surveys just like exams for our purposes
 			
+			userHash["Command"] = ModuleName;
 			beginModule(iModuleType, returnID, userHash, responseBodyArrayList);
 		}
 
