@@ -250,7 +250,7 @@ namespace Serf {
 
 					// Reaching the origin means nothing before it is free. iPool + 1 is used as
 					// the marker for "past the end", which the checks below treat as exhausted.
-					if (iQuestionToAsk == iSectionOrigin) {
+					if (iQuestionToAsk >= iSectionOrigin) {
 						// Start over, finding nothing, and indicate, so that it is clear.
 						iQuestionToAsk = iPool + 1;
 					}
