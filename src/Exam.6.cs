@@ -583,8 +583,15 @@ namespace Serf
                 sectionScorePartDenominator += loopWeight;
             }
             // Integer division truncates. For example, scores 100 and 50 with weights 3 and 1 give
-            // 350/4 = 87. A window whose weights are all zero divides by zero.
-            intSectionScore = sectionScorePartNumerator / sectionScorePartDenominator;
+            // 350/4 = 87. A window whose weights are all zero scores its numerator, which is 0.
+            if (sectionScorePartDenominator == 0)
+            {
+                intSectionScore = sectionScorePartNumerator;
+            }
+            else
+            {
+                intSectionScore = sectionScorePartNumerator / sectionScorePartDenominator;
+            }
             if (intSectionScore >= sectionCriterion)
             {
                 bHasBeenReached = true;
