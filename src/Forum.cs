@@ -416,6 +416,7 @@ public class Forum : Utility {
 	
 	public void renameForum (Hashtable userHash, ArrayList responseBodyArrayList) {
 
+		int iUserLevel = (int)userHash["Level"];
 		int iCourseID = (int)userHash["Course"];
 		if (iCourseID == 0) {
 			DisplayCourseNotConnectedError(userHash, responseBodyArrayList);
@@ -433,6 +434,15 @@ public class Forum : Utility {
 			return;
 		} // if ( ( systemMessage == null )... 
 		iForumID = Convert.ToInt32 (sForumID);
+
+		// Check user authorization
+		object oOwner = SubmitSqlExecuteScalar ("select Title from ForumIndex where ForumID = "+iForumID+" and CourseID = "+iCourseID, userHash);
+		if ( ( oOwner == null ) && ( iUserLevel > 1 ) ) {
+			AppendHtmlTotalFeedbackMessage ("Rename a Forum", "You do not have access to the forum you selected.",
+							"Please report this problem to your Serf administrator.",
+							"", "", userHash, responseBodyArrayList);
+			return;
+		} // if ! authorized 
 
 		// Confirm title is unique
 		string sSQL = "Select ForumID from ForumIndex where Title = '" + ConvertCriticalCharsToHtmlHexCodes (sTitle.ToString()) + "' and ForumID <> " + iForumID +
@@ -918,6 +928,11 @@ public class Forum : Utility {
 		if (oID != null) {
 			sForumTitle = (string)oID;
 			sForumTitle = sForumTitle.Trim ();
+		} else {
+			AppendHtmlTotalFeedbackMessage ("Forum Access Editing Problem", "You do not have access to the forum you selected.",
+							"Please report this problem to your Serf administrator.",
+							"", "", userHash, responseBodyArrayList);
+			return;
 		} // if sForumTitle != null
 
 		// Collect Names and Values
@@ -1030,6 +1045,10 @@ public class Forum : Utility {
 			} // if rows affected == 0
 
 		} // if sAccessRadio
+
+		// Clear former exclusion flags
+		sSQL = "delete from ForumMembers where ForumID = " + iParamForumID + " and AccessCode in (3, 4)";
+		iRowsAffected = SubmitSQLExecuteNonQuery (sSQL, userHash);
 
 		if (sDenyInstructor.CompareTo ("Yes") == 0) {
 
@@ -2150,12 +2169,13 @@ public class Forum : Utility {
 			} // if oID
 		} else {
 			bAllowed = false;
-			sSQL = "select * from ForumMembers where ForumID = "+iForumID+" and AccessCode = 2";
+			sSQL = "select Member from ForumMembers where ForumID = "+iForumID+" and AccessCode = 2";
 			object oID = SubmitSqlExecuteScalar (sSQL, userHash);
 			if (oID != null) {
+				int iForumCourseID = (int)oID;
 				for (int i = 0; i < iRoomCourseArrayList.Count; i++) {
 					int iTempID = (int)iRoomCourseArrayList[i];
-					if (iTempID == iCourseID) {
+					if (iTempID == iForumCourseID) {
 						bAllowed = true;
 					} // if iTempID
 				} // for i
