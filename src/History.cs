@@ -157,9 +157,9 @@ namespace Serf
 			BeginHtmlDropdownMenu("StartYear", 1, responseBodyArrayList);
 			int menuItemDefaultValue = 0;
 			//
-			// Fixed years available for 2010
+			// Years available up to the current year
 			//
-			for (int componentValue = 1998; componentValue < 2011; componentValue++)
+			for (int componentValue = 1998; componentValue <= jdToday.getYear() + 1900; componentValue++)
 			{
 				menuItemDefaultValue = componentValue;
 				if (componentValue == last24HoursYear)
@@ -350,7 +350,7 @@ namespace Serf
 			last24HoursHour = jdToday.getHours ();
 			last24HoursMinute = jdToday.getMinutes ();
 			BeginHtmlDropdownMenu("StopYear", 1, responseBodyArrayList);
-			for (int componentValue = 1998; componentValue < 2011; componentValue++)
+			for (int componentValue = 1998; componentValue <= jdToday.getYear() + 1900; componentValue++)
 			{
 				menuItemDefaultValue = componentValue;
 				if (componentValue == last24HoursYear)
@@ -597,9 +597,9 @@ namespace Serf
 			BeginHtmlDropdownMenu("TruncateYear", 1, responseBodyArrayList);
 			menuItemDefaultValue = 0;
 			//
-			// Fixed years available for 2010
+			// Years available up to the current year
 			//
-			for (int componentValue = 1998; componentValue < 2011; componentValue++)
+			for (int componentValue = 1998; componentValue <= jdToday.getYear() + 1900; componentValue++)
 			{
 				menuItemDefaultValue = componentValue;
 				if (componentValue == last24HoursYear)
