@@ -137,8 +137,9 @@ namespace Serf
 				if(c1 == -1)
 				{
 					bEof = true;
+					c1 = '\n';
 				}
-				else if(c1 == '\r' || c1 == '\n') 
+				if(c1 == '\r' || c1 == '\n') 
 				{
 					// Lines starting with ';' are comments and lines starting with '[' are section
 					// headers. Both are ignored, as are empty lines.
@@ -235,7 +236,7 @@ namespace Serf
 				}
 				// Converts 1-based inclusive columns to Substring arguments. Example: start 3,
 				// stop 5 on "ABCDEFG" gives Substring(2,3), which is "CDE".
-				t = sSource.Substring(iStartColumn-1,iStopColumn-(iStartColumn-1));
+				t = sSource.Substring(Math.Max(iStartColumn,1)-1,iStopColumn-(Math.Max(iStartColumn,1)-1));
 			}
 			if(iFieldNumber > 1)
 			{
