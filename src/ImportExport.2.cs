@@ -18,8 +18,8 @@ namespace Serf
 		public string ConvertModuleIDsToNewlyImportedModuleIDs(string sCell, ArrayList oldIDArrayList2, ArrayList newIDArrayList2, ArrayList oldIDArrayList3, ArrayList newIDArrayList3)
 		{
             // Each pass pulls the nth value out of a cell whose values are joined by the
-            // five-character separator "~~|~~". Values that start with "module" in any case are
-            // rebuilt with new IDs, and all other values are copied as they are. The rebuilt
+            // five-character separator "~~|~~". Values that start with "module" in any case and hold
+            // two dots are rebuilt with new IDs, and all other values are copied as they are. The rebuilt
             // values are joined again with the same separator.
             string restOfCell = "";
 			bool bNoMoreComboValues = false;
@@ -36,7 +36,7 @@ namespace Serf
 				// The length is taken before translation, so i follows the original cell even when
 				// the new IDs are longer or shorter than the old ones.
 				i += sComboValue.Length;
-				if (sComboValue.ToLower().StartsWith("module"))
+				if (sComboValue.ToLower().StartsWith("module") && sComboValue.IndexOf(".") >= 0 && sComboValue.IndexOf(".", sComboValue.IndexOf(".") + 1) >= 0)
 				{
 					// A module value is expected to look like "Module<code>.<topic>.<element>",
 					// with two dots. Index 6 is the end of the six-letter "Module" prefix.
