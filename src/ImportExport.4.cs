@@ -534,7 +534,7 @@ namespace Serf
 			}
 			else
 			{
-				tempString1= "The Module named \""+ReplaceCRLFCodeWithCRLF(title,userHash,responseBodyArrayList)+"\"";
+				tempString1= "The Module named \""+HttpUtility.HtmlEncode(ReplaceCRLFCodeWithCRLF(title,userHash,responseBodyArrayList))+"\"";
 				tempString2= "has been imported into ModuleID "+newModuleID+".";
 				response.Write("<p>"+tempString1);
 				response.Write("<br>"+tempString2);
