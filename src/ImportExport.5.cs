@@ -260,7 +260,7 @@ namespace Serf
 					return ;
 				}
 				int ExistingItemID = System.Convert.ToInt32 ( existingItemID) ;
-				success = importFromArrayListIntoTable(  ExistingItemID, false
+				success &= importFromArrayListIntoTable(  ExistingItemID, false
 															  , testItemArrayList
 															  , "Items", "TestItem"
 															  , oldDiagnosisIDs, newDiagnosisIDs
@@ -322,7 +322,7 @@ namespace Serf
 				else {
 					int ExistingDiagnosisID = System.Convert.ToInt32 ( existingDiagnosisID) ;
 					lTimeCreated = new JavaDate().getTime( ) ;
-					success = importFromArrayListIntoTable(  ExistingDiagnosisID, false
+					success &= importFromArrayListIntoTable(  ExistingDiagnosisID, false
 																  , testItemArrayList
 																  , "Diagnoses", "Diagnosis"
 																  , null, null
@@ -586,7 +586,7 @@ namespace Serf
 				else {
 					int ExistingDiagnosisID = System.Convert.ToInt32 ( existingDiagnosisID) ;
 					lTimeCreated = new JavaDate().getTime( ) ;
-					success = importFromArrayListIntoTable(	  ExistingDiagnosisID, false
+					success &= importFromArrayListIntoTable(	  ExistingDiagnosisID, false
 																			, testItemArrayList
 																			, "Diagnoses", "Diagnosis"
 																			, null, null
