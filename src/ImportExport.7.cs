@@ -384,16 +384,16 @@ using static Serf.c;
 					syllabusID=(int)dataReader["SyllabusID"];
 					rosterID=(int)dataReader["RosterID"];
 
-					sPrefix=(string)dataReader["Prefix"];
+					sPrefix=dataReader["Prefix"] as string;
 					if(sPrefix!=null) sPrefix=sPrefix.Trim(); else sPrefix="";
 
-					sSuffix=(string)dataReader["Suffix"];
+					sSuffix=dataReader["Suffix"] as string;
 					if(sSuffix!=null) sSuffix=sSuffix.Trim(); else sSuffix="";
 
-					sSectionNum=(string)dataReader["Sect"];
+					sSectionNum=dataReader["Sect"] as string;
 					if(sSectionNum!=null) sSectionNum=sSectionNum.Trim(); else sSectionNum="";
 
-					sTerm=(string)dataReader["Term"];
+					sTerm=dataReader["Term"] as string;
 					if(sTerm!=null) sTerm=sTerm.Trim(); else sTerm="";
 				}
 				dataReader.Close();
@@ -704,7 +704,7 @@ using static Serf.c;
 				deficit=sExportString.Length+sExportElement.Length+sTerminator.Length-iEndColumn;
 				if(deficit>0)
 				{
-					sExportElement=sExportElement.Substring(0,sExportElement.Length-deficit);
+					sExportElement=sExportElement.Substring(0,Math.Max(0,sExportElement.Length-deficit));
 				}
 			}
 			sExportString+=sExportElement;
