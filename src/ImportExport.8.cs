@@ -717,7 +717,7 @@ namespace Serf
         httpResponse.Flush();
         return;
       }      
-      sTemp = "The calendar named \"" + sTitle + "\"";
+      sTemp = "The calendar named \"" + HttpUtility.HtmlEncode(sTitle) + "\"";
       string sText = "has been imported into CalendarID " + iNewCalendarId + ".";
       httpResponse.Write("<p>" + sTemp);            
       httpResponse.Write("<br>" + sText);      
