@@ -728,7 +728,8 @@ namespace Serf
 									&& (sTableName.CompareTo("Styles") != 0)
 									&& (sTableName.CompareTo("Translations") != 0)
 									&& (sTableName.CompareTo("Modules") != 0)
-									&& (sTableName.CompareTo("Items") != 0))
+									&& (sTableName.CompareTo("Items") != 0)
+									&& (sTableName.CompareTo("Diagnoses") != 0))
 								{
 									s = "Text string too long for field in the " + sTableName + "table.";
 									if (sImportObjectNameForErrorMessages != null)
@@ -1137,6 +1138,8 @@ namespace Serf
 			catch (IOException e)
 			{
 				s = e.ToString();
+				appendImportError(s, userHash, responseBodyArrayList);
+				return false;
 			}
 
 			return true;  // ok, the file processed without errors found before here.
@@ -1190,8 +1193,10 @@ namespace Serf
 					// 2023/07/12 change for strings in module exam referring to bookmarks in courss of study, such as #bg003
 					// we separate "#bookmark" and ~~~~bg003 from the eventid after the trim.
 					int iPos = sValue.IndexOf("#bookmark");
+					string sBookmark = "";
 					if (iPos != -1)
 					{
+						sBookmark = sValue.Substring(iPos);
 						sValue = "" + sValue.Substring(7, iPos - 7); // trim off the first "eventid" characters and the "#bookmark" ones.  
 					}
 					else 					{
@@ -1201,7 +1206,7 @@ namespace Serf
 					sValue = "EventID" + sValue;
 					if (iPos != -1)
 					{
-						sValue = sValue + "#bookmark";  // put back the "#bookmark" string and the numbers from the original exported testing module.  08/01/2023
+						sValue = sValue + sBookmark;  // put back the "#bookmark" string and the numbers from the original exported testing module.  08/01/2023
 					}
 				}
 				if (position != 1)
