@@ -99,7 +99,7 @@ namespace Serf
 			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
 			AppendHtmlSubmitButton("Move", false, responseBodyArrayList);
 			// Put in hidden fields
-			AppendHtmlField(null, 3, "ItemID", sItemID, 0, 0, false, responseBodyArrayList);
+			AppendHtmlField(null, 3, "ItemID", "" + (int)itemIDArrayList[iPosition - 1], 0, 0, false, responseBodyArrayList);
 			AppendHtmlField(null, 3, "Position", sPosition, 0, 0, false, responseBodyArrayList);			
 			AppendHtmlField(null, 3, "EventID", sEventID, 0, 0, false, responseBodyArrayList);			
 			AppendHtmlField(null, 3, "SyllabusID", sSyllabusID, 0, 0, false, responseBodyArrayList);			
@@ -279,8 +279,10 @@ namespace Serf
 				return; // User has the right to see a form to try to apply for rights.
 			}
 			
-			if (sSlot.CompareTo(sPosition) == 0)
+			if (sSlot.CompareTo(sPosition) == 0) {
 				editModule(sEventID, sModuleID, sSyllabusID, userHash, responseBodyArrayList);
+				return;
+			}
 
 			Convert.ToInt32(sModuleID);
 
