@@ -399,6 +399,12 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         string sPosition = httpRequest["Position"];
         string sEventID = httpRequest["EventID"];
         string sSyllabusID = httpRequest["SyllabusID"];
+
+        Syllabus syllabus = new Syllabus();
+        if (!syllabus.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
+        {
+            return;
+        }
         
         if (sTitle == null || sTitle.CompareTo("") == 0)
         {
@@ -468,13 +474,13 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         AppendHtmlHeading("Diagnosis Created", true, false, 2, userHash, responseBodyArrayList);
 
         BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-        sOptions = "The diagnosis got created successfully.  You may now <a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + sModuleID + "." + sPosition + "." + sEventID + "." + sSyllabusID + "\">edit</a> or ";
+        sOptions = "The diagnosis got created successfully.  You may now <a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">edit</a> or ";
         AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
-        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + sModuleID + "." + sPosition + "." + sEventID + "." + sSyllabusID + "\">create</a> another diagnosis, or scroll down for other options.";
+        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">create</a> another diagnosis, or scroll down for other options.";
         AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
 
-        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditModule>" + sEventID + "." + sModuleID + "." + sSyllabusID + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
         if (sSyllabusID != null)
         {
             int intModuleID = Convert.ToInt32(sSyllabusID);
