@@ -37,19 +37,30 @@ public partial class Item: Utility
 
 		// Now, if it is valid, put the elements into the database.
 		int iDiagnosisID = Convert.ToInt32(sDiagnosisID);
+
+		Hashtable hashParameters = new Hashtable();
+		hashParameters.Add("@DiagnosisID", iDiagnosisID);
+		hashParameters.Add("@UserID", userID);
+		hashParameters.Add("@CourseID", (int)userHash["Course"]);
+		object ownerScalar = SubmitSqlExecuteScalarWithParameters(
+				 "Select DiagnosisID from Diagnoses where DiagnosisID = @DiagnosisID"
+				 + " and ((OwnerID = @UserID) or OwnerID in "
+				 + "(Select InstructorID from TeamTeaching where CourseID = @CourseID) "
+				 + "or OwnerID in (Select InstructorID from Courses where CourseID = @CourseID))",
+				 hashParameters, userHash);
+		if (ownerScalar == null)
+		{
+			AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified",
+					 "An error has occurred.",
+					 "The diagnosis was not modified.",
+					 "", "",
+					 userHash, responseBodyArrayList);
+			return;
+		}
 		
 		string sFixedTitle = ConvertCriticalCharsToHtmlHexCodes(sTitle);
 		if (sFixedTitle.Length > 251)
 			sFixedTitle = sFixedTitle.Substring(0, 252);
-
-		// Before putting the new strings into the long strings table and
-		// referencing them in the Diagnoses table, make sure that any old ones
-		// of the same type are removed from the long strings table, to prevent
-		// us from running out of room in that table.
-		DeleteLongStringFromLongStringsTable(
-				 c.DIAGNOSTICSTRINGS, iDiagnosisID,
-				 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "",
-				 userHash, responseBodyArrayList);
 		
 
 		// If the feedback refers to a file, read the file's text first.
@@ -83,6 +94,29 @@ public partial class Item: Utility
 		temp = ConvertCriticalCharsToHtmlHexCodes(sFeedback);
 		sFeedback = temp;
 
+		int iTriggerWeight, iDisplayTitle, iDisplayBorder, iFormat;
+		if (!int.TryParse(sTriggerWeight, out iTriggerWeight)
+			|| !int.TryParse(sDisplayTitle, out iDisplayTitle)
+			|| !int.TryParse(sDisplayBorder, out iDisplayBorder)
+			|| !int.TryParse(sFormat, out iFormat))
+		{
+			AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified",
+					 "An error has occurred.",
+					 "The diagnosis was not modified.",
+					 "", "",
+					 userHash, responseBodyArrayList);
+			return;
+		}
+
+		// Before putting the new strings into the long strings table and
+		// referencing them in the Diagnoses table, make sure that any old ones
+		// of the same type are removed from the long strings table, to prevent
+		// us from running out of room in that table.
+		DeleteLongStringFromLongStringsTable(
+				 c.DIAGNOSTICSTRINGS, iDiagnosisID,
+				 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "",
+				 userHash, responseBodyArrayList);
+
 		// As it is now, sTitle and sFeedback, which critical chars
 		// were converted to html hex codes, won't fit into the Diagnoses table
 		// so text file references will be made and the text for these entries
@@ -110,20 +144,6 @@ public partial class Item: Utility
 
 		// An SQL record will be built for the new diagnosis.
 		string sSQLRecord;
-
-		int iTriggerWeight, iDisplayTitle, iDisplayBorder, iFormat;
-		if (!int.TryParse(sTriggerWeight, out iTriggerWeight)
-			|| !int.TryParse(sDisplayTitle, out iDisplayTitle)
-			|| !int.TryParse(sDisplayBorder, out iDisplayBorder)
-			|| !int.TryParse(sFormat, out iFormat))
-		{
-			AppendHtmlTotalFeedbackMessage("Diagnosis Not Modified",
-					 "An error has occurred.",
-					 "The diagnosis was not modified.",
-					 "", "",
-					 userHash, responseBodyArrayList);
-			return;
-		}
 
 		// Now submit an SQL that will save these settings.
 		sSQLRecord = "update Diagnoses set TriggerWeight = " + iTriggerWeight
