@@ -726,14 +726,14 @@ public void HtmlDisplayItem(
 				{	manualSelection = true;
 				}
 				sRadioButtonLabel = GetTranslatedOrDefaultText(TRANS_ItemTrue, userHash, responseBodyArrayList);
-				AppendHtmlRadioButton("Answer", sRadioButtonLabel, manualSelection, sRadioButtonLabel, responseBodyArrayList);
+				AppendHtmlRadioButton("Answer", "True", manualSelection, sRadioButtonLabel, responseBodyArrayList);
 				
 				manualSelection = false;
 				if ((iPurpose == DISPLAYforSURVEY_REVIEW) && (sResponseToDisplay.Equals("False")))
 				{	manualSelection = true;
 				}
 				sRadioButtonLabel = GetTranslatedOrDefaultText(TRANS_ItemFalse, userHash, responseBodyArrayList);
-				AppendHtmlRadioButton("Answer", sRadioButtonLabel, manualSelection, sRadioButtonLabel, responseBodyArrayList);
+				AppendHtmlRadioButton("Answer", "False", manualSelection, sRadioButtonLabel, responseBodyArrayList);
 
 				hasEnteredUserText = true;
 
@@ -959,6 +959,9 @@ public void HtmlDisplayItem(
 						sliderLabels.Add(fVar.Trim());
 					}
 					dr.Close();
+				}
+				if (k == 0)
+				{	sliderLabels.Add("");
 				}
 				int numberInTop = 0;
 				int numberInCenter = 0;
@@ -2248,7 +2251,7 @@ public void HtmlDisplayItem(
 			{	fVar = fVar + "." + blownControllingParameterCount + "." + sequencerCurrentStep + "." + sequencerCurrentSet;
 			}
 			bool btfVarPreviousSequence = false;
-			if ((field2.Length > 0)&&(sequencerCurrentSet <= blownControllingRepetitionCount))
+			if ((field2.Length > 0)&&(sequencerCurrentSet <= 0))
 			{	btfVarPreviousSequence = true;
 			}
 			AppendHtmlNamedButton("submit", fVar, field, btfVarPreviousSequence, responseBodyArrayList);
@@ -2670,7 +2673,10 @@ public void HtmlDisplayItem(
 						{	fs = new FileStream(fn, FileMode.Create);
 						}
 						catch
-						{	bSatisfied = false;
+						{	if (!File.Exists(fn))
+							{	throw;
+							}
+							bSatisfied = false;
 						}
 					}
 				}
@@ -2881,10 +2887,10 @@ public void HtmlDisplayItem(
 			}
 			leaderString = GetTranslatedOrDefaultText(TRANS_ItemTimeLimitBegin, userHash, responseBodyArrayList);
 			if (iHoursInMinutes > 1)
-			{	leaderString += GetTranslatedOrDefaultText(TRANS_ItemTimeLimitMinutesEnd, userHash, responseBodyArrayList);
+			{	leaderString += iHoursInMinutes + GetTranslatedOrDefaultText(TRANS_ItemTimeLimitMinutesEnd, userHash, responseBodyArrayList);
 			}
 			else if (iHoursInMinutes > 0)
-			{	leaderString += GetTranslatedOrDefaultText(TRANS_ItemTimeLimitMinuteEnd, userHash, responseBodyArrayList);
+			{	leaderString += iHoursInMinutes + GetTranslatedOrDefaultText(TRANS_ItemTimeLimitMinuteEnd, userHash, responseBodyArrayList);
 			}
 
 			if (iMinutesInSeconds > 0)
@@ -2892,10 +2898,10 @@ public void HtmlDisplayItem(
 				{	leaderString += GetTranslatedOrDefaultText(TRANS_ItemTimeLimitCoupling, userHash, responseBodyArrayList);
 				}
 				if (iMinutesInSeconds > 1)
-				{	leaderString += GetTranslatedOrDefaultText(TRANS_ItemTimeLimitSecondsEnd, userHash, responseBodyArrayList);				
+				{	leaderString += iMinutesInSeconds + GetTranslatedOrDefaultText(TRANS_ItemTimeLimitSecondsEnd, userHash, responseBodyArrayList);				
 				}
 				else if (iMinutesInSeconds > 0)
-				{	leaderString += GetTranslatedOrDefaultText(TRANS_ItemTimeLimitSecondEnd, userHash, responseBodyArrayList);
+				{	leaderString += iMinutesInSeconds + GetTranslatedOrDefaultText(TRANS_ItemTimeLimitSecondEnd, userHash, responseBodyArrayList);
 				}
 			}
 
