@@ -343,7 +343,7 @@ namespace Serf
                         // The Columns field is read as a 16-bit integer, so it must be stored as
                         // smallint for this cast to succeed.
                         iKeepWithNext = (Int16)sqlReader["Columns"];
-                        sEventText = ((String)sqlReader["Text"]);
+                        sEventText = sqlReader["Text"] as String;
 
                         // Trimmed so that the "~~file~~" prefix check further down matches even
                         // with leading spaces.
@@ -407,6 +407,8 @@ namespace Serf
                     ConcludeHtmlTableCell(responseBodyArrayList);
 
                     BeginHtmlTableCell(responseBodyArrayList, 2, 3, null, null);
+
+                    sTitle = StripHtml(sTitle);
 
                     sCopy = "<b>" + sTitle + "</b>";
                     AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sCopy, false), false, responseBodyArrayList);
