@@ -122,6 +122,11 @@ namespace Serf
                 userHash,
                 responseBodyArrayList);
 
+            int newPos = Convert.ToInt32(sPoolPos);
+            int iMinutes = (sMinutes == null || sMinutes.Trim().Length == 0) ? 0 : Convert.ToInt32(sMinutes);
+            int iSeconds = (sSeconds == null || sSeconds.Trim().Length == 0) ? 0 : Convert.ToInt32(sSeconds);
+            int iTotalSeconds = (iMinutes * 60) + iSeconds;
+
             Query = "delete from Pools where PoolID = " + SqlNumericLiteral(sPoolID);
             Num_Rows = SubmitSQLExecuteNonQuery(
                 Query,
@@ -132,7 +137,6 @@ namespace Serf
             //copy the existing entries up to the insert point
             int count = 1;
             int newCount = 1;
-            int newPos = Convert.ToInt32(sPoolPos);
             int i_pool_section = -1;
             int i_pool_offset = -1;
             int itemID = -1;
@@ -205,10 +209,6 @@ namespace Serf
                     return false;
                 }
             }
-
-            int iMinutes = Convert.ToInt32(sMinutes);
-            int iSeconds = Convert.ToInt32(sSeconds);
-            int iTotalSeconds = (iMinutes * 60) + iSeconds;
 
             Query = "insert into Pools values ("
                 + SqlNumericLiteral(sPoolID) + ", "
