@@ -388,6 +388,70 @@ namespace Serf
       collectItemEntriesIntoArrayLists(sItemID, aParameter, aText, aPosition, aShuffle, aFeedback, aWrongback, 
         userHash, responseBodyArrayList);
 
+      // Each text is checked for HTML syntax before it is stored. The check runs on the full text,
+      // before any move to the long string table.
+      string sErr = VerifyHtmlInString(sText, userHash, responseBodyArrayList);
+      if (sErr != null)
+      {
+        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
+                                       "The element was not inserted because the text contains a syntax error.",
+                                       "The error message reads as follows:",
+                                       sErr,
+                                       "Please press your browser's Back button and correct this error.",
+                                       userHash,
+                                       responseBodyArrayList);
+        return;
+      }
+      sErr = VerifyHtmlInString(sFeedback, userHash, responseBodyArrayList);
+      if (sErr != null)
+      {
+        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
+                                       "The element was not inserted because the text contains a syntax error.",
+                                       "The error message reads as follows:",
+                                       sErr,
+                                       "Please press your browser's Back button and correct this error.",
+                                       userHash,
+                                       responseBodyArrayList);
+        return;
+      }
+      sErr = VerifyHtmlInString(sWrongback, userHash, responseBodyArrayList);
+      if (sErr != null)
+      {
+        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
+                                       "The element was not inserted because the text contains a syntax error.",
+                                       "The error message reads as follows:",
+                                       sErr,
+                                       "Please press your browser's Back button and correct this error.",
+                                       userHash,
+                                       responseBodyArrayList);
+        return;
+      }
+
+      // some clients send the color value as a hex string, so we need to deal with that
+      if (sParameter.Equals("38") && !sShuffle.Equals("-1"))
+      {
+        if (bNeedToConvertColorParm == true)
+        {
+          int iTestColor = Convert.ToInt32(sShuffle, 16);
+          sShuffle = "" + iTestColor;
+        }
+      }
+
+      int iShuffleCheck;
+      // The shuffle value goes into the insert unquoted, so it must parse as an integer by this
+      // point.
+      if (!int.TryParse(sShuffle, out iShuffleCheck))
+      {
+        AppendHtmlTotalFeedbackMessage("Item Not Inserted",
+                                       "The sql command to insert the item failed.",
+                                       "Please report this problem to your Serf system staff.",
+                                       "",
+                                       "",
+                                       userHash,
+                                       responseBodyArrayList);
+        return;
+      }
+
       // we need to destroy old item in db
       sQuery = "delete from Items where ItemID = " + sItemID;
       iResultCode = SubmitSQLExecuteNonQuery(sQuery, userHash);
@@ -475,7 +539,8 @@ namespace Serf
       int iNewPosition = iPosition;
 
       // the remaining elements each move up by one position to make a wedge for the new one.
-      for (int i = iPosition; i <= aParameter.Count; i++)
+      // they are handled from the last down, so no long string key is overwritten before it is read.
+      for (int i = aParameter.Count; i >= iPosition; i--)
       {
         iLocalParameter = (int)aParameter[i - 1];
         sLocalText = (string)aText[i - 1];
@@ -490,8 +555,8 @@ namespace Serf
 
         // The "~~file~~" prefix (8 characters, hence Substring(8)) marks a value kept in the long
         // string table. The content is read, its entry for position i is deleted and stored again
-        // under that same key, and the reference is rebuilt from that key. A failed store is
-        // reported but the element is still written.
+        // under position i + 1, where the element now sits, and the reference is rebuilt from that
+        // key. A failed store is reported but the element is still written.
         if (sLocalText.StartsWith("~~file~~"))
         {
           sTempText1 = GetSegmentsFromLongStringIntoString(
@@ -499,7 +564,7 @@ namespace Serf
           DeleteLongStringFromLongStringsTable(
             c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), i, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1,
             "", "", userHash, responseBodyArrayList);
-          iTempParm = i;
+          iTempParm = i + 1;
           if (PutStringIntoLongStringsTable(
             ConvertCriticalCharsToHtmlHexCodes(sTempText1), c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), iTempParm,
             1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)
@@ -523,7 +588,7 @@ namespace Serf
           DeleteLongStringFromLongStringsTable(
             c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), i, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1,
             "", "", userHash, responseBodyArrayList);
-          iTempParm2 = i;
+          iTempParm2 = i + 1;
           if (PutStringIntoLongStringsTable(
             ConvertCriticalCharsToHtmlHexCodes(sTempText2), c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), iTempParm2,
             2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)
@@ -547,7 +612,7 @@ namespace Serf
           DeleteLongStringFromLongStringsTable(
             c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), i, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1,
             "", "", userHash, responseBodyArrayList);
-          iTempParm2 = i;
+          iTempParm2 = i + 1;
           if (PutStringIntoLongStringsTable(
             ConvertCriticalCharsToHtmlHexCodes(sTempText3), c.ITEMSTRINGS, System.Convert.ToInt32(sItemID), iTempParm2,
             3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)
@@ -589,20 +654,6 @@ namespace Serf
         }
       }
 
-      // Each text is checked for HTML syntax before it is stored. The check runs on the full text,
-      // before any move to the long string table.
-      string sErr = VerifyHtmlInString(sText, userHash, responseBodyArrayList);
-      if (sErr != null)
-      {
-        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
-                                       "The element was not inserted because the text contains a syntax error.",
-                                       "The error message reads as follows:",
-                                       sErr,
-                                       "Please press your browser's Back button and correct this error.",
-                                       userHash,
-                                       responseBodyArrayList);
-        return;
-      }
       // Texts longer than 252 characters go to the long string table under this item, the new
       // position and type 1. The column then holds only a reference, e.g. ItemID 42 at position 3
       // gives "~~file~~TestItem42Position3Type1.txt". Any older entry at that key is deleted first
@@ -628,18 +679,6 @@ namespace Serf
         }
         sText = "~~file~~TestItem" + sItemID + "Position" + iNewPosition + "Type1.txt";
       }
-      sErr = VerifyHtmlInString(sFeedback, userHash, responseBodyArrayList);
-      if (sErr != null)
-      {
-        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
-                                       "The element was not inserted because the text contains a syntax error.",
-                                       "The error message reads as follows:",
-                                       sErr,
-                                       "Please press your browser's Back button and correct this error.",
-                                       userHash,
-                                       responseBodyArrayList);
-        return;
-      }
       // Same long string rule as for the text, under type 2 for feedback.
       if (sFeedback.Length > 252)
       {
@@ -662,18 +701,6 @@ namespace Serf
         }
         sFeedback = "~~file~~TestItem" + sItemID + "Position" + iNewPosition + "Type2.txt";
       }
-      sErr = VerifyHtmlInString(sWrongback, userHash, responseBodyArrayList);
-      if (sErr != null)
-      {
-        AppendHtmlTotalFeedbackMessage("Element Not Inserted",
-                                       "The element was not inserted because the text contains a syntax error.",
-                                       "The error message reads as follows:",
-                                       sErr,
-                                       "Please press your browser's Back button and correct this error.",
-                                       userHash,
-                                       responseBodyArrayList);
-        return;
-      }
       // Same long string rule, under type 3 for the joined wrongback string.
       if (sWrongback.Length > 252)
       {
@@ -695,31 +722,6 @@ namespace Serf
           return;
         }
         sWrongback = "~~file~~TestItem" + sItemID + "Position" + iNewPosition + "Type3.txt";
-      }
-
-      // some clients send the color value as a hex string, so we need to deal with that
-      if (sParameter.Equals("38") && !sShuffle.Equals("-1"))
-      {
-        if (bNeedToConvertColorParm == true)
-        {
-          int iTestColor = Convert.ToInt32(sShuffle, 16);
-          sShuffle = "" + iTestColor;
-        }
-      }
-
-      int iShuffleCheck;
-      // The shuffle value goes into the insert unquoted, so it must parse as an integer by this
-      // point.
-      if (!int.TryParse(sShuffle, out iShuffleCheck))
-      {
-        AppendHtmlTotalFeedbackMessage("Item Not Inserted",
-                                       "The sql command to insert the item failed.",
-                                       "Please report this problem to your Serf system staff.",
-                                       "",
-                                       "",
-                                       userHash,
-                                       responseBodyArrayList);
-        return;
       }
 
       // stick in the new element
