@@ -14,7 +14,11 @@ namespace Serf
          string newText = httpRequest["Text"];
          string shuffleValue = httpRequest["Shuffle"];
          string feedbackValue = httpRequest["Feedback"];
+         if (feedbackValue == null)
+            feedbackValue = "";
          string wrongbackValue = httpRequest["Wrongback"];
+         if (wrongbackValue == null)
+            wrongbackValue = "";
          string wrongback2Value = httpRequest["Wrongback2"];
          if (wrongback2Value != null)
             wrongbackValue = wrongbackValue + "~~|~~" + wrongback2Value;
@@ -90,11 +94,6 @@ namespace Serf
             existingItemWrongback = existingItemWrongback.Trim();
          reader.Close();
       
-         // the easiest thing to do is to delete the current item, and then
-         //   insert it again...
-         sqlString = "delete from Items where ItemID = " + itemID + 
-                     " and Position = " + position;
-         returnValue = SubmitSQLExecuteNonQuery(sqlString, userHash);
       
 	      string serfTextDirectory = c.sSerfTextDirectory;
       
@@ -208,11 +207,19 @@ namespace Serf
          }
          
          // just true up the shuffle value if its origin is in the parameter table
-         if ((existingItemParameter == 38) && (!shuffleValue.Equals("-1")))
+         if ((existingItemParameter == 38) && (shuffleValue != null) && (!shuffleValue.Equals("-1")))
          {
             Int32 numericitem = System.Convert.ToInt32(shuffleValue,16);
             shuffleValue = "" + numericitem;
          }
+         if (shuffleValue == null)
+            shuffleValue = "" + existingItemShuffle;
+
+         // the easiest thing to do is to delete the current item, and then
+         //   insert it again...
+         sqlString = "delete from Items where ItemID = " + itemID + 
+                     " and Position = " + position;
+         returnValue = SubmitSQLExecuteNonQuery(sqlString, userHash);
       
          // add a row to the Items table
          sqlString = "insert into Items values (" + 
@@ -786,7 +793,7 @@ namespace Serf
                                                        userHash, responseBodyArrayList) +  
                      "<a href=\"http://" + 
                      c.sMyIPAddress + "/Default.aspx?Event"
-                     + sVar1 + "\">" + 
+                     + HttpUtility.UrlEncode(sVar1) + "\">" + 
 		               GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusHyper, userHash, responseBodyArrayList) +
                      "</a>" + 
                      GetTranslatedOrDefaultText(c.TRANS_SystemReturnToSyllabusEnd, 
@@ -799,7 +806,7 @@ namespace Serf
             answerContent = "You may <a href=\"http://" + 
                      c.sMyIPAddress + 
                      "/Default.aspx?EditItem>" + 
-                     sVar1 + "." + sVar2 + "." + sVar3 +
+                     HttpUtility.UrlEncode(sVar1) + "." + HttpUtility.UrlEncode(sVar2) + "." + HttpUtility.UrlEncode(sVar3) +
                      "\">return to the editor</a>, or scroll down for other options.";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, answerContent, true, 
                            responseBodyArrayList);
@@ -809,7 +816,7 @@ namespace Serf
             answerContent = "You may <a href=\"http://" + 
                      c.sMyIPAddress + 
                      "/Default.aspx?EditSyllabus:" + 
-                     sVar4 + 
+                     HttpUtility.UrlEncode(sVar4) + 
                      "\">return to the syllabus editor</a>, or scroll down for other options.";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, answerContent, true, 
                            responseBodyArrayList);
@@ -824,8 +831,8 @@ namespace Serf
             answerContent = "You may <a href=\"http://" + 
                      c.sMyIPAddress + 
                      "/Default.aspx?EditPoolID" + 
-                     sVar1 + "." + sVar2 + "." +  sVar3 + "." +
-                     sVar4 + "." + sVar5 + "." + sVar6 +
+                     HttpUtility.UrlEncode(sVar1) + "." + sVar2 + "." +  HttpUtility.UrlEncode(sVar3) + "." +
+                     HttpUtility.UrlEncode(sVar4) + "." + HttpUtility.UrlEncode(sVar5) + "." + HttpUtility.UrlEncode(sVar6) +
                      "\">return to the pool editor</a>, or scroll down for other options.";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, answerContent, true, 
                            responseBodyArrayList);
