@@ -67,12 +67,14 @@ namespace Serf
 					iName = (String)textList[x];
 					returnVarNameList.Add (iName);
 					returnSegmentTypeList.Add (segmentType);
+					statusInfoForEachVarNameList.Add ("");
 				}
 				else if ( segmentType == 50 )
 				{
 					iName = (String)textList[x];
 					returnVarNameList.Add (iName);
 					returnSegmentTypeList.Add (segmentType);
+					statusInfoForEachVarNameList.Add ("");
 				}
 				else if ( segmentType == 53 )
 				{
@@ -139,7 +141,7 @@ namespace Serf
 						{
 							if ( response2.Length > 0 )
 								response2 += "<br>";
-							response2 += "The value \"" + responseBackpack + "\" has been written into the backpack variable \"" + backpackVarname + "\"";
+							response2 += "The value \"" + HttpUtility.HtmlEncode ( responseBackpack ) + "\" has been written into the backpack variable \"" + backpackVarname + "\"";
 						}
 						String dataset2 = (String)userHash[ "Dataset" ];
 						PutValueIntoBackpackVariable ( backpackVarname, responseBackpack, studentID, dataset2, userHash, responseBodyArrayList );
@@ -185,7 +187,7 @@ namespace Serf
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList );
 						ConcludeHtmlTableCell ( responseBodyArrayList );
 						BeginHtmlTableCell( responseBodyArrayList, 2, 1, "", null );
-							String rFeedback = ConvertHtmlHexCodesToChars ( responseFeedback, false);
+							String rFeedback = HttpUtility.HtmlEncode ( ConvertHtmlHexCodesToChars ( responseFeedback, false) );
 							if ( rFeedback.Length == 0 )
 								rFeedback = "&nbsp;";
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, rFeedback, false, responseBodyArrayList );
@@ -205,7 +207,7 @@ namespace Serf
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList );
 						ConcludeHtmlTableCell ( responseBodyArrayList );
 						BeginHtmlTableCell( responseBodyArrayList, 2, 1, "", null );
-							String r2Feedback = ConvertHtmlHexCodesToChars ( responseFeedback, false );
+							String r2Feedback = HttpUtility.HtmlEncode ( ConvertHtmlHexCodesToChars ( responseFeedback, false ) );
 							if ( r2Feedback.Length == 0 )
 								r2Feedback = "&nbsp;";
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, r2Feedback, false, responseBodyArrayList );
@@ -290,7 +292,7 @@ namespace Serf
 						{
 							AppendHtmlTransparentSpacer ( 9, userHash, responseBodyArrayList );
 							BeginHtmlGenericFieldFrame ( true, "", 7, userHash, responseBodyArrayList );
-							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, responseFeedback, false, responseBodyArrayList );
+							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, HttpUtility.HtmlEncode ( responseFeedback ), false, responseBodyArrayList );
 							AppendHtmlTransparentSpacer ( 5, userHash, responseBodyArrayList );
 							response1  = "<a href=\"http://";
 							response1 += c.sMyIPAddress + "/Default.aspx?Event" + syllabusRow2 + "\">Continue</a>";
