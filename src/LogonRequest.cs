@@ -1901,7 +1901,8 @@ namespace Serf
 			//Update the user record with a valid choice that is not used already
 			sSQL = "update Users set SerfName = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sSerfName) + "'" +
 				", Password = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sPassword1) + "'" +
-				" where Ticket = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sTicket) + "'";
+				" where Ticket = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sTicket) + "'" +
+				" and (SerfName is null or LTRIM(RTRIM(SerfName)) = '')";
 			int iAffected = SubmitSQLExecuteNonQuery(sSQL, userHash);
 
 			//If there really was no record then...
@@ -1921,7 +1922,8 @@ namespace Serf
 							//...try to update again
 							sSQL = "update Users set SerfName = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sSerfName) + "'" +
 								", Password = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sPassword1) + "'" +
-								" where Ticket = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sStrippedTicket) + "'";
+								" where Ticket = " + "'" + ConvertCriticalCharsToHtmlHexCodes(sStrippedTicket) + "'" +
+								" and (SerfName is null or LTRIM(RTRIM(SerfName)) = '')";
 							iAffected = SubmitSQLExecuteNonQuery(sSQL, userHash);
 						}
 					}
