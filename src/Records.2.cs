@@ -696,7 +696,7 @@ namespace Serf
 				AppendHtmlBreak(responseBodyArrayList);
 				htmlText = "You may <a href=\"http://" +
 				           configInfo.sMyIPAddress +
-						   "/Default.aspx?InspectExam" + strRestOfCommand +
+						   "/Default.aspx?InspectExam" + HttpUtility.HtmlAttributeEncode(strRestOfCommand) +
 						   "\">inspect the exam</a> the student took";
 				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "to get this grade, complete with answers, feedbacks, and comments.";
