@@ -41,7 +41,8 @@ namespace Serf
 				}
 			}
 			if ( sStudentLessU.CompareTo( iUserID.ToString() ) != 0	&& !bSubmissionIsOurs
-				&& !isThisUserPermittedAccessToGradesInCourse( iCourse, userHash, responseBodyArrayList ) )
+				&& ( !isThisUserPermittedAccessToGradesInCourse( iCourse, userHash, responseBodyArrayList )
+					|| ( (int)userHash[ "Type" ] > 4 && !IsUserTeamTeacherInCourse( iCourse, iUserID, userHash, responseBodyArrayList ) ) ) )
 			{
 				AppendHtmlTotalFeedbackMessage("Access to File Denied", "You are not authorized to review assignments "
 					+ "in this course.", "If you think you should be, consult your Serf system staff.", "", "", userHash, responseBodyArrayList );
@@ -487,6 +488,7 @@ namespace Serf
 			iList = iPlus + 1;
 			Boolean bLastFind = false;
 			Boolean bIsNotTeacher = false;
+			int iAuthorizedCourse = -1;
 			int iChangedCount = 0;
 			string sCodes = null;
 			while ( !bLastFind )
@@ -557,7 +559,7 @@ namespace Serf
 						return;
 					}
 					// To run quick grades, it is necessary to minimally confirm user access to requested class record.
-					if ( !bIsNotTeacher )
+					if ( !bIsNotTeacher || iAuthorizedCourse != Convert.ToInt32( sLessC ) )
 					{
 						int iUserType = (int)userHash[ "Type" ];
 						int iUserID = (int)userHash[ "ID" ];
@@ -610,6 +612,7 @@ namespace Serf
 							return;
 						}
 						;
+						iAuthorizedCourse = iCourse;
 						bIsNotTeacher = true;
 					}
 					;
@@ -719,6 +722,10 @@ namespace Serf
 							sQuery2 = "delete from Records where UserID = " + sLessU + " and CourseID = " + iCourse
 								+ " and SyllabusID = " + sLessS
 								+ " and EventID = " + sLessEvents + " and Retry <> 1";
+							iBack = SubmitSQLExecuteNonQuery( sQuery2, userHash );
+							sQuery2 = "delete from Records where UserID = " + sLessU + " and CourseID = " + iCourse
+								+ " and SyllabusID = " + sLessS
+								+ " and EventID = " + sLessEvents + " and DateTime = '" + uiSubmissionTime + "'";
 							iBack = SubmitSQLExecuteNonQuery( sQuery2, userHash );
 							// Insert iCourse due to 928 BUG more than two digits made syllabus and event swapped.
 							sQuery2 = "insert into Records values (" + iCourse + ", " + sLessU + ", " + sLessS
