@@ -162,7 +162,7 @@ namespace Serf
 				if (sTemp != null)
 					lastName = ConvertHtmlHexCodesToChars(sTemp, false);
 
-				sTemp = (string)myReader["SerfName"];
+				sTemp = myReader["SerfName"] as string;
 				if (sTemp != null)
 					sTemp = sTemp.Trim();
 				else
@@ -171,7 +171,7 @@ namespace Serf
 				if (sTemp != null)
 					serfName = ConvertHtmlHexCodesToChars(sTemp, false);
 
-				sTemp = (string)myReader["Ticket"];
+				sTemp = myReader["Ticket"] as string;
 				if (sTemp != null)
 					sTemp = sTemp.Trim();
 				else
@@ -348,7 +348,7 @@ namespace Serf
 				if (ticket.Length > 0)
 					sDropdownValue += ticket;
 	
-				if (sDropdownValue.Length > 0 && nTemp == 5)
+				if (sDropdownValue.Length > 0 && nTemp > 4)
 					AppendHtmlDropdownMenu(userID, sDropdownValue, false, responseBodyArrayList);
 				}
 			myReader.Close();
