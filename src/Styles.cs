@@ -385,7 +385,7 @@ namespace Serf
 	  return;
   }
 
-  bool bEditDefaultStyle = true;
+  bool bEditDefaultStyle = (request["StyleID"] == null)  ||  (request["StyleID"].CompareTo("") == 0)  ||  (request["StyleID"].CompareTo(GetSerfDefaultStyleID(userHash).ToString()) == 0);
   
   // check each grade percent parameter for validity
   for (int j = 0; j < myParameterList.Count; j++)
