@@ -315,7 +315,7 @@ public void pasteEvent(
                 {
                     sType = "" + (short)iDataReader["Type"];
                     sTypeArrayList.Add(sType);
-                    sHeading = (string)iDataReader["Heading"];
+                    sHeading = iDataReader["Heading"] as string;
                     // Heading and Text are trimmed, and a null value becomes "". This lets the
                     // insert loop and the StartsWith check work on a string in every case.
                     if (sHeading != null)
@@ -339,7 +339,7 @@ public void pasteEvent(
                     sFormattingArrayList.Add(sFormatting);
                     sGallery = "" + (short)iDataReader["Gallery"];
                     sGalleryArrayList.Add(sGallery);
-                    sText = (string)iDataReader["Text"];
+                    sText = iDataReader["Text"] as string;
                     if (sText != null)
                     {
                         sText = sText.Trim();
@@ -511,6 +511,7 @@ public bool fillEventArrayListsByCategory(int iSyllabusID,
     sCalendarTypeArrayList = (ArrayList)context.Cache["Calendar" + iCalendarID + "CalendarTypeArrayList"];
     sCalendarTitleArrayList = (ArrayList)context.Cache["Calendar" + iCalendarID + "CalendarTitleArrayList"];
     sCalendarTextArrayList = (ArrayList)context.Cache["Calendar" + iCalendarID + "CalendarTextArrayList"];
+    iCalendarCount = (sCalendarTypeArrayList == null) ? 0 : sCalendarTypeArrayList.Count;
 
     //-------------------------------------------------------
 
@@ -825,9 +826,8 @@ public bool fillEventArrayListsByCategory(int iSyllabusID,
                 iCalendarMatchingPosition = -1;
                 bCalendarFound = false;
                 // This finds the next type 1 calendar entry after the previous match, so matches
-                // move forward through the calendar one at a time. iCalendarCount is never set
-                // above zero in the code shown, so this loop stops right away and the time stays
-                // 0.
+                // move forward through the calendar one at a time. When no type 1 entry remains,
+                // the time stays 0.
                 while (bCalendarFound == false)
                 {
                     if (iCalendarArrayCount == iCalendarCount)
