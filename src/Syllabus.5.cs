@@ -388,7 +388,7 @@ if (doesUserHaveRightToEditCurrentSyllabus(userHash,responseBodyArrayList)==fals
  // The class sessions before this page are counted first, so numbering and calendar matching on a
  // later page continue from the true position. For example, 6 earlier class-session titles make
  // the first one on this page "Class 7".
- for (iRow=0; iRow<iEndingDisplayIndex; iRow++)
+ for (iRow=0; (iRow<iEndingDisplayIndex)&&(iRow<iNumberOfEvents); iRow++)
    {
     iEventType=(int)EventTypeArrayList[iRow];
     if (iEventType==c.EVENT_CLASS_SESSION_TITLE)
@@ -490,8 +490,8 @@ if (doesUserHaveRightToEditCurrentSyllabus(userHash,responseBodyArrayList)==fals
       str=AppendAltTextTag(str,strId2,userHash);
       str=str+">";
       // A configured icon of "" replaces the image tag with a non-breaking space. A null icon
-      // reaches CompareTo and throws, unlike the null check in the default branch.
-      if (str2.CompareTo("")==0)
+      // is treated the same way.
+      if ((str2==null)||(str2.CompareTo("")==0))
         { str="&nbsp"; }
       AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,str,false,responseBodyArrayList);
 
