@@ -55,7 +55,7 @@ namespace Serf
 				int iCourseID = (int)events["SyllabusID"];
 				int iPosition = (int)events["Position"];
 				iType = (Int16)events["Type"];
-				sHeading = (string)events["Heading"];
+				sHeading = events["Heading"] as string;
 				if (sHeading == null)
 				{
 					sHeading = "";
@@ -80,7 +80,7 @@ namespace Serf
 				iColumns = (Int16)events["Columns"];
 				iFormatting = (Int16)events["Formatting"];
 				iGallery = (Int16)events["Gallery"];
-				sText = (string)events["Text"];
+				sText = events["Text"] as string;
 				if (sText == null)
 				{
 					sText = "";
