@@ -953,7 +953,8 @@ string sql = "";
 eventIDinEventTable = Convert.ToInt32(sEventIDinEventTable);
 if (eventIDinEventTable < c.identityEventIDinEventsTable)
 	{ // we actually created this event, can delete it
-	sql = "delete from Events where EventID = " + eventIDinEventTable; 
+	sql = "delete from Events where EventID = " + eventIDinEventTable +
+		  " and SyllabusID = " + intSyllabus; 
 	} // end created this event
 else
 	{ // original event, can't delete it just blank it out
@@ -961,7 +962,8 @@ sql = "update Events set SyllabusID = 0, Position = 0, Type = 0, " +
 					  "Heading = '', Tracking = 0, Weight = 0, Deadline = 0, " + 
 					  "Columns = 0, Formatting = 0, Gallery = 0, " + 
 					  "Text = '' " + 
-					  "where EventID = " + eventIDinEventTable; 
+					  "where EventID = " + eventIDinEventTable +
+					  " and SyllabusID = " + intSyllabus; 
 	} // end original event
 
 
