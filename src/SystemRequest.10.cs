@@ -320,6 +320,11 @@ namespace Serf
         if (iCh == -1)
         {
           // No more data is available.
+          if (s.Length > 0)
+          {
+            AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+            s = "";
+          }
           bAbort = true;
         }
         else if (iCh == 13)
