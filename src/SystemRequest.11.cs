@@ -348,6 +348,7 @@ namespace Serf
 			string requestRosterID = GetRosterIDfromTitle(requestRosterTitle, userHash, responseBodyArrayList);
 			if (requestRosterID.Length == 0)
 			{
+				SubmitSQLExecuteNonQuery("delete from Users where UserID = " + newUserID, userHash);
 				return;
 			}
 
@@ -359,6 +360,7 @@ namespace Serf
 
 			if (rows == 0)
 			{
+				SubmitSQLExecuteNonQuery("delete from Users where UserID = " + newUserID, userHash);
 				return;
 			}
 
@@ -377,6 +379,8 @@ namespace Serf
 			rows = SubmitSQLExecuteNonQuery(query, userHash);
 			if (rows == 0)
 			{
+				SubmitSQLExecuteNonQuery("delete from Rosters where RosterID = " + requestRosterID + " and UserID = " + newUserID, userHash);
+				SubmitSQLExecuteNonQuery("delete from Users where UserID = " + newUserID, userHash);
 				return;
 			}
 
@@ -468,7 +472,7 @@ namespace Serf
 			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 			AppendHtmlText("", SCREENTEXTCOLOR, userHash, "You have requested a Serf ticket to get an instructor logon into the", true, responseBodyArrayList);
 
-			String s = "<i>" + sCourseDescription + "</i>.";
+			String s = "<i>" + HttpUtility.HtmlEncode(sCourseDescription) + "</i>.";
 			AppendHtmlText("", SCREENTEXTCOLOR, userHash, s, true, responseBodyArrayList);
 
 			AppendHtmlText("", SCREENTEXTCOLOR, userHash, "To get your ticket, please answer the following questions. " +
