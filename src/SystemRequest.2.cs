@@ -388,7 +388,7 @@ namespace Serf
 									   userHash,
 									   responseBodyArrayList);
 
-			sTemp = "The student named " + ConvertHtmlHexCodesToChars(sUserName, false) +
+			sTemp = "The student named " + System.Web.HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sUserName, false)) +
 						((bUserExists == true) ? "," : "");
 			AppendHtmlText("",
 						   c.SCREENTEXTCOLOR,
@@ -441,7 +441,7 @@ namespace Serf
 								   true,
 								   responseBodyArrayList);
 
-					sTemp = "the name you entered, which was " + sFirstName + " " + sLastName + ".";
+					sTemp = "the name you entered, which was " + System.Web.HttpUtility.HtmlEncode(sFirstName) + " " + System.Web.HttpUtility.HtmlEncode(sLastName) + ".";
 					AppendHtmlText("",
 								   c.SCREENTEXTCOLOR,
 								   userHash,
