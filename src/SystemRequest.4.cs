@@ -199,7 +199,7 @@ namespace Serf
           String[] myFolderList = Directory.GetFileSystemEntries(servicePath1);
           foreach (String folderListing in myFolderList)
           { // Begin foreach.
-            myName = folderListing;
+            myName = Path.GetFileName(folderListing);
             // A trailing backslash is added only when missing, so a configured path with or
             // without one gives the same full path.
             myFullPath = servicePath1; if (!myFullPath.EndsWith(@"\")) { myFullPath += @"\"; }
@@ -625,7 +625,7 @@ namespace Serf
         // cannot both match one name, so at most one deletion applies per file.
         foreach (String testListing in myFolderList2)
         { // Begin foreach.
-          testName = testListing;
+          testName = Path.GetFileName(testListing);
           testFullPath = servicePath2; if (!testFullPath.EndsWith(@"\")) { testFullPath += @"\"; }
           testFullPath += testName;
           // If the file name is in fact a file, test if to remove.
@@ -645,10 +645,9 @@ namespace Serf
                 testID = testName.ToLower().IndexOf ("event");
                 if (testID != -1)
                 { // Begin if ID found.
-                  myID = "" + testName.Substring (8, testID);
+                  myID = "" + testName.Substring (8, testID - 8);
                   syllabusID = -1;
                   if (courseSyllabusIDhash.ContainsKey (myID)) { syllabusID = (Int32) courseSyllabusIDhash[myID]; }
-                  syllabusID = (Int32) courseSyllabusIDhash[myID];
                   if (syllabusID == -1) { File.Delete(testFullPath); syllCounter += 1; }
                 } // End if ID found.
               } // End if delete content text.
@@ -661,10 +660,9 @@ namespace Serf
                 testID = testName.ToLower().IndexOf ("event");
                 if (testID != -1)
                 { // Begin if ID found.
-                  myID = "" + testName.Substring (9, testID);
+                  myID = "" + testName.Substring (9, testID - 9);
                   syllabusID = -1;
                   if (courseSyllabusIDhash.ContainsKey (myID)) { syllabusID = (Int32) courseSyllabusIDhash[myID]; }
-                  syllabusID = (Int32) courseSyllabusIDhash[myID];
                   if (syllabusID == -1) { File.Delete(testFullPath); ansCounter += 1; }
                 } // End if ID found.
               } // End if delete answer text.
@@ -677,10 +675,9 @@ namespace Serf
                 testID = testName.ToLower().IndexOf ("event");
                 if (testID != -1)
                 { // Begin if ID found.
-                  myID = "" + testName.Substring (10, testID);
+                  myID = "" + testName.Substring (10, testID - 10);
                   syllabusID = -1;
                   if (courseSyllabusIDhash.ContainsKey (myID)) { syllabusID = (Int32) courseSyllabusIDhash[myID]; }
-                  syllabusID = (Int32) courseSyllabusIDhash[myID];
                   if (syllabusID == -1) { File.Delete(testFullPath); comCounter += 1; }
                 } // End if ID found.
               } // End if delete comment text.
@@ -693,10 +690,9 @@ namespace Serf
                 testID = testName.ToLower().IndexOf ("date");
                 if (testID != -1)
                 { // Begin if ID found.
-                  myID = "" + testName.Substring (8, testID);
+                  myID = "" + testName.Substring (8, testID - 8);
                   syllabusID = -1;
                   if (courseCalendarIDhash.ContainsKey (myID)) { syllabusID = (Int32) courseCalendarIDhash[myID]; }
-                  syllabusID = (Int32) courseSyllabusIDhash[myID];
                   if (syllabusID == -1) { File.Delete(testFullPath); calCounter += 1; }
                 } // End if ID found.
               } // End if delete calendar text.
@@ -709,10 +705,9 @@ namespace Serf
                 testID = testName.ToLower().IndexOf ("date");
                 if (testID != -1)
                 { // Begin if ID found.
-                  myID = "" + testName.Substring (12, testID);
+                  myID = "" + testName.Substring (12, testID - 12);
                   syllabusID = -1;
-                  if (courseSyllabusIDhash.ContainsKey (myID)) { syllabusID = (Int32) courseSyllabusIDhash[myID]; }
-                  syllabusID = (Int32) courseSyllabusIDhash[myID];
+                  if (userHash2.ContainsKey (myID)) { syllabusID = (Int32) userHash2[myID]; }
                   if (syllabusID == -1) { File.Delete(testFullPath); userCounter += 1; }
                 } // End if ID found.
               } // End if delete user calendar text.
