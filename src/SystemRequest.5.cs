@@ -942,7 +942,7 @@ namespace Serf
                             Message = "delete from Events where SyllabusID = "
                                       + syllabusIndex;
                             anInt = SubmitSQLExecuteNonQuery(Message, userHash);
-                            return;
+                            noProblems = false;
                         }
                         else
                         {
@@ -960,7 +960,7 @@ namespace Serf
                             Message = "delete from Events where SyllabusID = "
                                       + syllabusIndex;
                             anInt = SubmitSQLExecuteNonQuery(Message, userHash);
-                            return;
+                            noProblems = false;
                         }
                     }
                     else
@@ -1039,7 +1039,7 @@ namespace Serf
                                   + calendarIndex;
                         anInt = SubmitSQLExecuteNonQuery(Message, userHash);
 
-                        return;
+                        noProblems = false;
                     }
                 }
             }
@@ -1116,7 +1116,7 @@ namespace Serf
                                   + styleIndex;
                         anInt = SubmitSQLExecuteNonQuery(Message, userHash);
 
-                        return;
+                        noProblems = false;
                     }
                 }
             } // if the URL specified by the user is not blank
