@@ -159,7 +159,7 @@ public partial class SystemRequest : Utility {
         ArrayList alTrace = new ArrayList();
         GetFileIntoArrayList( sTraceFile, alTrace );
         for ( int i = 0; i < alTrace.Count; i++ ) {
-            responseBodyArrayList.Add( alTrace[ i ] + "<br>" );
+            responseBodyArrayList.Add( HttpUtility.HtmlEncode( "" + alTrace[ i ] ) + "<br>" );
         }
         alTrace.Clear();
 
