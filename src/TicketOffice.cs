@@ -643,10 +643,11 @@ namespace Serf
 			// Determine if the roster belongs to an instructor or team teacher of a course.
 			cmd = "select * from users where userid in (select InstructorID from courses where RosterID = " + sRosterID + ") or userid in (select InstructorID from TeamTeaching where CourseID in (select CourseID from courses where RosterID = " + sRosterID + "))";
 			result = SubmitSqlExecuteScalar(cmd, userHash);
-			if (result == null)
+			if ((result == null) && (sRosterID != "0"))
 			{
 				AppendHtmlTotalFeedbackMessage("User Not Created", "The user was not created because the author ", "is not authorized to add users to this roster.", "Please report this problem to the site's system administrator.", "", userHash, responseBodyArrayList);
 				this.ConcludeHtmlFileAndCreateHeaders(true, userHash, responseBodyArrayList);
+				return;
 			}
 
 			// Determine if the email address submitted is unique.
@@ -665,7 +666,7 @@ namespace Serf
 				{
 					if (sEmailTakenRedirect.Length == 0)
 					{
-						AppendHtmlTotalFeedbackMessage("User Not Created", "The user was not created because the e-mail address", sEmail, "has already been registered by another user who has a different", "logon name and password than the one you provided.", userHash, responseBodyArrayList);
+						AppendHtmlTotalFeedbackMessage("User Not Created", "The user was not created because the e-mail address", HttpUtility.HtmlEncode(sEmail), "has already been registered by another user who has a different", "logon name and password than the one you provided.", userHash, responseBodyArrayList);
 						this.ConcludeHtmlFileAndCreateHeaders(true, userHash, responseBodyArrayList);
 					}
 					else
@@ -685,7 +686,7 @@ namespace Serf
 			{
 				if (sEmailRedirect.Length == 0)
 				{
-					AppendHtmlTotalFeedbackMessage("User Not Created", "The user was not created because the e-mail address", sEmail, "has bad syntax. An e-mail address must contain an", "at sign (@) with characters before and after it.", userHash, responseBodyArrayList);
+					AppendHtmlTotalFeedbackMessage("User Not Created", "The user was not created because the e-mail address", HttpUtility.HtmlEncode(sEmail), "has bad syntax. An e-mail address must contain an", "at sign (@) with characters before and after it.", userHash, responseBodyArrayList);
 					this.ConcludeHtmlFileAndCreateHeaders(true, userHash, responseBodyArrayList);
 				}
 				else
