@@ -111,7 +111,7 @@ namespace Serf
 			{
 				sSQLString =
 					"update BackPacks set " +
-					"Content = '"+ ConvertCriticalCharsToHtmlHexCodes(sBackpackVariableContents).Replace("'", "''") +
+					"Content = '"+ sBackpackVariableContents.Replace("'", "''") +
 					"', DateTimeUpdated = '" + lDateTimeUpdated + "'" +
 					" where UserID = " + intUserID +
 					" and DatasetID = " + sDatasetID +
@@ -829,8 +829,7 @@ namespace Serf
 				{
 					string sEx = ex.ToString();
 					AppendToSerfMonitorTable(sEx);
-					bDone = false;
-					continue;
+					return null;
 				}
 			}
 
