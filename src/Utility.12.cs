@@ -326,7 +326,7 @@ namespace Serf
                         iSyllabus = (int) userHash["Syllabus"];
                     }
                         
-                    int iPositionOfThisEventID = WhatSyllabusPositionIsThisEventID(iSyllabus, System.Convert.ToInt16(sEventIDpart), userHash, responseBodyArrayList);
+                    int iPositionOfThisEventID = WhatSyllabusPositionIsThisEventID(iSyllabus, System.Convert.ToInt32(sEventIDpart), userHash, responseBodyArrayList);
                     
                     if (iPositionOfThisEventID == 1)
                     {
@@ -368,7 +368,7 @@ namespace Serf
 	    {
             string sEventIDpart = sObjectToGoTo.Substring(7);
             int iSyllabusID = GetSyllabusIDofSyllabusEvent(sEventIDpart, userHash, responseBodyArrayList);
-	        int iPositionToDisplay = WhatSyllabusPositionIsThisEventID(iSyllabusID, System.Convert.ToInt16(sEventIDpart), userHash, responseBodyArrayList);
+	        int iPositionToDisplay = WhatSyllabusPositionIsThisEventID(iSyllabusID, System.Convert.ToInt32(sEventIDpart), userHash, responseBodyArrayList);
 
             // We have to set up a destination user screen and dispatch it to the user.
             States states = new States();
