@@ -303,15 +303,13 @@ namespace Serf
 			{
 				int iFound = -1;
 
-				// The first pass only accepts a match at the very start, where no leading
-				// separator exists; later passes require one so a longer identifier ending in the
-				// same text is not matched.
-				if (iSearchFrom == 0)
+				// The first pass first tries a match at the very start, where no leading
+				// separator exists; otherwise a leading separator is required so a longer
+				// identifier ending in the same text is not matched.
+				if ((iSearchFrom == 0)
+					&& (sBranchVariablesComingFromForm.StartsWith(sTableColumnIdentifier + "~~|~~null")))
 				{
-					if (sBranchVariablesComingFromForm.StartsWith(sTableColumnIdentifier + "~~|~~null"))
-					{
-						iFound = 0;
-					}
+					iFound = 0;
 				}
 				else
 				{
@@ -399,7 +397,8 @@ namespace Serf
 					// "~this." is tried before a bare "~" so the longer prefix is stripped from
 					// the table name; both forms resolve against the sequencer's current record.
 					iFound = sResult.ToLower().IndexOf("~this.", iStart + 1);
-					if (iFound != -1)
+					if ((iFound != -1)
+						&& (iFound == sResult.IndexOf("~", iStart + 1)))
 					{
 						iPrefixLength = 6;
 					}
