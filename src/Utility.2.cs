@@ -689,6 +689,7 @@ namespace Serf
 							   responseBodyArrayList);
 
 			int iCount = 0;
+			bool bInsertsOk = true;
 			bool bEof = false;
 			int iNum		 = 0;
 			String sBuffer   = "";
@@ -741,7 +742,7 @@ namespace Serf
 
 						// Segment numbers start at 1 and rise by one per insert. They are the only
 						// ordering key for reassembling the text.
-						PutSegmentIntoLongStringsTable(
+						bInsertsOk &= PutSegmentIntoLongStringsTable(
 														iType,
 														intObjectID,
 														intSecondID,
@@ -768,7 +769,7 @@ namespace Serf
 			if (sBuffer.CompareTo("") != 0)
 			{
 				iCount = iCount + 1;
-				this.PutSegmentIntoLongStringsTable(
+				bInsertsOk &= this.PutSegmentIntoLongStringsTable(
 													iType,
 													intObjectID,
 													intSecondID,
@@ -781,8 +782,9 @@ namespace Serf
 													userHash,
 													responseBodyArrayList);
 			}
-			// The file is deleted even when a segment insert failed, because the return value of
-			// PutSegmentIntoLongStringsTable is never checked.
+			// The file is kept and 0 is returned when any segment insert failed.
+			if (!bInsertsOk)
+			   return 0;
 			if (bDeleteSourceFile)
 			   System.IO.File.Delete(sSourcePathFilename);
 			return 1;
