@@ -57,7 +57,7 @@ namespace Serf
 				{
 					bEndOfFileReached = true;
 				} 
-				else if(iOneByte == 13 || iOneByte == 10) 
+				if(iOneByte == -1 || iOneByte == 13 || iOneByte == 10) 
 				{
 					// Lines starting with ";" or "[" are comments or section headers and are
 					// skipped. Section names have no effect, so every key is global.
@@ -837,7 +837,7 @@ namespace Serf
 			Object o = SubmitSqlExecuteScalar(sql,userHash);
 			if(o != null) 
 			{
-				sTmpCd = (String)o;
+				sTmpCd = o as String;
 				if(sTmpCd != null) 
 				{
 					sTmpCd = sTmpCd.Trim();
