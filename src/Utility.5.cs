@@ -1524,9 +1524,9 @@ namespace Serf
                             iLocationOfStartOfTextArea = sThingStillInString.ToLower().IndexOf("<textarea");
                             iTemp = sThingStillInString.ToLower().IndexOf("<head>");
 
-                            // A textarea is checked before a head, so a "<head>" inside a
-                            // textarea's text stays in the body.
-                            if (iLocationOfStartOfTextArea != -1)
+                            // Whichever of a textarea or a head starts first is handled first, so a
+                            // "<head>" inside a textarea's text stays in the body.
+                            if ((iLocationOfStartOfTextArea != -1) && ((iTemp == -1) || (iLocationOfStartOfTextArea < iTemp)))
                             {
                                 iState = iInTextArea;
 
