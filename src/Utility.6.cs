@@ -228,6 +228,7 @@ namespace Serf
                     {
                         int iDotRamPosn = sPart2.ToLower().IndexOf(".ram");
                         int iFileStartPosn = sPart2.ToLower().IndexOf("file");
+                        if(iFileStartPosn == -1) iFileStartPosn = iDotRamPosn+4;
                         string sFileThingy = sPart2.Substring(iFileStartPosn);
                         sPart3 = sFileThingy + sPart3;
                         sPart2 = sPart2.Substring(0,iDotRamPosn+4);
@@ -251,7 +252,7 @@ namespace Serf
 					}
 
 					//replace the | after the CD value with a colon
-					bool bDoneColon=false;
+					bool bDoneColon=(sCD == null || sCD.Length == 0);
 					string sColon=sCD+"|";
 					while(bDoneColon==false)
 					{
@@ -262,8 +263,8 @@ namespace Serf
 						}
 						else
 						{
-							string cFirstPart = ""+sPart3.Substring(0,iColonPosn+1);
-							string cSecondPart = ""+sPart3.Substring(iColonPosn+2);
+							string cFirstPart = ""+sPart3.Substring(0,iColonPosn+sCD.Length);
+							string cSecondPart = ""+sPart3.Substring(iColonPosn+sColon.Length);
 							sPart3 = cFirstPart + ":" + cSecondPart;
 						}
 					}
@@ -278,6 +279,7 @@ namespace Serf
 					sFileName=sFileName+"User"+intUserID+"/";
 					//create the directory if needed
 					System.IO.Directory.CreateDirectory(sFileName);
+					sPart2 = sPart2.Substring(sPart2.LastIndexOfAny(new char[]{'/','\\'})+1);
 					sFileName=sFileName+sPart2;
 
 					//delete it
@@ -341,7 +343,7 @@ namespace Serf
 					{
 						int iNextPosn = sCurrSource.ToLower().IndexOf("<textarea");
 						int iHeadPosn = sCurrSource.ToLower().IndexOf("<head>");
-						if(iNextPosn != -1)
+						if(iNextPosn != -1 && (iHeadPosn == -1 || iNextPosn < iHeadPosn))
 						{
 							// a <textarea tag was found, its contents are kept as they are
 							iCurrState = N_BEYOND_TEXTAREA;
@@ -751,6 +753,10 @@ namespace Serf
 			if(intMyDoo == -1)
 			{
 				intMyDoo = 0;
+				alResult.Add(sHead);
+				alResult.Add("Metafile syntax error:"+ sSaveMetafile);
+				alResult.Add(sTail);
+				return alResult;
 			}
 
 			sPart1 = ""+sMetafile.Substring(10,intMyDoo-10);
@@ -772,7 +778,7 @@ namespace Serf
 			}
 
 			//replace the | after the CD value with a colon
-			bool bDoneColon=false;
+			bool bDoneColon=(sCD == null || sCD.Length == 0);
 			string sColon=sCD+"|";
 			while(bDoneColon==false)
 			{
@@ -783,8 +789,8 @@ namespace Serf
 				}
 				else
 				{
-					string cFirstPart = ""+sMetafile.Substring(0,iColonPosn+1);
-					string cSecondPart = ""+sMetafile.Substring(iColonPosn+2);
+					string cFirstPart = ""+sMetafile.Substring(0,iColonPosn+sCD.Length);
+					string cSecondPart = ""+sMetafile.Substring(iColonPosn+sColon.Length);
 					sMetafile = cFirstPart + ":" + cSecondPart;
 				}
 			}
@@ -798,6 +804,7 @@ namespace Serf
 			sFileName=sFileName+"User"+intUserID+"/";
 			//create the directory if needed
 			System.IO.Directory.CreateDirectory(sFileName);
+			sPart1 = sPart1.Substring(sPart1.LastIndexOfAny(new char[]{'/','\\'})+1);
 			sFileName=sFileName+sPart1;
 
 			//delete it
@@ -987,7 +994,7 @@ namespace Serf
 			BeginHtmlDropdownMenu(sPrefix+"Year",1,responseBodyArrayList);
 			AppendHtmlDropdownMenu("-1"," ",false,responseBodyArrayList);
 			int i=0;
-			for(i=1990;i < 2020;i++)
+			for(i=1990;i <= Math.Max(DateTime.Now.Year,iSeedYear);i++)
 			{
 				if(i == iSeedYear)
 				{
