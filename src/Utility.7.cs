@@ -188,7 +188,7 @@ namespace Serf
                 while (!bAllWordsLeft)
                 {
 
-                    iEndSubstr = sText.IndexOf(' ', iStartSubstr + 72);
+                    iEndSubstr = (iStartSubstr + 72 < sText.Length) ? sText.IndexOf(' ', iStartSubstr + 72) : -1;
                     if (iEndSubstr == -1)
                     {
 
@@ -946,8 +946,7 @@ namespace Serf
                     else
                     {
 
-                        iTemp = (int)drDataReader[iColumn - 1];
-                        sData = "" + iTemp;
+                        sData = Convert.ToString(drDataReader[iColumn - 1]);
 
                     }
 
