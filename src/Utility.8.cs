@@ -260,11 +260,11 @@ namespace Serf
 			  }
 			
 			  if (reader.Read()){
-				  sPrefix = (string)reader["Prefix"];
-				  sSuffix = (string)reader["Suffix"];
-				  sSect = (string)reader["Sect"];
-				  sTerm = (string)reader["Term"];
-				  sTitle = (string)reader["Title"];
+				  sPrefix = Convert.ToString(reader["Prefix"]);
+				  sSuffix = Convert.ToString(reader["Suffix"]);
+				  sSect = Convert.ToString(reader["Sect"]);
+				  sTerm = Convert.ToString(reader["Term"]);
+				  sTitle = Convert.ToString(reader["Title"]);
 			  }
 			  reader.Close();
 			
@@ -666,8 +666,7 @@ namespace Serf
 							iFieldValue = (Int16) reader.GetValue(j-1);
 							sFieldValue =  iFieldValue.ToString();
 						}else{
-							iFieldValue = (Int32) reader.GetValue(j-1);
-							sFieldValue =  iFieldValue.ToString();
+							sFieldValue =  Convert.ToString(reader.GetValue(j-1));
 						}
 					sFieldName = reader.GetName(j-1);
 
