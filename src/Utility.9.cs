@@ -286,6 +286,13 @@ using serfSettings = Serf.c;
 		
 						string sLogMessage = eReadWriteException.ToString();
 						AppendToSerfMonitorTable(sLogMessage);
+
+						//a missing or unwritable directory will fail for every name, so stop here
+						if (eReadWriteException is DirectoryNotFoundException ||
+							eReadWriteException is UnauthorizedAccessException)
+						{
+							throw;
+						}
 					}
 				}
 			}//END WHILE LOOP THAT HUNTS FOR AN AVAIL FILE NAME
@@ -506,9 +513,9 @@ using serfSettings = Serf.c;
 			{
 				if (sqlReaderObject.Read())
 				{
-					// Casting a DBNull column to string throws, so the null checks that follow
-					// only handle a reference that really is null.
-					sFirstName = (string) sqlReaderObject["FirstName"];
+					// A DBNull column reads as null here, so the null checks that follow
+					// turn it into an empty string.
+					sFirstName = sqlReaderObject["FirstName"] as string;
 					if (sFirstName != null)
 					{
 						sFirstName = sFirstName.Trim();
@@ -518,7 +525,7 @@ using serfSettings = Serf.c;
 						sFirstName = "";
 					}
 
-					sLastName = (string) sqlReaderObject["LastName"];
+					sLastName = sqlReaderObject["LastName"] as string;
 					if (sLastName != null)
 					{
 						sLastName = sLastName.Trim();
@@ -528,7 +535,7 @@ using serfSettings = Serf.c;
 						sLastName = "";
 					}
 
-					sSerfName = (string) sqlReaderObject["SerfName"];
+					sSerfName = sqlReaderObject["SerfName"] as string;
 					if (sSerfName != null)
 					{
 						sSerfName = sSerfName.Trim();
@@ -1308,7 +1315,7 @@ using serfSettings = Serf.c;
 				while (sqlReaderObject.Read())
 				{
 					iParameter = (int) sqlReaderObject["Parameter"];
-					sText = (string) sqlReaderObject["Text"];
+					sText = sqlReaderObject["Text"] as string;
 					if (sText != null)
 					{
 						sText = sText.Trim();
@@ -1319,7 +1326,7 @@ using serfSettings = Serf.c;
 					}
 					iPosition = (int) sqlReaderObject["Position"];
 					iShuffle = (int) sqlReaderObject["Shuffle"];
-					sFeedback = (string) sqlReaderObject["Feedback"];
+					sFeedback = sqlReaderObject["Feedback"] as string;
 					if (sFeedback != null)
 					{
 						sFeedback = sFeedback.Trim();
@@ -1374,7 +1381,7 @@ using serfSettings = Serf.c;
 				// back, their text is run together with no separator between rows.
 				while (sqlReaderObject.Read())
 				{
-					sTemp = (string) sqlReaderObject["Prefix"];
+					sTemp = sqlReaderObject["Prefix"] as string;
 					if (sTemp != null)
 					{
 						sTemp = sTemp.Trim();
@@ -1386,7 +1393,7 @@ using serfSettings = Serf.c;
 					sReturn += sTemp;
 					sReturn += "-";
 			
-					sTemp = (string) sqlReaderObject["Suffix"];
+					sTemp = sqlReaderObject["Suffix"] as string;
 					if (sTemp != null)
 					{
 						sTemp = sTemp.Trim();
@@ -1398,7 +1405,7 @@ using serfSettings = Serf.c;
 					sReturn += sTemp;
 					sReturn += "-";
 			
-					sTemp = (string) sqlReaderObject["Sect"];
+					sTemp = sqlReaderObject["Sect"] as string;
 					if (sTemp != null)
 					{
 						sTemp = sTemp.Trim();
@@ -1410,7 +1417,7 @@ using serfSettings = Serf.c;
 					sReturn += sTemp;
 					sReturn += "-";
 			
-					sTemp = (string) sqlReaderObject["Term"];
+					sTemp = sqlReaderObject["Term"] as string;
 					if (sTemp != null)
 					{
 						sTemp = sTemp.Trim();
@@ -1422,7 +1429,7 @@ using serfSettings = Serf.c;
 					sReturn += sTemp;
 					sReturn += ": ";
 			
-					sTemp = (string) sqlReaderObject["Title"];
+					sTemp = sqlReaderObject["Title"] as string;
 					if (sTemp != null)
 					{
 						sTemp = sTemp.Trim();
