@@ -69,9 +69,13 @@ using ServerTools = Serf.c;
             return returnHash;
         }
 
+        private static readonly object oIdentityCounterLock = new object();
+
         public int GetIdentityForColumnInTable(string sTableName, string sColumnName)
         {
             int iIdentity = 0;
+            lock (oIdentityCounterLock)
+            {
             if (sTableName.CompareTo("Users") == 0 && sColumnName.CompareTo("UserID") == 0)
             {
                 iIdentity = ServerTools.identityUserIDinUsersTable = ServerTools.identityUserIDinUsersTable + 1;
@@ -169,6 +173,7 @@ using ServerTools = Serf.c;
                 string sPrint = "Serf could not create the identity because the column named" + sColumnName + "could not be found in the table named" + sTableName;
                 AppendToSerfMonitorTable(sPrint);
                 return 0;
+            }
             }
             return iIdentity;
         }
