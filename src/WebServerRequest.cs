@@ -31,7 +31,7 @@ namespace Serf
 
             if (sCommand.StartsWith("/") && (nIndex == 2))
             {
-                sLogicalDirectoryFilePath = sCommand.Substring(1, 2);
+                sLogicalDirectoryFilePath = sCommand.Substring(1, 1);
                 sLogicalDirectoryFilePath += ":";
                 sLogicalDirectoryFilePath += sCommand.Substring(3);
             }
