@@ -414,7 +414,7 @@ namespace Serf {
 						// want item does not have to be 1,2, . . . ,n, because some items
 						//  may not be relevant
 
-						wantItemMax = wantItemMaxTemp;
+						wantItemMax = wantItemMaxTemp + 1;
 						if (wantItemMax > 1) {
 							bool wantItemWorkedAgain = false;
 							while (!wantItemWorkedAgain) {
@@ -429,7 +429,7 @@ namespace Serf {
 									} // only if we found a useable item
 								} // only if we haven't reached the first item yet
 							} // continue as long as we haven't tried every number all the way down to the first item
-						} // only if the previous section has more than one item
+						} // only if the previous section has at least one item
 
 					} // want section > 0
 				} // continue as long as we haven't tried every section all the way to the first
