@@ -464,7 +464,7 @@ namespace Serf {
 			int iCurrentYear = dt.getYear();
 			iCurrentYear = iCurrentYear + 1900;
 			int k = 0;
-			for (int j=1997; j<2011; j++) {
+			for (int j=1997; j<2011 || j<=iCurrentYear; j++) {
 				k = j;
 				bool bSelected = false;
 				if (iCurrentYear == j) { bSelected = true; }
@@ -574,7 +574,7 @@ namespace Serf {
 			int iCurrentYear = dt.getYear();
 			iCurrentYear = iCurrentYear + 1900;
 			int k = 0;
-			for (int j=1997; j<2011; j++) {
+			for (int j=1997; j<2011 || j<=iCurrentYear; j++) {
 				k = j;
 				bool bSelected = false;
 				if (iCurrentYear == j) { bSelected = true; }
@@ -685,7 +685,7 @@ namespace Serf {
 			}
 			string sSqlExpr = null;  
 			string sFeedbackMessage = null;
-  		int iCalendarID = Convert.ToInt32(sCalendarID);
+  		int iCalendarID = (int) userHash["Calendar"];
   		ArrayList dateArrayList = new ArrayList();
 			// ***** Find the first date, according to the day-of-the-week checkboxes.
 			int iYear = Convert.ToInt32(sYear);
@@ -1076,7 +1076,7 @@ namespace Serf {
 				sMinute==null || sMinute.Length==0 || 
 				sSecond==null || sSecond.Length==0 || 
 				sTitle==null || sTitle.Length==0 || 
-				sText==null || sText.Length==0 || 
+				sText==null || 
 				sFormat==null || sFormat.Length==0 || 
 				sColumns==null || sColumns.Length==0 || 
 				sDateID==null || sDateID.Length==0 || 
@@ -1227,8 +1227,9 @@ namespace Serf {
 			int iHour = javaDate.getHours();
 			int iMinute = javaDate.getMinutes();
 			int iSecond = javaDate.getSeconds();
+			int iCurrentYear = new JavaDate().getYear() + 1900;
 			int k = 0;
-			for (int j=1997; j<2011; j++) {
+			for (int j=1997; j<2011 || j<=iYear || j<=iCurrentYear; j++) {
 				k = j;
 				if (j == iYear) {
 					AppendHtmlDropdownMenu(k+"",k+"",true,responseBodyArrayList);
@@ -1467,6 +1468,7 @@ namespace Serf {
 			int iMinute = Convert.ToInt32(sMinute);
 			int iSecond = Convert.ToInt32(sSecond);
 			JavaDate instanceJavaDate = new JavaDate(iYear - 1900,iMonth,iDate,iHour,iMinute,iSecond);
+			if (sText.StartsWith("~~file~~")) { sText = "~~file~~" + Path.GetFileName(sText.Substring(8)); }
 			// ***** Extra verification needed for this function.
 			// Check HTML verification.
 			string sTextErr = "";
@@ -1533,7 +1535,7 @@ namespace Serf {
 			sSqlExpression = "update Calendars set Type = " + ToSqlInteger(sCategory) + ", Title = " + 
 				"'" + ConvertCriticalCharsToHtmlHexCodes(sTitle) + "'" + ", DateTime = " + "'"
 				+ instanceJavaDate.getTime() + "'" + " , Columns = " + ToSqlInteger(sColumns) + 				", Formatting = " + ToSqlInteger(sFormat) + ", Text = " +
-				"'" + ConvertCriticalCharsToHtmlHexCodes(sText) + "'" + " where DateID = " + ToSqlInteger(sDateID);
+				"'" + ConvertCriticalCharsToHtmlHexCodes(sText) + "'" + " where DateID = " + ToSqlInteger(sDateID) + " and CalendarID = " + intCalendarID;
 			int rowsaffected = SubmitSQLExecuteNonQuery(sSqlExpression,userHash);
 			if (rowsaffected!=0) {
 				Syllabus S = new Syllabus();
@@ -1551,6 +1553,7 @@ namespace Serf {
   	}		
 		// Insert Date Into Calendar (Common Routine)
 		public void insertDateIntoCalendar(string sCategory, string sText, string sFormat, JavaDate dateMilliseconds,string sTitle, string sColumns,int intCalendarID, Hashtable userHash, ArrayList responseBodyArrayList) {
+			if (sText.StartsWith("~~file~~")) { sText = "~~file~~" + Path.GetFileName(sText.Substring(8)); }
 			string sTextErr = "";
   			if (sText.StartsWith("~~file~~")){
 				string sResult = GetSerfTextFileIntoString(sText.Substring(8));
@@ -1640,7 +1643,7 @@ namespace Serf {
 		}
 		// Delete Date
 		public void deleteDate(Hashtable userHash, ArrayList responseBodyArrayList) {
-			// Wide open, as done in EditDate/insertDate routines 
+			// Limited to dates in the user's connected calendar
 			string sCommand = (string) userHash["Command"];
 			int iCalendar = (int) userHash["Calendar"];
 			string sDateID = sCommand.Substring(10);
@@ -1654,7 +1657,7 @@ namespace Serf {
 				sTemp = sTemp.Trim();
 				lTime = Convert.ToInt64(sTemp);
 			}
-  			strSql = "delete from Calendars where DateID = " + ToSqlInteger(sDateID);
+  			strSql = "delete from Calendars where DateID = " + ToSqlInteger(sDateID) + " and CalendarID = " + iCalendar;
 			int rowsaffected = SubmitSQLExecuteNonQuery(strSql,userHash);
 			if (rowsaffected==0) {
 				AppendHtmlHeading("Date Not Deleted",true,false,2,userHash,responseBodyArrayList);
@@ -1813,7 +1816,7 @@ namespace Serf {
 			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sToday,true,responseBodyArrayList);
 			BeginHtmlDropdownMenu("Year",1,responseBodyArrayList);
 			int k = 0;
-			for (int j=1998; j<2011; j++) {
+			for (int j=1998; j<2011 || j<=iSeedYear || j<=instanceJavaDate.getYear()+1900; j++) {
 				k = j;
 				if (j == iSeedYear) { bMySelected = true; } else { bMySelected = false; }
 				AppendHtmlDropdownMenu(k+"",k+"",bMySelected,responseBodyArrayList);
@@ -2005,7 +2008,7 @@ namespace Serf {
                     dateMilliseconds.getTime() + "', Category = " + ToSqlInteger(sCategory) + ", Forewarn = " +  
                     iForewarn + ", Title = " + 
                     "'" + ConvertCriticalCharsToHtmlHexCodes(sTitle) + "'" + ",  Message = " + 
-                    "'" + ConvertCriticalCharsToHtmlHexCodes(sText) + "'" + " where DateID = " + iReplacingDateID;
+                    "'" + ConvertCriticalCharsToHtmlHexCodes(sText) + "'" + " where DateID = " + iReplacingDateID + " and UserID = " + iUserID;
 			} else { // Inputing 
 				// request new unique date id from IdentityIndex
 				iRequestedDateID = GetIdentityForColumnInTable("UserCalendars","DateID",userHash,responseBodyArrayList);
