@@ -653,7 +653,7 @@ namespace Serf
             float fGradeNumerator = (float)iFinalGrade;
             float fPointsPercent = fGradeNumerator / fGradeDenominator;
             string sPointsString = RoundFloatToNearestDecimal(fPointsPercent);
-            if (iFinalGrade == 0)
+            if (iOverallWeight == 0)
             {
                 sTempString = "Because the combined weights equal zero,";
                 AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTempString, true, responseBodyArrayList);
