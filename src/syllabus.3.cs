@@ -837,7 +837,7 @@ public partial class Syllabus : Utility {
                {
                   nothingFound = false;
                   issue = "<a href=\"http://" + Constants.sMyIPAddress;
-                  if (iViewMode == 3 || iViewMode == 4)
+                  if (iViewMode == 3 || iViewMode == 4 || iViewMode == 7)
                   {
                      issue = issue + "/Default.aspx?Event";
                   }
@@ -5022,9 +5022,6 @@ public partial class Syllabus : Utility {
                            }
                            AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
-                           ConcludeHtmlTableCell(responseBodyArrayList);
-                           ConcludeHtmlTableRow(responseBodyArrayList);
-                           ConcludeHtmlTable(responseBodyArrayList, true);
                            ConcludeHtmlTableCell(responseBodyArrayList);
                            ConcludeHtmlTableRow(responseBodyArrayList);
                            ConcludeHtmlTable(responseBodyArrayList, true);
