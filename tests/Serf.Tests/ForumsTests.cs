@@ -102,6 +102,10 @@ namespace Serf.Tests
             Assert.Equal(1, Number("select count(*) from ForumMembers where ForumID = " + id + " and AccessCode = 1 and Member = " + ann));
             Assert.Equal(0, Number("select count(*) from ForumMembers where ForumID = " + id + " and AccessCode = 2"));
             Assert.Contains("name=\"ID" + ann + "\" value=\"Yes\" checked", serf.Get("editForumAccess." + id));
+            // an exclusion of the assistants, once unticked, is gone
+            serf.Post("ChangeForumAccess." + course + "." + id, "AccessRadio", "Individuals", "DenyAssistants", "Yes", "ID" + ann, "Yes", "ID" + bob, "No");
+            serf.Post("ChangeForumAccess." + course + "." + id, "AccessRadio", "Individuals", "ID" + ann, "Yes", "ID" + bob, "No");
+            Assert.Equal(0, Number("select count(*) from ForumMembers where ForumID = " + id + " and AccessCode = 4"));
 
             As("I12Bob");
             Assert.DoesNotContain("I12 Private " + Tag, serf.Get("EnterForums"));
