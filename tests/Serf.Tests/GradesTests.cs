@@ -132,6 +132,13 @@ namespace Serf.Tests
             serf.Post("SubmitQuickGrades", "Screen", "0", Code(stu2, file, 22), "C", "Percent1", "-1");
             Assert.Equal("C", Grade(stu2, file));
             Assert.Equal(count, Id(records));
+            // a record that allows a retry is replaced too, not doubled
+            serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "A", "Percent", "-1", "Retry", "1", "EventCode", Code(stu1, observe, 8) + ">2");
+            records = "select count(*) from Records where UserID = " + stu1 + " and EventID = " + observe;
+            count = Id(records);
+            serf.Post("SubmitQuickGrades", "Screen", "0", Code(stu1, observe, 8), "C", "Percent1", "-1");
+            Assert.Equal("C", Grade(stu1, observe));
+            Assert.Equal(count, Id(records));
         }
 
         [Fact]
@@ -191,6 +198,8 @@ namespace Serf.Tests
             string form = serf.Get("GradeEvent" + Code(stu1, file, 22) + ">2");
             Assert.Contains(fetch + "\" target=\"_blank\">essay.txt</a>", form);
             Assert.Equal("I11 essay text", serf.Get(fetch));
+            serf.LogOn("i11stu2", "pw11");
+            Assert.Contains("Access to File Denied", serf.Get(fetch));
         }
 
         [Fact]
