@@ -16,7 +16,7 @@ namespace Serf
             HttpResponse response = context.Response;
             Hashtable userHash = new Hashtable();
             String temp = "";
-            long lRequestCounter = ++c.lRequestCounter;
+            long lRequestCounter = System.Threading.Interlocked.Increment(ref c.lRequestCounter);
             userHash.Add("RequestCounter", lRequestCounter);
             Utility util = new Utility();
 
