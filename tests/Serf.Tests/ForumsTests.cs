@@ -157,6 +157,15 @@ namespace Serf.Tests
             Assert.Equal(0, Number("select count(*) from ForumStrings where ForumID = " + id));
         }
 
+        [Fact]
+        public void TopicWithAMetafileNameEndedByNothingShowsASyntaxError()
+        {
+            int id = NewForum("I12 Metafile " + Tag);
+            string text = string.Join(" ", Enumerable.Range(0, 60).Select(i => "word" + i)) + " Listen: @metafile=clip@endmetafile";
+            Assert.Contains("Metafile syntax error:@metafile=clip@endmetafile", serf.Post("createForumTopic", "Title", "I12 Listen", "Text", text, "Format", "1", "ForumID", "" + id));
+            Assert.Contains("Metafile syntax error:@metafile=clip@endmetafile", serf.Get("EnterForumTopic." + id + ".1"));
+        }
+
         string[] Mail() { return Directory.Exists(serf.MailFolder) ? Directory.GetFiles(serf.MailFolder) : new string[0]; }
 
         [Fact]
