@@ -170,12 +170,12 @@ namespace Serf
 				if (currentSqlDataReader.Read())
 				{
 					// These casts throw if the column types differ. UserType must come back as a
-					// SQL smallint, and the name columns must not be NULL, or the cast fails
-					// before the delete runs.
+					// SQL smallint, or the cast fails before the delete runs; a NULL name column
+					// reads as null.
 					int iTargetUserIDKeepTrack = (int) currentSqlDataReader["UserID"];
-					string strTargetSerfName = (string) currentSqlDataReader["SerfName"];
-					strTargetUserFirstName = (string) currentSqlDataReader["FirstName"];
-					strTargetUserLastName = (string) currentSqlDataReader["LastName"];
+					string strTargetSerfName = currentSqlDataReader["SerfName"] as string;
+					strTargetUserFirstName = currentSqlDataReader["FirstName"] as string;
+					strTargetUserLastName = currentSqlDataReader["LastName"] as string;
 					short sTargetUserTypeKeepTrack = (short) currentSqlDataReader["UserType"];
 
 					bUserIDFound = true;
