@@ -501,6 +501,7 @@ namespace Serf.Tests
             Admin();
             Assert.Contains("Default.aspx?SystemSQLCommand", serf.Get("SystemSQL"));
             Assert.Contains("SerfAdmin", Sql("select SerfName from Users where UserID = 1"));
+            Assert.Contains("<center>5000000000</center>", Sql("select SerfName, cast(5000000000 as bigint) as Big from Users where UserID = 1"));
             Assert.Contains("Serf is done processing your query.", Sql("update Users set SerfName = SerfName where UserID = 1"));
             Assert.Contains("no errors", serf.Post("dropIndexes"));
             Assert.Contains("The indexes were created or updated with no errors.", serf.Post("updateIndexes"));
