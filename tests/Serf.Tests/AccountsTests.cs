@@ -112,6 +112,18 @@ namespace Serf.Tests
             Assert.Contains("name=\"Password\"", serf.Get("CreateStudent"));
         }
 
+        /// <summary>A logon form posted blank with a Redirect to an event opens the course syllabus of
+        /// that event, also when the EventID is above 32767.</summary>
+        [Fact]
+        public void BlankLogonWithARedirectOpensTheEventsSyllabus()
+        {
+            int id = new Random().Next(32768, 1000000);
+            serf.Scalar("insert into Syllabi values (" + id + ", 1, '" + u + "')");
+            serf.Scalar("insert into Events values (" + id + ", " + id + ", 1, 1, '" + u + " Event', 0, 0, 0, 0, 0, 0, 'Hello')");
+            serf.Get("LogOut");
+            Assert.Contains("Course Syllabus", serf.Post("HomePage", "Redirect", "EventID" + id));
+        }
+
         [Fact]
         public void RegisterCreatesAStudentAndLogsOn()
         {
