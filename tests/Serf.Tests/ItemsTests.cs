@@ -147,6 +147,32 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void DiagnosisKeepsItsLongFeedbackOnAFailedEditAndOnlyItsRightfulEditorsChangeIt()
+        {
+            var ctx = Start(out int syl);
+            string feedback = "Review chapter 1 " + new string('x', 300);
+            serf.Post("CreateDiagnosis", Fields(ctx, "Title", "I9 Long Diagnosis",
+                "TriggerWeight", "5", "DisplayTitle", "1", "Feedback", feedback, "Format", "1", "DisplayBorder", "1"));
+            int d = Int("select max(DiagnosisID) from Diagnoses where Title = 'I9 Long Diagnosis'");
+            // an edit refused for its weight leaves the long feedback in place
+            Assert.Contains("The diagnosis was not modified.", serf.Post("EditDiagnosis", Fields(ctx, "DiagnosisID", "" + d, "Title", "I9 Long Diagnosis",
+                "TriggerWeight", "many", "DisplayTitle", "1", "Feedback", "Review chapter 2", "Format", "1", "DisplayBorder", "1")));
+            Assert.Contains(feedback, serf.Post("EditThisDiagnosis", Fields(ctx, "DiagnosisID", "" + d)));
+            // a diagnosis of an owner outside the course is not overwritten
+            serf.Scalar("update Diagnoses set OwnerID = -9 where DiagnosisID = " + d);
+            Assert.Contains("The diagnosis was not modified.", serf.Post("EditDiagnosis", Fields(ctx, "DiagnosisID", "" + d, "Title", "I9 Other Diagnosis",
+                "TriggerWeight", "7", "DisplayTitle", "1", "Feedback", "Review chapter 2", "Format", "1", "DisplayBorder", "1")));
+            Assert.Equal("I9 Long Diagnosis", serf.Scalar("select Title from Diagnoses where DiagnosisID = " + d));
+            // an instructor who may not edit the syllabus creates no diagnosis
+            string teach = "I9T" + DateTime.Now.Ticks % 100000000;
+            serf.Post("createInstructor", "FirstName", "Tess", "LastName", "Nine", "SerfName", teach, "Password", "pw9", "Token", "");
+            serf.LogOn(teach, "pw9");
+            serf.Post("CreateDiagnosis", Fields(ctx, "Title", "I9 Stranger Diagnosis",
+                "TriggerWeight", "5", "DisplayTitle", "1", "Feedback", "Review", "Format", "1", "DisplayBorder", "1"));
+            Assert.Equal(0, Int("select count(*) from Diagnoses where Title = 'I9 Stranger Diagnosis'"));
+        }
+
+        [Fact]
         public void ExternallyScoredItemHandsItsGradeAndFeedbackBack()
         {
             var ctx = Start(out int syl);
