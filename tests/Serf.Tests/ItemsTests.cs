@@ -179,7 +179,7 @@ namespace Serf.Tests
             serf.Post("createItem", Fields(ctx, "Category", "31", "Title", "I9 External", "PoolID", "0", "PoolPosition", "0"));
             int item = Int("select max(ItemID) from ItemIndex where Title = 'I9 External'");
             string page = null;
-            string[][] elements = { new[] { "49", "ReturnAddress", "" }, new[] { "50", "Grade", "score" }, new[] { "51", "Feedback", "fb" }, new[] { "48", "Launch", "http://127.0.0.1:8080/ext" } };
+            string[][] elements = { new[] { "49", "ReturnAddress", "" }, new[] { "50", "Grade", "score" }, new[] { "51", "Feedback", "fb" }, new[] { "48", "Launch", "http://127.0.0.1:8080/ext" }, new[] { "53", "0", "pk" } };
             for (int i = 0; i < elements.Length; i++)
                 page = serf.Post("insertSpecificElement", Fields(ctx, "ItemID", "" + item, "Position", "" + (i + 1), "PoolID", "0", "PoolPosition", "0", "ReturnPosition", "0",
                     "Parameter", elements[i][0], "Text", elements[i][1], "Shuffle", "0", "Feedback", elements[i][2], "Wrongback", ""));
@@ -191,6 +191,8 @@ namespace Serf.Tests
             Assert.Contains("Return From Externally Graded Process", page);
             Assert.Matches("Grade:.*85", page);
             Assert.Contains("Well done", page);
+            // a backpack return variable listed after the grade and feedback ones is shown as well
+            Assert.Contains("The value \"Blue\" has been written into the backpack variable", serf.Post(address, "score", "85", "fb", "Well done", "pk", "Blue"));
         }
 
         /// <summary>A syllabus and a course of their own (with the given roster) that SerfAdmin,
