@@ -136,6 +136,7 @@ namespace Serf.Tests
             LogOnAs("I8Ina");
             Assert.Contains("name=\"DateID\" value=\"-1\"", serf.Get("InsertDate-1"));
             Assert.Contains("Default.aspx?insertDateNonClass", serf.Post("createDate", "Category", "2", "DateID", "-1"));
+            Assert.Contains("<option value='" + DateTime.Now.Year + "' selected>", serf.Post("createDate", "Category", "2", "DateID", "-1"));
             Assert.Contains("Default.aspx?insertDateClass", serf.Post("createDate", "Category", "1", "DateID", "-1"));
             var title = Unique("I8 Holiday");
             var page = InsertNonClass("2", title, 10, 12);
@@ -167,10 +168,38 @@ namespace Serf.Tests
             Assert.Equal(Ms(2009, 11, 3), serf.Scalar("select DateTime from Calendars where DateID = " + id));
             serf.Post("editDateClass", "Year", "2009", "Month", "10", "Date", "5", "Hour", "8", "Minute", "0", "Second", "0", "DateID", id, "Category", "1");
             Assert.Equal(Ms(2009, 11, 5, 8), serf.Scalar("select DateTime from Calendars where DateID = " + id));
+            serf.Post("editDateClass", "Year", "2012", "Month", "10", "Date", "5", "Hour", "8", "Minute", "0", "Second", "0", "DateID", id, "Category", "1");
+            Assert.Contains("<option value='2012' selected>", serf.Get("EditDate" + id));
             Assert.Contains("Edit a Class Date", serf.Get("EditDate" + id));
             Assert.Contains("Editing Calendar", serf.Get("DeleteDate" + id));
             Assert.Equal(0, Int("select count(*) from Calendars where DateID = " + id));
             Assert.Contains("Date Not Deleted", serf.Get("DeleteDate" + id));
+        }
+
+        [Fact]
+        public void AnotherCoursesInstructorCannotChangeOrDeleteADate()
+        {
+            LogOnAs("I8Ina");
+            var title = Unique("I8 Reminder");
+            InsertNonClass("3", title, 11, 6);
+            var id = "" + Int("select DateID from Calendars where Title = '" + title + "'");
+            var dates = Int("select count(*) from Calendars where CalendarID = " + CalendarID);
+            if (Int("select count(*) from Users where SerfName = 'I8Inb'") == 0)
+            {
+                AsAdmin();
+                Assert.Contains("Serf created a new course named I8-102-01-F", serf.Post("jumpstart", "Instructor", "0", "InstructorTicket", "i8-inb",
+                    "InstructorFirstName", "Inb", "InstructorLastName", "Eight", "Prefix", "I8", "Suffix", "102", "Section", "01", "Term", "F",
+                    "CourseTitle", "I8 Course B", "SyllabusTitle", "", "CalendarTitle", "", "RosterTitle", "", "StyleTitle", "", "SyllabusURL", "",
+                    "CalendarURL", "", "StyleURL", "", "Student", "0", "StudentTicket", "", "StudentFirstName", "", "StudentLastName", ""));
+                CashTicket("i8-inb", "Inb", "I8Inb");
+            }
+            LogOnAs("I8Inb");
+            serf.Post("editDateNonClass", "Year", "2009", "Month", "10", "Date", "7", "Hour", "0", "Minute", "0", "Second", "0",
+                "Title", title + " B", "Text", "I8 changed", "Format", "1", "Columns", "2", "DateID", id, "Category", "3");
+            serf.Get("DeleteDate" + id);
+            serf.Post("jumpstartClassDates", "Year", "2009", "Month", "11", "Date", "1", "Number", "2", "Mondays", "Yes", "CalendarID", CalendarID);
+            Assert.Equal(title, serf.Scalar("select Title from Calendars where DateID = " + id));
+            Assert.Equal(dates, Int("select count(*) from Calendars where CalendarID = " + CalendarID));
         }
 
         // A new personal date of the user logged on, on day d of month mo (1-12) of year y at hour h.
@@ -200,6 +229,9 @@ namespace Serf.Tests
             Assert.Contains("no title was entered", serf.Post("insertPersonalDate", "Category", "1", "Year", "2009", "Month", "8", "Date", "1", "Hour", "0", "Minute", "0", "Title", "", "Text", "", "Forewarn", "0", "DateID", "0"));
             LogOnAs("I8Ina");
             Assert.Contains("You do not own the date", serf.Get("DeletePersonalDate" + id));
+            serf.Post("insertPersonalDate", "Category", "1", "Year", "2009", "Month", "8", "Date", "20", "Hour", "8", "Minute", "0",
+                "Title", title + " C", "Text", "Checkup", "Forewarn", "0", "DateID", id);
+            Assert.Equal(title + " B", serf.Scalar("select Title from UserCalendars where DateID = " + id));
             LogOnAs("I8Stu");
             Assert.Contains("DeletePersonalDate" + id, serf.Get("DailyCalendar" + Ms(2009, 9, 15) + ":1"));
             Assert.Contains("Personal Date Deleted", serf.Get("DeletePersonalDate" + id));
