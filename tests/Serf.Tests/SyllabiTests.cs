@@ -119,6 +119,28 @@ namespace Serf.Tests
             Assert.Contains("no category was specified", serf.Post("createEvent", "EventID", "-1"));
         }
 
+        [Fact]
+        public void AnotherSyllabusOwnerCannotDeleteAnEvent()
+        {
+            Course();
+            if (Id("select count(*) from Courses where Title = 'I7 Course U'") == "0")
+            {
+                serf.Post("createInstructor", "FirstName", "Inu", "LastName", "Seven", "SerfName", "I7UInst", "Password", "pw7", "Token", "");
+                string inst = Id("select UserID from Users where SerfName = 'I7UInst'");
+                serf.Post("createSyllabus", "OwnerID", inst, "Title", "I7 Syllabus U");
+                serf.Post("createCourse", "Prefix", "I7", "Suffix", "8", "Section", "1", "Term", "T", "Title", "I7 Course U",
+                    "Instructor", inst, "Roster", Id("select RosterID from RosterIndex where Title = 'I7 Roster T'"),
+                    "Syllabus", Id("select SyllabusID from Syllabi where Title = 'I7 Syllabus U'"), "Room", Id("select RoomID from Rooms where Title = 'I7 Room T'"),
+                    "Calendar", Id("select CalendarID from CalendarIndex where Title = 'I7 Calendar T'"), "Style", Id("select StyleID from StyleIndex where Title = 'I7 Style T'"));
+            }
+            As("I7TInst", "pw7");
+            Insert("1", "insertEventItem", "Heading", "I7 Kept", "Text", "Read chapter nine", "Format", "3", "Columns", "1");
+            string kept = Ev("I7 Kept");
+            serf.LogOn("I7UInst", "pw7");
+            serf.Get("DeleteEvent" + kept);
+            Assert.Equal("I7 Kept", Id("select Heading from Events where EventID = " + kept + " and SyllabusID = " + Syl()));
+        }
+
         // The instructor's exam of that title, made once from the module menu (CreateExam) and named.
         string Exam(string title)
         {
