@@ -115,6 +115,7 @@ namespace Serf.Tests
             Assert.Equal(int.Parse(before) + 1, int.Parse(Id(count)));
             string copy = Id("select max(EventID) from Events where SyllabusID = " + Syl() + " and Text = 'Read chapter eight'");
             Assert.Contains("Editing Syllabus", serf.Get("DeleteEvent" + copy));
+            Assert.Contains("Editing Syllabus", serf.Get("EditSyllabus:999"));
             Assert.Equal(before, Id(count));
             Assert.Contains("no category was specified", serf.Post("createEvent", "EventID", "-1"));
         }
