@@ -106,8 +106,8 @@ namespace Serf.Tests
             page = Upload(b, "DownloadToBackpack", null, null, "WebAddress", SerfHost.Address + "?Logon", "Filename", "logon.html", "Directory", u + "\\web");
             Assert.Contains("File Downloaded Successfully", page);
             Assert.Contains("name=\"Password\"", File.ReadAllText(Path.Combine(folder, u, "web", "logon.html")));
-            // the rules: a folder is required, a file may not exceed maxuploadfilesize, another's items are closed
-            Assert.Contains("the filename field was empty", Upload(b, "UploadToBackpack", "a.txt", new byte[1], "Directory", ""));
+            // the rules: a folder is optional, a file may not exceed maxuploadfilesize, another's items are closed
+            Assert.Contains("File Uploaded Successfully", Upload(b, "UploadToBackpack", "a.txt", new byte[1], "Directory", ""));
             Assert.Contains("a required field was empty", Upload(b, "DownloadToBackpack", null, null, "WebAddress", "", "Filename", "x", "Directory", "x"));
             Assert.Contains("File Is Too Large", Upload(b, "UploadToBackpack", "big.txt", new byte[100001], "Directory", u));
             Assert.Contains("because you do not own it", Get(b, "ViewBackpackItem.1." + u));
