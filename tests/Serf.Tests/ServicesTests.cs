@@ -106,6 +106,12 @@ namespace Serf.Tests
             page = Upload(b, "DownloadToBackpack", null, null, "WebAddress", SerfHost.Address + "?Logon", "Filename", "logon.html", "Directory", u + "\\web");
             Assert.Contains("File Downloaded Successfully", page);
             Assert.Contains("name=\"Password\"", File.ReadAllText(Path.Combine(folder, u, "web", "logon.html")));
+            // a path on the server is no web address: the server's file stays out of the backpack
+            string local = Path.Combine(SerfHost.Root, "run", "SerfWork", u + ".txt");
+            File.WriteAllText(local, "server " + u);
+            Assert.Contains("Download Not Successful", Upload(b, "DownloadToBackpack", null, null, "WebAddress", local, "Filename", "local.txt", "Directory", u));
+            Assert.False(File.Exists(Path.Combine(folder, u, "local.txt")));
+            File.Delete(local);
             // the rules: a folder is optional, a file may not exceed maxuploadfilesize, another's items are closed
             Assert.Contains("File Uploaded Successfully", Upload(b, "UploadToBackpack", "a.txt", new byte[1], "Directory", ""));
             Assert.Contains("a required field was empty", Upload(b, "DownloadToBackpack", null, null, "WebAddress", "", "Filename", "x", "Directory", "x"));
@@ -170,8 +176,10 @@ namespace Serf.Tests
             page = serf.Post("reconfigureSpecificVariable", "VarID", v);
             Assert.Contains("<option value='3' selected>", page);
             Assert.Contains("another variable has this name", serf.Post("reconfigureVariable", Fields(page, "VarName", u + "Score")));
+            serf.Scalar("insert into Backpacks values (1, " + v + ", " + ds + ", '" + u + "File', 'x', '2020-01-01 00:00:00', '2020-01-01 00:00:00')");
             Assert.Contains("\"" + u + "Essay\" has been updated", serf.Post("reconfigureVariable", Fields(page, "VarName", u + "Essay", "Access", "3")));
             Assert.Equal(3, Id("select Access from Variables where VarID = " + v));
+            Assert.Equal(u + "Essay", serf.Scalar("select VarName from Backpacks where VarID = " + v));
             Assert.Contains("The variable has been deleted", serf.Post("deleteVariable", "VarID", v));
             Assert.Null(serf.Scalar("select VarID from Variables where VarID = " + v));
             serf.Post("createDataset", "OwnerID", "1", "Title", u + "Gone");
