@@ -154,6 +154,10 @@ namespace Serf.Tests
             Assert.Contains("Syllabus Not Connected", serf.LogOn(u, "tp"));
             serf.Get("LogOut");
             Assert.Contains("already been used", serf.Post("TicketValidation", "FirstName", "F", "LastName", "L", "Ticket", u + "T"));
+            // the used ticket posted straight to the name form again changes neither name nor password
+            Assert.DoesNotContain("have been accepted", serf.Post("UserSelectedNameAndPassword", "SerfName", u + "X", "Password1", "xp", "Password2", "xp", "Ticket", u + "T", "Purpose", "1"));
+            Assert.Equal(u + "T", UserField("Ticket", u));
+            Assert.Contains("Syllabus Not Connected", serf.LogOn(u, "tp"));
         }
 
         [Fact]
