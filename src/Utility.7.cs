@@ -358,7 +358,7 @@ namespace Serf
             StreamReader srBuffer = null;
             string sTemp = "";
             string sDir = SerfConstant.sSerfTextDirectory;
-            string sFilenameX = sDir + sFilename;
+            string sFilenameX = sDir + Path.GetFileName(sFilename);
             bool bDone = false;
             try
             {
