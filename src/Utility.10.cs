@@ -229,7 +229,8 @@ namespace Serf
 		public int GetIdentityForColumnInTable(string sTableName, string sColumnName, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			int intIdentity = 0;
-
+			lock (oIdentityCounterLock)
+			{
 			if (sTableName.CompareTo("Users") == 0 && sColumnName.CompareTo("UserID") == 0)
 			{
 				intIdentity = c.identityUserIDinUsersTable = c.identityUserIDinUsersTable + 1;
@@ -336,6 +337,7 @@ namespace Serf
 					AppendToSerfMonitorTable(sString);
 				}
 				return 0;
+			}
 			}
 			return intIdentity;
 		}
