@@ -140,6 +140,18 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void RegisterIntoARosterOfNoCourseCreatesNoUser()
+        {
+            serf.LogOn("SerfAdmin", "Serf");
+            serf.Post("createRoster", "OwnerID", "1", "Title", u + " Roster");
+            string roster = serf.Scalar("select RosterID from RosterIndex where Title = '" + u + " Roster'").ToString();
+            serf.Get("LogOut");
+            Assert.Contains("is not authorized to add users to this roster", serf.Post("Register", "SerfName", u, "SerfFirstName", "Reg", "SerfLastName", "Istry",
+                "SerfEmail", u + "@example.com", "SerfPassword0", "rp", "SerfPassword1", "rp", "SerfRoster", roster));
+            Assert.Null(UserField("UserID", u));
+        }
+
+        [Fact]
         public void TicketHolderPicksANameAndPassword()
         {
             Create("Student", "", "", u + "T");
