@@ -111,6 +111,13 @@ namespace Serf.Tests
             AsAdmin();
             Assert.Contains("did not complete the prefix", serf.Post("jumpstart", "Instructor", "0", "Prefix", "", "Suffix", "1", "Section", "1", "Term", "F", "CourseTitle", "x"));
             Assert.Contains("already exists", serf.Post("jumpstart", "Instructor", "1", "Prefix", "I8", "Suffix", "101", "Section", "01", "Term", "F", "CourseTitle", "x"));
+            var bad = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "i8-bad-calendar.txt");
+            System.IO.File.WriteAllText(bad, "not an export\r\n");
+            var page = serf.Post("jumpstart", "Instructor", "1", "Prefix", "I8B", "Suffix", Guid.NewGuid().ToString("N").Substring(0, 6), "Section", "01", "Term", "F",
+                "CourseTitle", "I8 Bad Calendar", "SyllabusTitle", "", "CalendarTitle", "", "RosterTitle", "", "StyleTitle", "", "SyllabusURL", "", "CalendarURL", bad, "StyleURL", "",
+                "Student", "0", "StudentTicket", "", "StudentFirstName", "", "StudentLastName", "");
+            Assert.Contains("An error occurred reading the imported calendar data", page);
+            Assert.Contains("Serf switched you into the newly created course.", page);
         }
 
         [Fact]
