@@ -243,6 +243,24 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void ACompetencySectionWhoseItemsWeighNothingEnds()
+        {
+            // a competency section on a pool whose one item has weight 0 ends after its answer
+            Seed();
+            serf.Get("LogOut");
+            serf.LogOn("i10teach", "pw10");
+            Form("createPool", "Position", 0, "Title", "I10 Weightless");
+            int item = NewItem(0, 0, 13, "I10 TF Weightless", "1", "Is ice cold?", "5", "True");
+            Form("insertPoolItem", "Position", 0, "ItemID", item, "Weight", 0, "Minutes", 0, "Seconds", 0, "CommentBox", 0, "PoolPos", 1, "PoolID", Pool("I10 Weightless"));
+            int exam = Author("Exam", "I10 Weightless Exam", true, "I10 Weightless", competency: "2");
+            Begin("takeExam", exam);
+            serf.Post("BeginNextSection");
+            Assert.Contains("Is ice cold?", serf.Post("AskNextItem"));
+            Judge("True", "I10 TF Weightless", 4, 1, "", "I10 Weightless");
+            Assert.Contains("End of Section 1", serf.Post("AskNextItem"));
+        }
+
+        [Fact]
         public void ModuleButtonsWithNoModuleRunningShowTheSyllabus()
         {
             Seed();
