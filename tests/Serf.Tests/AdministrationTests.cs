@@ -264,6 +264,20 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void AnExportedItemWhoseTextBeginsWithModuleImportsAgainTheSame()
+        {
+            var a = Authored();
+            string[] at = { "ModuleID", "0", "EventID", "0", "SyllabusID", "" + a.syl };
+            serf.Post("createItem", at.Concat(new[] { "Position", "0", "Category", "13", "Title", a.n + " TF", "PoolID", "0", "PoolPosition", "0" }).ToArray());
+            var tf = serf.Scalar("select max(ItemID) from ItemIndex where Title = '" + a.n + " TF'");
+            serf.Post("insertSpecificElement", at.Concat(new[] { "ItemID", "" + tf, "PoolID", "0", "PoolPosition", "0", "ReturnPosition", "0", "Shuffle", "0",
+                "Wrongback", "", "Position", "1", "Parameter", "1", "Text", "Module one is done.", "Feedback", "" }).ToArray());
+            var item = ExportAndImport("Item", "ItemID", "" + tf, a.n + " TF Copy", out string file, "TestItem");
+            Assert.NotEqual("", item);
+            Assert.Equal(Elements(tf), Elements(item));
+        }
+
+        [Fact]
         public void ExportedExamImportsAgainTheSameWithANewPool()
         {
             var a = Authored();
