@@ -77,6 +77,18 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void PoolItemIsInsertedWithItsMinutesLeftEmpty()
+        {
+            var ctx = Start(out int syl);
+            int pool = NewPool(ctx, "I9 Pool C");
+            serf.Post("createItem", Fields(ctx, "Category", "13", "Title", "I9 Pool Item 3", "PoolID", "" + pool, "PoolPosition", "1"));
+            int item = Int("select ItemID from Pools where PoolID = " + pool + " and Position = 1");
+            var page = serf.Post("insertPoolItem", Fields(ctx, "ItemID", "" + item, "Weight", "1", "Minutes", "", "Seconds", "5", "CommentBox", "0", "PoolPos", "1", "PoolID", "" + pool));
+            Assert.Contains("Pool " + pool + " holds 2 items", page);
+            Assert.Equal(5, Int("select TimeLimit from Pools where PoolID = " + pool + " and Position = 2"));
+        }
+
+        [Fact]
         public void ItemIsCreatedItsElementsEditedMovedCopiedAndItIsDeleted()
         {
             var ctx = Start(out int syl);
@@ -103,6 +115,11 @@ namespace Serf.Tests
             Assert.Contains("Specific Element Not Inserted", serf.Post("insertSpecificElement", Element("4", "Parameter", "9", "Text", "", "Feedback", "")));
             serf.Post("editElement", Element("3", "Parameter", "9", "Text", "Three", "Feedback", "Nope"));
             Assert.Equal("Three", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 3"));
+            // a text with an HTML error is refused and leaves the element, and the elements after an insert point, in place
+            Assert.Contains("Element Not Inserted", serf.Post("editElement", Element("3", "Parameter", "9", "Text", "<table><tr><td>Three", "Feedback", "Nope")));
+            Assert.Equal("Three", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 3"));
+            Assert.Contains("Element Not Inserted", serf.Post("insertSpecificElement", Element("2", "Parameter", "9", "Text", "<table><tr><td>Six", "Feedback", "No")));
+            Assert.Equal("Four", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 2"));
             // the distractor moves in front of the correct answer, then both are copied and pasted at the end
             var el = item + ".3.0." + syl + "." + pool + ".1." + ctx.Split('.')[0] + "." + ctx.Split('.')[1];
             Assert.Contains("Move Test Item Element", serf.Get("MoveElement" + el));
@@ -113,6 +130,13 @@ namespace Serf.Tests
             serf.Get("PasteElement" + el.Replace(item + ".3.", item + ".4.") + ".0");
             Assert.Equal(5, Int("select count(*) from Items where ItemID = " + item));
             Assert.Equal("Four", serf.Scalar("select Text from Items where ItemID = " + item + " and Position = 5"));
+            // a long text inserted in front of another long text leaves that one's text as it was
+            string apples = string.Join(" ", System.Linq.Enumerable.Repeat("Apples grow on trees.", 15));
+            string pears = string.Join(" ", System.Linq.Enumerable.Repeat("Pears grow on trees.", 15));
+            serf.Post("insertSpecificElement", Element("6", "Parameter", "9", "Text", apples, "Feedback", "No"));
+            page = serf.Post("insertSpecificElement", Element("6", "Parameter", "9", "Text", pears, "Feedback", "No"));
+            Assert.Contains(apples, page);
+            Assert.Contains(pears, page);
             // the item's title and its pool settings
             Assert.Contains("I9 MC2", serf.Post("ChangeItemEventParms", Element("", "Title", "I9 MC2", "Columns", "", "Weight", "3", "Minutes", "0", "Seconds", "9", "Days", "", "CommentBox", "0")));
             Assert.Equal(9, Int("select TimeLimit from Pools where PoolID = " + pool + " and ItemID = " + item));
