@@ -149,6 +149,19 @@ namespace Serf.Tests
         }
 
         [Fact]
+        public void SliderWithoutNotchesIsShownInTheEditor()
+        {
+            var ctx = Start(out int syl);
+            int pool = NewPool(ctx, "I9 Pool E");
+            serf.Post("createItem", Fields(ctx, "Category", "17", "Title", "I9 Slider", "PoolID", "" + pool, "PoolPosition", "1"));
+            int item = Int("select max(ItemID) from ItemIndex where Title = 'I9 Slider'");
+            var page = serf.Post("insertSpecificElement", Fields(ctx, "ItemID", "" + item, "Position", "1", "PoolID", "" + pool, "PoolPosition", "1",
+                "ReturnPosition", ctx.Split('.')[1], "Shuffle", "0", "Wrongback", "", "Parameter", "22", "Text", "Cold", "Feedback", ""));
+            Assert.DoesNotContain("Serf Error", page);
+            Assert.Contains("Default.aspx?Slider1." + item + ".", page);
+        }
+
+        [Fact]
         public void DiagnosisIsCreatedEditedAndDeleted()
         {
             var ctx = Start(out int syl);
