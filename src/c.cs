@@ -2094,7 +2094,7 @@ namespace Serf
         /// The Category column of ItemIndex, which GetTestItemCategory returns and which the
         /// syllabus stores as the event type of an item event. The values are the numbers the
         /// files compare as literals: 13 through 18 and 23 in the item analysis and the syllabus
-        /// item menu, 24 through 27 and 30 in Exam.3.cs (the non-presenting panels), 31 and 32 in
+        /// item menu, 24 through 27 and 30 in Exam.AskNextItem.cs (the non-presenting panels), 31 and 32 in
         /// Item.return_from_external_item.cs, 33 for the ticket office in the syllabus.
         /// 19, 20, 28 and 29 are the module events (exam, strand, survey, self-assessment).
         /// </summary>
@@ -2197,7 +2197,7 @@ namespace Serf
         public static int PERFECT_MODULE_SCORE = 100;
 
         // <summary>
-        // Keys of the running module in userHash, as Exam.3.cs reads them with userHash[c.X].
+        // Keys of the running module in userHash, as Exam.AskNextItem.cs reads them with userHash[c.X].
         // They are the names under which fillHashWithModuleParameters and
         // fillHashWithModuleStatusValues (Exam.cs) store the module settings and the learner's
         // ModuleStatus row, and which the other Exam files read as literals ("ModuleID", ...).
@@ -2244,7 +2244,7 @@ namespace Serf
         public static string COURSE = "Course";
 
         // <summary>
-        // Flags that Exam.6.cs passes to the HTML writers, all of them bool parameters:
+        // Flags that Exam.BreakoutResumeAndScores.cs passes to the HTML writers, all of them bool parameters:
         // INCLUDE_NO_ICON and NO_WARNING_ICON are AppendHtmlHeading's bCenter and bReverse, NO_ICON
         // is BeginHtmlGenericFieldFrame's bCenter, PLAY_SOUND is AppendHtmlText's bCenter,
         // NO_SOUND_TRIGGER is ConcludeHtmlGenericFieldFrame's bCenter, and

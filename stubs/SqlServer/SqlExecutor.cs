@@ -93,7 +93,7 @@ namespace SerfStubs.SqlServer
             Pragma("PRAGMA busy_timeout=30000");
 
             // datalength(x): "order by datalength(DateTime), DateTime" in Records.2.cs,
-            // Records.3.cs, Records.4.cs, Exam.6.cs, Forum.cs and History.cs. The varchar
+            // Records.3.cs, Records.4.cs, Exam.BreakoutResumeAndScores.cs, Forum.cs and History.cs. The varchar
             // columns hold one byte per character (code page 1252).
             connection.CreateFunction<object, object>("datalength", v =>
             {

@@ -7,7 +7,7 @@
 // Forms that need no rewrite, because SQLite takes them as they are or the stand-in supplies
 // them as functions on each connection (SqlExecutor):
 //   [bracketed] names      SystemRequest.8.cs quoteTableName (backup, restore, drop table)
-//   datalength(x)          "order by datalength(DateTime), DateTime" in Records*, Exam.6,
+//   datalength(x)          "order by datalength(DateTime), DateTime" in Records*, Exam.BreakoutResumeAndScores.cs,
 //                          Forum, History (a function registered by SqlExecutor)
 //   charindex(a, b)        DataSources.cs search fallback (a function registered by
 //                          SqlExecutor, case-insensitive like SQL Server's default collation)
