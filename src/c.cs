@@ -2021,10 +2021,10 @@ namespace Serf
         /// <summary>
         /// CONSTANTS FOR THE ELEMENTS OF TEST ITEMS
         /// The element kind stored in the Parameter column of the Items table. The values are the
-        /// numbers that the item pages write and compare as literals: the renderer in Item.2.cs,
-        /// getNameOfTestItemParameter in Item.12.cs, the image-map areas (31, 32, 33) and the
+        /// numbers that the item pages write and compare as literals: the renderer in Item.HtmlDisplayItem.cs,
+        /// getNameOfTestItemParameter in Item.MoveFormsAndParameterNames.cs, the image-map areas (31, 32, 33) and the
         /// notch (23) in Utility.9.cs, the control panel (40) and grade return (50) in
-        /// action.item.cs, the colors (38) in Item.9.cs. 18 through 21 (correct/incorrect phrase
+        /// action.item.cs, the colors (38) in Item.EditElementAndJudge.cs. 18 through 21 (correct/incorrect phrase
         /// anywhere/exactly here) are written as literals only; 25 through 29 are unused.
         /// </summary>
 
@@ -2449,7 +2449,7 @@ namespace Serf
     // Records.2.cs pairs to find the date of an event.
     // QUESTIONMATCHING has no syllabus event yet (the "Insert Syllabus Event" menu does not offer
     // it); it takes 34, the next code after the ticket office (33), which the item ranges of
-    // Item.7.cs and Syllabus.7.cs (30 to 34) already count as an item.
+    // Item.InsertChangeAndDelete.cs and Syllabus.7.cs (30 to 34) already count as an item.
     // </summary>
     public enum eventType
     {
