@@ -2439,14 +2439,14 @@ namespace Serf
     }
 
     // <summary>
-    // Event types as Records.2.cs (grading screens) names them. The values are the Type column of
+    // Event types as Records.GradeSpecificEventForm.cs (grading screens) names them. The values are the Type column of
     // the Events table, the same codes as c.EVENT_*  and the literals the
     // syllabus and records pages compare with: 5 web portfolio, 8 observational, 9 web query,
     // 13 to 18 question items, 19 exam, 20 strand, 22 submit file, 23 image map, 28 survey,
     // 29 diagnostic, 31 externally scored process.
     // BEGINNINGOFSEGMENT is the class title that starts a syllabus class cluster (2), and
     // DAYOFCLASS the calendar Type of a schoolday (c.CALENDAR_ENTRY_SCHOOLDAY, 1): the two that
-    // Records.2.cs pairs to find the date of an event.
+    // Records.GradeSpecificEventForm.cs pairs to find the date of an event.
     // QUESTIONMATCHING has no syllabus event yet (the "Insert Syllabus Event" menu does not offer
     // it); it takes 34, the next code after the ticket office (33), which the item ranges of
     // Item.InsertChangeAndDelete.cs and Syllabus.7.cs (30 to 34) already count as an item.

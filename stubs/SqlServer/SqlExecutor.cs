@@ -92,8 +92,8 @@ namespace SerfStubs.SqlServer
             Pragma("PRAGMA synchronous=NORMAL");
             Pragma("PRAGMA busy_timeout=30000");
 
-            // datalength(x): "order by datalength(DateTime), DateTime" in Records.2.cs,
-            // Records.3.cs, Records.4.cs, Exam.BreakoutResumeAndScores.cs, Forum.cs and History.cs. The varchar
+            // datalength(x): "order by datalength(DateTime), DateTime" in Records.GradeSpecificEventForm.cs,
+            // Records.SubmitGrades.cs, Records.ClassGrades.cs, Exam.BreakoutResumeAndScores.cs, Forum.cs and History.cs. The varchar
             // columns hold one byte per character (code page 1252).
             connection.CreateFunction<object, object>("datalength", v =>
             {
