@@ -2267,7 +2267,7 @@ namespace Serf
         /// Syllabus Event" menu (createEvent) and the numbers the syllabus pages compare with.
         /// Titles (2, 4, 7) start a class, generic or preamble cluster; the items after a
         /// title belong to its cluster.
-        /// The three title codes are const because Syllabus.5.cs uses them as case labels.
+        /// The three title codes are const because Syllabus.EditSyllabus.cs uses them as case labels.
         /// </summary>
 
         // <summary>
@@ -2449,7 +2449,7 @@ namespace Serf
     // Records.GradeSpecificEventForm.cs pairs to find the date of an event.
     // QUESTIONMATCHING has no syllabus event yet (the "Insert Syllabus Event" menu does not offer
     // it); it takes 34, the next code after the ticket office (33), which the item ranges of
-    // Item.InsertChangeAndDelete.cs and Syllabus.7.cs (30 to 34) already count as an item.
+    // Item.InsertChangeAndDelete.cs and Syllabus.MoveCopyEventForms.cs (30 to 34) already count as an item.
     // </summary>
     public enum eventType
     {

@@ -76,7 +76,7 @@ namespace SerfStubs.SqlServer
 
         // Rule 6. Forum.cs getUserIDwhoWroteMessageInForum sends
         //   Select UserID from ForumContents where ForumID = 5and TopicID = 1and ResponseID = 0
-        // (so do Course.cs switchCourse, Syllabus.7.cs and Syllabus.9.cs moveEvent with "1order by").
+        // (so do Course.cs switchCourse, Syllabus.MoveCopyEventForms.cs and Syllabus.EventChanges.cs moveEvent with "1order by").
         // SQL Server ends a number where a letter begins; SQLite refuses the token. A space goes
         // between a number and the keyword that follows it.
         static readonly Regex NumberThenKeyword = new Regex(@"\b(\d+)(and|or|order)\b", Opt);
