@@ -6,7 +6,7 @@
 //
 // Forms that need no rewrite, because SQLite takes them as they are or the stand-in supplies
 // them as functions on each connection (SqlExecutor):
-//   [bracketed] names      SystemRequest.8.cs quoteTableName (backup, restore, drop table)
+//   [bracketed] names      SystemRequest.BackupTablesAndShutDown.cs quoteTableName (backup, restore, drop table)
 //   datalength(x)          "order by datalength(DateTime), DateTime" in Records*, Exam.BreakoutResumeAndScores.cs,
 //                          Forum, History (a function registered by SqlExecutor)
 //   charindex(a, b)        DataSources.cs search fallback (a function registered by
@@ -38,7 +38,7 @@ namespace SerfStubs.SqlServer
             + "CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END AS TABLE_TYPE "
             + "FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite\\_%' ESCAPE '\\')";
 
-        // Rule 2. Tables.cs createTable and SystemRequest.4.cs (TempItemsOnSyll) send
+        // Rule 2. Tables.cs createTable and SystemRequest.Clean.cs (TempItemsOnSyll) send
         //   create table Users (UserID int not null, SerfName varchar(50) null, ...,
         //                       primary key(UserID))
         // Each character column gets COLLATE NOCASE (SQL Server's default collation compares,
@@ -54,12 +54,12 @@ namespace SerfStubs.SqlServer
         static readonly Regex TableConstraint =
             new Regex(@"^\s*(primary|unique|constraint|foreign|check)\b", Opt);
 
-        // Rule 3. SystemRequest.4.cs (the clean-up of orphaned modules and diagnoses) sends
+        // Rule 3. SystemRequest.Clean.cs (the clean-up of orphaned modules and diagnoses) sends
         //   ... NOT IN (select convert (int, Heading) from Events where ...)
         // convert(int, x) becomes CAST(x AS INTEGER).
         static readonly Regex ConvertInt = new Regex(@"\bconvert\s*\(\s*int\s*,", Opt);
 
-        // Rule 4. SystemRequest.7.cs createIndex sends
+        // Rule 4. SystemRequest.IndexesAndBackups.cs createIndex sends
         //   CREATE CLUSTERED INDEX portals ON portals (portalid)
         //   CREATE NONCLUSTERED INDEX users_userid ON users (userid)
         // SQLite has no clustered indexes, and its index names share one name space with the
@@ -68,7 +68,7 @@ namespace SerfStubs.SqlServer
         static readonly Regex CreateIndex =
             new Regex(@"\bCREATE\s+(?:NON)?CLUSTERED\s+INDEX\s+([A-Za-z0-9_]+)\s+ON\s+([A-Za-z0-9_]+)", Opt);
 
-        // Rule 5. SystemRequest.7.cs dropIndexIfItExists sends
+        // Rule 5. SystemRequest.IndexesAndBackups.cs dropIndexIfItExists sends
         //   DROP INDEX users.users_userid
         // which names the index that rule 4 made as "users.users_userid".
         static readonly Regex DropIndex =
