@@ -11,7 +11,7 @@ namespace Serf
     /// changing answers, user comments), survey and exam review, and self-assessment diagnoses.
     /// Like the other Exam files, each method reads the learner's module state from userHash and
     /// appends HTML fragments to responseBodyArrayList. The queries written here pass their values
-    /// as parameters through the ...WithParameters calls of Utility.13.cs.
+    /// as parameters through the ...WithParameters calls of Utility.SqlAndMonitor.cs.
     /// </summary>
     public partial class Exam : Utility
     {

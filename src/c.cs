@@ -1941,7 +1941,7 @@ namespace Serf
 
         // <summary>
         // ASCII_CR, ASCII_LF, ASCII_SPACE
-        // The character codes that the text wrappers in Utility.10.cs look for and write,
+        // The character codes that the text wrappers in Utility.LongStringsAndFiles.cs look for and write,
         // cast to char: carriage return, line feed and space.
         // </summary>
 
@@ -2023,7 +2023,7 @@ namespace Serf
         /// The element kind stored in the Parameter column of the Items table. The values are the
         /// numbers that the item pages write and compare as literals: the renderer in Item.HtmlDisplayItem.cs,
         /// getNameOfTestItemParameter in Item.MoveFormsAndParameterNames.cs, the image-map areas (31, 32, 33) and the
-        /// notch (23) in Utility.9.cs, the control panel (40) and grade return (50) in
+        /// notch (23) in Utility.TitleAndNameLookups.cs, the control panel (40) and grade return (50) in
         /// action.item.cs, the colors (38) in Item.EditElementAndJudge.cs. 18 through 21 (correct/incorrect phrase
         /// anywhere/exactly here) are written as literals only; 25 through 29 are unused.
         /// </summary>

@@ -11,7 +11,7 @@
 //                          Forum, History (a function registered by SqlExecutor)
 //   charindex(a, b)        DataSources.cs search fallback (a function registered by
 //                          SqlExecutor, case-insensitive like SQL Server's default collation)
-//   @name parameters       Utility.13.cs SubmitSqlExecuteScalarWithParameter (bound by name)
+//   @name parameters       Utility.SqlAndMonitor.cs SubmitSqlExecuteScalarWithParameter (bound by name)
 
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // A stand-in for Microsoft SQL Server for Serf's development and tests.
 // TdsRpc: reads RPC requests (MS-TDS 2.2.6.6). The client sends sp_executesql (procedure id 10)
-// for a command with parameters, as Utility.13.cs SubmitSqlExecuteScalarWithParameter does;
+// for a command with parameters, as Utility.SqlAndMonitor.cs SubmitSqlExecuteScalarWithParameter does;
 // a pooled connection may also call sp_reset_connection by name. Parameter values become the
 // plain values SQLite binds: null, long, double, string or byte[].
 
