@@ -7,7 +7,6 @@ namespace Serf
     using System.Web.UI;
     using System.Web.UI.Design;
     using System.Web.UI.WebControls;
-using Globals = Serf.c;
 
     [ 
             ToolboxData("<{0}:BodyWriter runat=server></{0}:BodyWriter>"),
@@ -27,10 +26,10 @@ using Globals = Serf.c;
                 httpResponse		= Context.Response;
                 userHash = new Hashtable();
                 sOut				= "";
-                lCounter			= System.Threading.Interlocked.Increment(ref Globals.lRequestCounter);
+                lCounter			= System.Threading.Interlocked.Increment(ref c.lRequestCounter);
                 userHash.Add("RequestCounter",lCounter);
                 Utility serfUtl = new Utility();
-                if (Globals.bSystemTrace) {
+                if (c.bSystemTrace) {
                     string sStartMessage;
                     sStartMessage = "Request "+lCounter+" began at "+DateTime.Now.ToLongTimeString();
                     serfUtl.WriteTraceMessage(sStartMessage,userHash);
@@ -39,17 +38,17 @@ using Globals = Serf.c;
                 // and response manufacturer:
                 serfUtl.ProcessSerfRequest(Context,lCounter,userHash);
                 if (userHash.ContainsKey("ServedLocalFile")) {
-                    if (Globals.bSystemTrace) {
+                    if (c.bSystemTrace) {
                         string sEndMessage;
                         sEndMessage = "Request "+lCounter+" finished serving local file at "+DateTime.Now.ToLongTimeString();
                         serfUtl.WriteTraceMessage(sEndMessage,userHash);
                     }
-                    Globals.currentCommandProcessingHashtable.Remove(lCounter.ToString());
-                    Globals.currentCommandUrlSourceHashtable.Remove(lCounter.ToString());
-                    Globals.currentCommandProcessingTimestampHashtable.Remove(lCounter.ToString());
+                    c.currentCommandProcessingHashtable.Remove(lCounter.ToString());
+                    c.currentCommandUrlSourceHashtable.Remove(lCounter.ToString());
+                    c.currentCommandProcessingTimestampHashtable.Remove(lCounter.ToString());
                     return;
                 }
-                if (Globals.bSystemTrace) {
+                if (c.bSystemTrace) {
                     string sStartMessage;
                     sStartMessage = "Request "+lCounter+" started outputting at "+DateTime.Now.ToLongTimeString();
                     serfUtl.WriteTraceMessage(sStartMessage,userHash);
@@ -66,11 +65,11 @@ using Globals = Serf.c;
                     sOut	= (string)responseBodyArrayList[i];
                     httpResponse.Write(sOut);
                 }
-                Globals.currentCommandProcessingHashtable.Remove(lCounter.ToString());
-                Globals.currentCommandUrlSourceHashtable.Remove(lCounter.ToString());
-                Globals.currentCommandProcessingTimestampHashtable.Remove(lCounter.ToString());
+                c.currentCommandProcessingHashtable.Remove(lCounter.ToString());
+                c.currentCommandUrlSourceHashtable.Remove(lCounter.ToString());
+                c.currentCommandProcessingTimestampHashtable.Remove(lCounter.ToString());
                 responseBodyArrayList.Clear();
-                if (Globals.bSystemTrace) {
+                if (c.bSystemTrace) {
                     string sEndMessage;
                     sEndMessage = "Request "+lCounter+" finished at "+DateTime.Now.ToLongTimeString();
                     serfUtl.WriteTraceMessage(sEndMessage,userHash);

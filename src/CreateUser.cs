@@ -5,7 +5,6 @@ using System.Web;
 
 using System.Data.SqlClient;
 using System.Security.Cryptography;
-using Constant = Serf.c;
 
 namespace Serf
 
@@ -223,7 +222,7 @@ public void addUserToTable(int iUserType,
          if (sUserName != null &&  sUserName.CompareTo( "" ) != 0)
          {
              outputString = "The user name \"" + HttpUtility.HtmlEncode( sUserName ) + "\" has been created";
-             AppendHtmlText( "", Constant.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
+             AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
              if (sTicketID != null &&  sTicketID.CompareTo( "" ) != 0)
                   outputString = "and the";
          }
@@ -232,11 +231,11 @@ public void addUserToTable(int iUserType,
          if (sTicketID != null &&  sTicketID.CompareTo( "" ) != 0)
          {
              outputString = outputString + " ticket \"" + HttpUtility.HtmlEncode( ConvertHtmlHexCodesToChars( sTicketID, false ) ) + "\" has been created";
-             AppendHtmlText( "", Constant.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
+             AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
          }
 
          outputString = "for the person named " + HttpUtility.HtmlEncode( sFirstName ) + " " + HttpUtility.HtmlEncode( sLastName ) + ".";
-         AppendHtmlText( "", Constant.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
+         AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, outputString, true, responseBodyArrayList );
          ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
      }
 
@@ -249,7 +248,7 @@ public void addUserToTable(int iUserType,
              userHash,
              responseBodyArrayList );
          AppendHtmlHeading( "User Not Created", true, false, 2, userHash, responseBodyArrayList );
-         AppendHtmlText( "", Constant.SCREENTEXTCOLOR, userHash, "An error has occured; the new user has not been created.", true, responseBodyArrayList );
+         AppendHtmlText( "", c.SCREENTEXTCOLOR, userHash, "An error has occured; the new user has not been created.", true, responseBodyArrayList );
          ConcludeHtmlGenericFieldFrame( true, responseBodyArrayList );
      }
      

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.Mail;
-using parameterHash = Serf.c;
 
 namespace Serf {
   /// <summary>
@@ -37,16 +36,16 @@ namespace Serf {
 
 	  // The form posts to Default.aspx?registerEmail, which registerEmailAddress handles. The
 	  // field name "Email" passed below must match the name that method reads back.
-	  BeginHtmlForm("post", true, "http://" + parameterHash.sMyIPAddress + "/Default.aspx?registerEmail", responseBodyArrayList);
+	  BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?registerEmail", responseBodyArrayList);
 	  AppendHtmlHeading("Register Your E-mail Address", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
-      AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, "Enter your e-mail address in the blank provided.", true, responseBodyArrayList);
+      AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, "Enter your e-mail address in the blank provided.", true, responseBodyArrayList);
       AppendHtmlField("", 1, "Email", sEmail, 40, 80, true, responseBodyArrayList);
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, "Then click the Register button to record your e-mail address.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Then click the Register button to record your e-mail address.", true, responseBodyArrayList);
 	  AppendHtmlSubmitButton("Register", false, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       ConcludeHtmlForm(true, responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayRegisterEmailForm
 
@@ -67,10 +66,10 @@ namespace Serf {
 	        AppendHtmlHeading("E-mail Address Not Registered", true, false, 2, userHash, responseBodyArrayList);
             BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 			sFeedback = "The e-mail address was not registered because the registration form was blank.<p>";
-            AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
             AppendHtmlBreak(responseBodyArrayList);
-            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 			return;
       }
 
@@ -87,22 +86,22 @@ namespace Serf {
 	        AppendHtmlHeading("E-mail Address Not Registered", true, false, 2, userHash, responseBodyArrayList);
             BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 			sFeedback = "A problem occurred making room for the e-mail address.";
-            AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 			sFeedback = "Please report this problem to your instructor.";
-            AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
             AppendHtmlBreak(responseBodyArrayList);
-            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 			return;
       }  
       else {
 	        AppendHtmlHeading("E-mail Registered", true, false, 2, userHash, responseBodyArrayList);
             BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 			sFeedback = "Your e-mail address has been registered.";
-            AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
             AppendHtmlBreak(responseBodyArrayList);
-            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
       }
 
     }  // end registerEmailAddress
@@ -254,13 +253,13 @@ namespace Serf {
         AppendHtmlHeading("No Classmates", true, false, 2, userHash, responseBodyArrayList);
         BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		sFeedback = "This course has no students in it yet,";
-        AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 		sFeedback = "so you cannot send them e-mail.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 		ConcludeHtmlSpacerTableAndRowAndColumn(responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		return;
       }  // end if there are no classmates
 
@@ -268,9 +267,9 @@ namespace Serf {
 	  AppendHtmlHeading("Send E-mail", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 	  sFeedback = "To send e-mail, click on an underlined name in the grid below.";
-      AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "Users whose names are not underlined have not yet registered their e-mail addresses.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
 
@@ -278,7 +277,7 @@ namespace Serf {
 	  ConcludeHtmlSpacerTableAndRowAndColumn(responseBodyArrayList); 
 
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayClassmateEmailGrid
 
@@ -341,30 +340,30 @@ namespace Serf {
         AppendHtmlHeading("Cannot E-mail Instructor Yet", true, false, 2, userHash, responseBodyArrayList);
         BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		sFeedback = "You cannot send e-mail to your instructor because";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 		sFeedback = "your instructor's e-mail address is not registered yet.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		return;
       }  // end if there are no instructors
 
       AppendHtmlHeading("Course Instructors", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 	  sFeedback = "Your course instructors are listed in the grid below.";
-      AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "To send e-mail, click on an underlined name.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "Instructors whose names are not underlined have not yet";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "registered their e-mail addresses.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
       DisplayHtmlNameLinkGrid(0, sNameArrayList, sEmailArrayList, "instructor", userHash, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayInstructorEmailGrid
 
@@ -405,30 +404,30 @@ namespace Serf {
         AppendHtmlHeading("No Teaching Assistants", true, false, 2, userHash, responseBodyArrayList);
         BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		sFeedback = "This course has no teaching assistants,";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  	sFeedback = "so you cannot send them e-mail.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		return;
       }  // end if there are no teaching assistants
 
 	  AppendHtmlHeading("Teaching Assistants", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 	  sFeedback = "Your teaching assistants are listed in the grid below.";
-      AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "To send e-mail, click on an underlined name.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "TA's whose names are not underlined have not yet";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "registered their e-mail addresses.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
       DisplayHtmlNameLinkGrid(0, sNameArrayList, sEmailArrayList, "teaching assistant", userHash, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayAssistantEmailGrid
 
@@ -477,9 +476,9 @@ namespace Serf {
 		// No student names to display yet.
 
 		sFeedback = "This course has no students in it yet,";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  	sFeedback = "so you cannot send them e-mail.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
 	  }
@@ -493,13 +492,13 @@ namespace Serf {
 		// No instructors or TA's to display yet; but there are end users.
 
 		sFeedback = "This channel's users are listed in the grid below; to send e-mail, click on an underlined name.";
-		AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+		AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 		sFeedback = "Users whose names are not underlined have not yet registered their e-mail addresses.";
-		AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+		AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-		string links = "<a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
-		links += " | <a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
-		AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
+		string links = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
+		links += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
+		AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
 		ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
         AppendHtmlBreak(responseBodyArrayList);
@@ -514,13 +513,13 @@ namespace Serf {
 		  // There are at least two instructors in the course.
 
 	    sFeedback = "To send e-mail, click on an underlined name in one of the boxes below.";
-        AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	    sFeedback = "Users whose names are not underlined have not yet registered their e-mail addresses.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-		string links = "<a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
-		links += " | <a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
-		AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
+		string links = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
+		links += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
+		AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
 		ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
         AppendHtmlBreak(responseBodyArrayList);
@@ -539,9 +538,9 @@ namespace Serf {
            AppendHtmlHeading("No Students", true, false, 2, userHash, responseBodyArrayList);
            BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		   sFeedback = "This course has no students in it yet,";
-           AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+           AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	   	   sFeedback = "so you cannot send them e-mail.";
-           AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+           AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
            AppendHtmlBreak(responseBodyArrayList);
 
@@ -561,13 +560,13 @@ namespace Serf {
         BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 
 	    sFeedback = "To send e-mail, click on an underlined name in one of the boxes below.";
-        AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	    sFeedback = "Users whose names are not underlined have not yet registered their e-mail addresses.";
-        AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
-		string links = "<a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
-		links += " | <a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
-		AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
+		string links = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
+		links += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
+		AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
 		ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
 
@@ -579,9 +578,9 @@ namespace Serf {
            AppendHtmlHeading("No Students", true, false, 2, userHash, responseBodyArrayList);
            BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		   sFeedback = "This course has no students in it yet,";
-           AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+           AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	   	   sFeedback = "so you cannot send them e-mail.";
-           AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+           AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
            ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
            AppendHtmlBreak(responseBodyArrayList);
 
@@ -601,22 +600,22 @@ namespace Serf {
           AppendHtmlHeading("No Students", true, false, 2, userHash, responseBodyArrayList);
           BeginHtmlGenericFieldFrame(true, "", 15, userHash, responseBodyArrayList);
 		  sFeedback = "This course has no students in it yet,";
-          AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+          AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	   	  sFeedback = "so you cannot send them e-mail.";
-          AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+          AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
           ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
           AppendHtmlBreak(responseBodyArrayList);
 	    }
         else {
           BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 	      sFeedback = "To send e-mail, click on an underlined name in one of the boxes below.";
-          AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+          AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	      sFeedback = "Users whose names are not underlined have not yet registered their e-mail addresses.";
-          AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+          AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
           AppendHtmlBreak(responseBodyArrayList);
-		  string links = "<a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
-		  links += " | <a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
-		  AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
+		  string links = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailEveryone\">E-mail Everyone</a>";
+		  links += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EmailMoreThanOne\">E-mail More Than One</a>";
+		  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, links, true, responseBodyArrayList);
 		  ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
           AppendHtmlBreak(responseBodyArrayList);
           AppendHtmlHeading("Student E-mail", true, false, 2, userHash, responseBodyArrayList);
@@ -626,7 +625,7 @@ namespace Serf {
 	  }
 
       // Every branch falls through to this, so the options menu always closes the page.
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayEmailGridForInstructors
 
@@ -657,24 +656,24 @@ namespace Serf {
 	  BeginHtmlSpacerTableAndRowAndColumn(7, responseBodyArrayList);
 	  // The form posts to Default.aspx?emailGroup, which emailGroup handles. The field names
 	  // "Subject" and "Body" must match what that method reads.
-	  BeginHtmlForm("post", true, "http://" + parameterHash.sMyIPAddress + "/Default.aspx?emailGroup", responseBodyArrayList);
+	  BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?emailGroup", responseBodyArrayList);
 	  AppendHtmlHeading("Group E-mail", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 5, userHash, responseBodyArrayList);
 	  sFeedback = "This is a two-part Web form that enables you to send e-mail to a select group of users.";
-      AppendHtmlText("",parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("",c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "In the top half of the form, you enter the subject and body of the message you want to send.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "Down below, you put a checkmark alongside the users who will receive the message.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  sFeedback = "When you are ready to send the message, click the Send button at the bottom of the message.";
-      AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedback, true, responseBodyArrayList);
 	  AppendHtmlTransparentSpacer(8, userHash, responseBodyArrayList);
 	  AppendHtmlField("Subject: ", 1, "Subject", "", 60, 120, true, responseBodyArrayList);
 	  AppendHtmlTransparentSpacer(8, userHash, responseBodyArrayList);
-	  AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, "Enter the text of the message in the box below.  The text may contain HTML tags.", true, responseBodyArrayList);
+	  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Enter the text of the message in the box below.  The text may contain HTML tags.", true, responseBodyArrayList);
 	  AppendHtmlTextArea("Body", 20, 70, null, true, false, userHash, responseBodyArrayList);
-	  AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, "In the list below, users whose names are checked and underlined will receive the message.", true, responseBodyArrayList);
-	  AppendHtmlText("", parameterHash.SCREENTEXTCOLOR, userHash, "Users who are not underlined have not registered their e-mail addresses.", true, responseBodyArrayList);
+	  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "In the list below, users whose names are checked and underlined will receive the message.", true, responseBodyArrayList);
+	  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Users who are not underlined have not registered their e-mail addresses.", true, responseBodyArrayList);
 
 	  AppendHtmlSubmitButton("Send", false, responseBodyArrayList);
 	  // The spacer table closes here, but the form stays open until the end, so the recipient
@@ -704,7 +703,7 @@ namespace Serf {
 	  }
 
       ConcludeHtmlForm(true, responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, parameterHash.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 
     }  // end displayEmailEveryoneForm
 
@@ -739,7 +738,7 @@ namespace Serf {
       // An empty SmtpServer setting is reported to the user, so SmtpMail.Send is not attempted
       // without a server.
       if (
-		  (parameterHash.sSmtpServer.Length == 0)
+		  (c.sSmtpServer.Length == 0)
 		){
 		  AppendHtmlTotalFeedbackMessage("SMTP Mail Server Undefined", "In order to send e-mail, your system administrator needs to configure", "the SmtpServer parameter in the Serf configuration file.", "", "Please tell your system administrator this needs to be done.", userHash, responseBodyArrayList);
 		  return;
@@ -777,7 +776,7 @@ namespace Serf {
 		    email.Subject = sSubject;
 		    email.Body = sBody;
 			email.BodyFormat = MailFormat.Html;
-		    SmtpMail.SmtpServer = parameterHash.sSmtpServer;
+		    SmtpMail.SmtpServer = c.sSmtpServer;
 		    SmtpMail.Send(email);
 			numMessagesSent++;
 	  }  // end for
@@ -786,7 +785,7 @@ namespace Serf {
 	  // Pluralises the count: 0 gives "0 users", 1 gives "1 user" and 3 gives "3 users".
 	  if ((numMessagesSent == 0) || (numMessagesSent > 1)) {sFeedback += "s";}
 	  sFeedback += ".";
-      AppendHtmlTotalFeedbackMessage("Email Message Sent", sFeedback, "Now you can <a href=\"http://" + parameterHash.sMyIPAddress + "/Default.aspx?SendEmail\">send another message</a>",  "or scroll down for other options.", "", userHash, responseBodyArrayList);
+      AppendHtmlTotalFeedbackMessage("Email Message Sent", sFeedback, "Now you can <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?SendEmail\">send another message</a>",  "or scroll down for other options.", "", userHash, responseBodyArrayList);
 
     }  // end emailGroup
 

@@ -6,7 +6,6 @@ namespace Serf
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
-using Globals = Serf.c;
 
     [ 
         ToolboxData("<{0}:HeadWriter runat=server></{0}:HeadWriter>")
@@ -43,9 +42,9 @@ using Globals = Serf.c;
                 }
                 string sHeader;
                 sHeader = "<title>";
-                if (Globals.sTitleBar!=null) 
+                if (c.sTitleBar!=null) 
                 { 
-                    sHeader += Globals.sTitleBar;
+                    sHeader += c.sTitleBar;
                 } 
                 else 
                 { 

@@ -20,7 +20,6 @@ using System.Web.UI.WebControls;
 using System.Xml;
 using System.IO;
 using System.Globalization;
-using ConstantsClass = Serf.c;
 
 namespace Serf
 {
@@ -185,7 +184,7 @@ namespace Serf
 			string s4 = null;
 			string s5 = null;
 			string sTempFileName = null;
-			string sLongTextDirectory = ConstantsClass.sSerfTextDirectory;
+			string sLongTextDirectory = c.sSerfTextDirectory;
 			int iEventID = -1;
 
 			int iLargestColumnNameLength = 0;
@@ -492,12 +491,12 @@ namespace Serf
 									|| (s3.CompareTo("25") == 0)
 									|| (s3.CompareTo("26") == 0)
 									|| (s3.CompareTo("27") == 0)
-									|| (s3.CompareTo(ConstantsClass.ITEM_DATABASE_VIEWER.ToString()) == 0)
-									|| (s3.CompareTo(ConstantsClass.ITEM_SEARCH_FORM.ToString()) == 0)
-									|| (s3.CompareTo(ConstantsClass.ITEM_LEFT_SIDEBAR.ToString()) == 0)	
-									|| (s3.CompareTo(ConstantsClass.ITEM_RIGHT_SIDEBAR.ToString()) == 0)	
-									|| (s3.CompareTo(ConstantsClass.ITEM_LOGON_FORM.ToString()) == 0)
-									|| (s3.CompareTo(ConstantsClass.ITEM_LOGOUT_FORM.ToString()) == 0)
+									|| (s3.CompareTo(c.ITEM_DATABASE_VIEWER.ToString()) == 0)
+									|| (s3.CompareTo(c.ITEM_SEARCH_FORM.ToString()) == 0)
+									|| (s3.CompareTo(c.ITEM_LEFT_SIDEBAR.ToString()) == 0)	
+									|| (s3.CompareTo(c.ITEM_RIGHT_SIDEBAR.ToString()) == 0)	
+									|| (s3.CompareTo(c.ITEM_LOGON_FORM.ToString()) == 0)
+									|| (s3.CompareTo(c.ITEM_LOGOUT_FORM.ToString()) == 0)
 									|| (s3.CompareTo("30") == 0)
 									|| (s3.CompareTo("31") == 0)
 									|| (s3.CompareTo("32") == 0)
@@ -815,7 +814,7 @@ namespace Serf
 										+ iPosition 
 										+ ".txt";
 
-									if (PutFileIntoLongStringsTable(sTempFileName, true, ConstantsClass.MODULESTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
+									if (PutFileIntoLongStringsTable(sTempFileName, true, c.MODULESTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
 										iNewParentID, iEventId, iPosition, "",
 										"",
 										userHash, responseBodyArrayList)
@@ -864,7 +863,7 @@ namespace Serf
 										+ iPosition 
 										+ ".txt";
 
-									if (PutFileIntoLongStringsTable(sTempFileName, true, ConstantsClass.ITEMSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
+									if (PutFileIntoLongStringsTable(sTempFileName, true, c.ITEMSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
 										iNewParentID, iIndex, iPosition, "",
 										"",
 										userHash, responseBodyArrayList)
@@ -882,7 +881,7 @@ namespace Serf
 									// Exam FileName
 									iPosition = 1; // Diagnosis
 									s56 = "~~file~~Diagnosis" + iNewParentID + "Type" + iPosition + ".txt";
-									if (PutFileIntoLongStringsTable(sTempFileName, true, ConstantsClass.DIAGNOSTICSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
+									if (PutFileIntoLongStringsTable(sTempFileName, true, c.DIAGNOSTICSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
 										iNewParentID, iPosition, 0, "",
 										"",
 										userHash, responseBodyArrayList)
@@ -1046,7 +1045,7 @@ namespace Serf
 								rs.Close();
 							}
 
-							if (PutFileIntoLongStringsTable(sTempFileName, true, ConstantsClass.STYLESTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
+							if (PutFileIntoLongStringsTable(sTempFileName, true, c.STYLESTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
 								iStyleID, 0, 0, "",
 								sParms,
 								userHash, responseBodyArrayList)
@@ -1092,7 +1091,7 @@ namespace Serf
 								rs.Close();
 							}
 
-							if (PutFileIntoLongStringsTable(sTempFileName, true, ConstantsClass.TRANSSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
+							if (PutFileIntoLongStringsTable(sTempFileName, true, c.TRANSSTRINGS, // itemParentID, itemIndex, itemType, eventId, styleId, transId
 								iTransID, 0, 0, "",
 								sParms,
 								userHash, responseBodyArrayList)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Web;
 using Serf;
-using Chemistry = Serf.c;
 
 namespace Serf
 {
@@ -32,7 +31,7 @@ public partial class Item: Utility
         sql = "delete from Items where ItemID = " + intItemID;
         intResult = SubmitSQLExecuteNonQuery(sql, userHash);
 
-        string sSerfTextFileDirectory = Chemistry.sSerfTextDirectory;
+        string sSerfTextFileDirectory = c.sSerfTextDirectory;
 
         int intMID = -1;   
         string sDesc = "";
@@ -55,10 +54,10 @@ public partial class Item: Utility
             if (sDesc.StartsWith("~~file~~"))
             {
                 sRealText = GetSegmentsFromLongStringIntoString(sDesc.Substring(8), false, userHash, responseBodyArrayList);
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
                 intTemplateItemID = i + 1;
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
                 {
                     AppendHtmlTotalFeedbackMessage("Store a Long String", "A problem occurred recording the event.", "The former long string could not be written to the long string table.", "Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList);
                 }
@@ -70,10 +69,10 @@ public partial class Item: Utility
             if (sExtAnim.StartsWith("~~file~~"))
             {
                 sRealText = GetSegmentsFromLongStringIntoString(sExtAnim.Substring(8), false, userHash, responseBodyArrayList);
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
                 intTemplateItemID = i + 1;
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 2, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
                 {
                     AppendHtmlTotalFeedbackMessage("Store a Long String", "A problem occurred recording the event.", "The former long string could not be written to the long string table.", "Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList);
                 }
@@ -85,10 +84,10 @@ public partial class Item: Utility
             if (sFont2.StartsWith("~~file~~"))
             {
                 sRealText = GetSegmentsFromLongStringIntoString(sFont2.Substring(8), false, userHash, responseBodyArrayList);
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intModID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
                 intTemplateItemID = i + 1;
-                DeleteLongStringFromLongStringsTable(Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
-                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), Chemistry.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
+                DeleteLongStringFromLongStringsTable(c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList);
+                if (!(PutStringIntoLongStringsTable(ConvertCriticalCharsToHtmlHexCodes(sRealText), c.ITEMSTRINGS, Convert.ToInt32(sItemID), intTemplateItemID, 3, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
                 {
                     AppendHtmlTotalFeedbackMessage("Store a Long String", "A problem occurred recording the event.", "The former long string could not be written to the long string table.", "Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList);
                 }
@@ -292,17 +291,17 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         int intCounter = 0;
         int intNumber = -1;
 
-        BeginHtmlForm("post", true, ("http://" + Chemistry.sMyIPAddress + "/Default.aspx?CreateDiagnosis"), responseBodyArrayList);
+        BeginHtmlForm("post", true, ("http://" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis"), responseBodyArrayList);
 
         AppendHtmlHeading("Create a Diagnosis", true, false, 2, userHash, responseBodyArrayList);
 
         BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Type the title you want the new diagnosis to have:", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Type the title you want the new diagnosis to have:", true, responseBodyArrayList);
         AppendHtmlField("", 1, "Title", null, 40, 80, true, responseBodyArrayList);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Set the sum of the weights that will trigger this diagnosis.", true, responseBodyArrayList);
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Trigger weight:", false, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Set the sum of the weights that will trigger this diagnosis.", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Trigger weight:", false, responseBodyArrayList);
         BeginHtmlDropdownMenu("TriggerWeight", 1, responseBodyArrayList);
 
         for (intCounter = 0; intCounter <= 1000; intCounter++)
@@ -313,14 +312,14 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         
         ConcludeHtmlDropdownMenu(responseBodyArrayList);
         
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Should the title be displayed when this diagnosis gets triggered?", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Should the title be displayed when this diagnosis gets triggered?", true, responseBodyArrayList);
         AppendHtmlRadioButton("DisplayTitle", "1", true, "Display the title", responseBodyArrayList);
         AppendHtmlRadioButton("DisplayTitle", "0", false, "Hide the title", responseBodyArrayList);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Enter the feedback message the user will see when this diagnosis gets triggered:", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Enter the feedback message the user will see when this diagnosis gets triggered:", true, responseBodyArrayList);
         AppendHtmlTextArea("Feedback", 5, 70, "", true, false, userHash, responseBodyArrayList);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "In what format do you want this message to flow onto the screen?", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "In what format do you want this message to flow onto the screen?", true, responseBodyArrayList);
         BeginHtmlSizedTable(true, 0, 0, 1, 0, "", sFillColor2, responseBodyArrayList);
 
         BeginHtmlTableRow(responseBodyArrayList);
@@ -343,18 +342,18 @@ Hashtable userHash, ArrayList responseBodyArrayList)
 
         ConcludeHtmlTable(responseBodyArrayList, true);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Do you want a border to be drawn around the message?", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Do you want a border to be drawn around the message?", true, responseBodyArrayList);
         AppendHtmlRadioButton("DisplayBorder", "1", true, "Display the border", responseBodyArrayList);
         AppendHtmlRadioButton("DisplayBorder", "0", false, "Suppress the border", responseBodyArrayList);
 
         AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
 
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, "Click the Create button to create the diagnosis.", true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Click the Create button to create the diagnosis.", true, responseBodyArrayList);
         AppendHtmlSubmitButton("Create", false, responseBodyArrayList);
 
         AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
 
-        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditModule>" + sEventID + "." + sModuleID + "." + sSyllabusID + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+        sOptions = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditModule>" + sEventID + "." + sModuleID + "." + sSyllabusID + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
         if (sSyllabusID != null)
         {
             int intModuleID = Convert.ToInt32(sSyllabusID);
@@ -368,9 +367,9 @@ Hashtable userHash, ArrayList responseBodyArrayList)
             {
                 intSyllabusPosition--;
             }
-            sOptions += " | <a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditSyllabus:" + intSyllabusPosition + "\">Return to the Syllabus</a>";
+            sOptions += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + intSyllabusPosition + "\">Return to the Syllabus</a>";
         }
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
 
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
         AppendHtmlField(null, 3, "ModuleID", sModuleID, 0, 0, true, responseBodyArrayList);
@@ -379,7 +378,7 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         AppendHtmlField(null, 3, "SyllabusID", sSyllabusID, 0, 0, true, responseBodyArrayList);
         ConcludeHtmlForm(true, responseBodyArrayList);
 
-        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Chemistry.bCenteringDueToSidebar, responseBodyArrayList);
+        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
     }
     
    public void createDiagnosis(Hashtable userHash, ArrayList responseBodyArrayList)
@@ -446,7 +445,7 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         sFeedback = ConvertCriticalCharsToHtmlHexCodes(sFeedback);
         if (sFeedback.Length > 252)
         {
-            if (!(PutStringIntoLongStringsTable(sFeedback, Chemistry.DIAGNOSTICSTRINGS, intDiagnosisID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
+            if (!(PutStringIntoLongStringsTable(sFeedback, c.DIAGNOSTICSTRINGS, intDiagnosisID, 1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, "", "", userHash, responseBodyArrayList)))
             {
                 AppendHtmlTotalFeedbackMessage("Create a Diagnosis", "A problem occurred inserting the diagnosis.", "The former long string could not be written to the long string table.", "Please tell your Serf administrator about this.", "", userHash, responseBodyArrayList);
                 return;
@@ -474,13 +473,13 @@ Hashtable userHash, ArrayList responseBodyArrayList)
         AppendHtmlHeading("Diagnosis Created", true, false, 2, userHash, responseBodyArrayList);
 
         BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-        sOptions = "The diagnosis got created successfully.  You may now <a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">edit</a> or ";
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
-        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">create</a> another diagnosis, or scroll down for other options.";
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
+        sOptions = "The diagnosis got created successfully.  You may now <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">edit</a> or ";
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
+        sOptions = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?CreateDiagnosis>" + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sPosition) + "." + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">create</a> another diagnosis, or scroll down for other options.";
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
         AppendHtmlBreak(responseBodyArrayList);
 
-        sOptions = "<a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
+        sOptions = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditModule>" + HttpUtility.HtmlEncode(sEventID) + "." + HttpUtility.HtmlEncode(sModuleID) + "." + HttpUtility.HtmlEncode(sSyllabusID) + "\">Return to the " + GetUpperCaseTypeOfModule(sModuleID, userHash, responseBodyArrayList) + "</a>";
         if (sSyllabusID != null)
         {
             int intModuleID = Convert.ToInt32(sSyllabusID);
@@ -494,15 +493,15 @@ Hashtable userHash, ArrayList responseBodyArrayList)
             {
                 intSyllabusPosition--;
             }
-            sOptions += " | <a href=\"http://" + Chemistry.sMyIPAddress + "/Default.aspx?EditSyllabus:" + intSyllabusPosition + "\">Return to the Syllabus</a>";
+            sOptions += " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + intSyllabusPosition + "\">Return to the Syllabus</a>";
         }
-        AppendHtmlText("", Chemistry.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sOptions, true, responseBodyArrayList);
 
         ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
         AppendHtmlTransparentSpacer(12, userHash, responseBodyArrayList);
 
-        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Chemistry.bCenteringDueToSidebar, responseBodyArrayList);
+        AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
     }
 }
 }

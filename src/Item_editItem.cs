@@ -6,7 +6,6 @@ using System.Collections;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.Security.Cryptography;
-using ServerVars = Serf.c;
 using static Serf.c;
 
 namespace Serf
@@ -84,7 +83,7 @@ namespace Serf
 
             String sItemIconURL = null;
             String sItemIconAltText = "";
-            String sURL = ServerVars.sSerfWebDirectoryURL;
+            String sURL = c.sSerfWebDirectoryURL;
 
             Syllabus syllabus = new Syllabus();
             if(!syllabus.doesUserHaveRightToEditCurrentSyllabus(userHash, responseBodyArrayList))
@@ -268,28 +267,28 @@ namespace Serf
               sItemCategoryName = "Trailer";
               sEditingItemCategoryName = "a Trailer";
             }
-            else if (iItemCategory == ServerVars.ITEM_LEFT_SIDEBAR)
+            else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
             {
               sItemIconURL = sLeftSidebarIcon;
               sItemIconAltText = "LeftSidebarIconAltText";
               sItemCategoryName = "Left Sidebar";
               sEditingItemCategoryName = "a Left Sidebar";
             }
-            else if (iItemCategory == ServerVars.ITEM_RIGHT_SIDEBAR)
+            else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
             {
               sItemIconURL = sRightSidebarIcon;
               sItemIconAltText = "RightSidebarIconAltText";
               sItemCategoryName = "Right Sidebar";
               sEditingItemCategoryName = "a Right Sidebar";
             }
-            else if (iItemCategory == ServerVars.ITEM_LOGON_FORM)
+            else if (iItemCategory == c.ITEM_LOGON_FORM)
             {
               sItemIconURL = sLogonFormIcon;
               sItemIconAltText = "LogonFormIconAltText";
               sItemCategoryName = "Logon Form";
               sEditingItemCategoryName = "a Logon Form";
             }
-            else if (iItemCategory == ServerVars.ITEM_LOGOUT_FORM)
+            else if (iItemCategory == c.ITEM_LOGOUT_FORM)
             {
               sItemIconURL = sLogoutFormIcon;
               sItemIconAltText = "LogoutFormIconAltText";
@@ -338,14 +337,14 @@ namespace Serf
               sItemCategoryName = "Ticket Office";
               sEditingItemCategoryName = "a ticket office";
             }
-            else if (iItemCategory == ServerVars.ITEM_DATABASE_VIEWER)
+            else if (iItemCategory == c.ITEM_DATABASE_VIEWER)
             {
               sItemIconURL = sDatabaseViewerIcon;
               sItemIconAltText = "DatabaseViewerIconAltText";
               sItemCategoryName = "Database Viewer";
               sEditingItemCategoryName = "a database viewer";
             }
-            else if (iItemCategory == ServerVars.ITEM_SEARCH_FORM)
+            else if (iItemCategory == c.ITEM_SEARCH_FORM)
             {
               sItemIconURL = sSearchFormIcon;
               sItemIconAltText = "SearchFormIconAltText";
@@ -409,15 +408,15 @@ namespace Serf
 
             if (sElementPosition.CompareTo("") != 0)
             {
-              sMessageBoardHTML = "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?" + sCommand + "#bookmark\">Jump down to the element last edited</a>";
+              sMessageBoardHTML = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#bookmark\">Jump down to the element last edited</a>";
               if (sReturnToSyllabusID != null) {
-                sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
+                sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
               }
-              sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
-              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
+              sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + c.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
+              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
                             
               BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
               ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
               
               
@@ -435,7 +434,7 @@ namespace Serf
             BeginHtmlTableRow(responseBodyArrayList);
             BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", sFillColor2);            
 
-            BeginHtmlForm("post", true, "http://" + ServerVars.sMyIPAddress + "/Default.aspx?ChangeItemEventParms", responseBodyArrayList);
+            BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?ChangeItemEventParms", responseBodyArrayList);
             
             //------------------------------.
             // Title and preview button...
@@ -445,19 +444,19 @@ namespace Serf
             BeginHtmlTableRow( responseBodyArrayList);
             BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);                        
 
-            sMessageBoardHTML = "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?" + sCommand + "#preview\">Preview</a> | ItemID=" + sItemID;
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
+            sMessageBoardHTML = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#preview\">Preview</a> | ItemID=" + sItemID;
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
             
             ConcludeHtmlTableCell( responseBodyArrayList);
 
             BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);            
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sItemTitle, false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sItemTitle, false, responseBodyArrayList);
             ConcludeHtmlTableCell( responseBodyArrayList);
 
             ConcludeHtmlTableRow( responseBodyArrayList);
             ConcludeHtmlTable( responseBodyArrayList, true);
 
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "You may change the title by editing the field below:", true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You may change the title by editing the field below:", true, responseBodyArrayList);
             AppendHtmlField("", 1, "Title", sItemTitle, 40, 80, true, responseBodyArrayList);
 
             if((sReturnToSyllabusID != null) && (sReturnToSyllabusID.CompareTo("") != 0))
@@ -475,7 +474,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom control panel to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom control panel to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -494,7 +493,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom menu bar to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom menu bar to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -513,7 +512,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_BANNER)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom banner to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom banner to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -532,7 +531,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_TRAILER)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom trailer to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom trailer to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -549,9 +548,9 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LEFT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom left sidebar to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom left sidebar to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -568,9 +567,9 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_RIGHT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Where do you want your custom right sidebar to appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Where do you want your custom right sidebar to appear?", true, responseBodyArrayList);
                   int iWeightToSet = 1;
                   if (sRuntimeWeight.Trim().Length > 0)
                   {
@@ -587,12 +586,12 @@ namespace Serf
                   AppendHtmlRadioButton("Weight", "3", bChecked, "Below it", responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LOGON_FORM)
+                else if (iItemCategory == c.ITEM_LOGON_FORM)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LOGOUT_FORM)
+                else if (iItemCategory == c.ITEM_LOGOUT_FORM)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
@@ -607,12 +606,12 @@ namespace Serf
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_DATABASE_VIEWER)
+                else if (iItemCategory == c.ITEM_DATABASE_VIEWER)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_SEARCH_FORM)
+                else if (iItemCategory == c.ITEM_SEARCH_FORM)
                 {
                   AppendHtmlField(null, 3, "Weight", "1", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
@@ -620,10 +619,10 @@ namespace Serf
                 else
                 {
                   sMessageBoardHTML = "You may change the relative weight that determines how much this item counts, and";
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
                   sMessageBoardHTML = "you may set an optional time limit specifying how long the student has to answer this item.";
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Weight", false, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Weight", false, responseBodyArrayList);
                   BeginHtmlDropdownMenu("Weight", 1, responseBodyArrayList);
 
                   int iIndex = 0;
@@ -656,7 +655,7 @@ namespace Serf
                   }
                   iDisplaySeconds = iCurrMinute;
 
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Minutes", false, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Minutes", false, responseBodyArrayList);
                   BeginHtmlDropdownMenu("Minutes", 1, responseBodyArrayList);
                   iCurrValue = -1;
                   bChecked = false;
@@ -669,7 +668,7 @@ namespace Serf
                   }
                   ConcludeHtmlDropdownMenu(responseBodyArrayList);
 
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Seconds", false, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Seconds", false, responseBodyArrayList);
                   BeginHtmlDropdownMenu("Seconds", 1, responseBodyArrayList);
                   bChecked = false;
                   for (iIndex = 0; iIndex <= 59; iIndex++)
@@ -702,12 +701,12 @@ namespace Serf
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LEFT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_RIGHT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
                 {
                   AppendHtmlField(null, 3, "CommentBox", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlBreak(responseBodyArrayList);
@@ -719,8 +718,8 @@ namespace Serf
                 }
                 else
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Do you want the user to be able to record comments about this item", true, responseBodyArrayList);
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "when it appears on an examination?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Do you want the user to be able to record comments about this item", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "when it appears on an examination?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iCommentBox == 1) bChecked = true;
                   AppendHtmlRadioButton("CommentBox", "1", bChecked, "Yes", responseBodyArrayList);
@@ -755,11 +754,11 @@ namespace Serf
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LEFT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_RIGHT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
                 {
                   AppendHtmlField(null, 3, "Columns", "1", 0, 0, true, responseBodyArrayList);
                 }
@@ -769,8 +768,8 @@ namespace Serf
                 }
                 else
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Do you want the title printed in the left column when this item appears on the syllabus,", true, responseBodyArrayList);
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "or would you like the instructions to fill the screen with no column on the left?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Do you want the title printed in the left column when this item appears on the syllabus,", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "or would you like the instructions to fill the screen with no column on the left?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iColumnSetting < 2) bChecked = true;
                   AppendHtmlRadioButton("Columns", "1", bChecked, "Display the Title Column", responseBodyArrayList);
@@ -780,7 +779,7 @@ namespace Serf
                 }
                 if (iItemCategory == c.ITEM_CONTROL_PANEL)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this control panel appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this control panel appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default control panel", responseBodyArrayList);
@@ -795,7 +794,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_MENU_BAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this menu bar appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this menu bar appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default menu bar", responseBodyArrayList);
@@ -810,7 +809,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_BANNER)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this banner appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this banner appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default banner", responseBodyArrayList);
@@ -825,7 +824,7 @@ namespace Serf
                 }
                 else if (iItemCategory == c.ITEM_TRAILER)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this trailer appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this trailer appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default trailer", responseBodyArrayList);
@@ -838,9 +837,9 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LEFT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_LEFT_SIDEBAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this left sidebar appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this left sidebar appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default left sidebar", responseBodyArrayList);
@@ -853,9 +852,9 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_RIGHT_SIDEBAR)
+                else if (iItemCategory == c.ITEM_RIGHT_SIDEBAR)
                 {
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "<br>Where should this right sidebar appear?", true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "<br>Where should this right sidebar appear?", true, responseBodyArrayList);
                   bool bChecked = false;
                   if (iWeight < 2) bChecked = true;
                   AppendHtmlRadioButton("Weight", "1", bChecked, "In place of the default right sidebar", responseBodyArrayList);
@@ -868,13 +867,13 @@ namespace Serf
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LOGON_FORM)
+                else if (iItemCategory == c.ITEM_LOGON_FORM)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_LOGOUT_FORM)
+                else if (iItemCategory == c.ITEM_LOGOUT_FORM)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
@@ -898,13 +897,13 @@ namespace Serf
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_DATABASE_VIEWER)
+                else if (iItemCategory == c.ITEM_DATABASE_VIEWER)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Days", "0", 0, 0, true, responseBodyArrayList);
                 }
-                else if (iItemCategory == ServerVars.ITEM_SEARCH_FORM)
+                else if (iItemCategory == c.ITEM_SEARCH_FORM)
                 {
                   AppendHtmlBreak(responseBodyArrayList);
                   AppendHtmlField(null, 3, "Weight", "0", 0, 0, true, responseBodyArrayList);
@@ -913,9 +912,9 @@ namespace Serf
                 else
                 {
                   sMessageBoardHTML = "You may change the relative weight that determines how much this item counts, and";
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
                   sMessageBoardHTML = "you may change the deadline that tells how many days the student has to complete this item.";
-                  AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
                   AppendHtmlField("Weight", 1, "Weight", sRuntimeWeight, 4, 16, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Minutes", "", 0, 0, true, responseBodyArrayList);
                   AppendHtmlField(null, 3, "Seconds", "", 0, 0, true, responseBodyArrayList);
@@ -932,7 +931,7 @@ namespace Serf
               AppendHtmlField(null, 3, "Days", "", 0, 0, true, responseBodyArrayList);
             }
 
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "To register the change, click the Change button.", true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "To register the change, click the Change button.", true, responseBodyArrayList);
             AppendHtmlSubmitButton("Change", true, responseBodyArrayList);
 
             AppendHtmlField(null, 3, "ItemID", sItemID , 0, 0, false, responseBodyArrayList);
@@ -946,32 +945,32 @@ namespace Serf
             ConcludeHtmlForm(true, responseBodyArrayList);
             
             sMessageBoardHTML = "Printed below is a list of the elements that have been entered so far into this " + sItemCategoryName.ToLower() + ".";
-            sMessageBoardHTML = sMessageBoardHTML + " Beneath these elements is a <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?" + sCommand + "#preview\">preview</a> that shows how this item will appear on screen.";
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
+            sMessageBoardHTML = sMessageBoardHTML + " Beneath these elements is a <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#preview\">preview</a> that shows how this item will appear on screen.";
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
             AppendHtmlBreak(responseBodyArrayList);
 
             sMessageBoardHTML = "";
             if ((sReturnToPoolID.Trim().CompareTo("") != 0) && (sReturnToPoolID.CompareTo("0") != 0))
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?EditPoolAtItem" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Return to the Pool Editor</a> | ";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditPoolAtItem" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Return to the Pool Editor</a> | ";
             }
             if (iPoolPosition > 0)
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DeleteItem>" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DeleteItem>" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
             }
             else
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DeleteItem:" + iReturnPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DeleteItem:" + iReturnPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
             }
             if (sReturnToSyllabusID != null)
             {
-              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
+              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
             }
-            sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
-            sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
+            sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + c.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
+            sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
                         
             AppendHtmlBreak(responseBodyArrayList);
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
             
             ConcludeHtmlTableCell( responseBodyArrayList);
                         
@@ -1000,7 +999,7 @@ namespace Serf
               if (i == (iElementPosition - 1))
               {
                 sMessageBoardHTML = "<a name=\"bookmark\"></a>";
-                AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash,  sMessageBoardHTML, false, responseBodyArrayList);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,  sMessageBoardHTML, false, responseBodyArrayList);
               }
 
               sTableWidth = "" + iWidthOfFrame;
@@ -1015,7 +1014,7 @@ namespace Serf
               BeginHtmlTableRow( responseBodyArrayList);
               BeginHtmlTableCell(responseBodyArrayList, 2, 1, null, null);
 
-              appendHtmlEditItemControls(iItemID, i + 1, sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, ServerVars.sMyIPAddress, sCommand, userHash, responseBodyArrayList);
+              appendHtmlEditItemControls(iItemID, i + 1, sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, c.sMyIPAddress, sCommand, userHash, responseBodyArrayList);
 
               ConcludeHtmlTableCell( responseBodyArrayList);
 
@@ -1027,7 +1026,7 @@ namespace Serf
               sItemIconString = AppendAltTextTag(sItemIconString, sItemIconAltText, userHash);
               sItemIconString = sItemIconString + ">";
               if (sItemIconURL.CompareTo("") == 0) sItemIconString = "&nbsp";
-              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sItemIconString, false, responseBodyArrayList);
+              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sItemIconString, false, responseBodyArrayList);
 
               int iParameter = ((int)parameterList[i]);
               int iPoints = ((int)pointsList[i]);
@@ -1041,7 +1040,7 @@ namespace Serf
                  if((sShuffleIcon != null) && (!sShuffleIcon.StartsWith("http"))) sMessageBoardHTML = sMessageBoardHTML + sURL;
                  sMessageBoardHTML = sMessageBoardHTML + sShuffleIcon + "\" width=18 height=19>";
               }
-              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
+              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, false, responseBodyArrayList);
 
               ConcludeHtmlTableCell( responseBodyArrayList);
               ConcludeHtmlTableRow( responseBodyArrayList);
@@ -1544,7 +1543,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.CUSTOM_LEFT_SIDEBAR_AS_ELEMENT)
+              else if (iParameter == c.CUSTOM_LEFT_SIDEBAR_AS_ELEMENT)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Left Sidebar", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1562,7 +1561,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Position", sMessageBoardHTML, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT)
+              else if (iParameter == c.CUSTOM_RIGHT_SIDEBAR_AS_ELEMENT)
               {
                 sMessageBoardHTML = "ID " + sText + ": " + GetItemTitle(sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Right Sidebar", sMessageBoardHTML, userHash, responseBodyArrayList);
@@ -1628,57 +1627,57 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Variable Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Variable Contents", "The user's e-mail address will be sent as the value of this variable.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_INPUT_FIELD)
+              else if (iParameter == c.ELEMENT_INPUT_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Input Field Name", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Display Length", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Character Limit", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SQL_COMMAND)
+              else if (iParameter == c.ELEMENT_SQL_COMMAND)
               {                
                 string sDataSource = "Serf Default Database";
                 if (iPoints != 0) { sDataSource = GetDataSourceTitle(iPoints, userHash, responseBodyArrayList); }
                 displayHtmlLeftRightElementInfo("Data Source", sDataSource, userHash, responseBodyArrayList);               
                 displayHtmlLeftRightElementInfo("SQL Command", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_REGISTER_BUTTON)
+              else if (iParameter == c.ELEMENT_REGISTER_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 string sRosterTitle = "None right now.";
                 if (iPoints != 0) sRosterTitle = GetRosterTitle("" + iPoints, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Roster", sRosterTitle, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_PASSWORD_FIELD) {
+              else if (iParameter == c.ELEMENT_PASSWORD_FIELD) {
                 displayHtmlLeftRightElementInfo("Password Field Display Length", sText, userHash, responseBodyArrayList);            
                 displayHtmlLeftRightElementInfo("Character Limit", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sSecondaryText, userHash, responseBodyArrayList);
                 }
-              else if (iParameter == ServerVars.ELEMENT_LOGON_NAME_FIELD)
+              else if (iParameter == c.ELEMENT_LOGON_NAME_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Logon Name Display Length", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Character Limit", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_FIRST_NAME_FIELD)
+              else if (iParameter == c.ELEMENT_FIRST_NAME_FIELD)
               {
                 displayHtmlLeftRightElementInfo("First Name Display Length", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Character Limit", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_LAST_NAME_FIELD)
+              else if (iParameter == c.ELEMENT_LAST_NAME_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Last Name Display Length", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Character Limit", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_EMAIL_FIELD)
+              else if (iParameter == c.ELEMENT_EMAIL_FIELD)
               {
                 displayHtmlLeftRightElementInfo("E-mail Address Display Length", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Character Limit", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prompt", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_ACTION_BUTTON)
+              else if (iParameter == c.ELEMENT_DB_ACTION_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 if ((sSecondaryText != null) && (sSecondaryText.Trim().Length > 0))
@@ -1691,7 +1690,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Branch Parameters", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DISPLAY_FIELD)
+              else if (iParameter == c.ELEMENT_DB_DISPLAY_FIELD)
               {
                 string sTableName = GetValueFromDoubleTildeComboValue(sFeedback, 1);
                 displayHtmlLeftRightElementInfo("Data Table Name", sTableName, userHash, responseBodyArrayList);
@@ -1717,20 +1716,20 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Prepend Blank Space", sPrependString, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Append Blank Space", sAppendString, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DISPLAY_FIELD_AS_URL)
+              else if (iParameter == c.ELEMENT_DB_DISPLAY_FIELD_AS_URL)
               {
                 displayHtmlLeftRightElementInfo("Data Table Name", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Name of Field to Display as URL", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Prefix to Prepend", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_EDIT_FIELD)
+              else if (iParameter == c.ELEMENT_DB_EDIT_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Name of Field to Edit", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Data Table Name", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Height", sSecondaryText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Width", iPoints.ToString(), userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_QUEUE_SQL)
+              else if (iParameter == c.ELEMENT_DB_QUEUE_SQL)
               {
                 string sDataSource = "Serf Default Database";
                 if (iPoints != 0)
@@ -1741,7 +1740,7 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("SQL Command to Queue", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Skip with field(s) blank", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_RETRIEVE_RECORD)
+              else if (iParameter == c.ELEMENT_DB_RETRIEVE_RECORD)
               {
                 string sDataSource = "Serf Default Database";
                 if (iPoints != 0)
@@ -1752,7 +1751,7 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("SQL Command to Retrieve Record", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Data Table", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DISPLAY_MENU)
+              else if (iParameter == c.ELEMENT_DB_DISPLAY_MENU)
               {
                 displayHtmlLeftRightElementInfo("Menu Source Data Table", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Selector Data Table", sSecondaryText, userHash, responseBodyArrayList);
@@ -1775,7 +1774,7 @@ namespace Serf
                 string sMenuItemDisplayString = GetValueFromDoubleTildeComboValue(sFeedback, 4);
                 displayHtmlLeftRightElementInfo("Menu Item Display", sMenuItemDisplayString, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_ENTRY_FIELD)
+              else if (iParameter == c.ELEMENT_DB_ENTRY_FIELD)
               {
                 string sEntryFieldTableName = GetValueFromDoubleTildeComboValue(sFeedback, 1);
                 string sSeedField = GetValueFromDoubleTildeComboValue(sFeedback, 2);
@@ -1785,27 +1784,27 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Width", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Seed Field", sSeedField, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_BEGIN_SEQUENCER)
+              else if (iParameter == c.ELEMENT_DB_BEGIN_SEQUENCER)
               {
                 displayHtmlLeftRightElementInfo("Begin sequencer number of records", iPoints.ToString(), userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Skip with field(s) blank", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Display the number of records in this table", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_END_SEQUENCER)
+              else if (iParameter == c.ELEMENT_DB_END_SEQUENCER)
               {
                 displayHtmlLeftRightElementInfo("End Sequencer", "This element has no parameters", userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
+              else if (iParameter == c.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Next Button Label", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Source Table", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
+              else if (iParameter == c.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Previous Button Label", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Source Table", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
+              else if (iParameter == c.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Update Button Label", sText, userHash, responseBodyArrayList);
                 if ((sSecondaryText != null) && (sSecondaryText.Trim().Length > 0))
@@ -1818,7 +1817,7 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Branch Parameters", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_LOGOUT_FORM_BUTTON)
+              else if (iParameter == c.ELEMENT_LOGOUT_FORM_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 string sRosterTitle = "None right now.";
@@ -1826,7 +1825,7 @@ namespace Serf
                 if (sRosterTitle.StartsWith("---:")) sRosterTitle = "";
                 displayHtmlLeftRightElementInfo("Course", sRosterTitle, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_LOGON_FORM_BUTTON)
+              else if (iParameter == c.ELEMENT_LOGON_FORM_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 string sRosterTitle = "None right now.";
@@ -1836,66 +1835,66 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Redirect on logon failure", sSecondaryText, userHash, responseBodyArrayList);
 
               }
-              else if (iParameter == ServerVars.ELEMENT_LOGON_FORM_USER_NAME_FIELD)
+              else if (iParameter == c.ELEMENT_LOGON_FORM_USER_NAME_FIELD)
               {                
                 displayHtmlLeftRightElementInfo("User Name Field Length", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_LOGON_FORM_PASSWORD_FIELD)
+              else if (iParameter == c.ELEMENT_LOGON_FORM_PASSWORD_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Password Field Length", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT)
+              else if (iParameter == c.ELEMENT_TICKET_OFFICE_FIELD_MISSING_REDIRECT)
               {
                 displayHtmlLeftRightElementInfo("Redirect if required field missing", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT)
+              else if (iParameter == c.ELEMENT_TICKET_OFFICE_EMAIL_TAKEN_REDIRECT)
               {
                 displayHtmlLeftRightElementInfo("Redirect if e-mail taken", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT)
+              else if (iParameter == c.ELEMENT_TICKET_OFFICE_USERNAME_TAKEN_REDIRECT)
               {
                 displayHtmlLeftRightElementInfo("Redirect if username taken", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT)
+              else if (iParameter == c.ELEMENT_TICKET_OFFICE_PASSWORD_REDIRECT)
               {
                 displayHtmlLeftRightElementInfo("Redirect if password fields do not match", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT)
+              else if (iParameter == c.ELEMENT_TICKET_OFFICE_EMAIL_REDIRECT)
               {
                 displayHtmlLeftRightElementInfo("Redirect if e-mail has bad syntax", sText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DATE_DISPLAY_FIELD)
+              else if (iParameter == c.ELEMENT_DB_DATE_DISPLAY_FIELD)
               {                
                 displayHtmlLeftRightElementInfo("Data Table Name", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Name of Date Field to Display", sText, userHash, responseBodyArrayList);                
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DATE_EDIT_FIELD)
+              else if (iParameter == c.ELEMENT_DB_DATE_EDIT_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Name of Date Field to Edit", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Data Table Name", sFeedback, userHash, responseBodyArrayList);                
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_DATE_ENTRY_FIELD)
+              else if (iParameter == c.ELEMENT_DB_DATE_ENTRY_FIELD)
               {
                 displayHtmlLeftRightElementInfo("Entry Data Table", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Name of Field to Enter", sText, userHash, responseBodyArrayList);                
                 displayHtmlLeftRightElementInfo("Seed Field", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_PHRASE)
+              else if (iParameter == c.ELEMENT_SEARCH_PHRASE)
               {
                 displayHtmlLeftRightElementInfo("Height", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Width", iPoints.ToString(), userHash, responseBodyArrayList);                
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_AND)
+              else if (iParameter == c.ELEMENT_SEARCH_AND)
               {
                 displayHtmlLeftRightElementInfo("Width", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Max Characters", iPoints.ToString(), userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_NOT)
+              else if (iParameter == c.ELEMENT_SEARCH_NOT)
               {
                 displayHtmlLeftRightElementInfo("Width", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Max Characters", iPoints.ToString(), userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_IN)
+              else if (iParameter == c.ELEMENT_SEARCH_IN)
               {
                 displayHtmlLeftRightElementInfo("Column Name to search in", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Data Table to search in", sFeedback, userHash, responseBodyArrayList);                
@@ -1906,13 +1905,13 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Data Source", sDataSource, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_IN_CHECKBOX)
+              else if (iParameter == c.ELEMENT_SEARCH_IN_CHECKBOX)
               {
                 displayHtmlLeftRightElementInfo("Column Name to search in", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Data Table to search in", sFeedback, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Label", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_SEARCH_BUTTON)
+              else if (iParameter == c.ELEMENT_SEARCH_BUTTON)
               {
                 displayHtmlLeftRightElementInfo("Button Label", sText, userHash, responseBodyArrayList);
                 if ((sSecondaryText != null) && (sSecondaryText.Trim().Length > 0))
@@ -1925,16 +1924,16 @@ namespace Serf
                 }
                 displayHtmlLeftRightElementInfo("Branch Parameters", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_RETRIEVE_SEARCH_RESULTS)
+              else if (iParameter == c.ELEMENT_RETRIEVE_SEARCH_RESULTS)
               {
                 displayHtmlLeftRightElementInfo("Search Results Table Name", "SerfSearchResults",userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_TRANSPARENT_SPACER)
+              else if (iParameter == c.ELEMENT_TRANSPARENT_SPACER)
               {
                 displayHtmlLeftRightElementInfo("Transparent Spacer Width", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Transparent Spacer Height", iPoints.ToString(), userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_BRANCH_ON_CONDITION)
+              else if (iParameter == c.ELEMENT_DB_BRANCH_ON_CONDITION)
               {
                 displayHtmlLeftRightElementInfo("Branch On Condition Field to be Tested", sText, userHash, responseBodyArrayList);
                 string sTestType = "";
@@ -1953,7 +1952,7 @@ namespace Serf
                 string sConditionalBranchData = GetValueFromDoubleTildeComboValue(sFeedback, 2);
                 displayHtmlLeftRightElementInfo("Data to Accompany Branch", sConditionalBranchData, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_BEGIN_DO_ON_CONDITION)
+              else if (iParameter == c.ELEMENT_DB_BEGIN_DO_ON_CONDITION)
               {
                 displayHtmlLeftRightElementInfo("Begin Do On Condition Field to be Tested", sText, userHash, responseBodyArrayList);
                 string sTestType = "";
@@ -1968,11 +1967,11 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Comparison Operator", sTestType, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Value to be Tested Against", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_DB_END_DO_ON_CONDITION)
+              else if (iParameter == c.ELEMENT_DB_END_DO_ON_CONDITION)
               {
                 displayHtmlLeftRightElementInfo("End Do Loop", "This marks the end of the do on condition of database loop.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_BEGIN_IF_BLOCK) 
+              else if (iParameter == c.ELEMENT_BEGIN_IF_BLOCK) 
               {
                 displayHtmlLeftRightElementInfo("Begin If Block Variable to be Tested", sText, userHash, responseBodyArrayList);
                 string sTestType = "";
@@ -1987,16 +1986,16 @@ namespace Serf
                 displayHtmlLeftRightElementInfo("Comparison Operator", sTestType, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Value to be Tested Against", sFeedback, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_END_IF_BLOCK)
+              else if (iParameter == c.ELEMENT_END_IF_BLOCK)
               {
                 displayHtmlLeftRightElementInfo("End If Block", "This marks the end of an if block of conditional elements.", userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_VARIABLE_ASSIGN_VALUE)
+              else if (iParameter == c.ELEMENT_VARIABLE_ASSIGN_VALUE)
               {
                 displayHtmlLeftRightElementInfo("Name of Variable", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("Value to Assign", sSecondaryText, userHash, responseBodyArrayList);
               }
-              else if (iParameter == ServerVars.ELEMENT_XML_XSL_TRANSFORM)
+              else if (iParameter == c.ELEMENT_XML_XSL_TRANSFORM)
               {
                 displayHtmlLeftRightElementInfo("XML Source", sText, userHash, responseBodyArrayList);
                 displayHtmlLeftRightElementInfo("XSLT Source", sSecondaryText, userHash, responseBodyArrayList);
@@ -2026,7 +2025,7 @@ namespace Serf
             BeginHtmlTableRow(responseBodyArrayList);
             BeginHtmlTableCell(responseBodyArrayList, 2, 1, null, null);
 
-            appendHtmlEditItemControls(iItemID, i + 1, sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, ServerVars.sMyIPAddress, sCommand, userHash, responseBodyArrayList);
+            appendHtmlEditItemControls(iItemID, i + 1, sEventID, sReturnToSyllabusID, sReturnToPoolID, sReturnToPoolPosition, sReturnToModuleID, sReturnToPosition, c.sMyIPAddress, sCommand, userHash, responseBodyArrayList);
 
             ConcludeHtmlTableCell( responseBodyArrayList);
             ConcludeHtmlTableRow( responseBodyArrayList);
@@ -2043,7 +2042,7 @@ namespace Serf
             //-----------------------.
             // Display actual item.
             //
-            HtmlDisplayItem(sItemID, ServerVars.DISPLAYforITEM_EDIT, 0, 0, sEventID, sItemID, sReturnToSyllabusID, "", "", "", "", "", userHash, responseBodyArrayList);
+            HtmlDisplayItem(sItemID, c.DISPLAYforITEM_EDIT, 0, 0, sEventID, sItemID, sReturnToSyllabusID, "", "", "", "", "", userHash, responseBodyArrayList);
 
             AppendHtmlTransparentSpacer(12, userHash, responseBodyArrayList);
 
@@ -2052,31 +2051,31 @@ namespace Serf
             sMessageBoardHTML = "";
             if ((sReturnToPoolID.Trim().CompareTo("") != 0) && (sReturnToPoolID.CompareTo("0") != 0))
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?EditPoolAtItem" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Return to the Pool Editor</a> | ";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditPoolAtItem" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Return to the Pool Editor</a> | ";
             }
             if (iPoolPosition > 0)
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DeleteItem>" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DeleteItem>" + iPoolPosition + "." + sReturnToPoolID + "." + sReturnToModuleID + "." + sReturnToPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
             }
             else
             {
-              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DeleteItem:" + iReturnPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
+              sMessageBoardHTML = sMessageBoardHTML + "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DeleteItem:" + iReturnPosition + "." + sEventID + "." + sReturnToSyllabusID + "\">Delete an Item</a>";
             }
             if (sReturnToSyllabusID != null)
             {
-              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
+              sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?EditSyllabus:" + iReturnPosition + "\">Return to the Syllabus</a>";
             }
-            sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
-            sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + ServerVars.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
+            sMessageBoardHTML = sMessageBoardHTML + "<br><a href=\"http://" + c.sMyIPAddress + "/Default.aspx?BriefEditIndex\">Brief Index</a>";
+            sMessageBoardHTML = sMessageBoardHTML + " | <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DetailedEditIndex\">Detailed Index</a>";
                         
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sMessageBoardHTML, true, responseBodyArrayList);
             
             ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 
             AppendHtmlBreak(responseBodyArrayList);
 
             AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
-            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, ServerVars.bCenteringDueToSidebar, responseBodyArrayList);
+            AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
         }
 
         //--------------------------------.
@@ -2110,11 +2109,11 @@ namespace Serf
             BeginHtmlTableRow(responseBodyArrayList);
 
             BeginHtmlTableCell(responseBodyArrayList, 1, 3, "\"20%\"", sCol1BG);
-            AppendHtmlText("", ServerVars.COL1TEXTCOLOR, userHash, sLeftText, false, responseBodyArrayList);
+            AppendHtmlText("", c.COL1TEXTCOLOR, userHash, sLeftText, false, responseBodyArrayList);
             ConcludeHtmlTableCell(responseBodyArrayList);
 
             BeginHtmlTableCell(responseBodyArrayList, 1, 1, null, sCol2BG);
-            AppendHtmlText("", ServerVars.COL2TEXTCOLOR, userHash, sRightText, false, responseBodyArrayList);
+            AppendHtmlText("", c.COL2TEXTCOLOR, userHash, sRightText, false, responseBodyArrayList);
             ConcludeHtmlTableCell(responseBodyArrayList);
 
             ConcludeHtmlTableRow(responseBodyArrayList);
@@ -2156,10 +2155,10 @@ namespace Serf
               values[j] = ConvertHtmlHexCodesToChars(values[j] == null ? "" : values[j], false);
             }
 
-            BeginHtmlForm("post", false, "http://" + ServerVars.sMyIPAddress + "/Default.aspx?" + sAction, responseBodyArrayList);
+            BeginHtmlForm("post", false, "http://" + c.sMyIPAddress + "/Default.aspx?" + sAction, responseBodyArrayList);
             if (sAction.CompareTo("insertSpecificElement") == 0)
             {
-              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "To insert an element here, choose its kind, fill in its fields and click Insert:", true, responseBodyArrayList);
+              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "To insert an element here, choose its kind, fill in its fields and click Insert:", true, responseBodyArrayList);
               BeginHtmlDropdownMenu("Parameter", 1, responseBodyArrayList);
               for (int iKind = 1; iKind <= c.ELEMENT_END_IF_BLOCK; iKind++)
               {
@@ -2173,7 +2172,7 @@ namespace Serf
             {
               AppendHtmlField(null, 3, "Parameter", "" + iParameter, 0, 0, false, responseBodyArrayList);
             }
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "Text", true, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Text", true, responseBodyArrayList);
             AppendHtmlTextArea("Text", 2, 60, values[0], true, false, userHash, responseBodyArrayList);
             AppendHtmlField("Shuffle ", 1, "Shuffle", "" + iShuffle, 6, 16, true, responseBodyArrayList);
             AppendHtmlField("Feedback ", 1, "Feedback", values[1], 30, 255, true, responseBodyArrayList);
@@ -2227,11 +2226,11 @@ namespace Serf
 
             string sLocation = "http://" + sIPAddress + "/Default.aspx?MoveElement" + sArguments;
             AppendHtmlHypertextAnchor("Move", sLocation, false, userHash, responseBodyArrayList);
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
 
-            sLocation = "http://" + sIPAddress + "/Default.aspx?DeleteElement" + sArguments + "." + ServerVars.iUniqueUrlCreatorDeleteElement + "#bookmark";
+            sLocation = "http://" + sIPAddress + "/Default.aspx?DeleteElement" + sArguments + "." + c.iUniqueUrlCreatorDeleteElement + "#bookmark";
             AppendHtmlHypertextAnchor("Delete", sLocation, false, userHash, responseBodyArrayList);
-            AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
 
             sLocation = "http://" + sIPAddress + "/Default.aspx?CopyElement" + sArguments;
             AppendHtmlHypertextAnchor("Copy", sLocation, false, userHash, responseBodyArrayList);
@@ -2243,8 +2242,8 @@ namespace Serf
             }
             if (iItemCopyItemID > 0)
             {
-              AppendHtmlText("", ServerVars.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
-              sLocation = "http://" + sIPAddress + "/Default.aspx?PasteElement" + sArguments + "." + ServerVars.iUniqueUrlCreatorPasteElement + "#bookmark";
+              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "|", false, responseBodyArrayList);
+              sLocation = "http://" + sIPAddress + "/Default.aspx?PasteElement" + sArguments + "." + c.iUniqueUrlCreatorPasteElement + "#bookmark";
               AppendHtmlHypertextAnchor("Paste", sLocation, false, userHash, responseBodyArrayList);
             }
         }

@@ -1,6 +1,5 @@
 //This is an accessor for the java.util.Date class, from the java.util package.
 using System;
-using C = Serf.c;
 namespace Serf
 {
     //This is an accessor for the Java Date class.
@@ -21,7 +20,7 @@ namespace Serf
 			long lTicksDifference;
 			lTicksDifference = dtDate.Ticks - dtDate1970.Ticks;
 			// Integer division drops any part of a millisecond, so sub-millisecond ticks are lost.
-			lMillisecondsSince1970 = lTicksDifference/C.lTicksPerMillisecond;
+			lMillisecondsSince1970 = lTicksDifference/c.lTicksPerMillisecond;
 		}
 			//constructor accepting milliseconds since 1/1/70
 		public JavaDate(long lMilliseconds)
@@ -35,12 +34,12 @@ namespace Serf
 			DateTime dtInit = new DateTime(iYear + 1900, iMonth + 1, 1);
 			// Days are added as ticks instead of passed to DateTime, so an out-of-range day rolls
 			// over rather than throwing; iDay 32 in January lands on 1 February.
-			double dTicks = dtInit.Ticks + ((iDay - 1) * C.dTicksPerDay);
+			double dTicks = dtInit.Ticks + ((iDay - 1) * c.dTicksPerDay);
 			DateTime dtTemp = new DateTime(System.Convert.ToInt64(dTicks));
 			DateTime dtDate1970 = new DateTime(1970, 1, 1);
 			long lTicksDifference;
 			lTicksDifference = dtTemp.Ticks - dtDate1970.Ticks;
-			lMillisecondsSince1970 = lTicksDifference/C.lTicksPerMillisecond;
+			lMillisecondsSince1970 = lTicksDifference/c.lTicksPerMillisecond;
 		}
 		public JavaDate(int iYear, int iMonth, int iDay, int iHour, int iMinute)
 		{
@@ -50,7 +49,7 @@ namespace Serf
 			DateTime dtDate1970 = new DateTime(1970, 1, 1);
 			long lTicksDifference;
 			lTicksDifference = dtDate.Ticks - dtDate1970.Ticks;
-			lMillisecondsSince1970 = lTicksDifference/C.lTicksPerMillisecond;
+			lMillisecondsSince1970 = lTicksDifference/c.lTicksPerMillisecond;
 		}
 		public JavaDate(int iYear, int iMonth, int iDay, int iHour, int iMinute, int iSecond)
 		{
@@ -58,7 +57,7 @@ namespace Serf
 			DateTime dtDate1970 = new DateTime(1970, 1, 1);
 			long lTicksDifference;
 			lTicksDifference = dtDate.Ticks - dtDate1970.Ticks;
-			lMillisecondsSince1970 = lTicksDifference/C.lTicksPerMillisecond;
+			lMillisecondsSince1970 = lTicksDifference/c.lTicksPerMillisecond;
 		}
 		public JavaDate(DateTime dateTime)
 		{
@@ -67,33 +66,33 @@ namespace Serf
 			DateTime dtDate1970 = new DateTime(1970, 1, 1);
 			long lTicksDifference;
 			lTicksDifference = dtDate.Ticks - dtDate1970.Ticks;
-			lMillisecondsSince1970 = lTicksDifference/C.lTicksPerMillisecond;
+			lMillisecondsSince1970 = lTicksDifference/c.lTicksPerMillisecond;
 		}
         public int getDate()
         {
 			// Converts the stored milliseconds back to DateTime ticks by adding
-			// C.dTicksBefore1970, the opposite of the constructors' subtraction of 1970 ticks.
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			// c.dTicksBefore1970, the opposite of the constructors' subtraction of 1970 ticks.
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.Day;
         }
         public int getMonth()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			// Returns a zero-based month, 0 to 11.
 			return dtDate.Month - 1;
         }
         public int getYear()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			// Returns years since 1900, so 2023 gives 123.
 			return dtDate.Year - 1900;
         }
         public int getDay()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			// Keeps -1 only if none of the branches below matches; otherwise Sunday is 0 and
 			// Saturday is 6.
@@ -117,19 +116,19 @@ namespace Serf
         }
         public int getHours()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.Hour;
         }
         public int getMinutes()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.Minute;
         }
         public int getSeconds()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.Second;
         }
@@ -139,13 +138,13 @@ namespace Serf
         }
         public string toGMTString()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.ToUniversalTime().ToLongDateString() + " " + dtDate.ToUniversalTime().ToLongTimeString();
         }
         public string toLocaleString()
         {
-			double dTicks = lMillisecondsSince1970 * C.lTicksPerMillisecond + C.dTicksBefore1970;
+			double dTicks = lMillisecondsSince1970 * c.lTicksPerMillisecond + c.dTicksBefore1970;
 			DateTime dtDate = new DateTime(System.Convert.ToInt64(dTicks));
 			return dtDate.ToLongDateString() + " " + dtDate.ToLongTimeString();
         }

@@ -5,7 +5,6 @@ using System.Data.OleDb;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Web;
-using configInfo = Serf.c;
 
 namespace Serf
 {
@@ -482,7 +481,7 @@ namespace Serf
 			string scoreD_Minus   = (string)userHash["D-GradeSub"];
 			string scoreF         = (string)userHash["FGradeSub"];
 
-		    string sSerfWebDirectoryURL = configInfo.sSerfWebDirectoryURL;
+		    string sSerfWebDirectoryURL = c.sSerfWebDirectoryURL;
 
 			string lateIcon       = (string)userHash["LateIcon"];
 
@@ -635,12 +634,12 @@ namespace Serf
 			    (inteventType == (int)Serf.eventType.DIAGNOSTIC)  )
 			{
 					htmlText = "The student named " + ConvertHtmlHexCodesToChars(gradedUserName, false) + ",";
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else
 			{
 				htmlText = "This form will assign a grade to the student named " + ConvertHtmlHexCodesToChars(gradedUserName, false) + ",";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 
 			htmlText = "whose Serf name is " + ConvertHtmlHexCodesToChars(gradedUserSerfName, false);
@@ -651,56 +650,56 @@ namespace Serf
 							ConvertHtmlHexCodesToChars(gradedEmailAddress, false) + "</a>";
 			}
 			htmlText += ",";
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 
 			if (inteventType == (int)Serf.eventType.EXAMINATION)
 			{
 				if (grade.Length < 1) { grade = "<i>incomplete</i>"; }
 				htmlText = "got a grade of " + grade + " on the exam entitled:";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "<i>" + ConvertHtmlHexCodesToChars(heading, false) + "</i>";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == (int)Serf.eventType.MODULE)
 			{
 				if (grade.Length < 1) { grade = "<i>incomplete</i>"; }
 				htmlText = "got a grade of " + grade + " on the strand entitled:";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "<i>" + ConvertHtmlHexCodesToChars(heading, false) + "</i>";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == (int)Serf.eventType.SURVEY)
 			{
 				if (grade.Length < 1) { grade = "<i>incomplete</i>"; }
 				htmlText = "got a grade of " + grade + " on the survey entitled:";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "<i>" + ConvertHtmlHexCodesToChars(heading, false) + "</i>";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == (int)Serf.eventType.DIAGNOSTIC)
 			{
 				if (grade.Length < 1) { grade = "<i>incomplete</i>"; }
 				htmlText = "got a grade of " + grade + " on the self-assessment entitled:";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "<i>" + ConvertHtmlHexCodesToChars(heading, false) + "</i>";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else
 			{
 				htmlText = "for the <i>" + ConvertHtmlHexCodesToChars(heading, false) + "</i> assignment:";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 
 			if (inteventType == (int)Serf.eventType.EXAMINATION)
 			{
 				AppendHtmlBreak(responseBodyArrayList);
 				htmlText = "You may <a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?InspectExam" + HttpUtility.HtmlAttributeEncode(strRestOfCommand) +
 						   "\">inspect the exam</a> the student took";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "to get this grade, complete with answers, feedbacks, and comments.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				AppendHtmlBreak(responseBodyArrayList);
 				AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "Answer", "", 0, 0, false, responseBodyArrayList);
 			}
@@ -708,12 +707,12 @@ namespace Serf
 			{
 				AppendHtmlBreak(responseBodyArrayList);
 				htmlText = "You may <a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?InspectStrand" + strRestOfCommand +
 						   "\">inspect the strand</a> in which the";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "student received this grade, complete with answers, feedbacks, and comments.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				AppendHtmlBreak(responseBodyArrayList);
 				AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "Answer", "", 0, 0, false, responseBodyArrayList);
 			}
@@ -721,12 +720,12 @@ namespace Serf
 			{
 				AppendHtmlBreak(responseBodyArrayList);
 				htmlText = "You may <a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?InspectSurvey" + strRestOfCommand +
 						   "\">inspect the survey</a> in which the";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "student received this grade, complete with answers, feedbacks, and comments.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				AppendHtmlBreak(responseBodyArrayList);
 				AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "Answer", "", 0, 0, false, responseBodyArrayList);
 			}
@@ -734,12 +733,12 @@ namespace Serf
 			{
 				AppendHtmlBreak(responseBodyArrayList);
 				htmlText = "You may <a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?InspectDiagnostic" + strRestOfCommand +
 						   "\">inspect the self-assessment</a> in which the";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				htmlText = "student received this grade, complete with answers, feedbacks, and comments.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				AppendHtmlBreak(responseBodyArrayList);
 				AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "Answer", "", 0, 0, false, responseBodyArrayList);
 			}
@@ -763,7 +762,7 @@ namespace Serf
 						htmlText  = ReplaceSerfSpecialCodesInText(eventText, userHash, responseBodyArrayList);
 					}
 
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 					               htmlText, false, responseBodyArrayList);
 				}
 				if (    inteventType == ((int)Serf.eventType.IMAGEMAP)               ||
@@ -777,7 +776,7 @@ namespace Serf
 				{
 					string sSyllabusPosition  = "" + syllabusItemPosition;
 					item.HtmlDisplayItem(eventText,
-					                     configInfo.DISPLAYforGRADE,
+					                     c.DISPLAYforGRADE,
 					                     0,
 					                     0,
 					                     sSyllabusPosition,
@@ -803,7 +802,7 @@ namespace Serf
 			{
 				AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
 				htmlText = "You graded this assignment before and gave the student a chance to try for a higher grade.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 				AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
 
 				for ( int i = 0; i < gradeAL.Count - 1; i++ )
@@ -818,7 +817,7 @@ namespace Serf
 					if ((inteventType == (int)Serf.eventType.WEBQUERY))
 					{
 						htmlText = "On " + whenSubmittedString + " the student submitted the answer:";
-						AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 
 						BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "580", fillColor1, responseBodyArrayList);
 						BeginHtmlTableRow(responseBodyArrayList);
@@ -834,7 +833,7 @@ namespace Serf
 						if (currFormat.Equals("1")) 		        { htmlText = FormatAsciiForHtmlAppearance(htmlText, true, true);  }
 						else if (currFormat.Equals("2")) 		    { htmlText = ReformatStringSoLongestLineIsLimitedInLength(68, htmlText, false, userHash, responseBodyArrayList);
 							                                          htmlText = "<pre>" + htmlText + "</pre>";               }
-						AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 						               htmlText, false, responseBodyArrayList);
 		 				ConcludeHtmlTableCell(responseBodyArrayList);
 						ConcludeHtmlTableRow(responseBodyArrayList);
@@ -849,7 +848,7 @@ namespace Serf
 				    if ((currFeedback != null) && (currFeedback.Length > 1))
 					{
 						htmlText = htmlText + " and commented:";
-						AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 						BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "580", fillColor1, responseBodyArrayList);
 						BeginHtmlTableRow(responseBodyArrayList);
 						BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
@@ -864,7 +863,7 @@ namespace Serf
 						if (currFormat2.Equals("1")) 		        { htmlText = FormatAsciiForHtmlAppearance(htmlText, true, true); }
 						else if (currFormat2.Equals("2")) 		    { htmlText = ReformatStringSoLongestLineIsLimitedInLength(68, htmlText, false, userHash, responseBodyArrayList);
 							                                          htmlText = "<pre>" + htmlText + "</pre>";               }
-						AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 						               htmlText, false, responseBodyArrayList);
 		 				ConcludeHtmlTableCell(responseBodyArrayList);
 						ConcludeHtmlTableRow(responseBodyArrayList);
@@ -873,7 +872,7 @@ namespace Serf
 					else
 					{
 						htmlText = htmlText + ".";
-						AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 					}
 					AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
 				}
@@ -881,7 +880,7 @@ namespace Serf
 
 			if (inteventType == ((int)Serf.eventType.WEBLADDER))
 			{
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, "The URL submitted by the student is:", true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The URL submitted by the student is:", true, responseBodyArrayList);
 				BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "", fillColor1, responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
@@ -919,7 +918,7 @@ namespace Serf
 					htmlText =  HttpUtility.HtmlEncode(gradedAnswerNewest);
 				}
 
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 				               htmlText, true, responseBodyArrayList);
  				ConcludeHtmlTableCell(responseBodyArrayList);
 				ConcludeHtmlTableRow(responseBodyArrayList);
@@ -928,7 +927,7 @@ namespace Serf
 			    bool trackingThisEvent = IsTrackingSetForEvent(strEventID, InSyllabusID, userHash, responseBodyArrayList);
 				if (trackingThisEvent)
 				{
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 					               "The student submitted the following commentary regarding this assignment:", true, responseBodyArrayList);
 					if (commentary.Length == 0)
 					{
@@ -946,7 +945,7 @@ namespace Serf
 					BeginHtmlTableRow(responseBodyArrayList);
 					BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
 			                           1, "", null);
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 					               commentary, false, responseBodyArrayList);
 	 				ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
@@ -959,7 +958,7 @@ namespace Serf
 				htmlText = "The ";
 				if (gradeAL.Count > 1) { htmlText += "most recent "; }
 				htmlText += "answer submitted by the student is: ";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, false, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, false, responseBodyArrayList);
 				BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "580", fillColor1, responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
@@ -980,7 +979,7 @@ namespace Serf
 						                                              gradedAnswerNewest = "<pre>" + gradedAnswerNewest + "</pre>";                                                       }
 				}
 
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 				               gradedAnswerNewest, false, responseBodyArrayList);
  				ConcludeHtmlTableCell(responseBodyArrayList);
 				ConcludeHtmlTableRow(responseBodyArrayList);
@@ -989,7 +988,7 @@ namespace Serf
 			else
 			 if  (inteventType == ((int)Serf.eventType.SUBMITFILE))
 			{
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, "The answer submitted by the student is: ", true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The answer submitted by the student is: ", true, responseBodyArrayList);
 				BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "580", fillColor1, responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
@@ -1034,14 +1033,14 @@ namespace Serf
 				{
 					string fileName = gradedAnswerNewest.Substring(0, tildesLoc);
 					gradedAnswerNewest = "<a href=\"http://" +
-								   configInfo.sMyIPAddress +
+								   c.sMyIPAddress +
 						           "/Default.aspx?GetSubmittedFile" +
 						           strCourseID + "." + strSyllabusID + "." + strGradUserID + "." + strEventID + "." +
 				                   GetOriginalFilenameExtensionForEvent(strGradUserID, strCourseID, strSyllabusID, strEventID, userHash, responseBodyArrayList) +
 				                   "\"" + " target=\"_blank\">" + fileName + "</a>";
 				}
 
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 				               FormatAsciiForHtmlAppearance(
 				               ConvertHtmlHexCodesToChars(gradedAnswerNewest, false), true, true),
 				               false, responseBodyArrayList);
@@ -1052,7 +1051,7 @@ namespace Serf
 			    bool trackingThisEvent = IsTrackingSetForEvent(strEventID, InSyllabusID, userHash, responseBodyArrayList);
 				if (trackingThisEvent)
 				{
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 					               "The student submitted the following commentary regarding this assignment:", true, responseBodyArrayList);
 					if (commentary.Length == 0)
 					{
@@ -1070,7 +1069,7 @@ namespace Serf
 					BeginHtmlTableRow(responseBodyArrayList);
 					BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
 			                           1, "", null);
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 					               commentary, false, responseBodyArrayList);
 	 				ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
@@ -1085,7 +1084,7 @@ namespace Serf
 				  (inteventType == ((int)Serf.eventType.QUESTIONSHORTANSWER))   ||
 				  (inteventType == ((int)Serf.eventType.QUESTIONSLIDER))        ||
 				  (inteventType == ((int)Serf.eventType.QUESTIONESSAY))         ) {
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, "The answer submitted by the student is: ", true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The answer submitted by the student is: ", true, responseBodyArrayList);
 				BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "580", fillColor1, responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList, (int)Serf.alignType.CENTER,
@@ -1098,13 +1097,13 @@ namespace Serf
 				{
 					string htmlTextTemp = gradedAnswerNewest.Substring(8);
 					htmlText  = GetSegmentsFromLongStringIntoString(htmlTextTemp, false, userHash, responseBodyArrayList);
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 		                           FormatAsciiForHtmlAppearance(ConvertHtmlHexCodesToChars(htmlText, false), true, true),
 		                           false, responseBodyArrayList);
 				}
 				else
 				{
-					AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+					AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 		                           FormatAsciiForHtmlAppearance(ConvertHtmlHexCodesToChars(gradedAnswerNewest, false), true, true),
 		                           false, responseBodyArrayList);
 				}
@@ -1142,10 +1141,10 @@ namespace Serf
 				}
 			}
 
-			BeginHtmlForm("post", true, "http://" + configInfo.sMyIPAddress + "/Default.aspx?SubmitGrade", responseBodyArrayList);
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?SubmitGrade", responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 			               "If you want to leave a comment for the student regarding this assignment,", true, responseBodyArrayList);
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, "you may do so in the box below.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "you may do so in the box below.", true, responseBodyArrayList);
 
 			if (feedback.StartsWith("~~file~~"))
 			{
@@ -1155,7 +1154,7 @@ namespace Serf
 			htmlText                                = feedback;
 			AppendHtmlTextArea("Text", 6, 70, htmlText, true, false, userHash, responseBodyArrayList);
 
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 			               "In what format do you want your comment to flow onto the screen?", true, responseBodyArrayList);
 			BeginHtmlSizedTable(true, (int)Serf.borderType.EVERYONE, 0, 1, 0, "", fillColor3, responseBodyArrayList);
 			BeginHtmlTableRow(responseBodyArrayList);
@@ -1190,24 +1189,24 @@ namespace Serf
 			if (inteventType == ((int)Serf.eventType.EXAMINATION))
 			{
 				htmlText = "You can adjust the grade the student got on this exam if you wish.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == ((int)Serf.eventType.MODULE))
 			{
 				htmlText = "You can adjust the grade the student got in this strand if you wish.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == ((int)Serf.eventType.SURVEY))
 			{
 				htmlText = "You can adjust the grade the student got in this survey if you wish.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
 			else if (inteventType == ((int)Serf.eventType.DIAGNOSTIC))
 			{
 				htmlText = "You can adjust the grade the student got in this self-assessment if you wish.";
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			}
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 			               "Use either the Letter Grade menu or the Percent menu to select the grade you want to assign.", true, responseBodyArrayList);
 			BeginHtmlDropdownMenu("LetterGrade", 1, responseBodyArrayList);
 			AppendHtmlDropdownMenu("0", "Letter Grade", false, responseBodyArrayList);
@@ -1266,7 +1265,7 @@ namespace Serf
 			AppendHtmlDropdownMenu("U", "Ungrade", false,
 				                       responseBodyArrayList);
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 			               "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;", false, responseBodyArrayList);
 			BeginHtmlDropdownMenu("Percent", 1, responseBodyArrayList);
 			AppendHtmlDropdownMenu("-1", "Percent", false, responseBodyArrayList);
@@ -1284,9 +1283,9 @@ namespace Serf
 				(inteventType == ((int)Serf.eventType.WEBQUERY))    ||
 				(inteventType == ((int)Serf.eventType.SUBMITFILE)))
 			{
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 				               "If you're giving a low grade, do you want to grant the student a chance", true, responseBodyArrayList);
-				AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 				               "to revise the assignment and try for a higher grade?", true, responseBodyArrayList);
 				bIsThisChecked     = false;
 				if (retry == 1) { bIsThisChecked = true; }
@@ -1296,7 +1295,7 @@ namespace Serf
 			{
 				AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "Retry", "0", 0, 0, false, responseBodyArrayList);
 			}
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash,
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                         "Click the Grade button to record the student's grade.", true, responseBodyArrayList);
 			AppendHtmlField(null, (int)Serf.fieldType.ANYTHING, "EventCode", strRestOfCommand, 0, 0, false, responseBodyArrayList);
 			AppendHtmlTransparentSpacer(4, userHash, responseBodyArrayList);
@@ -1317,7 +1316,7 @@ namespace Serf
 			    (inteventType == ((int)Serf.eventType.DIAGNOSTIC))           )
 			{
 			htmlText += "<a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?ItemAnalysis1." + strEventID + "." +
 			               strEventType +
 						   "." + strGradUserID + "." +
@@ -1325,17 +1324,17 @@ namespace Serf
 						   "\">Item analysis</a> | ";
 			}
 			htmlText += "<a href=\"http://" +
-				           configInfo.sMyIPAddress +
+				           c.sMyIPAddress +
 						   "/Default.aspx?ListGradesFor" + strGradUserID + "." +
 			               strCourseID + "." + strSyllabusID +
 						   "\"";
 			if (bOpenNewGradeWindow) { htmlText += " target=\"_blank\"";  }
 			htmlText           += ">Return to the gradebook</a>";
-			AppendHtmlText("", configInfo.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, htmlText, true, responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
 			AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, configInfo.bCenteringDueToSidebar,
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar,
 			                                      responseBodyArrayList);
 		}
 

@@ -7,7 +7,6 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Net.Sockets;
 using System.Xml.Serialization;
-using SerfEngine = Serf.c;
 
 
 //
@@ -32,27 +31,27 @@ namespace Serf
 
          // begin the page
          BeginHtmlForm("post",true,
-                       "http://" + SerfEngine.sMyIPAddress + "/Default.aspx?editModule",
+                       "http://" + c.sMyIPAddress + "/Default.aspx?editModule",
                        responseBodyArrayList);
          AppendHtmlHeading("Create or Edit a Module",true,false,2,userHash,responseBodyArrayList);
          BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Modules are sequences of one or more screens",true,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"that get presented as part of exams or tutorial strands.",true,
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Modules are sequences of one or more screens",true,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"that get presented as part of exams or tutorial strands.",true,
                         responseBodyArrayList);
          AppendHtmlBreak(responseBodyArrayList);
 
          // offer to create new modules
          string sText;
          sText  = "You can create a new ";
-         sText += "<a href=\"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?CreateExam\">exam</a>, ";
-         sText += "<a href=\"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?CreateStrand\">strand</a>, ";
-         sText += "<a href=\"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?CreateSurvey\">survey</a>, or ";
-         sText += "<a href=\"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?CreateDiagnostic\">diagnostic assessment</a>,";
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
+         sText += "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?CreateExam\">exam</a>, ";
+         sText += "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?CreateStrand\">strand</a>, ";
+         sText += "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?CreateSurvey\">survey</a>, or ";
+         sText += "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?CreateDiagnostic\">diagnostic assessment</a>,";
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
 
          // OR get menus of existing modules to edit
          sText  = "or use one of the following menus to choose an existing module to edit:";
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
 
          // append the exams to the menu, by this user or with the user on their team or who created the course
          string sQuery = "ModuleType = 1 and ((OwnerID = " + iUserID + ") or OwnerID in " +
@@ -106,7 +105,7 @@ namespace Serf
 
          // append wrap-up message to the menu
          AppendHtmlTransparentSpacer(12,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Click the Edit button to edit the module you selected.",true,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Edit button to edit the module you selected.",true,responseBodyArrayList);
          AppendHtmlSubmitButton("Edit",false,responseBodyArrayList);
 
          // end the page
@@ -114,7 +113,7 @@ namespace Serf
          ConcludeHtmlForm(true,responseBodyArrayList);
          // The user-type options are appended after the form closes, so they sit outside the
          // posted form.
-         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,SerfEngine.bCenteringDueToSidebar,responseBodyArrayList);
+         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
       }
 
       /////////////////////////////////////////////////////////////////////////////////////////////
@@ -130,17 +129,17 @@ namespace Serf
          // InsertEvent3, so the receiving code must strip a fixed-length prefix.
          strAnchor        = "http://" + sIPAddress + "/Default.aspx?InsertEvent" + iEvent;
          AppendHtmlHypertextAnchor("Insert",strAnchor,false,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
 
          // create anchor values for item or module events
          strAnchor        = "http://" + sIPAddress;
          // The event type picks the edit target: these types are edited as items, using the text
          // item ID.
          if ((iType >= 23 && iType <= 27) ||
-             (iType == SerfEngine.ITEM_LEFT_SIDEBAR) || (iType == SerfEngine.ITEM_RIGHT_SIDEBAR) ||
-             (iType == SerfEngine.ITEM_LOGON_FORM) || (iType == SerfEngine.ITEM_LOGOUT_FORM) ||
+             (iType == c.ITEM_LEFT_SIDEBAR) || (iType == c.ITEM_RIGHT_SIDEBAR) ||
+             (iType == c.ITEM_LOGON_FORM) || (iType == c.ITEM_LOGOUT_FORM) ||
              (iType == 30) || (iType == 31) || (iType == 32) || (iType == 33) ||
-             (iType == SerfEngine.ITEM_SEARCH_FORM) || (iType == SerfEngine.ITEM_DATABASE_VIEWER) ||
+             (iType == c.ITEM_SEARCH_FORM) || (iType == c.ITEM_DATABASE_VIEWER) ||
              (iType >= 13 && iType <= 18))
             strAnchor += "/Default.aspx?EditItem>" + iEvent + "." + sTextItemID + "." + intSyllabusID;
          else if (iType == 19 || iType == 20 ||
@@ -149,15 +148,15 @@ namespace Serf
          else
             strAnchor += "/Default.aspx?EditEvent" + iEvent;
          AppendHtmlHypertextAnchor("Edit",strAnchor,false,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
 
          // create the rest of the common anchors
          strAnchor        = "http://" + sIPAddress + "/Default.aspx?MoveEvent" + iEvent;
          AppendHtmlHypertextAnchor("Move",strAnchor,false,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
          strAnchor        = "http://" + sIPAddress + "/Default.aspx?DeleteEvent" + iEvent;
          AppendHtmlHypertextAnchor("Delete",strAnchor,false,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
          strAnchor        = "http://" + sIPAddress + "/Default.aspx?CopyEvent" + iEvent;
          AppendHtmlHypertextAnchor("Copy",strAnchor,false,userHash,responseBodyArrayList);
 
@@ -167,7 +166,7 @@ namespace Serf
          // number, since the source is held in the session.
          if (intSelectedSyllabus > 0)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
             strAnchor  = "http://" + sIPAddress + "/Default.aspx?PasteEvent" + iEvent;
             AppendHtmlHypertextAnchor("Paste",strAnchor,false,userHash,responseBodyArrayList);
          }
@@ -189,8 +188,8 @@ namespace Serf
          string sRequest = null;
          // The demo request is only looked up when a roster or jumpstart-author request table is
          // populated; otherwise sRequest stays null and no event limit applies.
-         if (SerfEngine.hashRequestsRoster.Count > 0 ||
-             SerfEngine.hashRequestsJumpstartAuthor.Count > 0)
+         if (c.hashRequestsRoster.Count > 0 ||
+             c.hashRequestsJumpstartAuthor.Count > 0)
          {
             // get user's request
             string sQuery = "select Request from DemoRequests where UserID = " + iUserID;
@@ -212,7 +211,7 @@ namespace Serf
          {
             // Request names are looked up lower-cased, so the keys in hashRequestsMaxEvents must
             // be lower-case; a request with no entry has no event limit.
-            string sMaxValue = (string)SerfEngine.hashRequestsMaxEvents[sRequest.ToLower()];
+            string sMaxValue = (string)c.hashRequestsMaxEvents[sRequest.ToLower()];
             if (sMaxValue != null)
             {
                // The limit is stored as a string and parsed here; a non-numeric value throws
@@ -237,9 +236,9 @@ namespace Serf
                   AppendHtmlHeading("Maximum Number Of Practice Events Exceeded",
                                     true,false,2,userHash,responseBodyArrayList);
                   BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-                  AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,
+                  AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                                  "You've exceeded the maximum number of events that your practice authoring account",true,responseBodyArrayList);
-                  AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,
+                  AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                                  "permits you to create.  To make room for more, delete one or more existing events.",true,responseBodyArrayList);
                   ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
                   // After the refusal the syllabus editor is shown again so the user can delete
@@ -252,13 +251,13 @@ namespace Serf
 
          // begin the page
          BeginHtmlForm("post",true,
-                       "http://" + SerfEngine.sMyIPAddress + "/Default.aspx?createEvent",
+                       "http://" + c.sMyIPAddress + "/Default.aspx?createEvent",
                        responseBodyArrayList);
          AppendHtmlHeading("Insert Syllabus Event",true,false,2,userHash,responseBodyArrayList);
          BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Syllabi consist of a time-ordered series of different kinds of events.",true,
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Syllabi consist of a time-ordered series of different kinds of events.",true,
                         responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                         "Use the following menu to choose the kind of event you want to create.",true,responseBodyArrayList);
 
          // dropdown menu choices
@@ -275,13 +274,13 @@ namespace Serf
          AppendHtmlDropdownMenu("21","Multimedia Web site (adds content with a Web site icon and link)",false,responseBodyArrayList);
          // Several types are taken from SerfEngine constants rather than literals, so their
          // numeric values are defined there.
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_INCLUDE_FILE.ToString(),"Include file (adds content from a file)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_INCLUDE_FILE.ToString(),"Include file (adds content from a file)",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("8","Observational assignment",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("5","Web portfolio assignment",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("9","Web query assignment",false,responseBodyArrayList);
          // The submit-file choice appears only when the engine allows file assignments, so type 22
          // cannot be created from this form otherwise.
-         if (SerfEngine.bAllowSubmitFileAssignments == true)
+         if (c.bAllowSubmitFileAssignments == true)
             AppendHtmlDropdownMenu("22","Submit file assignment",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("13","True/false question",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("14","Multiple choice question",false,responseBodyArrayList);
@@ -300,17 +299,17 @@ namespace Serf
          AppendHtmlDropdownMenu("25","Menu bar (replaces or augments the default menu bar)",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("26","Banner (replaces or augments the default banner)",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("27","Trailer (replaces or augments the default trailer)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_LEFT_SIDEBAR.ToString(),"Left Sidebar (replaces or augments the default left sidebar)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_RIGHT_SIDEBAR.ToString(),"Right Sidebar (replaces or augments the default right sidebar)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_LEFT_SIDEBAR.ToString(),"Left Sidebar (replaces or augments the default left sidebar)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_RIGHT_SIDEBAR.ToString(),"Right Sidebar (replaces or augments the default right sidebar)",false,responseBodyArrayList);
          AppendHtmlDropdownMenu("33","Ticket office (lets visitors register for a logon)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_DATABASE_VIEWER.ToString(),"Database viewer (lets users view or edit data)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_SEARCH_FORM.ToString(),"Search form (lets users find information)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_LOGON_FORM.ToString(),"Logon form (lets portal users log on)",false,responseBodyArrayList);
-         AppendHtmlDropdownMenu(SerfEngine.ITEM_LOGOUT_FORM.ToString(),"Logout form (lets portal users log out)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_DATABASE_VIEWER.ToString(),"Database viewer (lets users view or edit data)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_SEARCH_FORM.ToString(),"Search form (lets users find information)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_LOGON_FORM.ToString(),"Logon form (lets portal users log on)",false,responseBodyArrayList);
+         AppendHtmlDropdownMenu(c.ITEM_LOGOUT_FORM.ToString(),"Logout form (lets portal users log out)",false,responseBodyArrayList);
          ConcludeHtmlDropdownMenu(responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Then click the Create button to create the event,",true,
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Then click the Create button to create the event,",true,
                         responseBodyArrayList);
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                         "or scroll down for other options.",true,responseBodyArrayList);
          AppendHtmlSubmitButton("Create",false,responseBodyArrayList);
 
@@ -323,7 +322,7 @@ namespace Serf
          // end the page
          ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
          ConcludeHtmlForm(true,responseBodyArrayList);
-         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,SerfEngine.bCenteringDueToSidebar,responseBodyArrayList);
+         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
       }
 
       /////////////////////////////////////////////////////////////////////////////////////////////
@@ -353,7 +352,7 @@ namespace Serf
          {
             AppendHtmlHeading("Event Not Inserted",true,false,2,userHash,responseBodyArrayList);
             BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"The event was not inserted because no category was specified.<p>",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The event was not inserted because no category was specified.<p>",true,responseBodyArrayList);
             ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
             editSyllabus(0,userHash,responseBodyArrayList);
             return;
@@ -365,7 +364,7 @@ namespace Serf
          bool bAssignment = (iType == 5 || iType == 8 || iType == 9 || iType == 22);
          bool bMultimedia = (iType == 10 || iType == 11 || iType == 12 || iType == 21);
          bool bModule     = (iType == 19 || iType == 20 || iType == 28 || iType == 29);
-         bool bText       = (iType == 1 || iType == 3 || iType == 6 || (!bAssignment && iType == SerfEngine.ITEM_INCLUDE_FILE));
+         bool bText       = (iType == 1 || iType == 3 || iType == 6 || (!bAssignment && iType == c.ITEM_INCLUDE_FILE));
          if (!bTitle && !bAssignment && !bMultimedia && !bModule && !bText)
          {
             // an item event: its Text holds the ItemID of a new item node, built in the item editor
@@ -402,14 +401,14 @@ namespace Serf
          else if (iType == 28) sKind = "Survey";
          else if (iType == 29) sKind = "Self-assessment";
 
-         BeginHtmlForm("post",true,"http://" + SerfEngine.sMyIPAddress + "/Default.aspx?" + sHandler,responseBodyArrayList);
+         BeginHtmlForm("post",true,"http://" + c.sMyIPAddress + "/Default.aspx?" + sHandler,responseBodyArrayList);
          AppendHtmlHeading("Insert a " + sKind,true,false,2,userHash,responseBodyArrayList);
          BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
          if (bModule)
          {
             // the event's Heading holds the ModuleID of the module it launches
             int iModuleType = (iType == 19) ? 1 : (iType == 20) ? 2 : (iType == 28) ? 3 : 4;
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Use the following menu to choose the " + sKind.ToLower() +
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menu to choose the " + sKind.ToLower() +
                            " this event will launch:",true,responseBodyArrayList);
             string sWhere = "(ModuleType = " + iModuleType + ") and ((OwnerID = " + iUserID +
                ") or OwnerID in (Select InstructorID from TeamTeaching where " +
@@ -424,24 +423,24 @@ namespace Serf
          }
          else
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the heading, or title, that will identify this event in the index:",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Leave this field blank if you do not want the event to appear in the index.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the heading, or title, that will identify this event in the index:",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Leave this field blank if you do not want the event to appear in the index.",true,responseBodyArrayList);
             AppendHtmlTextArea("Heading",2,30,"",true,false,userHash,responseBodyArrayList);
          }
          if (bText || bAssignment)
          {
-            if (iType == SerfEngine.ITEM_INCLUDE_FILE && !bAssignment)
+            if (iType == c.ITEM_INCLUDE_FILE && !bAssignment)
             {
-               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the URL of the file to be included.",true,responseBodyArrayList);
+               AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the URL of the file to be included.",true,responseBodyArrayList);
                AppendHtmlTextArea("Text",2,70,"",true,false,userHash,responseBodyArrayList);
                AppendHtmlField(null,3,"Format","3",0,0,false,responseBodyArrayList);
             }
             else
             {
-               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the block of text that will appear on screen to provide",true,responseBodyArrayList);
-               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"the content for this event.  The text may contain HTML tags.",true,responseBodyArrayList);
+               AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the block of text that will appear on screen to provide",true,responseBodyArrayList);
+               AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"the content for this event.  The text may contain HTML tags.",true,responseBodyArrayList);
                AppendHtmlTextArea("Text",5,70,"",true,false,userHash,responseBodyArrayList);
-               AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"In what format do you want this content to flow onto the screen?",true,responseBodyArrayList);
+               AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"In what format do you want this content to flow onto the screen?",true,responseBodyArrayList);
                AppendHtmlRadioButton("Format","1",false,"Plain text (preserves carriage returns)",responseBodyArrayList);
                AppendHtmlRadioButton("Format","2",false,"Preformatted (preserves all formatting)",responseBodyArrayList);
                AppendHtmlRadioButton("Format","3",true,"HTML (ignores carriage returns)",responseBodyArrayList);
@@ -449,32 +448,32 @@ namespace Serf
          }
          if (bMultimedia)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the block of text that will introduce this event, up to but not including",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"the words that will serve as the hypertext trigger that will launch it:",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the block of text that will introduce this event, up to but not including",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"the words that will serve as the hypertext trigger that will launch it:",true,responseBodyArrayList);
             AppendHtmlTextArea("Prefix",5,70,"",true,false,userHash,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the words the user will click to trigger this multimedia event:",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the words the user will click to trigger this multimedia event:",true,responseBodyArrayList);
             AppendHtmlTextArea("Hypertext",2,50,"",true,false,userHash,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the rest of the text that comes after the hyperwords in this event:",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the rest of the text that comes after the hyperwords in this event:",true,responseBodyArrayList);
             AppendHtmlTextArea("Suffix",5,70,"",true,false,userHash,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Enter the URL (Web address) of the multimedia event the hypertext will trigger:",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the URL (Web address) of the multimedia event the hypertext will trigger:",true,responseBodyArrayList);
             AppendHtmlTextArea("Link",2,50,"",true,false,userHash,responseBodyArrayList);
          }
          if (!bTitle)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
             AppendHtmlRadioButton("Columns","1",true,"Display the Title Column",responseBodyArrayList);
             AppendHtmlRadioButton("Columns","2",false,"Fill the Screen",responseBodyArrayList);
          }
          if (bText || bMultimedia || iType == 8 || iType == 20)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Check the tracking box if you want students to log their progress on this event.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Check the tracking box if you want students to log their progress on this event.",true,responseBodyArrayList);
             AppendHtmlCheckbox("Trackbox","Yes",false,"Tracking",false,responseBodyArrayList);
          }
          else if (iType == 5 || iType == 22)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Check this option if you want a text box to appear on screen along with the answer field,",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"so that the student writes an explanation or a commentary regarding this assignment.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Check this option if you want a text box to appear on screen along with the answer field,",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"so that the student writes an explanation or a commentary regarding this assignment.",true,responseBodyArrayList);
             AppendHtmlCheckbox("Trackbox","Yes",false,"Provide a text box",false,responseBodyArrayList);
          }
          if (iType == 5 || iType == 9 || iType == 22)
@@ -484,8 +483,8 @@ namespace Serf
                                    "Galleried named submissions, grades, and feedbacks","Galleried anonymous submissions",
                                    "Galleried anonymous submissions and feedbacks","Galleried anonymous submissions and grades",
                                    "Galleried anonymous submissions, grades and feedbacks"};
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If you want students to be able to view each other's work on this assignment,",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"use the following menu to select the appropriate gallery option.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"If you want students to be able to view each other's work on this assignment,",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"use the following menu to select the appropriate gallery option.",true,responseBodyArrayList);
             BeginHtmlDropdownMenu("Gallery",1,responseBodyArrayList);
             for (int i = 0; i < sGalleries.Length; i++)
                AppendHtmlDropdownMenu("" + i,sGalleries[i],(i == 0),responseBodyArrayList);
@@ -495,14 +494,14 @@ namespace Serf
             AppendHtmlField(null,3,"Gallery","0",0,0,false,responseBodyArrayList);
          if (bAssignment || iType == 19 || iType == 20)
          {
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If this event counts toward the student's grade in the course, specify the relative weight.",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"If it has a deadline, specify how many days the student has to complete it.",true,responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Weight:",false,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"If this event counts toward the student's grade in the course, specify the relative weight.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"If it has a deadline, specify how many days the student has to complete it.",true,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Weight:",false,responseBodyArrayList);
             BeginHtmlDropdownMenu("Weight",1,responseBodyArrayList);
             for (int i = 0; i <= 1000; i++)
                AppendHtmlDropdownMenu("" + i,(i == 0) ? "None" : "" + i,(i == 0),responseBodyArrayList);
             ConcludeHtmlDropdownMenu(responseBodyArrayList);
-            AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;Days Allowed:",false,responseBodyArrayList);
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;Days Allowed:",false,responseBodyArrayList);
             BeginHtmlDropdownMenu("Days",1,responseBodyArrayList);
             for (int i = 0; i <= 365; i++)
                AppendHtmlDropdownMenu("" + i,(i == 0) ? "No Limit" : "" + i,(i == 0),responseBodyArrayList);
@@ -513,13 +512,13 @@ namespace Serf
             AppendHtmlField(null,3,"Weight","0",0,0,false,responseBodyArrayList);
             AppendHtmlField(null,3,"Days","0",0,0,false,responseBodyArrayList);
          }
-         AppendHtmlText("",SerfEngine.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this event, or scroll down for other options.",true,responseBodyArrayList);
+         AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this event, or scroll down for other options.",true,responseBodyArrayList);
          AppendHtmlSubmitButton("Insert",false,responseBodyArrayList);
          AppendHtmlField(null,3,"EventID",sEventID,0,0,true,responseBodyArrayList);
          AppendHtmlField(null,3,"Category",sCategory,0,0,true,responseBodyArrayList);
          ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
          ConcludeHtmlForm(true,responseBodyArrayList);
-         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,SerfEngine.bCenteringDueToSidebar,responseBodyArrayList);
+         AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
       }
    }
 }

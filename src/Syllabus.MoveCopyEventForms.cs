@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data.SqlClient;
 using System.Collections;
-using Constant = Serf.c;
 
 namespace Serf
 {
@@ -100,9 +99,9 @@ namespace Serf
 
 			/* Set targetString to the title of the targeted item or module, if possible.
 			 * If not possible, just leave the existing heading string in targetString. */
-			if (((moveSourceType >= 23) && (moveSourceType <= 27)) || (moveSourceType == Constant.ITEM_LEFT_SIDEBAR) || (moveSourceType == Constant.ITEM_RIGHT_SIDEBAR) ||
-				(moveSourceType == Constant.ITEM_DATABASE_VIEWER) || (moveSourceType == Constant.ITEM_SEARCH_FORM) ||
-				(moveSourceType == Constant.ITEM_LOGON_FORM) || (moveSourceType == Constant.ITEM_LOGOUT_FORM) ||
+			if (((moveSourceType >= 23) && (moveSourceType <= 27)) || (moveSourceType == c.ITEM_LEFT_SIDEBAR) || (moveSourceType == c.ITEM_RIGHT_SIDEBAR) ||
+				(moveSourceType == c.ITEM_DATABASE_VIEWER) || (moveSourceType == c.ITEM_SEARCH_FORM) ||
+				(moveSourceType == c.ITEM_LOGON_FORM) || (moveSourceType == c.ITEM_LOGOUT_FORM) ||
 				((moveSourceType >= 30) && (moveSourceType <= 34)) || ((moveSourceType >= 13) && (moveSourceType <= 18)))
 			{
 				// For item-type events the title comes from the event Text, while module types
@@ -143,7 +142,7 @@ namespace Serf
 			} // End for
 
 			/* Begin the "move event" form. */
-			BeginHtmlForm("post", true, "http://" + Constant.sMyIPAddress + "/Default.aspx?moveEvent", responseBodyArrayList);
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?moveEvent", responseBodyArrayList);
 			
 			/* Write the "Move Event" header. */
 			AppendHtmlHeading("Move Syllabus Event", true, false, 2, userHash, responseBodyArrayList);
@@ -152,7 +151,7 @@ namespace Serf
 			BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
 
 			/* Write a description to introduce the form. */
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "You have asked to move the event entitled", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You have asked to move the event entitled", true, responseBodyArrayList);
 			
 			// The sentence terminator is added before the closing italic tag so the period falls
 			// inside the italics.
@@ -160,8 +159,8 @@ namespace Serf
 			temp32 = AddTerminatorToEndOfSentenceIfAppropriate(temp32, ".", userHash, responseBodyArrayList);
 			temp32 += "</i>";
 			
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, temp32, true, responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the event that you want to move this one in front of.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, temp32, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Pull down the menu and choose the event that you want to move this one in front of.", true, responseBodyArrayList);
 
 			/* Write the menu of items. */
 			BeginHtmlDropdownMenu("Slot", 1, responseBodyArrayList);
@@ -179,8 +178,8 @@ namespace Serf
 				AppendHtmlDropdownMenu(value, listItem, false, responseBodyArrayList);
 			} // end for
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive events along with this one,", true, responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many items to move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to move a block of consecutive events along with this one,", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "use the following menu to tell Serf how many items to move.", true, responseBodyArrayList);
 
 			/* Get an array position that represents the menu value that represents the eventID being moved. */
 			int eventPosition = -1;
@@ -222,7 +221,7 @@ namespace Serf
 			} // End for
 			
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Move button when you're ready to make the move.", true, responseBodyArrayList);
 			AppendHtmlSubmitButton("Move", false, responseBodyArrayList);
 
 			/* Supply the target search results itemID so we know what to move. */
@@ -230,7 +229,7 @@ namespace Serf
 
 			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Constant.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		} // End method
 		
 		/* This method displays a form that you can use to respond to a CopyEvent command. */
@@ -319,9 +318,9 @@ namespace Serf
 			
 			/* Set targetString to the title of the targeted item or module, if
 			 * possible.  If not possible, leave the existing heading string as is. */
-			if (((copySourceType >= 23) && (copySourceType <= 27)) || (copySourceType == Constant.ITEM_LEFT_SIDEBAR) || (copySourceType == Constant.ITEM_RIGHT_SIDEBAR) ||
-				(copySourceType == Constant.ITEM_DATABASE_VIEWER) || (copySourceType == Constant.ITEM_SEARCH_FORM) ||
-				(copySourceType == Constant.ITEM_LOGON_FORM) || (copySourceType == Constant.ITEM_LOGOUT_FORM) ||
+			if (((copySourceType >= 23) && (copySourceType <= 27)) || (copySourceType == c.ITEM_LEFT_SIDEBAR) || (copySourceType == c.ITEM_RIGHT_SIDEBAR) ||
+				(copySourceType == c.ITEM_DATABASE_VIEWER) || (copySourceType == c.ITEM_SEARCH_FORM) ||
+				(copySourceType == c.ITEM_LOGON_FORM) || (copySourceType == c.ITEM_LOGOUT_FORM) ||
 				((copySourceType >= 30) && (copySourceType <= 34)) || ((copySourceType >= 13) && (copySourceType <= 18)))
 			{
 				// Item-type events take their title from the event Text, and module types take
@@ -344,9 +343,9 @@ namespace Serf
 					
 				// This set of item types includes the sidebar, viewer, search and logon/logout
 				// constants, so those events are listed by item title here as well.
-				if (((actualType >= 23) && (actualType <= 27)) || (actualType == Constant.ITEM_LEFT_SIDEBAR) || (actualType == Constant.ITEM_RIGHT_SIDEBAR) ||
-					(actualType == Constant.ITEM_DATABASE_VIEWER) || (actualType == Constant.ITEM_SEARCH_FORM) ||
-					(actualType == Constant.ITEM_LOGON_FORM) || (actualType == Constant.ITEM_LOGOUT_FORM) ||
+				if (((actualType >= 23) && (actualType <= 27)) || (actualType == c.ITEM_LEFT_SIDEBAR) || (actualType == c.ITEM_RIGHT_SIDEBAR) ||
+					(actualType == c.ITEM_DATABASE_VIEWER) || (actualType == c.ITEM_SEARCH_FORM) ||
+					(actualType == c.ITEM_LOGON_FORM) || (actualType == c.ITEM_LOGOUT_FORM) ||
 					((actualType >= 30) && (actualType <= 34)) || ((actualType >= 13) && (actualType <= 18)))
 				{
 					heading = GetItemTitle(listItem, userHash, responseBodyArrayList);
@@ -363,7 +362,7 @@ namespace Serf
 			} // End for
 
 			/* Begin the "copy event" form. */
-			BeginHtmlForm("post", true, "http://" + Constant.sMyIPAddress + "/Default.aspx?copyEvent", responseBodyArrayList);
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?copyEvent", responseBodyArrayList);
 			
 			/* Write the "Copy Event" header. */
 			AppendHtmlHeading("Copy Syllabus Events", true, false, 2, userHash, responseBodyArrayList);
@@ -372,16 +371,16 @@ namespace Serf
 			BeginHtmlGenericFieldFrame(true, "", (7), userHash, responseBodyArrayList);
 
 			/* Write a description to introduce the form. */
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "You have asked to copy one or more events beginning with the one entitled", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You have asked to copy one or more events beginning with the one entitled", true, responseBodyArrayList);
 			
 			// The terminator is added inside the italic span, before the closing tag.
 			string temp32 = "<i>" + StripHtml(targetString);
 			temp32 = AddTerminatorToEndOfSentenceIfAppropriate(temp32, ".", userHash, responseBodyArrayList);
 			temp32 += "</i>";
 			
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, temp32, true, responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "If you want to copy more than one event, use the", true, responseBodyArrayList);
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "following menu to tell Serf how many items to copy.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, temp32, true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to copy more than one event, use the", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "following menu to tell Serf how many items to copy.", true, responseBodyArrayList);
 
 			/* Get an array position that represents the menu value that represents the eventID being copied. */
 			int position = -1;
@@ -422,7 +421,7 @@ namespace Serf
 			} // End for
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 			
-			AppendHtmlText("", Constant.SCREENTEXTCOLOR, userHash, "Press the Copy button when you're ready to make the copy.", true, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Press the Copy button when you're ready to make the copy.", true, responseBodyArrayList);
 			AppendHtmlSubmitButton("Copy", false, responseBodyArrayList);
 
 			/* Supply the target search results itemID so we know what to copy. */
@@ -430,7 +429,7 @@ namespace Serf
 				
 			ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Constant.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		} // End method
 		
 		#endregion

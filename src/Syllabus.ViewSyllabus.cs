@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Web; //needed for Cache
-using Constants = Serf.c;
 
 namespace Serf {
 
@@ -64,7 +63,7 @@ public partial class Syllabus : Utility {
       {
          iModuleType = GetModuleType(iModuleID.ToString(), userHash,
                                                            responseBodyArrayList);
-         if (iModuleType == Constants.MODULE_TYPE_EXAM)
+         if (iModuleType == c.MODULE_TYPE_EXAM)
          {
             exam.displayResumeModuleMessage(1, userHash, responseBodyArrayList);
             return;
@@ -104,7 +103,7 @@ public partial class Syllabus : Utility {
       int itemarraylistcount = 0;
       int numberOfCalendarDates = 0;
 
-      string serfTextDirectory = Constants.sSerfTextDirectory;
+      string serfTextDirectory = c.sSerfTextDirectory;
 
       ArrayList eventIDArrayList = null;
       if (context.Cache[("Syllabus" + iSyllabusID + "EventEventIDArrayList")] !=
@@ -280,7 +279,7 @@ public partial class Syllabus : Utility {
       string gradeIcon = (string)userHash ["GradeIcon"];
       string commentIcon = (string)userHash ["CommentIcon"];
       string observationalIcon = (string)userHash ["ObservationalIcon"];
-      string webdir = Constants.sSerfWebDirectoryURL;
+      string webdir = c.sSerfWebDirectoryURL;
       string GenericTitleIcon = (string)userHash ["GenericTitleIcon"];
       string ClassTitleIcon = (string)userHash ["ClassTitleIcon"];
       string GenericItemIcon = (string)userHash ["GenericItemIcon"];
@@ -502,37 +501,37 @@ public partial class Syllabus : Utility {
 
       if (iViewMode == 1)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelCourseSyllabus,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelCourseSyllabus,
                                                  userHash, responseBodyArrayList);
       }
       else if (iViewMode == 0 || iViewMode == 2)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelCurrentClass,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelCurrentClass,
                                                  userHash, responseBodyArrayList);
       }
       else if (iViewMode == 3 || iViewMode == 8)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelCategoriesIndex,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelCategoriesIndex,
                                               userHash, responseBodyArrayList);
       }
       else if (iViewMode == 4 || iViewMode == 9)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelEventsIndex,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelEventsIndex,
                                                    userHash, responseBodyArrayList);
       }
       else if (iViewMode == 5)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelCourseSyllabus,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelCourseSyllabus,
                                                    userHash, responseBodyArrayList);
       }
       else if (iViewMode == 6)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelCoursePreamble,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelCoursePreamble,
                                                    userHash, responseBodyArrayList);
       }
       else if (iViewMode == 7)
       {
-         layout = GetTranslatedOrDefaultText(Constants.TRANS_LabelSearchResults,
+         layout = GetTranslatedOrDefaultText(c.TRANS_LabelSearchResults,
                                                    userHash, responseBodyArrayList);
       }
       //••HEADING••
@@ -545,9 +544,9 @@ public partial class Syllabus : Utility {
       {
          finished = true;
          BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         generalMessage = GetTranslatedOrDefaultText(Constants.TRANS_SyllabusNoEvents,
+         generalMessage = GetTranslatedOrDefaultText(c.TRANS_SyllabusNoEvents,
                                                    userHash, responseBodyArrayList);
-         AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                                          generalMessage, true, responseBodyArrayList);
          ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
          return; //--------------------RETURN----------RETURN----------------RETURN
@@ -559,7 +558,7 @@ public partial class Syllabus : Utility {
          if (itemarraylistcount >  0 || iViewMode == 7)
          {
             formattype = "\"" + valueArrayListCount + "\"";
-            BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, 1, 0, iColCellPadding, 0,
+            BeginHtmlSizedTable(c.bCenteringDueToSidebar, 1, 0, iColCellPadding, 0,
                                           formattype, col2bg, responseBodyArrayList);
             BeginHtmlTableRow(responseBodyArrayList);
             BeginHtmlTableCell(responseBodyArrayList, 0, 0, formattype, null);
@@ -609,13 +608,13 @@ public partial class Syllabus : Utility {
                         if (thetype == 1 || thetype == 3 || thetype == 5 ||
                             thetype == 6 || thetype == 8 || thetype == 9 ||
                             (thetype >= 10 && thetype <= 33) ||
-                            thetype == Constants.ITEM_INCLUDE_FILE ||
-                            thetype == Constants.ITEM_LEFT_SIDEBAR ||
-                            thetype == Constants.ITEM_RIGHT_SIDEBAR ||
-                            thetype == Constants.ITEM_LOGON_FORM ||
-                            thetype == Constants.ITEM_LOGOUT_FORM ||
-                            thetype == Constants.ITEM_DATABASE_VIEWER ||
-                            thetype == Constants.ITEM_SEARCH_FORM)
+                            thetype == c.ITEM_INCLUDE_FILE ||
+                            thetype == c.ITEM_LEFT_SIDEBAR ||
+                            thetype == c.ITEM_RIGHT_SIDEBAR ||
+                            thetype == c.ITEM_LOGON_FORM ||
+                            thetype == c.ITEM_LOGOUT_FORM ||
+                            thetype == c.ITEM_DATABASE_VIEWER ||
+                            thetype == c.ITEM_SEARCH_FORM)
                         {
                            belongsToBlock = true;
                         }
@@ -712,7 +711,7 @@ public partial class Syllabus : Utility {
       int contextPreamble = 3;
       int sectionContext = contextTopic;
       string tableWidth = "610";
-      if (!Constants.bCenteringDueToSidebar)
+      if (!c.bCenteringDueToSidebar)
       {
          tableWidth = "100%";
       }
@@ -806,12 +805,12 @@ public partial class Syllabus : Utility {
             {
                if (iViewMode == 5 && iViewParm == index)
                {
-                  AppendHtmlText("", Constants.NOCOLOR, userHash,
+                  AppendHtmlText("", c.NOCOLOR, userHash,
                         "<a name=\"bookmark\"></a>", false, responseBodyArrayList);
                }
                if (!noClusterTitle)
                {
-                  BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, iColBorder,
+                  BeginHtmlSizedTable(c.bCenteringDueToSidebar, iColBorder,
                         iColCellSpacing, iColCellPadding, 0, tableWidth, "",
                                                         responseBodyArrayList);
                   BeginHtmlTableRow(responseBodyArrayList);
@@ -836,7 +835,7 @@ public partial class Syllabus : Utility {
                if (searchMatched && layout.Trim().Length > 0)
                {
                   nothingFound = false;
-                  issue = "<a href=\"http://" + Constants.sMyIPAddress;
+                  issue = "<a href=\"http://" + c.sMyIPAddress;
                   if (iViewMode == 3 || iViewMode == 4 || iViewMode == 7)
                   {
                      issue = issue + "/Default.aspx?Event";
@@ -868,14 +867,14 @@ public partial class Syllabus : Utility {
                   item = (int)eventTypeArrayList[index];
                   if (item != 4 && item != 3 && item != 1 && item != 10 &&
                       item != 11 && item != 12 && item != 21 &&
-                      item != Constants.ITEM_INCLUDE_FILE &&
+                      item != c.ITEM_INCLUDE_FILE &&
                       item != 24 && item != 25 && item != 26 && item != 27 &&
-                      item != Constants.ITEM_LEFT_SIDEBAR &&
-                      item != Constants.ITEM_RIGHT_SIDEBAR &&
-                      item != Constants.ITEM_DATABASE_VIEWER &&
-                      item != Constants.ITEM_LOGON_FORM &&
-                      item != Constants.ITEM_LOGOUT_FORM &&
-                      item != Constants.ITEM_SEARCH_FORM &&
+                      item != c.ITEM_LEFT_SIDEBAR &&
+                      item != c.ITEM_RIGHT_SIDEBAR &&
+                      item != c.ITEM_DATABASE_VIEWER &&
+                      item != c.ITEM_LOGON_FORM &&
+                      item != c.ITEM_LOGOUT_FORM &&
+                      item != c.ITEM_SEARCH_FORM &&
                       item != 30 && item != 6 && item != 7)
                   {
                      blockFinished = true;
@@ -922,12 +921,12 @@ public partial class Syllabus : Utility {
                         secondquest = index;
                         tempnumleftcols = (int)columnsArrayList[index];
                         if (item == 24 || item == 25 || item == 26 || item == 27 ||
-                            item == Constants.ITEM_LEFT_SIDEBAR ||
-                            item == Constants.ITEM_RIGHT_SIDEBAR ||
-                            item == Constants.ITEM_DATABASE_VIEWER ||
-                            item == Constants.ITEM_LOGON_FORM ||
-                            item == Constants.ITEM_LOGOUT_FORM ||
-                            item == Constants.ITEM_SEARCH_FORM || item == 30)
+                            item == c.ITEM_LEFT_SIDEBAR ||
+                            item == c.ITEM_RIGHT_SIDEBAR ||
+                            item == c.ITEM_DATABASE_VIEWER ||
+                            item == c.ITEM_LOGON_FORM ||
+                            item == c.ITEM_LOGOUT_FORM ||
+                            item == c.ITEM_SEARCH_FORM || item == 30)
                         {
                            bool showPanelItem = true;
                            tempnumleftcols = (int)columnsArrayList[index];
@@ -1000,7 +999,7 @@ public partial class Syllabus : Utility {
                               showPanelItem = false;
                               AddTrailerToTrailerArrayList(eventText, userHash);
                            }
-                           else if (item == Constants.ITEM_LEFT_SIDEBAR)
+                           else if (item == c.ITEM_LEFT_SIDEBAR)
                            {
                               if (weight == 1)
                               {
@@ -1017,7 +1016,7 @@ public partial class Syllabus : Utility {
                               showPanelItem = false;
                               AddLeftSidebarToLeftSidebarArrayList(eventText, userHash);
                            }
-                           else if (item == Constants.ITEM_RIGHT_SIDEBAR)
+                           else if (item == c.ITEM_RIGHT_SIDEBAR)
                            {
                               if (weight == 1)
                               {
@@ -1039,7 +1038,7 @@ public partial class Syllabus : Utility {
                               string positionText = "" + index;
                               eventID = (int)eventIDArrayList[index];
                               displayItem.HtmlDisplayItem(eventText,
-                                    Constants.DISPLAYforSYLLABUS, 0, tempnumleftcols,
+                                    c.DISPLAYforSYLLABUS, 0, tempnumleftcols,
                                     positionText, eventID.ToString(), "", "", "", "",
                                     "", "", userHash, responseBodyArrayList);
                            }
@@ -1048,8 +1047,8 @@ public partial class Syllabus : Utility {
                         {
                            if (eventType == 24 || eventType == 25 || eventType == 26 ||
                                eventType == 27 ||
-                               eventType == Constants.ITEM_LEFT_SIDEBAR ||
-                               eventType == Constants.ITEM_RIGHT_SIDEBAR ||
+                               eventType == c.ITEM_LEFT_SIDEBAR ||
+                               eventType == c.ITEM_RIGHT_SIDEBAR ||
                                eventType == 30)
                            {
                               cellPadding = 0;
@@ -1062,33 +1061,33 @@ public partial class Syllabus : Utility {
                            {
                               cellPadding = iColCellPadding;
                            }
-                           BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                           BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                  iColBorder, iColCellSpacing, cellPadding, 0,
                                  tableWidth, "", responseBodyArrayList);
                            layout = eventHeading;
                            BeginHtmlTableRow(responseBodyArrayList);
                            if (eventType != 24 && eventType != 25 && eventType != 26 &&
                                eventType != 27 &&
-                               eventType != Constants.ITEM_LEFT_SIDEBAR &&
-                               eventType != Constants.ITEM_RIGHT_SIDEBAR &&
+                               eventType != c.ITEM_LEFT_SIDEBAR &&
+                               eventType != c.ITEM_RIGHT_SIDEBAR &&
                                eventType != 30 && tempnumleftcols < 2)
                            {
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                           "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
                            BeginHtmlTableCell(responseBodyArrayList, 0, 0, null, col2bg);
                            if (iViewMode == 5 && iViewParm == index)
                            {
-                              AppendHtmlText("", Constants.NOCOLOR, userHash,
+                              AppendHtmlText("", c.NOCOLOR, userHash,
                                     "<a name=\"bookmark\"></a>", false,
                                                        responseBodyArrayList);
                            }
                            if (item == 10 || item == 11 || item == 12 || item == 21)
                            {
-                              BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                              BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                     0, 0, 2, 0, "\"100%\"", "", responseBodyArrayList);
                               BeginHtmlTableRow(responseBodyArrayList);
                               BeginHtmlTableCell(responseBodyArrayList, 2, 1,
@@ -1114,7 +1113,7 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               if (item == 10)
                               {
@@ -1150,13 +1149,13 @@ public partial class Syllabus : Utility {
                               {
                                  layout = "&nbsp";
                               }
-                              AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+                              AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                               ConcludeHtmlTableRow(responseBodyArrayList);
                               ConcludeHtmlTable(responseBodyArrayList, true);
                            }
-                           else if (item == Constants.ITEM_INCLUDE_FILE)
+                           else if (item == c.ITEM_INCLUDE_FILE)
                            {
                               layout = eventText;
                               if (eventText.StartsWith("~~file~~"))
@@ -1190,7 +1189,7 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                            }
                            eventType = (int)eventTypeArrayList[index];
@@ -1205,9 +1204,9 @@ public partial class Syllabus : Utility {
                                     recordsEventIDArrayList, recordsStatusArrayList))
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusTrackingNoticeDone,
+                                       c.TRANS_SyllabusTrackingNoticeDone,
                                        userHash, responseBodyArrayList);
-                                 buttonURL = "http://" + Constants.sMyIPAddress +
+                                 buttonURL = "http://" + c.sMyIPAddress +
                                        "/Default.aspx?UndoEvent" + eventID + ":" + index;
                                  buttonIcon = checkedBoxIcon;
                                  altTextKey = "CheckedBoxIconAltText";
@@ -1215,15 +1214,15 @@ public partial class Syllabus : Utility {
                               else
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusTrackingNoticeNotDone,
+                                       c.TRANS_SyllabusTrackingNoticeNotDone,
                                        userHash, responseBodyArrayList);
-                                 buttonURL = "http://" + Constants.sMyIPAddress +
+                                 buttonURL = "http://" + c.sMyIPAddress +
                                        "/Default.aspx?DoneEvent" + eventID + ":" + index;
                                  buttonIcon = uncheckedBoxIcon;
                                  altTextKey = "UncheckedBoxIconAltText";
                               }
                               AppendHtmlTransparentSpacer(7, userHash, responseBodyArrayList);
-                              BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                              BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                     iStatusBorder, iStatusCellSpacing,
                                     iStatusCellPadding, 0, "\"100%\"", "",
                                                        responseBodyArrayList);
@@ -1252,7 +1251,7 @@ public partial class Syllabus : Utility {
                            if (searchMatched && eventHeading.Trim().Length > 0)
                            {
                               nothingFound = false;
-                              issue = "<a href=\"http://" + Constants.sMyIPAddress;
+                              issue = "<a href=\"http://" + c.sMyIPAddress;
                               if (iViewMode == 9)
                               {
                                  issue = issue + "/Default.aspx?EditSyllabus:";
@@ -1287,7 +1286,7 @@ public partial class Syllabus : Utility {
                                  iconFile = WebSiteIcon;
                                  altTextKey = "WebSiteIconAltText";
                               }
-                              else if (item == Constants.ITEM_INCLUDE_FILE)
+                              else if (item == c.ITEM_INCLUDE_FILE)
                               {
                                  iconFile = IncludeFileIcon;
                                  altTextKey = "IncludeFileIconAltText";
@@ -1326,13 +1325,13 @@ public partial class Syllabus : Utility {
          else if ((eventType == 1 || eventType == 2 || eventType == 5 ||
                    eventType == 8 || eventType == 9 ||
                    (eventType >= 10 && eventType <= 33) ||
-                   eventType == Constants.ITEM_INCLUDE_FILE ||
-                   eventType == Constants.ITEM_LEFT_SIDEBAR ||
-                   eventType == Constants.ITEM_RIGHT_SIDEBAR ||
-                   eventType == Constants.ITEM_LOGON_FORM ||
-                   eventType == Constants.ITEM_LOGOUT_FORM ||
-                   eventType == Constants.ITEM_DATABASE_VIEWER ||
-                   eventType == Constants.ITEM_SEARCH_FORM) &&
+                   eventType == c.ITEM_INCLUDE_FILE ||
+                   eventType == c.ITEM_LEFT_SIDEBAR ||
+                   eventType == c.ITEM_RIGHT_SIDEBAR ||
+                   eventType == c.ITEM_LOGON_FORM ||
+                   eventType == c.ITEM_LOGOUT_FORM ||
+                   eventType == c.ITEM_DATABASE_VIEWER ||
+                   eventType == c.ITEM_SEARCH_FORM) &&
                   index < itemarraylistcount)
          {
             //----- class block: class heading and its items -----
@@ -1368,7 +1367,7 @@ public partial class Syllabus : Utility {
                         calendarTitle = (string)calendarTitleArrayList[calendarIndex];
                         classStart = (long)calendarTimeArrayList[calendarIndex];
                         dateString = SerfDateString(classStart, false, true);
-                        BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                        BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                               iColBorder, iColCellSpacing, iColCellPadding, 0,
                               tableWidth, "", responseBodyArrayList);
                         BeginHtmlTableRow(responseBodyArrayList);
@@ -1386,7 +1385,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + HolidayIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusHoliday, userHash,
+                                 c.TRANS_SyllabusHoliday, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 3)
@@ -1397,7 +1396,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + ReminderIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusReminder, userHash,
+                                 c.TRANS_SyllabusReminder, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 4)
@@ -1408,7 +1407,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + VacationIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusVacation, userHash,
+                                 c.TRANS_SyllabusVacation, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 5)
@@ -1422,7 +1421,7 @@ public partial class Syllabus : Utility {
                            layout = AppendAltTextTag(layout, "AnnouncementIconAltText",
                                                                      userHash);
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusAnnouncement, userHash,
+                                 c.TRANS_SyllabusAnnouncement, userHash,
                                                         responseBodyArrayList);
                         }
                         layout = layout + ">&nbsp;" + calendarLabel + ": " + dateString;
@@ -1444,7 +1443,7 @@ public partial class Syllabus : Utility {
                            {
                               cellPadding = iColCellPadding;
                            }
-                           BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                           BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                  iColBorder, iColCellSpacing, cellPadding, 0,
                                  tableWidth, "", responseBodyArrayList);
                            BeginHtmlTableRow(responseBodyArrayList);
@@ -1452,7 +1451,7 @@ public partial class Syllabus : Utility {
                            {
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                            "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                        calendarLabel, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
@@ -1478,7 +1477,7 @@ public partial class Syllabus : Utility {
                                     (68, layout, false, userHash, responseBodyArrayList);
                               layout = "<pre>" + layout + "</pre>";
                            }
-                           AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                           AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
                            ConcludeHtmlTableCell(responseBodyArrayList);
                            ConcludeHtmlTableRow(responseBodyArrayList);
@@ -1493,7 +1492,7 @@ public partial class Syllabus : Utility {
                   }
                }
                string classLabel = GetTranslatedOrDefaultText(
-                     Constants.TRANS_SyllabusClassDefaultLabel, userHash,
+                     c.TRANS_SyllabusClassDefaultLabel, userHash,
                                                         responseBodyArrayList);
                if (classTermSub != null && classTermSub.CompareTo("") != 0)
                {
@@ -1528,9 +1527,9 @@ public partial class Syllabus : Utility {
                   {
                      layout = "The calendar does not contain enough dates to fit the " +
                               "next class into the schedule. If you do not rearrange " +
-                              "either your <a href=\"http://" + Constants.sMyIPAddress +
+                              "either your <a href=\"http://" + c.sMyIPAddress +
                               "/Default.aspx?EditSyllabus\">syllabus</a> or the " +
-                              "<a href=\"http://" + Constants.sMyIPAddress +
+                              "<a href=\"http://" + c.sMyIPAddress +
                               "/Default.aspx?EditCalendar\">calendar</a>, this extra " +
                               "class will appear at the end of the course with no date.";
                      AppendHtmlAuthorAdvisory(layout, userHash, responseBodyArrayList);
@@ -1614,12 +1613,12 @@ public partial class Syllabus : Utility {
                {
                   if (iViewMode == 5 && iViewParm == index)
                   {
-                     AppendHtmlText("", Constants.NOCOLOR, userHash,
+                     AppendHtmlText("", c.NOCOLOR, userHash,
                            "<a name=\"bookmark\"></a>", false, responseBodyArrayList);
                   }
                   if (!noClusterTitle)
                   {
-                     BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, iColBorder,
+                     BeginHtmlSizedTable(c.bCenteringDueToSidebar, iColBorder,
                            iColCellSpacing, iColCellPadding, 0, tableWidth, "",
                                                         responseBodyArrayList);
                      BeginHtmlTableRow(responseBodyArrayList);
@@ -1649,7 +1648,7 @@ public partial class Syllabus : Utility {
                if (searchMatched && layout.Trim().Length > 0)
                {
                   nothingFound = false;
-                  issue = "<a href=\"http://" + Constants.sMyIPAddress + "/Default.aspx?";
+                  issue = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?";
                   if (iViewMode == 3 || iViewMode == 4 || iViewMode == 7)
                   {
                      issue = issue + "Event";
@@ -1680,13 +1679,13 @@ public partial class Syllabus : Utility {
                   if (item != 1 && item != 2 && item != 3 && item != 5 &&
                       item != 6 && item != 8 && item != 9 &&
                       !(item >= 10 && item <= 33) &&
-                      item != Constants.ITEM_INCLUDE_FILE &&
-                      item != Constants.ITEM_LEFT_SIDEBAR &&
-                      item != Constants.ITEM_RIGHT_SIDEBAR &&
-                      item != Constants.ITEM_LOGON_FORM &&
-                      item != Constants.ITEM_LOGOUT_FORM &&
-                      item != Constants.ITEM_DATABASE_VIEWER &&
-                      item != Constants.ITEM_SEARCH_FORM)
+                      item != c.ITEM_INCLUDE_FILE &&
+                      item != c.ITEM_LEFT_SIDEBAR &&
+                      item != c.ITEM_RIGHT_SIDEBAR &&
+                      item != c.ITEM_LOGON_FORM &&
+                      item != c.ITEM_LOGOUT_FORM &&
+                      item != c.ITEM_DATABASE_VIEWER &&
+                      item != c.ITEM_SEARCH_FORM)
                   {
                      blockFinished = true;
                   }
@@ -1803,7 +1802,7 @@ public partial class Syllabus : Utility {
                         }
                         secondquest = index;
                      }
-                     else if (display && item == Constants.ITEM_LEFT_SIDEBAR)
+                     else if (display && item == c.ITEM_LEFT_SIDEBAR)
                      {
                         display = false;
                         if (weight == 1)
@@ -1825,7 +1824,7 @@ public partial class Syllabus : Utility {
                         }
                         secondquest = index;
                      }
-                     else if (display && item == Constants.ITEM_RIGHT_SIDEBAR)
+                     else if (display && item == c.ITEM_RIGHT_SIDEBAR)
                      {
                         display = false;
                         if (weight == 1)
@@ -1859,8 +1858,8 @@ public partial class Syllabus : Utility {
                      }
                      if (show && display &&
                          (item == 24 || item == 25 || item == 26 || item == 27 ||
-                          item == Constants.ITEM_LEFT_SIDEBAR ||
-                          item == Constants.ITEM_RIGHT_SIDEBAR || item == 30))
+                          item == c.ITEM_LEFT_SIDEBAR ||
+                          item == c.ITEM_RIGHT_SIDEBAR || item == 30))
                      {
                         if (firstquest == -1)
                         {
@@ -1870,7 +1869,7 @@ public partial class Syllabus : Utility {
                         tempnumleftcols = (int)columnsArrayList[index];
                         string positionText = "" + index;
                         displayItem.HtmlDisplayItem(eventText,
-                              Constants.DISPLAYforSYLLABUS, 0, tempnumleftcols,
+                              c.DISPLAYforSYLLABUS, 0, tempnumleftcols,
                               positionText, eventIDText, "", "", "", "", "", "",
                               userHash, responseBodyArrayList);
                      }
@@ -1884,7 +1883,7 @@ public partial class Syllabus : Utility {
                         tempnumleftcols = (int)columnsArrayList[index];
                         string positionText = "" + index;
                         displayItem.HtmlDisplayItem(eventText,
-                              Constants.DISPLAYforSYLLABUS, 0, tempnumleftcols,
+                              c.DISPLAYforSYLLABUS, 0, tempnumleftcols,
                               positionText, eventIDText, "", "", "", "", "", "",
                               userHash, responseBodyArrayList);
                      }
@@ -1905,34 +1904,34 @@ public partial class Syllabus : Utility {
                         {
                            cellPadding = iColCellPadding;
                         }
-                        BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, iColBorder,
+                        BeginHtmlSizedTable(c.bCenteringDueToSidebar, iColBorder,
                               iColCellSpacing, cellPadding, 0, tableWidth, "",
                                                         responseBodyArrayList);
                         BeginHtmlTableRow(responseBodyArrayList);
                         if (tempnumleftcols < 2)
                         {
                            if (item < 13 || item == 21 ||
-                               item == Constants.ITEM_INCLUDE_FILE || item == 22)
+                               item == c.ITEM_INCLUDE_FILE || item == 22)
                            {
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                            "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
                            else if (item >= 23 && item <= 27 || item == 30 ||
                                     item == 31 || item == 32 || item == 33 ||
-                                    item == Constants.ITEM_SEARCH_FORM ||
-                                    item == Constants.ITEM_DATABASE_VIEWER ||
-                                    item == Constants.ITEM_LOGON_FORM ||
-                                    item == Constants.ITEM_LOGOUT_FORM ||
+                                    item == c.ITEM_SEARCH_FORM ||
+                                    item == c.ITEM_DATABASE_VIEWER ||
+                                    item == c.ITEM_LOGON_FORM ||
+                                    item == c.ITEM_LOGOUT_FORM ||
                                     item >= 13 && item <= 18)
                            {
                               layout = GetItemTitle(eventText, userHash,
                                                         responseBodyArrayList);
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                            "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
@@ -1942,7 +1941,7 @@ public partial class Syllabus : Utility {
                                                         responseBodyArrayList);
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                            "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
@@ -1950,13 +1949,13 @@ public partial class Syllabus : Utility {
                         BeginHtmlTableCell(responseBodyArrayList, 0, 0, null, col2bg);
                         if (iViewMode == 5 && iViewParm == index)
                         {
-                           AppendHtmlText("", Constants.NOCOLOR, userHash,
+                           AppendHtmlText("", c.NOCOLOR, userHash,
                                  "<a name=\"bookmark\"></a>", false,
                                                        responseBodyArrayList);
                         }
                         if (item == 10 || item == 11 || item == 12 || item == 21)
                         {
-                           BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                           BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                  0, 0, 2, 0, "\"100%\"", "", responseBodyArrayList);
                            BeginHtmlTableRow(responseBodyArrayList);
                            BeginHtmlTableCell(responseBodyArrayList, 2, 1,
@@ -1982,7 +1981,7 @@ public partial class Syllabus : Utility {
                                     (68, layout, false, userHash, responseBodyArrayList);
                               layout = "<pre>" + layout + "</pre>";
                            }
-                           AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                           AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
                            if (item == 10)
                            {
@@ -2018,13 +2017,13 @@ public partial class Syllabus : Utility {
                            {
                               layout = "&nbsp";
                            }
-                           AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                           AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
                            ConcludeHtmlTableCell(responseBodyArrayList);
                            ConcludeHtmlTableRow(responseBodyArrayList);
                            ConcludeHtmlTable(responseBodyArrayList, true);
                         }
-                        else if (item == Constants.ITEM_INCLUDE_FILE)
+                        else if (item == c.ITEM_INCLUDE_FILE)
                         {
                            layout = eventText;
                            if (eventText.StartsWith("~~file~~"))
@@ -2037,106 +2036,106 @@ public partial class Syllabus : Utility {
                         }
                         else if (item == 13 || item == 14 || item == 15 || item == 16 ||
                                  item == 17 || item == 23 || item == 31 || item == 32 ||
-                                 item == 33 || item == Constants.ITEM_DATABASE_VIEWER ||
-                                 item == Constants.ITEM_SEARCH_FORM ||
-                                 item == Constants.ITEM_LOGON_FORM ||
-                                 item == Constants.ITEM_LOGOUT_FORM || item == 18)
+                                 item == 33 || item == c.ITEM_DATABASE_VIEWER ||
+                                 item == c.ITEM_SEARCH_FORM ||
+                                 item == c.ITEM_LOGON_FORM ||
+                                 item == c.ITEM_LOGOUT_FORM || item == 18)
                         {
                            if (item == 13)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemTrueFalse, userHash,
+                                    c.TRANS_SyllabusItemTrueFalse, userHash,
                                                         responseBodyArrayList);
                               itemIcon = TrueFalseIcon;
                            }
                            else if (item == 14)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemMultiple, userHash,
+                                    c.TRANS_SyllabusItemMultiple, userHash,
                                                         responseBodyArrayList);
                               itemIcon = MultipleChoiceIcon;
                            }
                            else if (item == 15)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemFillIn, userHash,
+                                    c.TRANS_SyllabusItemFillIn, userHash,
                                                         responseBodyArrayList);
                               itemIcon = FillInIcon;
                            }
                            else if (item == 16)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemShort, userHash,
+                                    c.TRANS_SyllabusItemShort, userHash,
                                                         responseBodyArrayList);
                               itemIcon = ShortAnswerIcon;
                            }
                            else if (item == 17)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemSlider, userHash,
+                                    c.TRANS_SyllabusItemSlider, userHash,
                                                         responseBodyArrayList);
                               itemIcon = SliderIcon;
                            }
                            else if (item == 18)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemExpo, userHash,
+                                    c.TRANS_SyllabusItemExpo, userHash,
                                                         responseBodyArrayList);
                               itemIcon = ExpositoryIcon;
                            }
                            else if (item == 23)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemMap, userHash,
+                                    c.TRANS_SyllabusItemMap, userHash,
                                                         responseBodyArrayList);
                               itemIcon = ImageMapIcon;
                            }
                            else if (item == 31)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemExtGraded, userHash,
+                                    c.TRANS_SyllabusItemExtGraded, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["ExternallyScoredObjectIcon"];
                            }
                            else if (item == 32)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemExtUngraded, userHash,
+                                    c.TRANS_SyllabusItemExtUngraded, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["UngradedExternalProcessIcon"];
                            }
                            else if (item == 33)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemTicketOffice, userHash,
+                                    c.TRANS_SyllabusItemTicketOffice, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["TicketOfficeIcon"];
                            }
-                           else if (item == Constants.ITEM_DATABASE_VIEWER)
+                           else if (item == c.ITEM_DATABASE_VIEWER)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemDatabaseViewer,
+                                    c.TRANS_SyllabusItemDatabaseViewer,
                                     userHash, responseBodyArrayList);
                               itemIcon = (string)userHash["DatabaseViewerIcon"];
                            }
-                           else if (item == Constants.ITEM_SEARCH_FORM)
+                           else if (item == c.ITEM_SEARCH_FORM)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemSearchForm, userHash,
+                                    c.TRANS_SyllabusItemSearchForm, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["SearchFormIcon"];
                            }
-                           else if (item == Constants.ITEM_LOGON_FORM)
+                           else if (item == c.ITEM_LOGON_FORM)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemLogonForm, userHash,
+                                    c.TRANS_SyllabusItemLogonForm, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["LogonFormIcon"];
                            }
-                           else if (item == Constants.ITEM_LOGOUT_FORM)
+                           else if (item == c.ITEM_LOGOUT_FORM)
                            {
                               itemKind = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusItemLogoutForm, userHash,
+                                    c.TRANS_SyllabusItemLogoutForm, userHash,
                                                         responseBodyArrayList);
                               itemIcon = (string)userHash["LogoutFormIcon"];
                            }
@@ -2144,19 +2143,19 @@ public partial class Syllabus : Utility {
                         else if (item == 19)
                         {
                            itemKind = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusTypeExam, userHash,
+                                 c.TRANS_SyllabusTypeExam, userHash,
                                                         responseBodyArrayList);
                            if (eventText.Trim().Length == 0)
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsExamPre, userHash,
+                                    c.TRANS_SyllabusThisIsExamPre, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetModuleTitle(eventHeading, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsExamPost, userHash,
+                                    c.TRANS_SyllabusThisIsExamPost, userHash,
                                                         responseBodyArrayList);
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                     ReplaceSerfSpecialCodesInText(layout, userHash,
                                                         responseBodyArrayList),
                                     false, responseBodyArrayList);
@@ -2184,26 +2183,26 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                            }
                         }
                         else if (item == 20)
                         {
                            itemKind = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusTypeStrand, userHash,
+                                 c.TRANS_SyllabusTypeStrand, userHash,
                                                         responseBodyArrayList);
                            if (eventText.Trim().Length == 0)
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsStrandPre, userHash,
+                                    c.TRANS_SyllabusThisIsStrandPre, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetModuleTitle(eventHeading, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsStrandPost, userHash,
+                                    c.TRANS_SyllabusThisIsStrandPost, userHash,
                                                         responseBodyArrayList);
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                     ReplaceSerfSpecialCodesInText(layout, userHash,
                                                         responseBodyArrayList),
                                     false, responseBodyArrayList);
@@ -2231,26 +2230,26 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                            }
                         }
                         else if (item == 28)
                         {
                            itemKind = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusTypeSurvey, userHash,
+                                 c.TRANS_SyllabusTypeSurvey, userHash,
                                                         responseBodyArrayList);
                            if (eventText.Trim().Length == 0)
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsSurveyPre, userHash,
+                                    c.TRANS_SyllabusThisIsSurveyPre, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetModuleTitle(eventHeading, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsSurveyPost, userHash,
+                                    c.TRANS_SyllabusThisIsSurveyPost, userHash,
                                                         responseBodyArrayList);
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                     ReplaceSerfSpecialCodesInText(layout, userHash,
                                                         responseBodyArrayList),
                                     false, responseBodyArrayList);
@@ -2278,26 +2277,26 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                            }
                         }
                         else if (item == 29)
                         {
                            itemKind = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusTypeAssessment, userHash,
+                                 c.TRANS_SyllabusTypeAssessment, userHash,
                                                         responseBodyArrayList);
                            if (eventText.Trim().Length == 0)
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsAssessPre, userHash,
+                                    c.TRANS_SyllabusThisIsAssessPre, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetModuleTitle(eventHeading, userHash,
                                                         responseBodyArrayList);
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusThisIsAssessPost, userHash,
+                                    c.TRANS_SyllabusThisIsAssessPost, userHash,
                                                         responseBodyArrayList);
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                     ReplaceSerfSpecialCodesInText(layout, userHash,
                                                         responseBodyArrayList),
                                     false, responseBodyArrayList);
@@ -2325,7 +2324,7 @@ public partial class Syllabus : Utility {
                                        (68, layout, false, userHash, responseBodyArrayList);
                                  layout = "<pre>" + layout + "</pre>";
                               }
-                              AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                              layout, false, responseBodyArrayList);
                            }
                         }
@@ -2352,23 +2351,23 @@ public partial class Syllabus : Utility {
                                     (68, layout, false, userHash, responseBodyArrayList);
                               layout = "<pre>" + layout + "</pre>";
                            }
-                           AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                           AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
                         }
-                        BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, 0, 0, 0, 0,
+                        BeginHtmlSizedTable(c.bCenteringDueToSidebar, 0, 0, 0, 0,
                                                    "", "", responseBodyArrayList);
                         BeginHtmlTableRow(responseBodyArrayList);
                         BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", col2bg);
                         string itemPositionText = "" + index;
                         if (item == 13 || item == 14 || item == 15 || item == 16 ||
                             item == 17 || item == 18 || item == 31 || item == 32 ||
-                            item == 33 || item == Constants.ITEM_DATABASE_VIEWER ||
-                            item == Constants.ITEM_SEARCH_FORM ||
-                            item == Constants.ITEM_LOGON_FORM ||
-                            item == Constants.ITEM_LOGOUT_FORM || item == 23)
+                            item == 33 || item == c.ITEM_DATABASE_VIEWER ||
+                            item == c.ITEM_SEARCH_FORM ||
+                            item == c.ITEM_LOGON_FORM ||
+                            item == c.ITEM_LOGOUT_FORM || item == 23)
                         {
                            displayItem.HtmlDisplayItem(eventText,
-                                 Constants.DISPLAYforSYLLABUS, 0, tempnumleftcols,
+                                 c.DISPLAYforSYLLABUS, 0, tempnumleftcols,
                                  itemPositionText, eventIDText, "", "", "", "", "", "",
                                  userHash, responseBodyArrayList);
                         }
@@ -2385,10 +2384,10 @@ public partial class Syllabus : Utility {
                                  item == 22 || (item >= 13 && item <= 18) ||
                                  item == 19 || item == 20 || item == 28 || item == 29 ||
                                  item == 31 || item == 32 || item == 33 ||
-                                 item == Constants.ITEM_DATABASE_VIEWER ||
-                                 item == Constants.ITEM_SEARCH_FORM ||
-                                 item == Constants.ITEM_LOGON_FORM ||
-                                 item == Constants.ITEM_LOGOUT_FORM || item == 23;
+                                 item == c.ITEM_DATABASE_VIEWER ||
+                                 item == c.ITEM_SEARCH_FORM ||
+                                 item == c.ITEM_LOGON_FORM ||
+                                 item == c.ITEM_LOGOUT_FORM || item == 23;
                            if (!reportable)
                            {
                               openStatusTable = false;
@@ -2401,16 +2400,16 @@ public partial class Syllabus : Utility {
                         if (openStatusTable)
                         {
                            if (item != 23 && item != 31 && item != 32 && item != 33 &&
-                               item != Constants.ITEM_DATABASE_VIEWER &&
-                               item != Constants.ITEM_SEARCH_FORM &&
-                               item != Constants.ITEM_LOGON_FORM &&
-                               item != Constants.ITEM_LOGOUT_FORM &&
+                               item != c.ITEM_DATABASE_VIEWER &&
+                               item != c.ITEM_SEARCH_FORM &&
+                               item != c.ITEM_LOGON_FORM &&
+                               item != c.ITEM_LOGOUT_FORM &&
                                (item < 13 || item > 18))
                            {
                               AppendHtmlTransparentSpacer(7, userHash,
                                                         responseBodyArrayList);
                            }
-                           BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                           BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                  iStatusBorder, iStatusCellSpacing, iStatusCellPadding,
                                  0, "\"100%\"", "", responseBodyArrayList);
                            statusTableOpen = true;
@@ -2447,17 +2446,17 @@ public partial class Syllabus : Utility {
                               if (recordCounter == -1)
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFolioSubmitBegin,
+                                       c.TRANS_SyllabusFolioSubmitBegin,
                                        userHash, responseBodyArrayList);
                                  eventID = (int)eventIDArrayList[index];
                                  layout = layout + "<a href=\"http://" +
-                                       Constants.sMyIPAddress +
+                                       c.sMyIPAddress +
                                        "/Default.aspx?SubmitWebfolio" + eventID + "\">" +
                                        GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusFolioSubmitSubmit,
+                                          c.TRANS_SyllabusFolioSubmitSubmit,
                                           userHash, responseBodyArrayList) + "</a>";
                                  layout = layout + GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFolioSubmitEnd,
+                                       c.TRANS_SyllabusFolioSubmitEnd,
                                        userHash, responseBodyArrayList);
                                  appendSyllabusIconTextTableRow(userHash,
                                        responseBodyArrayList, webdir, webfolioIcon, null,
@@ -2466,7 +2465,7 @@ public partial class Syllabus : Utility {
                               else
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFolioSubmitted,
+                                       c.TRANS_SyllabusFolioSubmitted,
                                        userHash, responseBodyArrayList);
                                  layout = layout + "<br>";
                                  prefix = (string)recordsResponseArrayList[recordCounter];
@@ -2517,17 +2516,17 @@ public partial class Syllabus : Utility {
                                  {
                                     // IF NO GRADE this instructed to come back later
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeBegin,
+                                          c.TRANS_SyllabusStillCanChangeBegin,
                                           userHash, responseBodyArrayList);
                                     eventID = (int)eventIDArrayList[index];
                                     layout = layout + "<a href=\"http://" +
-                                          Constants.sMyIPAddress +
+                                          c.sMyIPAddress +
                                           "/Default.aspx?SubmitWebfolio" + eventID +
                                           "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusStillCanChangeHyper,
+                                             c.TRANS_SyllabusStillCanChangeHyper,
                                              userHash, responseBodyArrayList) + "</a>";
                                     layout = layout + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeEnd,
+                                          c.TRANS_SyllabusStillCanChangeEnd,
                                           userHash, responseBodyArrayList);
                                     appendSyllabusIconTextTableRow(userHash,
                                           responseBodyArrayList, webdir, gradeIcon, null,
@@ -2536,24 +2535,24 @@ public partial class Syllabus : Utility {
                                  else
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeBegin,
+                                          c.TRANS_SyllabusYourGradeBegin,
                                           userHash, responseBodyArrayList) + grade +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeEnd,
+                                          c.TRANS_SyllabusYourGradeEnd,
                                           userHash, responseBodyArrayList);
                                     selection = (int)recordsRevisionArrayList[recordCounter];
                                     if (selection == 1)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryBegin,
+                                             c.TRANS_SyllabusGradeRetryBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?SubmitWebfolio" + eventID +
                                              "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryHyper,
+                                             c.TRANS_SyllabusGradeRetryHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryEnd,
+                                             c.TRANS_SyllabusGradeRetryEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -2564,7 +2563,7 @@ public partial class Syllabus : Utility {
                                  if (comment != null && comment.CompareTo("") != 0)
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusInstructorComment,
+                                          c.TRANS_SyllabusInstructorComment,
                                           userHash, responseBodyArrayList);
                                     if (comment.StartsWith("~~file~~"))
                                     {
@@ -2608,22 +2607,22 @@ public partial class Syllabus : Utility {
                                     {
                                        daysLate = DaysSinceBaseline(dueTime, whenSubmitted);
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateBegin, userHash,
+                                             c.TRANS_SyllabusLateBegin, userHash,
                                              responseBodyArrayList) + daysLate;
                                        if (daysLate > 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayPlural,
+                                                c.TRANS_SyllabusLateDayPlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayWord,
+                                                c.TRANS_SyllabusLateDayWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateEnd, userHash,
+                                             c.TRANS_SyllabusLateEnd, userHash,
                                                         responseBodyArrayList);
                                        appendSyllabusIconTextTableRow(userHash,
                                              responseBodyArrayList, webdir, lateIcon,
@@ -2636,7 +2635,7 @@ public partial class Syllabus : Utility {
                         if (item == 8)
                         {
                            layout = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusObserveExplain, userHash,
+                                 c.TRANS_SyllabusObserveExplain, userHash,
                                                         responseBodyArrayList);
                            appendSyllabusIconTextTableRow(userHash, responseBodyArrayList,
                                  webdir, observationalIcon, null,
@@ -2672,16 +2671,16 @@ public partial class Syllabus : Utility {
                               if (recordCounter == -1)
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusQuerySubmitBegin,
+                                       c.TRANS_SyllabusQuerySubmitBegin,
                                        userHash, responseBodyArrayList);
                                  layout = layout + "<a href=\"http://" +
-                                       Constants.sMyIPAddress +
+                                       c.sMyIPAddress +
                                        "/Default.aspx?SubmitWebquery" + eventID + "\">" +
                                        GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusQuerySubmitSubmit,
+                                          c.TRANS_SyllabusQuerySubmitSubmit,
                                           userHash, responseBodyArrayList) + "</a>";
                                  layout = layout + GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusQuerySubmitEnd,
+                                       c.TRANS_SyllabusQuerySubmitEnd,
                                        userHash, responseBodyArrayList);
                                  appendSyllabusIconTextTableRow(userHash,
                                        responseBodyArrayList, webdir, webqueryIcon, null,
@@ -2690,7 +2689,7 @@ public partial class Syllabus : Utility {
                               else
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusQuerySubmitted,
+                                       c.TRANS_SyllabusQuerySubmitted,
                                        userHash, responseBodyArrayList);
                                  layout = layout + "<br>";
                                  prefix = (string)recordsResponseArrayList[recordCounter];
@@ -2725,17 +2724,17 @@ public partial class Syllabus : Utility {
                                  {
                                     // IF NO GRADE this instructed to come back later
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeBegin,
+                                          c.TRANS_SyllabusStillCanChangeBegin,
                                           userHash, responseBodyArrayList);
                                     eventID = (int)eventIDArrayList[index];
                                     layout = layout + "<a href=\"http://" +
-                                          Constants.sMyIPAddress +
+                                          c.sMyIPAddress +
                                           "/Default.aspx?SubmitWebquery" + eventID +
                                           "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusStillCanChangeHyper,
+                                             c.TRANS_SyllabusStillCanChangeHyper,
                                              userHash, responseBodyArrayList) + "</a>";
                                     layout = layout + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeEnd,
+                                          c.TRANS_SyllabusStillCanChangeEnd,
                                           userHash, responseBodyArrayList);
                                     appendSyllabusIconTextTableRow(userHash,
                                           responseBodyArrayList, webdir, gradeIcon, null,
@@ -2744,24 +2743,24 @@ public partial class Syllabus : Utility {
                                  else
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeBegin,
+                                          c.TRANS_SyllabusYourGradeBegin,
                                           userHash, responseBodyArrayList) + grade +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeEnd,
+                                          c.TRANS_SyllabusYourGradeEnd,
                                           userHash, responseBodyArrayList);
                                     selection = (int)recordsRevisionArrayList[recordCounter];
                                     if (selection == 1)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryBegin,
+                                             c.TRANS_SyllabusGradeRetryBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?SubmitWebquery" + eventID +
                                              "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryHyper,
+                                             c.TRANS_SyllabusGradeRetryHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryEnd,
+                                             c.TRANS_SyllabusGradeRetryEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -2772,7 +2771,7 @@ public partial class Syllabus : Utility {
                                  if (comment != null && comment.CompareTo("") != 0)
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusInstructorComment,
+                                          c.TRANS_SyllabusInstructorComment,
                                           userHash, responseBodyArrayList);
                                     if (comment.StartsWith("~~file~~"))
                                     {
@@ -2816,22 +2815,22 @@ public partial class Syllabus : Utility {
                                     {
                                        daysLate = DaysSinceBaseline(dueTime, whenSubmitted);
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateBegin, userHash,
+                                             c.TRANS_SyllabusLateBegin, userHash,
                                              responseBodyArrayList) + daysLate;
                                        if (daysLate > 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayPlural,
+                                                c.TRANS_SyllabusLateDayPlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayWord,
+                                                c.TRANS_SyllabusLateDayWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateEnd, userHash,
+                                             c.TRANS_SyllabusLateEnd, userHash,
                                                         responseBodyArrayList);
                                        appendSyllabusIconTextTableRow(userHash,
                                              responseBodyArrayList, webdir, lateIcon,
@@ -2871,16 +2870,16 @@ public partial class Syllabus : Utility {
                               if (recordCounter == -1)
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFileSubmitBegin,
+                                       c.TRANS_SyllabusFileSubmitBegin,
                                        userHash, responseBodyArrayList);
                                  layout = layout + "<a href=\"http://" +
-                                       Constants.sMyIPAddress +
+                                       c.sMyIPAddress +
                                        "/Default.aspx?SubmitFileAssignment" + eventID +
                                        "\">" + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusFileSubmitSubmit,
+                                          c.TRANS_SyllabusFileSubmitSubmit,
                                           userHash, responseBodyArrayList) + "</a>";
                                  layout = layout + GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFileSubmitEnd,
+                                       c.TRANS_SyllabusFileSubmitEnd,
                                        userHash, responseBodyArrayList);
                                  appendSyllabusIconTextTableRow(userHash,
                                        responseBodyArrayList, webdir, webqueryIcon, null,
@@ -2889,7 +2888,7 @@ public partial class Syllabus : Utility {
                               else
                               {
                                  layout = GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusFileSubmitted,
+                                       c.TRANS_SyllabusFileSubmitted,
                                        userHash, responseBodyArrayList);
                                  layout = layout + "<br>";
                                  prefix = (string)recordsResponseArrayList[recordCounter];
@@ -2946,17 +2945,17 @@ public partial class Syllabus : Utility {
                                  {
                                     // IF NO GRADE this instructed to come back later
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeBegin,
+                                          c.TRANS_SyllabusStillCanChangeBegin,
                                           userHash, responseBodyArrayList);
                                     eventID = (int)eventIDArrayList[index];
                                     layout = layout + "<a href=\"http://" +
-                                          Constants.sMyIPAddress +
+                                          c.sMyIPAddress +
                                           "/Default.aspx?SubmitFileAssignment" + eventID +
                                           "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusStillCanChangeHyper,
+                                             c.TRANS_SyllabusStillCanChangeHyper,
                                              userHash, responseBodyArrayList) + "</a>";
                                     layout = layout + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusStillCanChangeEnd,
+                                          c.TRANS_SyllabusStillCanChangeEnd,
                                           userHash, responseBodyArrayList);
                                     appendSyllabusIconTextTableRow(userHash,
                                           responseBodyArrayList, webdir, gradeIcon, null,
@@ -2965,24 +2964,24 @@ public partial class Syllabus : Utility {
                                  else
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeBegin,
+                                          c.TRANS_SyllabusYourGradeBegin,
                                           userHash, responseBodyArrayList) + grade +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusYourGradeEnd,
+                                          c.TRANS_SyllabusYourGradeEnd,
                                           userHash, responseBodyArrayList);
                                     selection = (int)recordsRevisionArrayList[recordCounter];
                                     if (selection == 1)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryBegin,
+                                             c.TRANS_SyllabusGradeRetryBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?SubmitFileAssignment" + eventID +
                                              "\">" + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryHyper,
+                                             c.TRANS_SyllabusGradeRetryHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusGradeRetryEnd,
+                                             c.TRANS_SyllabusGradeRetryEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -2993,7 +2992,7 @@ public partial class Syllabus : Utility {
                                  if (comment != null && comment.CompareTo("") != 0)
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusInstructorComment,
+                                          c.TRANS_SyllabusInstructorComment,
                                           userHash, responseBodyArrayList);
                                     if (comment.StartsWith("~~file~~"))
                                     {
@@ -3037,22 +3036,22 @@ public partial class Syllabus : Utility {
                                     {
                                        daysLate = DaysSinceBaseline(dueTime, whenSubmitted);
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateBegin, userHash,
+                                             c.TRANS_SyllabusLateBegin, userHash,
                                              responseBodyArrayList) + daysLate;
                                        if (daysLate > 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayPlural,
+                                                c.TRANS_SyllabusLateDayPlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayWord,
+                                                c.TRANS_SyllabusLateDayWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateEnd, userHash,
+                                             c.TRANS_SyllabusLateEnd, userHash,
                                                         responseBodyArrayList);
                                        appendSyllabusIconTextTableRow(userHash,
                                              responseBodyArrayList, webdir, lateIcon,
@@ -3122,19 +3121,19 @@ public partial class Syllabus : Utility {
                            {
                               itemIcon = (string)userHash["TicketOfficeIcon"];
                            }
-                           else if (item == Constants.ITEM_DATABASE_VIEWER)
+                           else if (item == c.ITEM_DATABASE_VIEWER)
                            {
                               itemIcon = (string)userHash["DatabaseViewerIcon"];
                            }
-                           else if (item == Constants.ITEM_SEARCH_FORM)
+                           else if (item == c.ITEM_SEARCH_FORM)
                            {
                               itemIcon = (string)userHash["SearchFormIcon"];
                            }
-                           else if (item == Constants.ITEM_LOGON_FORM)
+                           else if (item == c.ITEM_LOGON_FORM)
                            {
                               itemIcon = (string)userHash["LogonFormIcon"];
                            }
-                           else if (item == Constants.ITEM_LOGOUT_FORM)
+                           else if (item == c.ITEM_LOGOUT_FORM)
                            {
                               itemIcon = (string)userHash["LogoutFormIcon"];
                            }
@@ -3299,8 +3298,8 @@ public partial class Syllabus : Utility {
                                  layout = "After students complete this exam, they will " +
                                           "see their score in this box.";
                                  layout = layout + " You may <a href=\"http://" +
-                                       Constants.sMyIPAddress + "/Default.aspx?takeExam" +
-                                       Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                       c.sMyIPAddress + "/Default.aspx?takeExam" +
+                                       c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                        eventHeading + "." + eventID + "." + iSyllabusID +
                                        "\">preview this exam</a> to see how it will be " +
                                        "administered.";
@@ -3310,8 +3309,8 @@ public partial class Syllabus : Utility {
                                  layout = "After students complete this strand, they will " +
                                           "see their results in this box.";
                                  layout = layout + " You may <a href=\"http://" +
-                                       Constants.sMyIPAddress + "/Default.aspx?beginStrand" +
-                                       Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                       c.sMyIPAddress + "/Default.aspx?beginStrand" +
+                                       c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                        eventHeading + "." + eventID + "." + iSyllabusID +
                                        "\">preview this strand</a> to see how it will be " +
                                        "presented.";
@@ -3321,8 +3320,8 @@ public partial class Syllabus : Utility {
                                  layout = "After students complete this survey, they will " +
                                           "see their results in this box.";
                                  layout = layout + " You may <a href=\"http://" +
-                                       Constants.sMyIPAddress + "/Default.aspx?takeSurvey" +
-                                       Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                       c.sMyIPAddress + "/Default.aspx?takeSurvey" +
+                                       c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                        eventHeading + "." + eventID + "." + iSyllabusID +
                                        "\">preview this survey</a> to see how it will be " +
                                        "presented.";
@@ -3332,16 +3331,16 @@ public partial class Syllabus : Utility {
                                  layout = "After students complete this self-assessment, " +
                                           "they will see their results in this box.";
                                  layout = layout + " You may <a href=\"http://" +
-                                       Constants.sMyIPAddress +
+                                       c.sMyIPAddress +
                                        "/Default.aspx?beginDiagnostic" +
-                                       Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                       c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                        eventHeading + "." + eventID + "." + iSyllabusID +
                                        "\">preview this assessment</a> to see how it will " +
                                        "be presented.";
                               }
                               if (!statusTableOpen)
                               {
-                                 BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                                 BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                        iStatusBorder, iStatusCellSpacing,
                                        iStatusCellPadding, 0, "\"100%\"", "",
                                                         responseBodyArrayList);
@@ -3361,7 +3360,7 @@ public partial class Syllabus : Utility {
                               {
                                  if (!statusTableOpen)
                                  {
-                                    BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                                    BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                           iStatusBorder, iStatusCellSpacing,
                                           iStatusCellPadding, 0, "\"100%\"", "",
                                                         responseBodyArrayList);
@@ -3374,7 +3373,7 @@ public partial class Syllabus : Utility {
                                     if (moduleMode == 1)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusPracticeExam,
+                                             c.TRANS_SyllabusPracticeExam,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (exam.didStudentBreakOutOfModule(moduleID,
@@ -3382,60 +3381,60 @@ public partial class Syllabus : Utility {
                                              userHash, responseBodyArrayList))
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusInterruptExam,
+                                             c.TRANS_SyllabusInterruptExam,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusNotStartedExam,
+                                             c.TRANS_SyllabusNotStartedExam,
                                              userHash, responseBodyArrayList);
                                     }
                                     if (late)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamDeadlinePassed,
+                                             c.TRANS_SyllabusExamDeadlinePassed,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (early)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCannotStartYetBegin,
+                                             c.TRANS_SyllabusExamCannotStartYetBegin,
                                              userHash, responseBodyArrayList) +
                                              SerfDateString(openTime, false, false) +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCannotStartYetEnd,
+                                             c.TRANS_SyllabusExamCannotStartYetEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (outsideHours)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCannotTakeNowBegin,
+                                             c.TRANS_SyllabusExamCannotTakeNowBegin,
                                              userHash, responseBodyArrayList) +
                                              DisplayHourMinute(juststart) +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCannotTakeNowMiddle,
+                                             c.TRANS_SyllabusExamCannotTakeNowMiddle,
                                              userHash, responseBodyArrayList) +
                                              DisplayHourMinute(juststop) +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCannotTakeNowEnd,
+                                             c.TRANS_SyllabusExamCannotTakeNowEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCanTakeBegin,
+                                             c.TRANS_SyllabusExamCanTakeBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?takeExam" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCanTakeHyper,
+                                             c.TRANS_SyllabusExamCanTakeHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamCanTakeEnd,
+                                             c.TRANS_SyllabusExamCanTakeEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -3449,7 +3448,7 @@ public partial class Syllabus : Utility {
                                     if (moduleMode == 1)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusPracticeTutorial,
+                                             c.TRANS_SyllabusPracticeTutorial,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (exam.didStudentBreakOutOfModule(moduleID,
@@ -3457,36 +3456,36 @@ public partial class Syllabus : Utility {
                                              userHash, responseBodyArrayList))
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusInterruptTutorial,
+                                             c.TRANS_SyllabusInterruptTutorial,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusNotStartedTutorial,
+                                             c.TRANS_SyllabusNotStartedTutorial,
                                              userHash, responseBodyArrayList);
                                     }
                                     if (late)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialDeadlinePassed,
+                                             c.TRANS_SyllabusTutorialDeadlinePassed,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialCanTakeBegin,
+                                             c.TRANS_SyllabusTutorialCanTakeBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?beginStrand" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialCanTakeHyper,
+                                             c.TRANS_SyllabusTutorialCanTakeHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialCanTakeEnd,
+                                             c.TRANS_SyllabusTutorialCanTakeEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -3503,7 +3502,7 @@ public partial class Syllabus : Utility {
                                                         responseBodyArrayList))
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusInterruptSurvey,
+                                             c.TRANS_SyllabusInterruptSurvey,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (exam.didStudentBeginModule(moduleID, iUserID,
@@ -3511,59 +3510,59 @@ public partial class Syllabus : Utility {
                                                         responseBodyArrayList))
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusCompletedSurveyBegin,
+                                             c.TRANS_SyllabusCompletedSurveyBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?reviewSurvey" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusCompletedSurveyHyper1,
+                                             c.TRANS_SyllabusCompletedSurveyHyper1,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusCompletedSurveyMiddle,
+                                             c.TRANS_SyllabusCompletedSurveyMiddle,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?takeSurvey" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusCompletedSurveyHyper2,
+                                             c.TRANS_SyllabusCompletedSurveyHyper2,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusCompletedSurveyEnd,
+                                             c.TRANS_SyllabusCompletedSurveyEnd,
                                              userHash, responseBodyArrayList);
                                        completedSurvey = true;
                                     }
                                     else
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyNotStarted,
+                                             c.TRANS_SyllabusSurveyNotStarted,
                                              userHash, responseBodyArrayList);
                                     }
                                     if (late)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyDeadlinePassed,
+                                             c.TRANS_SyllabusSurveyDeadlinePassed,
                                              userHash, responseBodyArrayList);
                                     }
                                     else if (!completedSurvey)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyCanTakeBegin,
+                                             c.TRANS_SyllabusSurveyCanTakeBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?takeSurvey" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyCanTakeHyper,
+                                             c.TRANS_SyllabusSurveyCanTakeHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyCanTakeEnd,
+                                             c.TRANS_SyllabusSurveyCanTakeEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -3579,36 +3578,36 @@ public partial class Syllabus : Utility {
                                                         responseBodyArrayList))
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusInterruptAssess,
+                                             c.TRANS_SyllabusInterruptAssess,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessNotStarted,
+                                             c.TRANS_SyllabusAssessNotStarted,
                                              userHash, responseBodyArrayList);
                                     }
                                     if (late)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessDeadlinePassed,
+                                             c.TRANS_SyllabusAssessDeadlinePassed,
                                              userHash, responseBodyArrayList);
                                     }
                                     else
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessCanTakeBegin,
+                                             c.TRANS_SyllabusAssessCanTakeBegin,
                                              userHash, responseBodyArrayList) +
-                                             "<a href=\"http://" + Constants.sMyIPAddress +
+                                             "<a href=\"http://" + c.sMyIPAddress +
                                              "/Default.aspx?beginDiagnostic" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessCanTakeHyper,
+                                             c.TRANS_SyllabusAssessCanTakeHyper,
                                              userHash, responseBodyArrayList) + "</a>" +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessCanTakeEnd,
+                                             c.TRANS_SyllabusAssessCanTakeEnd,
                                              userHash, responseBodyArrayList);
                                     }
                                     appendSyllabusIconTextTableRow(userHash,
@@ -3616,15 +3615,15 @@ public partial class Syllabus : Utility {
                                           "ItemIconAltText", layout, col2bg);
                                  }
                                  else if (item != 32 && item != 33 &&
-                                          item != Constants.ITEM_DATABASE_VIEWER &&
-                                          item != Constants.ITEM_SEARCH_FORM &&
-                                          item != Constants.ITEM_LOGON_FORM &&
-                                          item != Constants.ITEM_LOGOUT_FORM)
+                                          item != c.ITEM_DATABASE_VIEWER &&
+                                          item != c.ITEM_SEARCH_FORM &&
+                                          item != c.ITEM_LOGON_FORM &&
+                                          item != c.ITEM_LOGOUT_FORM)
                                  {
                                     if (item == 31)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusScoredExternalUnanswered,
+                                             c.TRANS_SyllabusScoredExternalUnanswered,
                                              userHash, responseBodyArrayList);
                                        appendSyllabusIconTextTableRow(userHash,
                                              responseBodyArrayList, webdir, itemIcon, null,
@@ -3633,16 +3632,16 @@ public partial class Syllabus : Utility {
                                     else
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusHaveNotAnsweredBegin,
+                                             c.TRANS_SyllabusHaveNotAnsweredBegin,
                                              userHash, responseBodyArrayList) +
                                              itemKind.ToLower() +
                                              GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusHaveNotAnsweredEnd,
+                                             c.TRANS_SyllabusHaveNotAnsweredEnd,
                                              userHash, responseBodyArrayList);
                                        if (item == 13)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusHaveNotAnsweredPrompt,
+                                                c.TRANS_SyllabusHaveNotAnsweredPrompt,
                                                 userHash, responseBodyArrayList);
                                        }
                                        appendSyllabusIconTextTableRow(userHash,
@@ -3667,19 +3666,19 @@ public partial class Syllabus : Utility {
                                        if (mostRecentScore >= criterionScore)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedExam,
+                                                c.TRANS_SyllabusPassedExam,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedExamEnd,
+                                                c.TRANS_SyllabusPassedExamEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedExam,
+                                                c.TRANS_SyllabusNotPassedExam,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedExamEnd,
+                                                c.TRANS_SyllabusNotPassedExamEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
@@ -3688,7 +3687,7 @@ public partial class Syllabus : Utility {
                                     if (retriesAllowed > 0)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamRetriesBegin,
+                                             c.TRANS_SyllabusExamRetriesBegin,
                                              userHash, responseBodyArrayList);
                                        int timesTaken = GetTimesThisModuleTaken(moduleID,
                                              iClassID, iSyllabusID, eventID, iUserID,
@@ -3697,96 +3696,96 @@ public partial class Syllabus : Utility {
                                        if (timesTaken != 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusExamRetriesTimePlural,
+                                                c.TRANS_SyllabusExamRetriesTimePlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusExamRetriesTimeWord,
+                                                c.TRANS_SyllabusExamRetriesTimeWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusExamRetriesTimeEnd,
+                                             c.TRANS_SyllabusExamRetriesTimeEnd,
                                              userHash, responseBodyArrayList);
                                        if (timesTaken < retriesAllowed + 1)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusExamRetriesAllowedBegin,
+                                                c.TRANS_SyllabusExamRetriesAllowedBegin,
                                                 userHash, responseBodyArrayList) +
                                                 (retriesAllowed + 1) +
                                                 GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusExamRetriesAllowedEnd,
+                                                c.TRANS_SyllabusExamRetriesAllowedEnd,
                                                 userHash, responseBodyArrayList);
                                           if (late)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamDeadlinePassed,
+                                                   c.TRANS_SyllabusExamDeadlinePassed,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (early)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCannotStartYetBegin,
+                                                   c.TRANS_SyllabusExamCannotStartYetBegin,
                                                    userHash, responseBodyArrayList) +
                                                    SerfDateString(openTime, false, false) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCannotStartYetEnd,
+                                                   c.TRANS_SyllabusExamCannotStartYetEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (outsideHours)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCannotTakeNowBegin,
+                                                   c.TRANS_SyllabusExamCannotTakeNowBegin,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststart) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCannotTakeNowMiddle,
+                                                   c.TRANS_SyllabusExamCannotTakeNowMiddle,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststop) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCannotTakeNowEnd,
+                                                   c.TRANS_SyllabusExamCannotTakeNowEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCanRetakeBegin,
+                                                   c.TRANS_SyllabusExamCanRetakeBegin,
                                                    userHash, responseBodyArrayList) +
                                                    "<a href=\"http://" +
-                                                   Constants.sMyIPAddress +
+                                                   c.sMyIPAddress +
                                                    "/Default.aspx?takeExam" +
-                                                   Constants.MODULE_LAUNCHED_FROM_SYLLABUS +
+                                                   c.MODULE_LAUNCHED_FROM_SYLLABUS +
                                                    "." + eventHeading + "." + eventID + "." +
                                                    iSyllabusID + "\">" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCanRetakeHyper,
+                                                   c.TRANS_SyllabusExamCanRetakeHyper,
                                                    userHash, responseBodyArrayList) + "</a>" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusExamCanRetakeEnd,
+                                                   c.TRANS_SyllabusExamCanRetakeEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusExamCannotRetake,
+                                                c.TRANS_SyllabusExamCannotRetake,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
                                     layout = layout + " " + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusExamReviewBegin,
+                                          c.TRANS_SyllabusExamReviewBegin,
                                           userHash, responseBodyArrayList) +
-                                          "<a href=\"http://" + Constants.sMyIPAddress +
+                                          "<a href=\"http://" + c.sMyIPAddress +
                                           "/Default.aspx?reviewExam" +
-                                          Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                          c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                           eventHeading + "." + eventID + "." +
                                           iSyllabusID + "\">" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusExamReviewHyper,
+                                          c.TRANS_SyllabusExamReviewHyper,
                                           userHash, responseBodyArrayList) + "</a>" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusExamReviewEnd,
+                                          c.TRANS_SyllabusExamReviewEnd,
                                           userHash, responseBodyArrayList);
                                     int userType = GetUserTypeOfUserID(iUserID, userHash,
                                                         responseBodyArrayList);
@@ -3794,9 +3793,9 @@ public partial class Syllabus : Utility {
                                     {
                                        layout = layout + " Since you are an instructor, " +
                                              "you may <a href=\"http://" +
-                                             Constants.sMyIPAddress +
+                                             c.sMyIPAddress +
                                              "/Default.aspx?takeExam" +
-                                             Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                             c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                              eventHeading + "." + eventID + "." +
                                              iSyllabusID + "\">preview this exam</a> " +
                                              "whenever you want.";
@@ -3822,19 +3821,19 @@ public partial class Syllabus : Utility {
                                        if (mostRecentScore >= criterionScore)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedTutorial,
+                                                c.TRANS_SyllabusPassedTutorial,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedTutorialEnd,
+                                                c.TRANS_SyllabusPassedTutorialEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedTutorial,
+                                                c.TRANS_SyllabusNotPassedTutorial,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedTutorialEnd,
+                                                c.TRANS_SyllabusNotPassedTutorialEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
@@ -3843,7 +3842,7 @@ public partial class Syllabus : Utility {
                                     if (retriesAllowed > 0)
                                     {
                                        layout = layout + " " + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialRetryBegin,
+                                             c.TRANS_SyllabusTutorialRetryBegin,
                                              userHash, responseBodyArrayList);
                                        int timesTaken = GetTimesThisModuleTaken(moduleID,
                                              iClassID, iSyllabusID, eventID, iUserID,
@@ -3852,96 +3851,96 @@ public partial class Syllabus : Utility {
                                        if (timesTaken != 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusTutorialRetryTimePlural,
+                                                c.TRANS_SyllabusTutorialRetryTimePlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusTutorialRetryTimeWord,
+                                                c.TRANS_SyllabusTutorialRetryTimeWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusTutorialRetryTimeEnd,
+                                             c.TRANS_SyllabusTutorialRetryTimeEnd,
                                              userHash, responseBodyArrayList);
                                        if (timesTaken < retriesAllowed + 1)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusTutorialRetryAllowedBegin,
+                                                c.TRANS_SyllabusTutorialRetryAllowedBegin,
                                                 userHash, responseBodyArrayList) +
                                                 (retriesAllowed + 1) +
                                                 GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusTutorialRetryAllowedEnd,
+                                                c.TRANS_SyllabusTutorialRetryAllowedEnd,
                                                 userHash, responseBodyArrayList);
                                           if (late)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialDeadlinePassed,
+                                                   c.TRANS_SyllabusTutorialDeadlinePassed,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (early)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCannotStartYet,
+                                                   c.TRANS_SyllabusTutorialCannotStartYet,
                                                    userHash, responseBodyArrayList) +
                                                    SerfDateString(openTime, false, false) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCannotStartYetEnd,
+                                                   c.TRANS_SyllabusTutorialCannotStartYetEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (outsideHours)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCannotTakeNow,
+                                                   c.TRANS_SyllabusTutorialCannotTakeNow,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststart) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCannotTakeNowMiddle,
+                                                   c.TRANS_SyllabusTutorialCannotTakeNowMiddle,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststop) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCannotTakeNowEnd,
+                                                   c.TRANS_SyllabusTutorialCannotTakeNowEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCanTakeBegin,
+                                                   c.TRANS_SyllabusTutorialCanTakeBegin,
                                                    userHash, responseBodyArrayList) +
                                                    "<a href=\"http://" +
-                                                   Constants.sMyIPAddress +
+                                                   c.sMyIPAddress +
                                                    "/Default.aspx?beginStrand" +
-                                                   Constants.MODULE_LAUNCHED_FROM_SYLLABUS +
+                                                   c.MODULE_LAUNCHED_FROM_SYLLABUS +
                                                    "." + eventHeading + "." + eventID + "." +
                                                    iSyllabusID + "\">" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCanTakeHyper,
+                                                   c.TRANS_SyllabusTutorialCanTakeHyper,
                                                    userHash, responseBodyArrayList) + "</a>" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusTutorialCanTakeEnd,
+                                                   c.TRANS_SyllabusTutorialCanTakeEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusTutorialCannotTryAgain,
+                                                c.TRANS_SyllabusTutorialCannotTryAgain,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
                                     layout = layout + " " + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusTutorialReviewBegin,
+                                          c.TRANS_SyllabusTutorialReviewBegin,
                                           userHash, responseBodyArrayList) +
-                                          "<a href=\"http://" + Constants.sMyIPAddress +
+                                          "<a href=\"http://" + c.sMyIPAddress +
                                           "/Default.aspx?reviewStrand" +
-                                          Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                          c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                           eventHeading + "." + eventID + "." +
                                           iSyllabusID + "\">" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusTutorialReviewHyper,
+                                          c.TRANS_SyllabusTutorialReviewHyper,
                                           userHash, responseBodyArrayList) + "</a>" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusTutorialReviewEnd,
+                                          c.TRANS_SyllabusTutorialReviewEnd,
                                           userHash, responseBodyArrayList);
                                     if (layout.Trim().Length > 0)
                                     {
@@ -3964,19 +3963,19 @@ public partial class Syllabus : Utility {
                                        if (mostRecentScore >= criterionScore)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedSurvey,
+                                                c.TRANS_SyllabusPassedSurvey,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedSurveyEnd,
+                                                c.TRANS_SyllabusPassedSurveyEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedSurvey,
+                                                c.TRANS_SyllabusNotPassedSurvey,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedSurveyEnd,
+                                                c.TRANS_SyllabusNotPassedSurveyEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
@@ -3985,7 +3984,7 @@ public partial class Syllabus : Utility {
                                     if (retriesAllowed > 0)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyRetriesBegin,
+                                             c.TRANS_SyllabusSurveyRetriesBegin,
                                              userHash, responseBodyArrayList);
                                        int timesTaken = GetTimesThisModuleTaken(moduleID,
                                              iClassID, iSyllabusID, eventID, iUserID,
@@ -3994,96 +3993,96 @@ public partial class Syllabus : Utility {
                                        if (timesTaken != 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusSurveyRetriesTimePlural,
+                                                c.TRANS_SyllabusSurveyRetriesTimePlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusSurveyRetriesTimeWord,
+                                                c.TRANS_SyllabusSurveyRetriesTimeWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusSurveyRetriesTimeEnd,
+                                             c.TRANS_SyllabusSurveyRetriesTimeEnd,
                                              userHash, responseBodyArrayList);
                                        if (timesTaken < retriesAllowed + 1)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusSurveyRetriesAllowedBegin,
+                                                c.TRANS_SyllabusSurveyRetriesAllowedBegin,
                                                 userHash, responseBodyArrayList) +
                                                 (retriesAllowed + 1) +
                                                 GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusSurveyRetriesAllowedEnd,
+                                                c.TRANS_SyllabusSurveyRetriesAllowedEnd,
                                                 userHash, responseBodyArrayList);
                                           if (late)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyDeadlinePassed,
+                                                   c.TRANS_SyllabusSurveyDeadlinePassed,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (early)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCannotStartYet,
+                                                   c.TRANS_SyllabusSurveyCannotStartYet,
                                                    userHash, responseBodyArrayList) +
                                                    SerfDateString(openTime, false, false) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCannotStartYetEnd,
+                                                   c.TRANS_SyllabusSurveyCannotStartYetEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (outsideHours)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCannotTakeNow,
+                                                   c.TRANS_SyllabusSurveyCannotTakeNow,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststart) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCannotTakeNowMiddle,
+                                                   c.TRANS_SyllabusSurveyCannotTakeNowMiddle,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststop) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCannotTakeNowEnd,
+                                                   c.TRANS_SyllabusSurveyCannotTakeNowEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCanRetakeBegin,
+                                                   c.TRANS_SyllabusSurveyCanRetakeBegin,
                                                    userHash, responseBodyArrayList) +
                                                    "<a href=\"http://" +
-                                                   Constants.sMyIPAddress +
+                                                   c.sMyIPAddress +
                                                    "/Default.aspx?takeSurvey" +
-                                                   Constants.MODULE_LAUNCHED_FROM_SYLLABUS +
+                                                   c.MODULE_LAUNCHED_FROM_SYLLABUS +
                                                    "." + eventHeading + "." + eventID + "." +
                                                    iSyllabusID + "\">" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCanRetakeHyper,
+                                                   c.TRANS_SyllabusSurveyCanRetakeHyper,
                                                    userHash, responseBodyArrayList) + "</a>" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusSurveyCanRetakeEnd,
+                                                   c.TRANS_SyllabusSurveyCanRetakeEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusSurveyCannotRetake,
+                                                c.TRANS_SyllabusSurveyCannotRetake,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
                                     layout = layout + " " + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusSurveyReviewBegin,
+                                          c.TRANS_SyllabusSurveyReviewBegin,
                                           userHash, responseBodyArrayList) +
-                                          "<a href=\"http://" + Constants.sMyIPAddress +
+                                          "<a href=\"http://" + c.sMyIPAddress +
                                           "/Default.aspx?reviewSurvey" +
-                                          Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                          c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                           eventHeading + "." + eventID + "." +
                                           iSyllabusID + "\">" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusSurveyReviewHyper,
+                                          c.TRANS_SyllabusSurveyReviewHyper,
                                           userHash, responseBodyArrayList) + "</a>" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusSurveyReviewEnd,
+                                          c.TRANS_SyllabusSurveyReviewEnd,
                                           userHash, responseBodyArrayList);
                                     if (layout.Trim().Length > 0)
                                     {
@@ -4106,19 +4105,19 @@ public partial class Syllabus : Utility {
                                        if (mostRecentScore >= criterionScore)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedAssess,
+                                                c.TRANS_SyllabusPassedAssess,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPassedAssessEnd,
+                                                c.TRANS_SyllabusPassedAssessEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedAssess,
+                                                c.TRANS_SyllabusNotPassedAssess,
                                                 userHash, responseBodyArrayList) +
                                                 criterionScore + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusNotPassedAssessEnd,
+                                                c.TRANS_SyllabusNotPassedAssessEnd,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
@@ -4127,7 +4126,7 @@ public partial class Syllabus : Utility {
                                     if (retriesAllowed > 0)
                                     {
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessRetriesBegin,
+                                             c.TRANS_SyllabusAssessRetriesBegin,
                                              userHash, responseBodyArrayList);
                                        int timesTaken = GetTimesThisModuleTaken(moduleID,
                                              iClassID, iSyllabusID, eventID, iUserID,
@@ -4136,96 +4135,96 @@ public partial class Syllabus : Utility {
                                        if (timesTaken != 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusAssessRetriesTimePlural,
+                                                c.TRANS_SyllabusAssessRetriesTimePlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusAssessRetriesTimeWord,
+                                                c.TRANS_SyllabusAssessRetriesTimeWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusAssessRetriesTimeEnd,
+                                             c.TRANS_SyllabusAssessRetriesTimeEnd,
                                              userHash, responseBodyArrayList);
                                        if (timesTaken < retriesAllowed + 1)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusAssessRetriesAllowedBegin,
+                                                c.TRANS_SyllabusAssessRetriesAllowedBegin,
                                                 userHash, responseBodyArrayList) +
                                                 (retriesAllowed + 1) +
                                                 GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusAssessRetriesAllowedEnd,
+                                                c.TRANS_SyllabusAssessRetriesAllowedEnd,
                                                 userHash, responseBodyArrayList);
                                           if (late)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessDeadlinePassed,
+                                                   c.TRANS_SyllabusAssessDeadlinePassed,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (early)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCannotStartYet,
+                                                   c.TRANS_SyllabusAssessCannotStartYet,
                                                    userHash, responseBodyArrayList) +
                                                    SerfDateString(openTime, false, false) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCannotStartYetEnd,
+                                                   c.TRANS_SyllabusAssessCannotStartYetEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else if (outsideHours)
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCannotTakeNow,
+                                                   c.TRANS_SyllabusAssessCannotTakeNow,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststart) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCannotTakeNowMiddle,
+                                                   c.TRANS_SyllabusAssessCannotTakeNowMiddle,
                                                    userHash, responseBodyArrayList) +
                                                    DisplayHourMinute(juststop) +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCannotTakeNowEnd,
+                                                   c.TRANS_SyllabusAssessCannotTakeNowEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                           else
                                           {
                                              layout = layout + " " + GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCanTakeBegin,
+                                                   c.TRANS_SyllabusAssessCanTakeBegin,
                                                    userHash, responseBodyArrayList) +
                                                    "<a href=\"http://" +
-                                                   Constants.sMyIPAddress +
+                                                   c.sMyIPAddress +
                                                    "/Default.aspx?beginDiagnostic" +
-                                                   Constants.MODULE_LAUNCHED_FROM_SYLLABUS +
+                                                   c.MODULE_LAUNCHED_FROM_SYLLABUS +
                                                    "." + eventHeading + "." + eventID + "." +
                                                    iSyllabusID + "\">" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCanTakeHyper,
+                                                   c.TRANS_SyllabusAssessCanTakeHyper,
                                                    userHash, responseBodyArrayList) + "</a>" +
                                                    GetTranslatedOrDefaultText(
-                                                   Constants.TRANS_SyllabusAssessCanTakeEnd,
+                                                   c.TRANS_SyllabusAssessCanTakeEnd,
                                                    userHash, responseBodyArrayList);
                                           }
                                        }
                                        else
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusAssessCannotTryAgain,
+                                                c.TRANS_SyllabusAssessCannotTryAgain,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
                                     layout = layout + " " + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusAssessReviewBegin,
+                                          c.TRANS_SyllabusAssessReviewBegin,
                                           userHash, responseBodyArrayList) +
-                                          "<a href=\"http://" + Constants.sMyIPAddress +
+                                          "<a href=\"http://" + c.sMyIPAddress +
                                           "/Default.aspx?reviewDiagnostic" +
-                                          Constants.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
+                                          c.MODULE_LAUNCHED_FROM_SYLLABUS + "." +
                                           eventHeading + "." + eventID + "." +
                                           iSyllabusID + "\">" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusAssessReviewHyper,
+                                          c.TRANS_SyllabusAssessReviewHyper,
                                           userHash, responseBodyArrayList) + "</a>" +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusAssessReviewEnd,
+                                          c.TRANS_SyllabusAssessReviewEnd,
                                           userHash, responseBodyArrayList);
                                     if (layout.Trim().Length > 0)
                                     {
@@ -4248,12 +4247,12 @@ public partial class Syllabus : Utility {
                                     externalText = FormatAsciiForHtmlAppearance
                                           (externalText, true, true);
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusItemExtGradedNoMess,
+                                          c.TRANS_SyllabusItemExtGradedNoMess,
                                           userHash, responseBodyArrayList);
                                     if (externalText.Length > 0)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusItemExtGradedYesMess,
+                                             c.TRANS_SyllabusItemExtGradedYesMess,
                                              userHash, responseBodyArrayList);
                                        layout = layout + " " + externalText;
                                     }
@@ -4264,10 +4263,10 @@ public partial class Syllabus : Utility {
                                  else
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusItemAnswerBegin,
+                                          c.TRANS_SyllabusItemAnswerBegin,
                                           userHash, responseBodyArrayList) +
                                           itemKind.ToLower() + GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusItemAnswerMiddle,
+                                          c.TRANS_SyllabusItemAnswerMiddle,
                                           userHash, responseBodyArrayList);
                                     prefix = (string)recordsResponseArrayList[recordCounter];
                                     if (prefix.StartsWith("~~file~~"))
@@ -4283,7 +4282,7 @@ public partial class Syllabus : Utility {
                                     if (item == 14)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusChoiceAnswer,
+                                             c.TRANS_SyllabusChoiceAnswer,
                                              userHash, responseBodyArrayList);
                                        answerString = displayItem.
                                           getChoiceNumberAndStringForResponseToMultipleChoiceItem
@@ -4299,10 +4298,10 @@ public partial class Syllabus : Utility {
                                  if (grade != null && grade.CompareTo("") != 0)
                                  {
                                     layout = GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusGradeIsBegin,
+                                          c.TRANS_SyllabusGradeIsBegin,
                                           userHash, responseBodyArrayList) + grade +
                                           GetTranslatedOrDefaultText(
-                                          Constants.TRANS_SyllabusGradeIsEnd,
+                                          c.TRANS_SyllabusGradeIsEnd,
                                           userHash, responseBodyArrayList);
                                     if (weight == 0)
                                     {
@@ -4310,7 +4309,7 @@ public partial class Syllabus : Utility {
                                            item == 31 || item == 32)
                                        {
                                           layout = layout + " " + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusPracticeQuestion,
+                                                c.TRANS_SyllabusPracticeQuestion,
                                                 userHash, responseBodyArrayList);
                                        }
                                     }
@@ -4340,7 +4339,7 @@ public partial class Syllabus : Utility {
                                     if (comment != null && comment.CompareTo("") != 0)
                                     {
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLeftComment,
+                                             c.TRANS_SyllabusLeftComment,
                                              userHash, responseBodyArrayList);
                                        if (comment.StartsWith("~~file~~"))
                                        {
@@ -4372,22 +4371,22 @@ public partial class Syllabus : Utility {
                                     {
                                        daysLate = DaysSinceBaseline(dueTime, whenSubmitted);
                                        layout = GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateBegin, userHash,
+                                             c.TRANS_SyllabusLateBegin, userHash,
                                              responseBodyArrayList) + daysLate;
                                        if (daysLate > 1)
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayPlural,
+                                                c.TRANS_SyllabusLateDayPlural,
                                                 userHash, responseBodyArrayList);
                                        }
                                        else
                                        {
                                           layout = layout + GetTranslatedOrDefaultText(
-                                                Constants.TRANS_SyllabusLateDayWord,
+                                                c.TRANS_SyllabusLateDayWord,
                                                 userHash, responseBodyArrayList);
                                        }
                                        layout = layout + GetTranslatedOrDefaultText(
-                                             Constants.TRANS_SyllabusLateEnd, userHash,
+                                             c.TRANS_SyllabusLateEnd, userHash,
                                                         responseBodyArrayList);
                                        appendSyllabusIconTextTableRow(userHash,
                                              responseBodyArrayList, webdir, lateIcon,
@@ -4412,18 +4411,18 @@ public partial class Syllabus : Utility {
                            if (countsTowardGrade)
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusCountsBegin, userHash,
+                                    c.TRANS_SyllabusCountsBegin, userHash,
                                     responseBodyArrayList) + weight;
                               if (weight != 1)
                               {
                                  layout = layout + GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusPointPlural, userHash,
+                                       c.TRANS_SyllabusPointPlural, userHash,
                                                         responseBodyArrayList);
                               }
                               else
                               {
                                  layout = layout + GetTranslatedOrDefaultText(
-                                       Constants.TRANS_SyllabusPointWord, userHash,
+                                       c.TRANS_SyllabusPointWord, userHash,
                                                         responseBodyArrayList);
                               }
                               float points = weight;
@@ -4433,7 +4432,7 @@ public partial class Syllabus : Utility {
                               string percentText = RoundFloatToNearestDecimal(percent);
                               layout = layout + " (" + percentText + "%)";
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusCountsEnd, userHash,
+                                    c.TRANS_SyllabusCountsEnd, userHash,
                                                         responseBodyArrayList);
                               appendSyllabusIconTextTableRow(userHash,
                                     responseBodyArrayList, webdir, weightIcon, null,
@@ -4443,22 +4442,22 @@ public partial class Syllabus : Utility {
                         if (deadline > 0)
                         {
                            layout = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusDeadlineBegin, userHash,
+                                 c.TRANS_SyllabusDeadlineBegin, userHash,
                                  responseBodyArrayList) + deadline;
                            if (deadline > 1)
                            {
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusDeadlineDayPlural, userHash,
+                                    c.TRANS_SyllabusDeadlineDayPlural, userHash,
                                                         responseBodyArrayList);
                            }
                            else
                            {
                               layout = layout + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusDeadlineDayWord, userHash,
+                                    c.TRANS_SyllabusDeadlineDayWord, userHash,
                                                         responseBodyArrayList);
                            }
                            layout = layout + GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusDeadlineEnd, userHash,
+                                 c.TRANS_SyllabusDeadlineEnd, userHash,
                                                         responseBodyArrayList);
                            if (classStart != -1)
                            {
@@ -4469,17 +4468,17 @@ public partial class Syllabus : Utility {
                               dueDate = new JavaDate(yearint, monthint, dateint + deadline);
                               dueTime = dueDate.getTime();
                               layout = layout + " " + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusDueDateThereforeBegin,
+                                    c.TRANS_SyllabusDueDateThereforeBegin,
                                     userHash, responseBodyArrayList) +
                                     SerfDateString(dueTime, false, false) +
                                     GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusDueDateThereforeEnd,
+                                    c.TRANS_SyllabusDueDateThereforeEnd,
                                     userHash, responseBodyArrayList);
                            }
                            else
                            {
                               layout = layout + " " + GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusNoDueDate, userHash,
+                                    c.TRANS_SyllabusNoDueDate, userHash,
                                                         responseBodyArrayList);
                            }
                            appendSyllabusIconTextTableRow(userHash, responseBodyArrayList,
@@ -4490,14 +4489,14 @@ public partial class Syllabus : Utility {
                         if (galleryID > 0)
                         {
                            layout = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusHasGalleryBegin, userHash,
+                                 c.TRANS_SyllabusHasGalleryBegin, userHash,
                                  responseBodyArrayList) + "<a href=\"http://" +
-                                 Constants.sMyIPAddress + "/Default.aspx?Gallery" +
+                                 c.sMyIPAddress + "/Default.aspx?Gallery" +
                                  eventID + "\">" + GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusHasGalleryHyper, userHash,
+                                 c.TRANS_SyllabusHasGalleryHyper, userHash,
                                  responseBodyArrayList) + "</a>" +
                                  GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusHasGalleryEnd, userHash,
+                                 c.TRANS_SyllabusHasGalleryEnd, userHash,
                                                         responseBodyArrayList);
                            appendSyllabusIconTextTableRow(userHash, responseBodyArrayList,
                                  webdir, galleryIcon, null, "GalleryIconAltText",
@@ -4514,9 +4513,9 @@ public partial class Syllabus : Utility {
                                  recordsEventIDArrayList, recordsStatusArrayList))
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusTrackingNoticeDone,
+                                    c.TRANS_SyllabusTrackingNoticeDone,
                                     userHash, responseBodyArrayList);
-                              buttonURL = "http://" + Constants.sMyIPAddress +
+                              buttonURL = "http://" + c.sMyIPAddress +
                                     "/Default.aspx?UndoEvent" + eventID + ":" + index;
                               buttonIcon = checkedBoxIcon;
                               altTextKey = "CheckedBoxIconAltText";
@@ -4524,9 +4523,9 @@ public partial class Syllabus : Utility {
                            else
                            {
                               layout = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusTrackingNoticeNotDone,
+                                    c.TRANS_SyllabusTrackingNoticeNotDone,
                                     userHash, responseBodyArrayList);
-                              buttonURL = "http://" + Constants.sMyIPAddress +
+                              buttonURL = "http://" + c.sMyIPAddress +
                                     "/Default.aspx?DoneEvent" + eventID + ":" + index;
                               buttonIcon = uncheckedBoxIcon;
                               altTextKey = "UncheckedBoxIconAltText";
@@ -4560,7 +4559,7 @@ public partial class Syllabus : Utility {
                         }
                         if (searchMatched)
                         {
-                           issue = "<a href=\"http://" + Constants.sMyIPAddress;
+                           issue = "<a href=\"http://" + c.sMyIPAddress;
                            if (iViewMode == 9)
                            {
                               issue = issue + "/Default.aspx?EditSyllabus:";
@@ -4610,7 +4609,7 @@ public partial class Syllabus : Utility {
                                  iconFile = WebSiteIcon;
                                  altTextKey = "WebSiteIconAltText";
                               }
-                              else if (item == Constants.ITEM_INCLUDE_FILE)
+                              else if (item == c.ITEM_INCLUDE_FILE)
                               {
                                  iconFile = IncludeFileIcon;
                                  altTextKey = "IncludeFileIconAltText";
@@ -4705,22 +4704,22 @@ public partial class Syllabus : Utility {
                                  iconFile = (string)userHash["TicketOfficeIcon"];
                                  altTextKey = "TicketOfficeIconAltText";
                               }
-                              else if (item == Constants.ITEM_DATABASE_VIEWER)
+                              else if (item == c.ITEM_DATABASE_VIEWER)
                               {
                                  iconFile = (string)userHash["DatabaseViewerIcon"];
                                  altTextKey = "DatabaseViewerIconAltText";
                               }
-                              else if (item == Constants.ITEM_SEARCH_FORM)
+                              else if (item == c.ITEM_SEARCH_FORM)
                               {
                                  iconFile = (string)userHash["SearchFormIcon"];
                                  altTextKey = "SearchFormIconAltText";
                               }
-                              else if (item == Constants.ITEM_LOGON_FORM)
+                              else if (item == c.ITEM_LOGON_FORM)
                               {
                                  iconFile = (string)userHash["LogonFormIcon"];
                                  altTextKey = "LogonFormIconAltText";
                               }
-                              else if (item == Constants.ITEM_LOGOUT_FORM)
+                              else if (item == c.ITEM_LOGOUT_FORM)
                               {
                                  iconFile = (string)userHash["LogoutFormIcon"];
                                  altTextKey = "LogoutFormIconAltText";
@@ -4757,13 +4756,13 @@ public partial class Syllabus : Utility {
                   BeginHtmlTableRow(responseBodyArrayList);
                   BeginHtmlTableCell(responseBodyArrayList, 2, 3, "\"20%\"", col1bg);
                   generalMessage = GetTranslatedOrDefaultText(
-                        Constants.TRANS_SyllabusTrackingLabel, userHash,
+                        c.TRANS_SyllabusTrackingLabel, userHash,
                                                         responseBodyArrayList);
-                  AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                  AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                  generalMessage, false, responseBodyArrayList);
                   ConcludeHtmlTableCell(responseBodyArrayList);
                   BeginHtmlTableCell(responseBodyArrayList, 0, 0, null, col2bg);
-                  BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                  BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                         iStatusBorder, iStatusCellSpacing, iStatusCellPadding, 0,
                         "\"100%\"", "", responseBodyArrayList);
                   buttonURL = null;
@@ -4772,9 +4771,9 @@ public partial class Syllabus : Utility {
                         recordsEventIDArrayList, recordsStatusArrayList))
                   {
                      layout = GetTranslatedOrDefaultText(
-                           Constants.TRANS_SyllabusTrackingNoticeDone, userHash,
+                           c.TRANS_SyllabusTrackingNoticeDone, userHash,
                                                         responseBodyArrayList);
-                     buttonURL = "http://" + Constants.sMyIPAddress +
+                     buttonURL = "http://" + c.sMyIPAddress +
                            "/Default.aspx?UndoEvent" + trackingEventID + ":" +
                                                               trackingIndex;
                      buttonIcon = checkedBoxIcon;
@@ -4783,9 +4782,9 @@ public partial class Syllabus : Utility {
                   else
                   {
                      layout = GetTranslatedOrDefaultText(
-                           Constants.TRANS_SyllabusTrackingNoticeNotDone, userHash,
+                           c.TRANS_SyllabusTrackingNoticeNotDone, userHash,
                                                         responseBodyArrayList);
-                     buttonURL = "http://" + Constants.sMyIPAddress +
+                     buttonURL = "http://" + c.sMyIPAddress +
                            "/Default.aspx?DoneEvent" + trackingEventID + ":" +
                                                               trackingIndex;
                      buttonIcon = uncheckedBoxIcon;
@@ -4806,10 +4805,10 @@ public partial class Syllabus : Utility {
          {
             layout = "<b>Technical Problem: </b> Serf encountered an unrecognized " +
                      "event type on the syllabus.";
-            AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, layout, true,
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, layout, true,
                                                         responseBodyArrayList);
             layout = "Please report this to your Serf system staff.";
-            AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, layout, true,
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, layout, true,
                                                         responseBodyArrayList);
             finished = true;
          }
@@ -4913,7 +4912,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + HolidayIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusHoliday, userHash,
+                                 c.TRANS_SyllabusHoliday, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 3)
@@ -4924,7 +4923,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + ReminderIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusReminder, userHash,
+                                 c.TRANS_SyllabusReminder, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 4)
@@ -4935,7 +4934,7 @@ public partial class Syllabus : Utility {
                            }
                            layout = layout + VacationIcon + "\"";
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusVacation, userHash,
+                                 c.TRANS_SyllabusVacation, userHash,
                                                         responseBodyArrayList);
                         }
                         else if (calendarType == 5)
@@ -4949,18 +4948,18 @@ public partial class Syllabus : Utility {
                            layout = AppendAltTextTag(layout, "AnnouncementIconAltText",
                                                                      userHash);
                            calendarLabel = GetTranslatedOrDefaultText(
-                                 Constants.TRANS_SyllabusAnnouncement, userHash,
+                                 c.TRANS_SyllabusAnnouncement, userHash,
                                                         responseBodyArrayList);
                         }
                         layout = layout + ">&nbsp;" + calendarLabel + ": " + dateString;
-                        BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, iColBorder,
+                        BeginHtmlSizedTable(c.bCenteringDueToSidebar, iColBorder,
                               iColCellSpacing, iColCellPadding, 0, tableWidth, "",
                                                         responseBodyArrayList);
                         BeginHtmlTableRow(responseBodyArrayList);
                         BeginHtmlTableCell(responseBodyArrayList, 2, 1, null, null);
                         if (iViewMode == 5 && iViewParm == index)
                         {
-                           AppendHtmlText("", Constants.NOCOLOR, userHash,
+                           AppendHtmlText("", c.NOCOLOR, userHash,
                                  "<a name=\"bookmark\"></a>", false,
                                                        responseBodyArrayList);
                         }
@@ -4986,7 +4985,7 @@ public partial class Syllabus : Utility {
                            {
                               cellPadding = iColCellPadding;
                            }
-                           BeginHtmlSizedTable(Constants.bCenteringDueToSidebar,
+                           BeginHtmlSizedTable(c.bCenteringDueToSidebar,
                                  iColBorder, iColCellSpacing, cellPadding, 0,
                                  tableWidth, "", responseBodyArrayList);
                            BeginHtmlTableRow(responseBodyArrayList);
@@ -4994,7 +4993,7 @@ public partial class Syllabus : Utility {
                            {
                               BeginHtmlTableCell(responseBodyArrayList, 2, 3,
                                                            "\"20%\"", col1bg);
-                              AppendHtmlText("", Constants.COL1TEXTCOLOR, userHash,
+                              AppendHtmlText("", c.COL1TEXTCOLOR, userHash,
                                        calendarLabel, false, responseBodyArrayList);
                               ConcludeHtmlTableCell(responseBodyArrayList);
                            }
@@ -5020,7 +5019,7 @@ public partial class Syllabus : Utility {
                                     (68, layout, false, userHash, responseBodyArrayList);
                               layout = "<pre>" + layout + "</pre>";
                            }
-                           AppendHtmlText("", Constants.COL2TEXTCOLOR, userHash,
+                           AppendHtmlText("", c.COL2TEXTCOLOR, userHash,
                                           layout, false, responseBodyArrayList);
                            ConcludeHtmlTableCell(responseBodyArrayList);
                            ConcludeHtmlTableRow(responseBodyArrayList);
@@ -5042,9 +5041,9 @@ public partial class Syllabus : Utility {
             if (nothingFound)
             {
                generalMessage = GetTranslatedOrDefaultText(
-                                    Constants.TRANS_SyllabusSearchFoundNothing,
+                                    c.TRANS_SyllabusSearchFoundNothing,
                                     userHash, responseBodyArrayList);
-               AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+               AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                                  generalMessage, true, responseBodyArrayList);
             }
          }
@@ -5060,9 +5059,9 @@ public partial class Syllabus : Utility {
           iViewMode == 6 && iViewParm == 0)
       {
          BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         generalMessage = GetTranslatedOrDefaultText(Constants.TRANS_SyllabusHasNoPreamble,
+         generalMessage = GetTranslatedOrDefaultText(c.TRANS_SyllabusHasNoPreamble,
                                        userHash, responseBodyArrayList);
-         AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                               generalMessage, false, responseBodyArrayList);
          ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       }
@@ -5077,7 +5076,7 @@ public partial class Syllabus : Utility {
          {
             if (firstquest > 0 || secondquest < itemarraylistcount - 1)
             {
-               BeginHtmlSizedTable(Constants.bCenteringDueToSidebar, 0, 0, 7, 0, "200",
+               BeginHtmlSizedTable(c.bCenteringDueToSidebar, 0, 0, 7, 0, "200",
                                           "", responseBodyArrayList);
                BeginHtmlTableRow(responseBodyArrayList);
                if (firstquest > 0)
@@ -5085,7 +5084,7 @@ public partial class Syllabus : Utility {
                   BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
                   string backButton = (string)userHash ["BackButton"];
                   layout = "<a href=\"http://";
-                  layout = layout + Constants.sMyIPAddress + "/Default.aspx?Event" +
+                  layout = layout + c.sMyIPAddress + "/Default.aspx?Event" +
                                    (firstquest - 1) + "\">";
                   layout = layout + "<img src=\"";
                   if (backButton != null && !backButton.StartsWith("http"))
@@ -5095,7 +5094,7 @@ public partial class Syllabus : Utility {
                   layout = layout + backButton + "\" border=0";
                   layout = AppendAltTextTag(layout, "BackButtonAltText", userHash);
                   layout = layout + "></a>";
-                  AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                                  layout, false, responseBodyArrayList);
                   ConcludeHtmlTableCell(responseBodyArrayList);
                }
@@ -5104,7 +5103,7 @@ public partial class Syllabus : Utility {
                   BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
                   string nextButton = (string)userHash ["NextButton"];
                   layout = "<a href=\"http://";
-                  layout = layout + Constants.sMyIPAddress + "/Default.aspx?Event" +
+                  layout = layout + c.sMyIPAddress + "/Default.aspx?Event" +
                             (secondquest + 1) + "\">";
                   layout = layout + "<img src=\"";
                   if (nextButton != null && !nextButton.StartsWith("http"))
@@ -5114,7 +5113,7 @@ public partial class Syllabus : Utility {
                   layout = layout + nextButton + "\" border=0";
                   layout = AppendAltTextTag(layout, "NextButtonAltText", userHash);
                   layout = layout + "></a>";
-                  AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash,
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
                                  layout, false, responseBodyArrayList);
                   ConcludeHtmlTableCell(responseBodyArrayList);
                }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.Web;
-using CoreConstantsClass = Serf.c;
 
 namespace Serf
 {
@@ -59,10 +58,10 @@ public partial class SystemRequest : Utility
 	     AppendHtmlBanner(userHash, 0, responseBodyArrayList);
          AppendHtmlHeading("Missing Information", true, false, 2, userHash, responseBodyArrayList);
       	 BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "You left a field blank on the ticket request form.", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "You must fill in all of the blanks before you", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "can be given a ticket to use Serf.", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "Please click your browser's Back button and complete the form.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You left a field blank on the ticket request form.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You must fill in all of the blanks before you", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "can be given a ticket to use Serf.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Please click your browser's Back button and complete the form.", true, responseBodyArrayList);
       	 ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       	 ConcludeHtmlForm(true, responseBodyArrayList);
       	 ConcludeHtmlFile(true, true, 14, userHash, responseBodyArrayList);
@@ -71,7 +70,7 @@ public partial class SystemRequest : Utility
 	  }//end if ...Missing information
 
       bool bInvalidCourseName = false;
-      string sCourseData = ((string) CoreConstantsClass.hashRequestsJumpstartAuthor[sRequest.ToLower()]);
+      string sCourseData = ((string) c.hashRequestsJumpstartAuthor[sRequest.ToLower()]);
       string sPrefix = "";
       string sSuffix = "";
       string sTerm = "";
@@ -106,15 +105,15 @@ public partial class SystemRequest : Utility
 	     AppendHtmlBanner(userHash, 0, responseBodyArrayList);
          AppendHtmlHeading("Invalid Course Name", true, false, 2, userHash, responseBodyArrayList);
       	 BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "The course name supplied for this demo logon is invalid.  This is not your fault.", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "Please contact your Serf system administrator for help fixing this problem.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The course name supplied for this demo logon is invalid.  This is not your fault.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Please contact your Serf system administrator for help fixing this problem.", true, responseBodyArrayList);
          sStatement = "Tell the sysadmin that the course name " + sCourseData + " is invalid in the serf.cfg file.";
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
-		 if (CoreConstantsClass.sSysadminEmailAddress.Length > 0)
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
+		 if (c.sSysadminEmailAddress.Length > 0)
 		 {
 		    AppendHtmlBreak(responseBodyArrayList);
-            sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(CoreConstantsClass.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
-            AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
+            sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(c.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
 	 	 }
       	 ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       	 ConcludeHtmlForm(true, responseBodyArrayList);
@@ -136,8 +135,8 @@ public partial class SystemRequest : Utility
 	     AppendHtmlBanner(userHash, 0, responseBodyArrayList);
          AppendHtmlHeading("Invalid E-mail Address", true, false, 2, userHash, responseBodyArrayList);
       	 BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "The e-mail address you entered into the e-mail field is not valid.", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "Please click your browser's Back button and correct the e-mail address.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The e-mail address you entered into the e-mail field is not valid.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Please click your browser's Back button and correct the e-mail address.", true, responseBodyArrayList);
       	 ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       	 ConcludeHtmlForm(true, responseBodyArrayList);
       	 ConcludeHtmlFile(true, true, 14, userHash, responseBodyArrayList);
@@ -180,16 +179,16 @@ public partial class SystemRequest : Utility
 	     AppendHtmlBanner(userHash, 0, responseBodyArrayList);
          AppendHtmlHeading("Duplicate E-mail Address", true, false, 2, userHash, responseBodyArrayList);
       	 BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "Someone has already received a demonstration logon", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "using the e-mail address you entered on the demo request form.", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Someone has already received a demonstration logon", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "using the e-mail address you entered on the demo request form.", true, responseBodyArrayList);
          AppendHtmlBreak(responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "If that person isn't you, or if you've forgotten your logon name", true, responseBodyArrayList);
-         AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "or password, contact your Serf system administrator for help.", true, responseBodyArrayList);
-		 if (CoreConstantsClass.sSysadminEmailAddress.Length > 0)
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If that person isn't you, or if you've forgotten your logon name", true, responseBodyArrayList);
+         AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "or password, contact your Serf system administrator for help.", true, responseBodyArrayList);
+		 if (c.sSysadminEmailAddress.Length > 0)
 		 {
 		    AppendHtmlBreak(responseBodyArrayList);
-            sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(CoreConstantsClass.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
-            AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
+            sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(c.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
 	 	 }
       	 ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       	 ConcludeHtmlForm(true, responseBodyArrayList);
@@ -208,7 +207,7 @@ public partial class SystemRequest : Utility
          submitSqlExecuteReader.Close();
       }//end if...connection not null
 
-	  string sMaxUsers = ((string) CoreConstantsClass.hashRequestsMaxUsers[sRequest.ToLower()]);
+	  string sMaxUsers = ((string) c.hashRequestsMaxUsers[sRequest.ToLower()]);
 	  if (sMaxUsers != null)
 	  {
 	     int nMaxUsers = Convert.ToInt32(sMaxUsers);
@@ -225,14 +224,14 @@ public partial class SystemRequest : Utility
 	           AppendHtmlBanner(userHash, 0, responseBodyArrayList);
                AppendHtmlHeading("Maximum Number Of Demos Permitted Exceeded", true, false, 2, userHash, responseBodyArrayList);
       	       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-               AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "Unfortunately, the maximum number of demo logons permitted on this server has", true, responseBodyArrayList);
-               AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "been exceeded.  Please try again in a couple of days.  If this creates a serious", true, responseBodyArrayList);
-               AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, "problem for you, however, you can contact your Serf system administrator for help.", true, responseBodyArrayList);
-  		       if (CoreConstantsClass.sSysadminEmailAddress.Length > 0)
+               AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Unfortunately, the maximum number of demo logons permitted on this server has", true, responseBodyArrayList);
+               AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "been exceeded.  Please try again in a couple of days.  If this creates a serious", true, responseBodyArrayList);
+               AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "problem for you, however, you can contact your Serf system administrator for help.", true, responseBodyArrayList);
+  		       if (c.sSysadminEmailAddress.Length > 0)
 		       {
 		          AppendHtmlBreak(responseBodyArrayList);
-		          sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(CoreConstantsClass.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
-                  AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
+		          sStatement = "You may <a href=\"mailto:" + ConvertHtmlHexCodesToChars(c.sSysadminEmailAddress, false) + "\">send e-mail to the Serf systadmin</a> to expedite this.";
+                  AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sStatement, true, responseBodyArrayList);
 	 	       }
       	       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       	       ConcludeHtmlForm(true, responseBodyArrayList);
@@ -496,7 +495,7 @@ public partial class SystemRequest : Utility
 	  SuppressTrailerIfLogonSuppressStyleParmSaysTo(userHash);
 	  AppendHtmlMenuBar(userHash, 0, responseBodyArrayList);
       AppendHtmlBanner(userHash, 0, responseBodyArrayList);
-      BeginHtmlForm("post", true, "http://" + CoreConstantsClass.sMyIPAddress + "/Default.aspx?UserSelectedNameAndPassword", responseBodyArrayList);
+      BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?UserSelectedNameAndPassword", responseBodyArrayList);
       LogonRequest logonRequest = new LogonRequest();
       logonRequest.DisplaySelectSerfNameAndPasswordGuts(3, "", sTicket, sCourseData, sName, userHash, responseBodyArrayList);
       ConcludeHtmlFile(true, true, 14, userHash, responseBodyArrayList);
@@ -507,7 +506,7 @@ public partial class SystemRequest : Utility
    {
       string sStatement = "";
 
-      string sDaysActive = ((string) CoreConstantsClass.hashRequestsDaysActive[sRequest.ToLower()]);
+      string sDaysActive = ((string) c.hashRequestsDaysActive[sRequest.ToLower()]);
       if (sDaysActive == null)
          return false;
    	  int nDaysActive = Convert.ToInt32(sDaysActive);
@@ -564,10 +563,10 @@ public partial class SystemRequest : Utility
 	  AppendHtmlBanner(userHash, 0, responseBodyArrayList);
       AppendHtmlHeading(sHeading, true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-      AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sError1, true, responseBodyArrayList);
-      AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sError2, true, responseBodyArrayList);
-      AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sError3, true, responseBodyArrayList);
-      AppendHtmlText("", CoreConstantsClass.SCREENTEXTCOLOR, userHash, sError4, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sError1, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sError2, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sError3, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sError4, true, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       ConcludeHtmlForm(true, responseBodyArrayList);
       ConcludeHtmlFile(true, true, 14, userHash, responseBodyArrayList);

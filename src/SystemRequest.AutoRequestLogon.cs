@@ -8,7 +8,6 @@ using System.Data.SqlClient;	// to support the SQLDataReader, SQLConnection, and
 using System.Web;			// this is here to support the HttpRequest class
 using System.Security.Cryptography;	// to support the RNGCryptoServiceProvider class
 using static Serf.c;
-using GateList = Serf.c;
 
 namespace Serf
 {
@@ -21,7 +20,7 @@ namespace Serf
 			 * An identifier for Users.UserID is obtained for the new Users row.
 			 * 
 			 * The identifier for Rosters.RosterID that is associated with the Request is 
-			 * looked up from the roster title held in GateList.
+			 * looked up from the roster title held in c.
 			 * 
 			 * A DemoRequests row is written to the database per the LogonRequest information submitted by (unregistered) user.
 			 * 
@@ -220,7 +219,7 @@ namespace Serf
 				dataReader.Close();
 			}
 
-			string maxUsers = (string)GateList.hashRequestsMaxUsers[((string)request).ToLower()];
+			string maxUsers = (string)c.hashRequestsMaxUsers[((string)request).ToLower()];
 			if (maxUsers != null)
 			{
 				int numMaxUsers = Convert.ToInt32(maxUsers);
@@ -343,7 +342,7 @@ namespace Serf
 			}
 
 			// get the RosterID for the Request
-			string requestRosterTitle = (string)GateList.hashRequestsRoster[((string)request).ToLower()];
+			string requestRosterTitle = (string)c.hashRequestsRoster[((string)request).ToLower()];
 			
 			string requestRosterID = GetRosterIDfromTitle(requestRosterTitle, userHash, responseBodyArrayList);
 			if (requestRosterID.Length == 0)

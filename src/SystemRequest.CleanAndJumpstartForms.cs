@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Data.Sql;
 using System.Net.Mail;
-using myVars = Serf.c;
 
 namespace Serf
 {
@@ -30,33 +29,33 @@ namespace Serf
       // checklist table below.
       string sFillColor1 = (string)userHash["FillColor1"];
       string txt = null;
-      // The action URL is an absolute http link built from myVars.sMyIPAddress. The backup and
+      // The action URL is an absolute http link built from c.sMyIPAddress. The backup and
       // delete-course links below use the same base, so all of them follow whatever that address
       // holds.
-      BeginHtmlForm("post", true, "http://" + myVars.sMyIPAddress + "/Default.aspx?clean", responseBodyArrayList);
+      BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?clean", responseBodyArrayList);
       AppendHtmlHeading("Serf Database Cleaner", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "The purpose of this cleaner utility is to help system admistrators tidy", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "the Serf database by deleting objects that are no longer needed to run courses.", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Because there is no \"undo\" for this cleaning process,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The purpose of this cleaner utility is to help system admistrators tidy", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "the Serf database by deleting objects that are no longer needed to run courses.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Because there is no \"undo\" for this cleaning process,", true, responseBodyArrayList);
       // The backup link is placed before the checklist and repeated before the Clean button,
       // because the screen text states the cleaning cannot be undone.
-      txt = "please <a href=\"http://" + myVars.sMyIPAddress + "/Default.aspx?Backup\">back up your database</a> before you click the Clean button.";
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "The only way to retrieve cleaned information is to restore it", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "from the backup you make prior to clicking the Clean button.", true, responseBodyArrayList);
+      txt = "please <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?Backup\">back up your database</a> before you click the Clean button.";
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The only way to retrieve cleaned information is to restore it", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "from the backup you make prior to clicking the Clean button.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
       // The cleaner keeps every course that still exists, so courses must be deleted on their own
       // page before their syllabi, calendars and the rest count as unattached here.
-      txt = "If you have not already done so, <a href=\"http://" + myVars.sMyIPAddress + "/Default.aspx?DeleteCourse\">delete the courses</a> you no longer want.";
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "The cleaner assumes that you want to retain any courses that you have not deleted.", true, responseBodyArrayList);
+      txt = "If you have not already done so, <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?DeleteCourse\">delete the courses</a> you no longer want.";
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The cleaner assumes that you want to retain any courses that you have not deleted.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Before you click the Clean button to tidy the database, study carefully", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "the following checklist of options, and uncheck anything you do not", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "want deleted.  Serf has checked the recommended options.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Before you click the Clean button to tidy the database, study carefully", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "the following checklist of options, and uncheck anything you do not", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "want deleted.  Serf has checked the recommended options.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Clean Objects Related to Courses", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Clean Objects Related to Courses", true, responseBodyArrayList);
       // Each of the three checklist groups is its own table with the same border, padding and
       // fill. Every option sits in a single-cell row, so options can be added, removed or
       // reordered one row at a time.
@@ -141,7 +140,7 @@ namespace Serf
       // appear between the tables rather than inside them.
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Clean Users", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Clean Users", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
@@ -169,7 +168,7 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Clean Text Strings and Text Files", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Clean Text Strings and Text Files", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
@@ -209,8 +208,8 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      txt = "Remember to <a href=\"http://" + myVars.sMyIPAddress + "/Default.aspx?Backup\">back up your database</a> before you click the Clean button.";
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
+      txt = "Remember to <a href=\"http://" + c.sMyIPAddress + "/Default.aspx?Backup\">back up your database</a> before you click the Clean button.";
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, txt, true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
       // There is a single submit button, so the posted form carries exactly the checkbox states
       // shown. Unticked boxes are simply absent from the post.
@@ -219,7 +218,7 @@ namespace Serf
       ConcludeHtmlForm(true, responseBodyArrayList);
       // The user-type and level options are appended after the form is closed, so they are not
       // part of the posted cleaner fields.
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, myVars.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
     }
 
     /// <summary>
@@ -240,22 +239,22 @@ namespace Serf
         CELLPADDING = (Convert.ToInt32(sColCellPadding));
       }
       string sFillColor1 = (string)userHash["FillColor1"];
-      BeginHtmlForm("post", true, "http://" + myVars.sMyIPAddress + "/Default.aspx?jumpstart", responseBodyArrayList);
+      BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?jumpstart", responseBodyArrayList);
       AppendHtmlHeading("Serf Author Jumpstarter", true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "The purpose of this jumpstart utility is to make it easy for Serf administrators", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "to get an instructor set up to begin authoring a course.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "The purpose of this jumpstart utility is to make it easy for Serf administrators", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "to get an instructor set up to begin authoring a course.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "By setting the options below, you can create in one easy step", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "a new course, syllabus, calendar, roster, and style, and assign", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "them to an existing instructor or create a new instructor to own them.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "By setting the options below, you can create in one easy step", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "a new course, syllabus, calendar, roster, and style, and assign", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "them to an existing instructor or create a new instructor to own them.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Who will own the new course?  Use the menu to select an existing instructor,", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "or type a ticket, first name, and last name to create a new instructor.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Who will own the new course?  Use the menu to select an existing instructor,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "or type a ticket, first name, and last name to create a new instructor.", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Existing Instructor", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Existing Instructor", false, responseBodyArrayList);
       // The Instructor menu is filled from the Users table, filtered by "UserType < 4" and keyed
       // by UserID. The first entry is a blank label with the value "0", so leaving the menu alone
       // posts Instructor=0. Each entry shows LastName, ", ", FirstName, " -- ", SerfName, for
@@ -276,7 +275,7 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Fill in the blanks to give the new course a name and title.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Fill in the blanks to give the new course a name and title.", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
@@ -297,12 +296,12 @@ namespace Serf
       // The text states that a blank syllabus, calendar, roster or style title falls back to the
       // course name. That fallback is not applied here, so these title fields are posted empty
       // when left blank.
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "When Serf creates the syllabus, calendar, roster, and style for this course, their titles will equal", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "the course name (prefix-suffix-section-term), unless you enter a different title in the blanks below.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "When Serf creates the syllabus, calendar, roster, and style for this course, their titles will equal", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "the course name (prefix-suffix-section-term), unless you enter a different title in the blanks below.", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Syllabus Title", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Syllabus Title", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "SyllabusTitle", null, 40, 80, true, responseBodyArrayList);
@@ -310,21 +309,21 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Calendar Title", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Calendar Title", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "CalendarTitle", null, 40, 80, true, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Roster Title", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Roster Title", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "RosterTitle", null, 40, 80, true, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Style Title", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Style Title", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "StyleTitle", null, 40, 80, true, responseBodyArrayList);
@@ -334,12 +333,12 @@ namespace Serf
       AppendHtmlBreak(responseBodyArrayList);
       // The import URLs are optional free text. They cover only the syllabus, calendar and style;
       // the roster has no import field.
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "If you want to import a Serf syllabus, calendar, or style for this course,", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "type the URL of the file to be imported in the blanks provided.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to import a Serf syllabus, calendar, or style for this course,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "type the URL of the file to be imported in the blanks provided.", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Import Syllabus From", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Import Syllabus From", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "SyllabusURL", null, 40, 80, true, responseBodyArrayList);
@@ -347,14 +346,14 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Import Calendar From", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Import Calendar From", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "CalendarURL", null, 40, 80, true, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 3, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Import Style From", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Import Style From", false, responseBodyArrayList);
       ConcludeHtmlTableCell(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 1, "", null);
       AppendHtmlField("", 1, "StyleURL", null, 40, 80, true, responseBodyArrayList);
@@ -362,14 +361,14 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "If you want to add the instructor's student logon to the new roster, use the menu", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "to select the instructor's student logon.  If the instructor has no student logon,", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "and you want to create a student logon and add it to the roster for this course,", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "type a ticket, first name, and last name to create a new student.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "If you want to add the instructor's student logon to the new roster, use the menu", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "to select the instructor's student logon.  If the instructor has no student logon,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "and you want to create a student logon and add it to the roster for this course,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "type a ticket, first name, and last name to create a new student.", true, responseBodyArrayList);
       BeginHtmlSizedTable(true, 1, 0, CELLPADDING, 0, "", sFillColor1, responseBodyArrayList);
       BeginHtmlTableRow(responseBodyArrayList);
       BeginHtmlTableCell(responseBodyArrayList, 2, 2, "", null);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Existing Student", false, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Existing Student", false, responseBodyArrayList);
       // The Student menu uses the same layout and the same "0" blank entry as the Instructor menu,
       // but filters on "UserType = 5". Only users matching that filter can be picked as the
       // instructor's student logon.
@@ -388,14 +387,14 @@ namespace Serf
       ConcludeHtmlTableRow(responseBodyArrayList);
       ConcludeHtmlTable(responseBodyArrayList, true);
       AppendHtmlBreak(responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "Click the Jumpstart button to create the new course, syllabus, calendar, roster,", true, responseBodyArrayList);
-      AppendHtmlText("", myVars.SCREENTEXTCOLOR, userHash, "and style and make the instructor you identified become their owner.", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "Click the Jumpstart button to create the new course, syllabus, calendar, roster,", true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "and style and make the instructor you identified become their owner.", true, responseBodyArrayList);
       AppendHtmlBreak(responseBodyArrayList);
       // A single Jumpstart button posts every field at once, including all blank optional ones.
       AppendHtmlSubmitButton("Jumpstart", false, responseBodyArrayList);
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
       ConcludeHtmlForm(true, responseBodyArrayList);
-      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, myVars.bCenteringDueToSidebar, responseBodyArrayList);
+      AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
     }
   }
 }

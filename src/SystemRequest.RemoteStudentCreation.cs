@@ -6,7 +6,6 @@ using System.Web;
 using System.Net.Mail;
 using System.Data.SqlTypes;
 using System.Security.Cryptography;
-using Constants = Serf.c;
 
 namespace Serf
 {
@@ -44,7 +43,7 @@ namespace Serf
       string sTime;
       bool bRequestOk = true;
 
-      if ((Constants.bSystemTrace)  && (Constants.bTraceRemoteStudentCreation))
+      if ((c.bSystemTrace)  && (c.bTraceRemoteStudentCreation))
       {
         jDate = new JavaDate();
         sTime = jDate.toLocaleString(); 
@@ -63,7 +62,7 @@ namespace Serf
       sRequestor = systemRequest["Requestor"];
       sKey = systemRequest["Key"];
 
-      if ((Constants.bSystemTrace)  && (Constants.bTraceRemoteStudentCreation))
+      if ((c.bSystemTrace)  && (c.bTraceRemoteStudentCreation))
       {
         sDebugMessage = "FirstName=" + sFirstName + " LastName=" + sLastName + " SerfName=" + sSerfName + " Password=" + "********" + " Ticket=" + sTicket + " Email=" + sEmail + " RosterID=" + sRosterID + " Requestor=" + sRequestor + " Key=" + sKey;
 		    WriteTraceMessage(sDebugMessage, userHash);
@@ -81,7 +80,7 @@ namespace Serf
           (sRosterID == null) || (sRosterID.ToString().CompareTo("") == 0))
       {
         bRequestOk = false;
-        if ((Constants.bSystemTrace)  && (Constants.bTraceRemoteStudentCreation))
+        if ((c.bSystemTrace)  && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "failed to process RemoteStudentCreation request because one or more of the required variables was missing.";
 		      WriteTraceMessage(sDebugMessage, userHash);
@@ -93,7 +92,7 @@ namespace Serf
       else if (!validateKeyForRemoteUserCreation(sKey, sTicket))
       {
         bRequestOk = false;
-        if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+        if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "Failed to process RemoteStudentCreation request because the key was not validated.";
           WriteTraceMessage(sDebugMessage, userHash);
@@ -103,7 +102,7 @@ namespace Serf
       else if (createUserObject.doesUserAlreadyExist(sSerfName, userHash, responseBodyArrayList))
       {
         bRequestOk = false;
-        if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+        if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "Failed to process RemoteStudentCreation request because the user already existed.";
           WriteTraceMessage(sDebugMessage, userHash);
@@ -113,7 +112,7 @@ namespace Serf
       else if (createUserObject.doesTicketAlreadyExist(sTicket, userHash, responseBodyArrayList))
       {
         bRequestOk = false;
-        if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+        if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "Failed to process RemoteStudentCreation request because the ticket already existed.";
           WriteTraceMessage(sDebugMessage, userHash);
@@ -144,7 +143,7 @@ namespace Serf
         if (iReturnCode != 0)
         {
           // Succesfully inserted the new user record into the database.
-          if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+          if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
           {
             sDebugMessage = "Created a new UserID of " + iValue + " for FirstName=" + sFirstName + ", LastName=" + sLastName + ", SerfName=" + sSerfName + ", Ticket=" + sTicket + ", Email=" + sEmail;
             WriteTraceMessage(sDebugMessage, userHash);
@@ -169,7 +168,7 @@ namespace Serf
               }
               if (sRosterTitle.Equals(""))
               {
-                if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+                if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
                 {
                   sDebugMessage = "Failed to add UserID" + iValue + " to RosterID " + sRosterID + " because the roster does not exist.";
                   WriteTraceMessage(sDebugMessage, userHash);
@@ -190,7 +189,7 @@ namespace Serf
                 }
                 if (bUserIsAlreadyOnRoster)
                 {
-                  if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+                  if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
                   {
                     sDebugMessage = "Failed to add UserID" + iValue + " to RosterID " + sRosterID + " because this user is already on the roster.";
                     WriteTraceMessage(sDebugMessage, userHash);
@@ -203,7 +202,7 @@ namespace Serf
                   if (iReturnCode == 0)
                   {
                     bRequestOk = false;
-                    if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+                    if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
                     {
                       sDebugMessage = "Failed to add UserID" + iValue + " to RosterID " + sRosterID + " because the sql command failed.";
                       WriteTraceMessage(sDebugMessage, userHash);
@@ -212,7 +211,7 @@ namespace Serf
                   else
                   {
                     // Successfully added the student to the roster.
-                    if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+                    if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
                     {
                       sDebugMessage = "Added UserID" + iValue + " to RosterID " + sRosterID;
                       WriteTraceMessage(sDebugMessage, userHash);
@@ -223,7 +222,7 @@ namespace Serf
             }
             else
             {
-              if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+              if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
               {
                 sDebugMessage = "Failed to add UserID" + iValue + " to RosterID " + sRosterID + " because the RosterID is not numeric.";
                 WriteTraceMessage(sDebugMessage, userHash);
@@ -235,7 +234,7 @@ namespace Serf
         {
           // Failed to created a new user because the sql command failed or something
           bRequestOk = false;
-          if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+          if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
           {
             sDebugMessage = "Failed to create a new UserID of " + iValue + " for FirstName=" + sFirstName + ", LastName=" + sLastName + ", SerfName=" + sSerfName + ", Ticket=" + sTicket + ", Email=" + sEmail + " because the sql command failed.";
             WriteTraceMessage(sDebugMessage, userHash);
@@ -253,11 +252,11 @@ namespace Serf
       string sFilenameFromHash = "";
       if (bRequestOk)
       {
-        sResponseText = Constants.sRemoteStudentCreationHtmlOkResponse;
+        sResponseText = c.sRemoteStudentCreationHtmlOkResponse;
         if (sRequestor.Length > 0)
         {
           sKeyToTest = "remotestudentcreationhtmlokresponse" + "[" + sRequestor.ToLower() + "]";
-          sFilenameFromHash = (string)Constants.hashRemoteStudentCreation[sKeyToTest];
+          sFilenameFromHash = (string)c.hashRemoteStudentCreation[sKeyToTest];
           if ((sFilenameFromHash != null) && (sFilenameFromHash.Length > 0))
           {
             sResponseText = sFilenameFromHash;
@@ -266,11 +265,11 @@ namespace Serf
       }
       else
       {
-        sResponseText = Constants.sRemoteStudentCreationHtmlBadResponse;
+        sResponseText = c.sRemoteStudentCreationHtmlBadResponse;
         if (sRequestor.Length > 0)
         {
           sKeyToTest = "remotestudentcreationhtmlbadresponse" + "[" + sRequestor.ToLower() + "]";
-          sFilenameFromHash = (string)Constants.hashRemoteStudentCreation[sKeyToTest];
+          sFilenameFromHash = (string)c.hashRemoteStudentCreation[sKeyToTest];
           if ((sFilenameFromHash != null) && (sFilenameFromHash.Length > 0))
           {
             sResponseText = sFilenameFromHash;
@@ -278,7 +277,7 @@ namespace Serf
         }
       }
 
-      if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+      if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
       {
         sDebugMessage = "The response filename is " + sResponseText;
 		    WriteTraceMessage(sDebugMessage, userHash);
@@ -295,9 +294,9 @@ namespace Serf
       catch
       {
         s = "Could not open response file " + sResponseText + ".";
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
         bAbort = true;
-        if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+        if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "Could not open the new student creation response file named " + sResponseText;
           WriteTraceMessage(sDebugMessage, userHash);
@@ -322,14 +321,14 @@ namespace Serf
           // No more data is available.
           if (s.Length > 0)
           {
-            AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
             s = "";
           }
           bAbort = true;
         }
         else if (iCh == 13)
         {
-          AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+          AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
           s = "";
           bLastWasCarriageReturn = true;
         }
@@ -337,7 +336,7 @@ namespace Serf
         {
           if (!bLastWasCarriageReturn)
           {
-            AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
           }
           s = "";
           bLastWasCarriageReturn = false;
@@ -356,8 +355,8 @@ namespace Serf
       catch
       {
         s = "IOException";
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
         {
           sDebugMessage = "IO exception while reading the response file named " + sResponseText;
           WriteTraceMessage(sDebugMessage, userHash);
@@ -366,7 +365,7 @@ namespace Serf
 
       CreateHtmlHeader(false, false, false, userHash, responseBodyArrayList);
 
-      if ((Constants.bSystemTrace) && (Constants.bTraceRemoteStudentCreation))
+      if ((c.bSystemTrace) && (c.bTraceRemoteStudentCreation))
       {
         sDebugMessage = "Exited the RemoteUserCreation process.";
          WriteTraceMessage(sDebugMessage, userHash);
@@ -377,7 +376,7 @@ namespace Serf
     public Boolean validateKeyForRemoteUserCreation(string sKey, string sTicket)
     {
       string s = "";
-      int keyShifterIndex = Constants.sRemoteStudentCreationKeyShifter.Length;
+      int keyShifterIndex = c.sRemoteStudentCreationKeyShifter.Length;
       int pos = -1;
       int valToAdjust = 0;
       int val = 0;
@@ -391,7 +390,7 @@ namespace Serf
         {
           pos = 0;
         }
-        valToAdjust = Constants.sRemoteStudentCreationKeyShifter[pos];
+        valToAdjust = c.sRemoteStudentCreationKeyShifter[pos];
         adjustedVal = val + valToAdjust;
         while (adjustedVal > 57)
         {
@@ -439,88 +438,88 @@ namespace Serf
       SuppressMenuBarIfLogonSuppressStyleParmSaysTo(userHash);
       SuppressBannerIfLogonSuppressStyleParmSaysTo(userHash);
       SuppressTrailerIfLogonSuppressStyleParmSaysTo(userHash);
-      BeginHtmlForm("post", true, "http://" + Constants.sMyIPAddress + "/Default.aspx?autoRequestLogon", responseBodyArrayList);
+      BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?autoRequestLogon", responseBodyArrayList);
       AppendHtmlMenuBar(userHash, 0, responseBodyArrayList);
       AppendHtmlBanner(userHash, 0, responseBodyArrayList);
-      s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestFormHeading, userHash, responseBodyArrayList);
+      s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestFormHeading, userHash, responseBodyArrayList);
       AppendHtmlHeading(s, true, false, 2, userHash, responseBodyArrayList);
       BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-      s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestFormText1, userHash, responseBodyArrayList);
-      AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+      s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestFormText1, userHash, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
       s = "<i>" + sRequestInRosterHash + "</i>.";
-      AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, true, responseBodyArrayList);
+      AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, true, responseBodyArrayList);
       string sRosterID = GetRosterIDfromTitle(sRequestInRosterHash, userHash, responseBodyArrayList);
       if (sRosterID.Length == 0)
       {
         AppendHtmlBreak(responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestFormProblem1, userHash, responseBodyArrayList);
-        if (Constants.sSysadminEmailAddress.Length > 0)
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestFormProblem1, userHash, responseBodyArrayList);
+        if (c.sSysadminEmailAddress.Length > 0)
         {
-          s = s + "<a href=\"mailto:" + ConvertHtmlHexCodesToChars(Constants.sSysadminEmailAddress, false) + "\">" + GetTranslatedOrDefaultText(Constants.TRANS_RequestNotFoundSysadmin, userHash, responseBodyArrayList) + "</a>";
+          s = s + "<a href=\"mailto:" + ConvertHtmlHexCodesToChars(c.sSysadminEmailAddress, false) + "\">" + GetTranslatedOrDefaultText(c.TRANS_RequestNotFoundSysadmin, userHash, responseBodyArrayList) + "</a>";
         }
         else
         {
-          s = s + GetTranslatedOrDefaultText(Constants.TRANS_RequestNotFoundSysadmin, userHash, responseBodyArrayList);
+          s = s + GetTranslatedOrDefaultText(c.TRANS_RequestNotFoundSysadmin, userHash, responseBodyArrayList);
         }
-        s = s + GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestFormProblem2, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        s = s + GetTranslatedOrDefaultText(c.TRANS_TicketRequestFormProblem2, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
       }
       else
       {
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestGetNameText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestGetNameText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
         AppendHtmlTransparentSpacer(3, userHash, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestFirstNamePrompt, userHash, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestFirstNamePrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "FirstName", "", 12, 20, true, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestLastNamePrompt, userHash, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestLastNamePrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "LastName", "", 24, 30, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestGetEmailText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestEmailPrompt, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestGetEmailText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestEmailPrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "Email", "", 40, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestPlaceText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestPlacePrompt, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestPlaceText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestPlacePrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "Place", "", 60, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestPositionText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestPositionPrompt, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestPositionText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestPositionPrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "Position", "", 40, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestAddressText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestStreetPrompt, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestAddressText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestStreetPrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "Street", "", 50, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestCityPrompt, userHash, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestCityPrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "City", "", 23, 80, true, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestStatePrompt, userHash, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestStatePrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "State", "", 10, 80, true, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestZipPrompt, userHash, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestZipPrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "Zip", "", 12, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestLicenseMess, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sPromptText = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestLicensePrompt, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestLicenseMess, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sPromptText = GetTranslatedOrDefaultText(c.TRANS_TicketRequestLicensePrompt, userHash, responseBodyArrayList);
         sPromptText = sPromptText + "&nbsp;";
         AppendHtmlField(sPromptText, 1, "License", "", 40, 80, true, responseBodyArrayList);
         AppendHtmlTransparentSpacer(5, userHash, responseBodyArrayList);
         AppendHtmlField(null, 3, "Request", sUserRequestString, 0, 0, false, responseBodyArrayList);
-        s = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestSubmitText, userHash, responseBodyArrayList);
-        AppendHtmlText("", Constants.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
-        sButtonLabel = GetTranslatedOrDefaultText(Constants.TRANS_TicketRequestSubmitButtonLabel, userHash, responseBodyArrayList);
+        s = GetTranslatedOrDefaultText(c.TRANS_TicketRequestSubmitText, userHash, responseBodyArrayList);
+        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, s, false, responseBodyArrayList);
+        sButtonLabel = GetTranslatedOrDefaultText(c.TRANS_TicketRequestSubmitButtonLabel, userHash, responseBodyArrayList);
         AppendHtmlSubmitButton(sButtonLabel, false, responseBodyArrayList);
       }
       ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);

@@ -2,7 +2,6 @@ using System;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Collections;
-using ii_db = Serf.c;
 
 namespace Serf
 {
@@ -1493,29 +1492,29 @@ namespace Serf
 
 			// Each field gets the current largest ID in its table, 0 if the table is empty, or -1
 			// if it is missing. Example: UserIDs 1 to 7 give 7, and an empty Users table gives 0.
-			ii_db.identityUserIDinUsersTable = getMaxValueForColumnFromTable( "UserID", "Users", userHash, returnedLabelsArrayList );
-			ii_db.identityCourseIDinCoursesTable = getMaxValueForColumnFromTable( "CourseID", "Courses", userHash, returnedLabelsArrayList );
-			ii_db.identityRoomIDinRoomsTable = getMaxValueForColumnFromTable( "RoomID", "Rooms", userHash, returnedLabelsArrayList );
-			ii_db.identityRosterIDinRosterIndexTable = getMaxValueForColumnFromTable( "RosterID", "RosterIndex", userHash, returnedLabelsArrayList );
-			ii_db.identitySyllabusIDinSyllabiTable = getMaxValueForColumnFromTable( "SyllabusID", "Syllabi", userHash, returnedLabelsArrayList );
-			ii_db.identityEventIDinEventsTable = getMaxValueForColumnFromTable( "EventID", "Events", userHash, returnedLabelsArrayList );
-			ii_db.identityDateIDinCalendarsTable = getMaxValueForColumnFromTable( "DateID", "Calendars", userHash, returnedLabelsArrayList );
-			ii_db.identityCalendarIDinCalendarIndexTable = getMaxValueForColumnFromTable( "CalendarID", "CalendarIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityDateIDinUserCalendarsTable = getMaxValueForColumnFromTable( "DateID", "UserCalendars", userHash, returnedLabelsArrayList );
-			ii_db.identityStyleIDinStyleIndexTable = getMaxValueForColumnFromTable( "StyleID", "StyleIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityTransIDinTransIndexTable = getMaxValueForColumnFromTable( "TransID", "TransIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityForumIDinForumIndexTable = getMaxValueForColumnFromTable( "ForumID", "ForumIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityDatasetIDinDatasetsTable = getMaxValueForColumnFromTable( "DatasetID", "Datasets", userHash, returnedLabelsArrayList );
-			ii_db.identityVarIDinVariablesTable = getMaxValueForColumnFromTable( "VarID", "Variables", userHash, returnedLabelsArrayList );
-			ii_db.identityItemIDinItemIndexTable = getMaxValueForColumnFromTable( "ItemID", "ItemIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityPoolIDinPoolIndexTable = getMaxValueForColumnFromTable( "PoolID", "PoolIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityModuleIDinModuleIndexTable = getMaxValueForColumnFromTable( "ModuleID", "ModuleIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityDiagnosisIDinDiagnosesTable = getMaxValueForColumnFromTable( "DiagnosisID", "Diagnoses", userHash, returnedLabelsArrayList );
-			ii_db.identityPortalIDinPortalIndexTable = getMaxValueForColumnFromTable( "PortalID", "PortalIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityVisitIDinVisitsTable = getMaxValueForColumnFromTable( "VisitID", "Visits", userHash, returnedLabelsArrayList );
-			ii_db.identityTicketOfficeIDinTicketOfficeIndexTable = getMaxValueForColumnFromTable( "TicketOfficeID", "TicketOfficeIndex", userHash, returnedLabelsArrayList );
-			ii_db.identityDataSourceIDinDataSourcesTable = getMaxValueForColumnFromTable( "DataSourceID", "DataSources", userHash, returnedLabelsArrayList );
-			ii_db.identityRoleIDinRolesIndexTable = getMaxValueForColumnFromTable( "RoleID", "RolesIndex", userHash, returnedLabelsArrayList );
+			c.identityUserIDinUsersTable = getMaxValueForColumnFromTable( "UserID", "Users", userHash, returnedLabelsArrayList );
+			c.identityCourseIDinCoursesTable = getMaxValueForColumnFromTable( "CourseID", "Courses", userHash, returnedLabelsArrayList );
+			c.identityRoomIDinRoomsTable = getMaxValueForColumnFromTable( "RoomID", "Rooms", userHash, returnedLabelsArrayList );
+			c.identityRosterIDinRosterIndexTable = getMaxValueForColumnFromTable( "RosterID", "RosterIndex", userHash, returnedLabelsArrayList );
+			c.identitySyllabusIDinSyllabiTable = getMaxValueForColumnFromTable( "SyllabusID", "Syllabi", userHash, returnedLabelsArrayList );
+			c.identityEventIDinEventsTable = getMaxValueForColumnFromTable( "EventID", "Events", userHash, returnedLabelsArrayList );
+			c.identityDateIDinCalendarsTable = getMaxValueForColumnFromTable( "DateID", "Calendars", userHash, returnedLabelsArrayList );
+			c.identityCalendarIDinCalendarIndexTable = getMaxValueForColumnFromTable( "CalendarID", "CalendarIndex", userHash, returnedLabelsArrayList );
+			c.identityDateIDinUserCalendarsTable = getMaxValueForColumnFromTable( "DateID", "UserCalendars", userHash, returnedLabelsArrayList );
+			c.identityStyleIDinStyleIndexTable = getMaxValueForColumnFromTable( "StyleID", "StyleIndex", userHash, returnedLabelsArrayList );
+			c.identityTransIDinTransIndexTable = getMaxValueForColumnFromTable( "TransID", "TransIndex", userHash, returnedLabelsArrayList );
+			c.identityForumIDinForumIndexTable = getMaxValueForColumnFromTable( "ForumID", "ForumIndex", userHash, returnedLabelsArrayList );
+			c.identityDatasetIDinDatasetsTable = getMaxValueForColumnFromTable( "DatasetID", "Datasets", userHash, returnedLabelsArrayList );
+			c.identityVarIDinVariablesTable = getMaxValueForColumnFromTable( "VarID", "Variables", userHash, returnedLabelsArrayList );
+			c.identityItemIDinItemIndexTable = getMaxValueForColumnFromTable( "ItemID", "ItemIndex", userHash, returnedLabelsArrayList );
+			c.identityPoolIDinPoolIndexTable = getMaxValueForColumnFromTable( "PoolID", "PoolIndex", userHash, returnedLabelsArrayList );
+			c.identityModuleIDinModuleIndexTable = getMaxValueForColumnFromTable( "ModuleID", "ModuleIndex", userHash, returnedLabelsArrayList );
+			c.identityDiagnosisIDinDiagnosesTable = getMaxValueForColumnFromTable( "DiagnosisID", "Diagnoses", userHash, returnedLabelsArrayList );
+			c.identityPortalIDinPortalIndexTable = getMaxValueForColumnFromTable( "PortalID", "PortalIndex", userHash, returnedLabelsArrayList );
+			c.identityVisitIDinVisitsTable = getMaxValueForColumnFromTable( "VisitID", "Visits", userHash, returnedLabelsArrayList );
+			c.identityTicketOfficeIDinTicketOfficeIndexTable = getMaxValueForColumnFromTable( "TicketOfficeID", "TicketOfficeIndex", userHash, returnedLabelsArrayList );
+			c.identityDataSourceIDinDataSourcesTable = getMaxValueForColumnFromTable( "DataSourceID", "DataSources", userHash, returnedLabelsArrayList );
+			c.identityRoleIDinRolesIndexTable = getMaxValueForColumnFromTable( "RoleID", "RolesIndex", userHash, returnedLabelsArrayList );
 
 			// An empty list means every table was present.
 			return returnedLabelsArrayList;

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Cryptography;
-using Globals = Serf.c;
 
 namespace Serf {
     public partial class Translations : Utility {
@@ -40,7 +39,7 @@ namespace Serf {
                 }
             }
             sFillColor1= (string)userHash["FillColor1"];
-            BeginHtmlForm("post",true,"http://"+Globals.sMyIPAddress+"/Default.aspx?editTranslationSection",
+            BeginHtmlForm("post",true,"http://"+c.sMyIPAddress+"/Default.aspx?editTranslationSection",
                           responseBodyArrayList);
             AppendHtmlField(null,3,"TransID",sTransID,0,0,true,responseBodyArrayList);
             AppendHtmlHeading("Edit Translation",true,false,2,userHash,responseBodyArrayList);
@@ -48,21 +47,21 @@ namespace Serf {
                               userHash,responseBodyArrayList);
             AppendHtmlTransparentSpacer(4,userHash,responseBodyArrayList);
             BeginHtmlGenericFieldFrame(true,"",5,userHash,responseBodyArrayList);
-            AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                            "Translations consist of several sections of language substitutions."
                            ,true,responseBodyArrayList);
-            AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                            "One of the sections is displayed below.  If you want to edit a different"
                            ,true,responseBodyArrayList);
-            AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                            "section, use this menu to select the section of the translation to edit:"
                            ,true,responseBodyArrayList);
             BeginHtmlDropdownMenu("Section",1,responseBodyArrayList);
             bInBlock = false;
             iNewSectionNumber=0;
-            for (j=0;j<Globals.iTranslationKeyCount;j++) {
-                if (Globals.iTransConstant[j]==Globals.TRANS_NEW_SECTION) {
-                    sNewSectionTitle = Globals.sTransTitles[j];
+            for (j=0;j<c.iTranslationKeyCount;j++) {
+                if (c.iTransConstant[j]==c.TRANS_NEW_SECTION) {
+                    sNewSectionTitle = c.sTransTitles[j];
                     iNewSectionNumber++;
                     sNewSectionNumberStr = ""+iNewSectionNumber;
                     bInBlock = false;
@@ -76,15 +75,15 @@ namespace Serf {
                 }
             }
             ConcludeHtmlDropdownMenu(responseBodyArrayList);
-            AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                            "To go to that section, click the Edit button."
                            ,true,responseBodyArrayList);
             AppendHtmlSubmitButton("Edit",false,responseBodyArrayList);
             if ((sKeyLastEdited!=null) && (!sKeyLastEdited.Equals("-1"))) {
                 sText = "You can "
-                    + "<a href=\"http://"+Globals.sMyIPAddress+"/Default.aspx?"+sCommand+"#bookmark\">move down quickly</a>"
+                    + "<a href=\"http://"+c.sMyIPAddress+"/Default.aspx?"+sCommand+"#bookmark\">move down quickly</a>"
                     + " to the entry you just edited.";
-                AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
+                AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,true,responseBodyArrayList);
             }
             ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
             AppendHtmlField(null,3,"KeyLastEdited","-1",0,0,true,responseBodyArrayList);
@@ -93,9 +92,9 @@ namespace Serf {
             sNewSectionNumberStr="";
             iNewSectionNumber=0;
             bInBlock = false;
-            for (j=0;j<Globals.iTranslationKeyCount;j++) {
-                if (Globals.iTransConstant[j]==Globals.TRANS_NEW_SECTION) {
-                    sNewSectionTitle = Globals.sTransTitles[j];
+            for (j=0;j<c.iTranslationKeyCount;j++) {
+                if (c.iTransConstant[j]==c.TRANS_NEW_SECTION) {
+                    sNewSectionTitle = c.sTransTitles[j];
                     iNewSectionNumber++;
                     sNewSectionNumberStr = ""+iNewSectionNumber;
                 }
@@ -105,30 +104,30 @@ namespace Serf {
                         AppendHtmlHeading(sText,true,false,2,userHash,responseBodyArrayList);
                         bInBlock = true;
                     }
-                    if (Globals.iTransConstant[j]!=Globals.TRANS_NEW_SECTION) {
+                    if (c.iTransConstant[j]!=c.TRANS_NEW_SECTION) {
                         sKeyNumber = ""+j;
                         if ((sKeyLastEdited!=null)&&(sKeyLastEdited.Equals(sKeyNumber))) {
-                            AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+                            AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                                            "<a name=\"bookmark\"></a>",false,responseBodyArrayList);
                         }
-                        BeginHtmlForm("post",true,"http://"+Globals.sMyIPAddress
+                        BeginHtmlForm("post",true,"http://"+c.sMyIPAddress
                                       +"/Default.aspx?changeTranslationParameter",responseBodyArrayList);
                         BeginHtmlGenericFieldFrame(true,"580",7,userHash,responseBodyArrayList);
                         sText = "Default System Text:";
-                        AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
+                        AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
                         BeginHtmlSizedTable(true,1,0,iCellPadding,0,"",sFillColor1,responseBodyArrayList);
                         BeginHtmlTableRow(responseBodyArrayList);
                         BeginHtmlTableCell(responseBodyArrayList,2,1,"",null);
-                        sText = GetSerfDefaultText(Globals.iTransConstant[j]);
+                        sText = GetSerfDefaultText(c.iTransConstant[j]);
                         sText = "\""+sText+"\"";
-                        AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
+                        AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
                         ConcludeHtmlTableCell(responseBodyArrayList);
                         ConcludeHtmlTableRow(responseBodyArrayList);
                         ConcludeHtmlTable(responseBodyArrayList,true);
                         AppendHtmlTransparentSpacer(8,userHash,responseBodyArrayList);
                         sText = "Translation to Display Instead:";
-                        AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
-                        sTemp = GetTranslatedStringFromTranslationsTable(Globals.iTransConstant[j],sTransID,
+                        AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
+                        sTemp = GetTranslatedStringFromTranslationsTable(c.iTransConstant[j],sTransID,
                                                                          userHash,responseBodyArrayList);
                         if (sTemp==null) {
                             sTemp="";
@@ -137,7 +136,7 @@ namespace Serf {
                         AppendHtmlTextArea("Text",5,70,sTemp,true,false,userHash,responseBodyArrayList);
                         AppendHtmlTransparentSpacer(8,userHash,responseBodyArrayList);
                         sText = "You must click the Change button to make your changes take effect.";
-                        AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
+                        AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sText,false,responseBodyArrayList);
                         AppendHtmlTransparentSpacer(8,userHash,responseBodyArrayList);
                         AppendHtmlSubmitButton("Change",false,responseBodyArrayList);
                         ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
@@ -149,7 +148,7 @@ namespace Serf {
                 }
             }
             AppendHtmlTransparentSpacer(14,userHash,responseBodyArrayList);
-            AppendHtmlOptionsForUserTypeAndLevel(true,userHash,Globals.bCenteringDueToSidebar,
+            AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,
                                                  responseBodyArrayList);
         }	// end of function displayGutsOfEditTranslationForm
 
@@ -273,7 +272,7 @@ namespace Serf {
                 return;
             }
             iKeyNumber = Convert.ToInt32(sKeyNumber);
-            sParameter = Globals.sTransKeys[iKeyNumber];
+            sParameter = c.sTransKeys[iKeyNumber];
             lRet = 0;
             sQuery            ="delete from Translations where TransID = "+sTransID
                 +" and Parameter = '"+sParameter+"'";
@@ -284,14 +283,14 @@ namespace Serf {
             if (sText.CompareTo("")!=0) {
                 if (sText.Length > 252 ) {
                     // Delete any existing file, just in case:
-                    DeleteLongStringFromLongStringsTable(Globals.TRANSSTRINGS,Convert.ToInt32(sTransID),0,0,
+                    DeleteLongStringFromLongStringsTable(c.TRANSSTRINGS,Convert.ToInt32(sTransID),0,0,
                                                          -1,-1,-1,-1,
                                                          -1,-1,-1,-1,
                                                          -1,-1,"",sParameter,
                                                          userHash, responseBodyArrayList);
                     
                     // Put the text description into a long string instead:
-                    if (!PutStringIntoLongStringsTable(sText, Globals.TRANSSTRINGS,
+                    if (!PutStringIntoLongStringsTable(sText, c.TRANSSTRINGS,
                                                        Convert.ToInt32(sTransID),0,0,
                                                        -1,-1,-1,-1,
                                                        -1,-1,-1,-1,
@@ -315,8 +314,8 @@ namespace Serf {
                                              responseBodyArrayList);
                     BeginHtmlGenericFieldFrame(true,"",5,userHash,responseBodyArrayList);
                     sFeedback = "The style parameter "+sParameter+" was not modified due to an SQL problem.";
-                    AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,sFeedback,true,responseBodyArrayList);
-                    AppendHtmlText("",Globals.SCREENTEXTCOLOR,userHash,
+                    AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sFeedback,true,responseBodyArrayList);
+                    AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,
                                              "Please report this to your Serf system staff.<p>",true,responseBodyArrayList);
                     ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
                 }

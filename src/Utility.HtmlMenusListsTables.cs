@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using SerfConstant = Serf.c;
 
 namespace Serf
 {
@@ -357,7 +356,7 @@ namespace Serf
 
             StreamReader srBuffer = null;
             string sTemp = "";
-            string sDir = SerfConstant.sSerfTextDirectory;
+            string sDir = c.sSerfTextDirectory;
             string sFilenameX = sDir + Path.GetFileName(sFilename);
             bool bDone = false;
             try
@@ -426,7 +425,7 @@ namespace Serf
             sTemp = "<textarea name=\"" + sName + "\" rows=" + iNumRows + " cols=" + iNumColumns + ">";
             ArrayList.Add(sTemp);
             sTemp = "";
-            string sDir = SerfConstant.sSerfTextDirectory;
+            string sDir = c.sSerfTextDirectory;
             string sFilenameX = sDir + sFilename;
             bool bDone = false;
             try
@@ -779,7 +778,7 @@ namespace Serf
         public void AppendHtmlLinkToTarget(string sCommand, string sTarget, string sText, ArrayList responseBodyArrayList)
         {
             String sTemp;
-            sTemp = "<a href=\"http://" + SerfConstant.sMyIPAddress + "/Default.aspx?" + sCommand + "#" + sTarget + "\">" + sText + "</a>\r";
+            sTemp = "<a href=\"http://" + c.sMyIPAddress + "/Default.aspx?" + sCommand + "#" + sTarget + "\">" + sText + "</a>\r";
             responseBodyArrayList.Add(sTemp);
         }
 
@@ -828,7 +827,7 @@ namespace Serf
             if ((sImage != null) && (sImage.Trim().Length > 0))
             {
 
-                string sTextURLPath = SerfConstant.sSerfWebDirectoryURL;
+                string sTextURLPath = c.sSerfWebDirectoryURL;
                 String sTemp = "<center><img src=\"";
                 if (!sImage.StartsWith("http"))
                 {
@@ -995,7 +994,7 @@ namespace Serf
                             sData = "&nbsp;";
                         }
                         BeginHtmlTableCell(responseBodyArrayList, 2, 2, null, null);
-                        AppendHtmlText("", SerfConstant.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sData.Trim(), false), true, responseBodyArrayList);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sData.Trim(), false), true, responseBodyArrayList);
                         ConcludeHtmlTableCell(responseBodyArrayList);
 
                     }
@@ -1120,7 +1119,7 @@ namespace Serf
                             sData = "&nbsp;";
                         }
                         BeginHtmlTableCell(responseBodyArrayList, 2, 1, null, null);
-                        AppendHtmlText("", SerfConstant.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sData.Trim(), false), false, responseBodyArrayList);
+                        AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sData.Trim(), false), false, responseBodyArrayList);
                         ConcludeHtmlTableCell(responseBodyArrayList);
 
                     }
@@ -1173,7 +1172,7 @@ namespace Serf
         {
             String sTemp;
             sTemp = "<a href=\"" + ReplaceSpaceWithPercentTwenty(sLink) + "\">" + sText + "</a>";
-            AppendHtmlText("", SerfConstant.SCREENTEXTCOLOR, userHash, sTemp, bCenter, responseBodyArrayList);
+            AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sTemp, bCenter, responseBodyArrayList);
         }
 
         public void AppendHtmlImage(string sFilename, ArrayList ArrayList)
@@ -1242,7 +1241,7 @@ namespace Serf
             {
 
                 int iItemCode = (int)CPVar[iPanel];
-                myCurrItem.HtmlDisplayItem(iItemCode.ToString(), SerfConstant.DISPLAYforSYLLABUS, 0, iListStyle, sOptionalList, sOptionalValue, "", "", "", "", "", "", userHash, responseBodyArrayList);
+                myCurrItem.HtmlDisplayItem(iItemCode.ToString(), c.DISPLAYforSYLLABUS, 0, iListStyle, sOptionalList, sOptionalValue, "", "", "", "", "", "", userHash, responseBodyArrayList);
 
             }
 

@@ -3,7 +3,6 @@ using System.Web;
 using System.IO;
 using System.Collections;
 using System.Data.SqlClient;
-using GlobalConstants = Serf.c;
 
 namespace Serf
 {
@@ -26,7 +25,7 @@ namespace Serf
 			string sTextToAppend = GetSegmentsFromLongStringIntoString(sFile, false, userHash, responseBodyArrayList);
 
 			// Then dump that string into the SERF text directory.
-			string sPath = GlobalConstants.sSerfTextDirectory;
+			string sPath = c.sSerfTextDirectory;
 			string sFilename = sPath + sFile;
                         
 			// First delete the file
@@ -101,7 +100,7 @@ namespace Serf
 						{
 								return false;
 						}
-						int iLongStringTable = GlobalConstants.EVENTSTRINGS;
+						int iLongStringTable = c.EVENTSTRINGS;
 						// "Syllabus" is 8 characters, so the ID runs from index 8 to "Event".
 						// Example: "Syllabus12Event3.txt" gives "Event" at 10 and ".txt" at 16, so
 						// the syllabus is "12" and the event is "3".
@@ -134,7 +133,7 @@ namespace Serf
 							}
 						}
 
-						int iLongStringTable	    = GlobalConstants.ANSWERSTRINGS;
+						int iLongStringTable	    = c.ANSWERSTRINGS;
 								// "AnswerSyl" is 9 characters. Example:
 								// "AnswerSyl4Event2User7Attempt3.txt" gives syllabus 4, event 2,
 								// user 7 and attempt 3.
@@ -176,7 +175,7 @@ namespace Serf
 							}
 						}
 
-						int iLongStringTable	    = GlobalConstants.COMMENTSTRINGS;
+						int iLongStringTable	    = c.COMMENTSTRINGS;
 								// "CommentSyl" is 10 characters. The rest is parsed the same way
 								// as the AnswerSyl pattern, including the default attempt of 1.
 								sSyllabusID = "" + sFile.Substring(10,i1-10);
@@ -207,7 +206,7 @@ namespace Serf
 							return false;
 						}
 
-						int  iLongStringTable                      = GlobalConstants.CALENDARSTRINGS;
+						int  iLongStringTable                      = c.CALENDARSTRINGS;
 
 							// "Calendar" is 8 characters and "Date" is 4. Example:
 							// "Calendar5Date2.txt" gives module 5 and type 2.
@@ -229,7 +228,7 @@ namespace Serf
 							return false;
 						}
 
-											  int  iLongStringTable                      = GlobalConstants.USERCALENDARSTRINGS;
+											  int  iLongStringTable                      = c.USERCALENDARSTRINGS;
 
 							// "UserCalendar" is 12 characters. This name does not start with
 							// "Calendar", so the branch above does not capture it.
@@ -251,7 +250,7 @@ namespace Serf
 							return false;
 						}
 
-						int iLongStringTable										                                         = GlobalConstants.STYLESTRINGS;
+						int iLongStringTable										                                         = c.STYLESTRINGS;
 						// "Style" is 5 characters and "Parm" is 4. The first number is the item
 						// type and the second is the parameter ID.
 						sItemType                 = "" + sFile.Substring(5,iB-5);
@@ -271,13 +270,13 @@ namespace Serf
 							return false;
 						}
 
-						int iLongStringTable = GlobalConstants.TRANSSTRINGS;
+						int iLongStringTable = c.TRANSSTRINGS;
 						// "Trans" is 5 characters and uses the same Parm layout as Style.
 						sItemType            = "" + sFile.Substring(5,iB-5);
 						sModuleID            = "" + sFile.Substring(iB+4,iE-(iB+4));
 						int iVarID           = Convert.ToInt32(sItemType);
 						int iVarParmID       = Convert.ToInt32(sModuleID);
-						DeleteLongStringFromLongStringsTable(GlobalConstants.TRANSSTRINGS, iVarID, iVarParmID, 0
+						DeleteLongStringFromLongStringsTable(c.TRANSSTRINGS, iVarID, iVarParmID, 0
 						, -1, -1, -1,-1,-1,-1,-1,-1,-1,-1, "", "", userHash, responseBodyArrayList);
 					}
 					else if (sFile.StartsWith("Forum"))
@@ -290,7 +289,7 @@ namespace Serf
 							return false;
 						}
 
-										int iLongStringTable										   = GlobalConstants.FORUMSTRINGS;
+										int iLongStringTable										   = c.FORUMSTRINGS;
 										// "Forum" and "Topic" are 5 characters each and "Response"
 										// is 8. Example: "Forum9Topic2Response4.txt" gives 9, 2
 										// and 4.
@@ -300,7 +299,7 @@ namespace Serf
             int iItemID = Convert.ToInt32(sItemID);
 						int iVarGroupID = Convert.ToInt32(sGroupID);
 						int iVarIndex = Convert.ToInt32(sIndex);
-						DeleteLongStringFromLongStringsTable(GlobalConstants.FORUMSTRINGS, iItemID, iVarGroupID, iVarIndex
+						DeleteLongStringFromLongStringsTable(c.FORUMSTRINGS, iItemID, iVarGroupID, iVarIndex
 						, -1, -1, -1,-1,-1,-1,-1,-1,-1,-1, "", "", userHash, responseBodyArrayList);
 					}
 					else if (sFile.StartsWith("TestItem"))
@@ -315,7 +314,7 @@ namespace Serf
 
 						string sItemStyle = "";
 						string sItemArity = "";
-						int iLongStringTable											= GlobalConstants.ITEMSTRINGS;
+						int iLongStringTable											= c.ITEMSTRINGS;
 						// "TestItem" and "Position" are 8 characters each and "Type" is 4. The
 						// three numbers are position, style and arity, in that order.
 						sItemPosition                             = "" + sFile.Substring(8,i1-8);
@@ -338,7 +337,7 @@ namespace Serf
 						}
 
 						string sExamSection = "";
-						int iLongStringTable											= GlobalConstants.MODULESTRINGS;
+						int iLongStringTable											= c.MODULESTRINGS;
 						// "Exam" is 4 characters and "Section" is 7. The numbers are module,
 						// section and item type.
 						sModuleID                               = "" + sFile.Substring(4,i1-4);
@@ -360,7 +359,7 @@ namespace Serf
 							return false;
 						}
 
-						int iLongStringTable		= GlobalConstants.MODULESTRINGS;
+						int iLongStringTable		= c.MODULESTRINGS;
 						// "Backpack" is 8 characters, "DatasetID" is 9 and "VarID" is 5. The
 						// record is deleted from BACKPACKSTRINGS.
 						string sDatasetID 		    = "" + sFile.Substring(8,i1-8);
@@ -371,7 +370,7 @@ namespace Serf
 						int iVarVarID          		= Convert.ToInt32(sVarID);
 						int iVarIndex          		= Convert.ToInt32(sVarIndex);
 
-						DeleteLongStringFromLongStringsTable(GlobalConstants.BACKPACKSTRINGS, iVarDatasetID, iVarVarID, iVarIndex
+						DeleteLongStringFromLongStringsTable(c.BACKPACKSTRINGS, iVarDatasetID, iVarVarID, iVarIndex
 						,-1, -1, -1,-1,-1,-1,-1,-1,-1,-1, "", "", userHash, responseBodyArrayList);
 					}
 			}

@@ -4,8 +4,6 @@ using System.Threading;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
-using ApplicationConstants = Serf.c;
-using Context = Serf.c;
 
 
 namespace Serf
@@ -49,10 +47,10 @@ namespace Serf
 					// cast throws.
 					int iElementType = (int)parameterArrayList[iPosition];
 
-					if ((iElementType == ApplicationConstants.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
-						|| (iElementType == ApplicationConstants.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
-						|| (iElementType == ApplicationConstants.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
-						|| (iElementType == ApplicationConstants.ELEMENT_DB_ACTION_BUTTON))
+					if ((iElementType == c.ELEMENT_DB_UPDATE_SEQUENCER_BUTTON)
+						|| (iElementType == c.ELEMENT_DB_NEXT_SEQUENCER_BUTTON)
+						|| (iElementType == c.ELEMENT_DB_PREVIOUS_SEQUENCER_BUTTON)
+						|| (iElementType == c.ELEMENT_DB_ACTION_BUTTON))
 					{
 						iPositionOfNextButton = iPosition;
 						bDone = true;
@@ -491,8 +489,8 @@ namespace Serf
 											// placeholder stays visible there; the monitor log
 											// always gets the error.
 											if ((iLevel <= 3)
-												&& (iPurpose != ApplicationConstants.DISPLAYforSYLLABUS_EDIT)
-												&& (iPurpose != ApplicationConstants.DISPLAYforITEM_EDIT))
+												&& (iPurpose != c.DISPLAYforSYLLABUS_EDIT)
+												&& (iPurpose != c.DISPLAYforITEM_EDIT))
 											{
 												AppendHtmlAuthorAdvisory(sMessage + ex.Message, userHash, responseBodyArrayList);
 											}
@@ -522,7 +520,7 @@ namespace Serf
 
 		public void monitorThreads(Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			BeginHtmlForm("post", true, "http://" + Context.sMyIPAddress + "/Default.aspx?MonitorThreads", responseBodyArrayList);
+			BeginHtmlForm("post", true, "http://" + c.sMyIPAddress + "/Default.aspx?MonitorThreads", responseBodyArrayList);
 
 			AppendHtmlHeading("Busy Threads", true, false, 2, userHash, responseBodyArrayList);
 
@@ -558,7 +556,7 @@ namespace Serf
 			commandColumn.DefaultValue = "";
 			threadMonitorTable.Columns.Add(commandColumn);
 
-			IDictionaryEnumerator enumerator = Context.currentCommandProcessingHashtable.GetEnumerator();
+			IDictionaryEnumerator enumerator = c.currentCommandProcessingHashtable.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				DataRow row = threadMonitorTable.NewRow();
@@ -570,9 +568,9 @@ namespace Serf
 
 				string sKey = enumerator.Key.ToString();
 
-				row["UrlSource"] = Context.currentCommandUrlSourceHashtable[sKey];
+				row["UrlSource"] = c.currentCommandUrlSourceHashtable[sKey];
 
-				DateTime timeBegan = (DateTime)Context.currentCommandProcessingTimestampHashtable[sKey];
+				DateTime timeBegan = (DateTime)c.currentCommandProcessingTimestampHashtable[sKey];
 				row["TimeBegan"] = timeBegan.ToLongTimeString();
 
 				DateTime timeNow = DateTime.Now;
@@ -582,7 +580,7 @@ namespace Serf
 				lMsec /= 10000;
 				row["Msec"] = lMsec;
 
-				row["Command"] = (string)Context.currentCommandProcessingHashtable[sKey];
+				row["Command"] = (string)c.currentCommandProcessingHashtable[sKey];
 
 				// LoadDataRow with true accepts the row at once; the row from NewRow is only a
 				// template and is never added itself.
@@ -590,7 +588,7 @@ namespace Serf
 			}
 
 			AppendHtmlDataTable(threadMonitorTable, "Busy Threads", true, 
-				Context.iQueueCapacity + 2, Context.iQueueCapacity + 2, 
+				c.iQueueCapacity + 2, c.iQueueCapacity + 2, 
 				true, "600", userHash, responseBodyArrayList);
 
 			threadMonitorTable.Clear();
@@ -599,7 +597,7 @@ namespace Serf
 			AppendHtmlSubmitButton("Update", false, responseBodyArrayList);
 			ConcludeHtmlForm(true, responseBodyArrayList);
 
-			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, Context.bCenteringDueToSidebar, responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true, userHash, c.bCenteringDueToSidebar, responseBodyArrayList);
 		}
 
 
@@ -622,16 +620,16 @@ namespace Serf
 			monitorTable.Columns.Add(messageColumn);
 
 			// Most recent messages first
-			for (int i = Context.monitorDateTimeArrayList.Count - 1; i >= 0; i--)
+			for (int i = c.monitorDateTimeArrayList.Count - 1; i >= 0; i--)
 			{
 				DataRow row = monitorTable.NewRow();
-				row["TimeStamp"] = Context.monitorDateTimeArrayList[i];
-				row["Message"] = Context.monitorMessageArrayList[i];
+				row["TimeStamp"] = c.monitorDateTimeArrayList[i];
+				row["Message"] = c.monitorMessageArrayList[i];
 				monitorTable.LoadDataRow(row.ItemArray, true);
 			}
 
 			AppendHtmlDataTable(monitorTable, "Console Messages", true, 
-				Context.iQueueCapacity + 2, Context.iQueueCapacity + 2, 
+				c.iQueueCapacity + 2, c.iQueueCapacity + 2, 
 				true, "600", userHash, responseBodyArrayList);
 
 			monitorTable.Clear();
@@ -643,24 +641,24 @@ namespace Serf
 			// Keeps at most iQueueCapacity - 2 messages by dropping the oldest; the Count > 0
 			// check stops RemoveAt on an empty list when capacity is 2 or less. Example: capacity
 			// 10 keeps 8.
-			if ((Context.monitorDateTimeArrayList.Count >= Context.iQueueCapacity - 2)
-				&& (Context.monitorDateTimeArrayList.Count > 0))
+			if ((c.monitorDateTimeArrayList.Count >= c.iQueueCapacity - 2)
+				&& (c.monitorDateTimeArrayList.Count > 0))
 			{
 				// Both lists are trimmed and appended together so that index i in each refers to
 				// the same message.
-				Context.monitorDateTimeArrayList.RemoveAt(0);
-				Context.monitorMessageArrayList.RemoveAt(0);
+				c.monitorDateTimeArrayList.RemoveAt(0);
+				c.monitorMessageArrayList.RemoveAt(0);
 			}
 
-			Context.monitorDateTimeArrayList.Add(DateTime.Now.ToLongTimeString());
-			Context.monitorMessageArrayList.Add(sMessage);
+			c.monitorDateTimeArrayList.Add(DateTime.Now.ToLongTimeString());
+			c.monitorMessageArrayList.Add(sMessage);
 		}
 
 
 		public void ClearSerfMonitorTable()
 		{
-			Context.monitorDateTimeArrayList.Clear();
-			Context.monitorMessageArrayList.Clear();
+			c.monitorDateTimeArrayList.Clear();
+			c.monitorMessageArrayList.Clear();
 		}
 
 		#endregion
@@ -675,17 +673,17 @@ namespace Serf
 		{
 			SqlDataReader rdr = null;
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting query: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
 			}
 
-			string sConnectString = Context.sSqlConnectionString;
+			string sConnectString = c.sSqlConnectionString;
 
 			SqlConnection conn = 
-				new SqlConnection(Context.sSqlConnectionString);
+				new SqlConnection(c.sSqlConnectionString);
 			SqlCommand cmd = new SqlCommand(sQuery, conn);
 			// Opening happens outside the try, so a connection failure throws to the caller
 			// instead of returning null.
@@ -714,8 +712,8 @@ namespace Serf
 				
 			}
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Returning DataReader";
 				WriteTraceMessage(sMessage, userHash);
@@ -729,15 +727,15 @@ namespace Serf
 		{
 			object objFirstRowFirstColumn = null;
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting query: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
 			}
 
 			SqlConnection conn = 
-				new SqlConnection(Context.sSqlConnectionString);
+				new SqlConnection(c.sSqlConnectionString);
 			SqlCommand cmd = new SqlCommand(sQuery, conn);
 
 			cmd.Connection.Open();
@@ -749,8 +747,8 @@ namespace Serf
 			cmd.Connection.Close();
 
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Returning objFirstRowFirstColumn";
 				WriteTraceMessage(sMessage, userHash);
@@ -768,15 +766,15 @@ namespace Serf
 		{
 			object objFirstRowFirstColumn = null;
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting query: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
 			}
 
 			SqlConnection conn = 
-				new SqlConnection(Context.sSqlConnectionString);
+				new SqlConnection(c.sSqlConnectionString);
 			SqlCommand cmd = new SqlCommand(sQuery, conn);
 
 			// A null value is sent as DBNull.Value, since a null parameter value would not be sent
@@ -795,8 +793,8 @@ namespace Serf
 			cmd.Connection.Close();
 
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Returning objFirstRowFirstColumn";
 				WriteTraceMessage(sMessage, userHash);
@@ -893,8 +891,8 @@ namespace Serf
 
 		public int SubmitSQLExecuteNonQuery(string sQuery, Hashtable userHash)
 		{   
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting nonquery: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
@@ -903,7 +901,7 @@ namespace Serf
 			int iRecordsAffectedCount = 0;
 
 			SqlConnection conn = 
-				new SqlConnection(Context.sSqlConnectionString);
+				new SqlConnection(c.sSqlConnectionString);
 			SqlCommand cmd = new SqlCommand(sQuery, conn);
 
 			cmd.Connection.Open();
@@ -911,8 +909,8 @@ namespace Serf
 			iRecordsAffectedCount = cmd.ExecuteNonQuery();
 			cmd.Connection.Close();
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Returning nonquery count = " + iRecordsAffectedCount;
 				WriteTraceMessage(sMessage, userHash);
@@ -931,8 +929,8 @@ namespace Serf
 			string sConnectionString = 
 					GetDataSourceConnectionString(iDataSourceID, userHash, responseBodyArrayList);
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting nonquery: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
@@ -940,7 +938,7 @@ namespace Serf
             
 			int iRecordsAffectedCount = 0;
 
-			SqlConnection conn = new SqlConnection( Context.sSqlConnectionString);
+			SqlConnection conn = new SqlConnection( c.sSqlConnectionString);
 
 			SqlConnection connSpecified = new SqlConnection(sConnectionString);
 
@@ -963,8 +961,8 @@ namespace Serf
 				iRecordsAffectedCount = cmd.ExecuteNonQuery();
 				cmd.Connection.Close();
 
-				if ((Context.bSystemTrace)
-					&& (Context.bTraceSql))
+				if ((c.bSystemTrace)
+					&& (c.bTraceSql))
 				{
 					string sMessage = "Returning nonquery count = " + iRecordsAffectedCount;
 					WriteTraceMessage(sMessage, userHash);
@@ -988,8 +986,8 @@ namespace Serf
 
 		public int SubmitSQLExecuteNonQuery(string sQuery, int iTimeout, Hashtable userHash)
 		{   
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Submitting nonquery: " + sQuery;
 				WriteTraceMessage(sMessage, userHash);
@@ -998,7 +996,7 @@ namespace Serf
 			int iRecordsAffectedCount = 0;
 
 			SqlConnection conn = 
-				new SqlConnection(Context.sSqlConnectionString);
+				new SqlConnection(c.sSqlConnectionString);
 			SqlCommand cmd = new SqlCommand(sQuery, conn);
 			// CommandTimeout is in seconds; 0 means wait without limit.
 			cmd.CommandTimeout = iTimeout;
@@ -1008,8 +1006,8 @@ namespace Serf
 			iRecordsAffectedCount = cmd.ExecuteNonQuery();
 			cmd.Connection.Close();
 
-			if ((Context.bSystemTrace)
-				&& (Context.bTraceSql))
+			if ((c.bSystemTrace)
+				&& (c.bTraceSql))
 			{
 				string sMessage = "Returning nonquery count = " + iRecordsAffectedCount;
 				WriteTraceMessage(sMessage, userHash);
@@ -1051,45 +1049,45 @@ namespace Serf
 													Hashtable userHash,
 													ArrayList responseBodyArrayList)
 		{
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_LIST_STUDENTS);
-			Context.privilegesNamesArrayList.Add("List Students");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_LIST_STUDENTS);
+			c.privilegesNamesArrayList.Add("List Students");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_LIST_ASSISTANTS);
-			Context.privilegesNamesArrayList.Add("List Assistants");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_LIST_ASSISTANTS);
+			c.privilegesNamesArrayList.Add("List Assistants");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_LIST_INSTRUCTORS);
-			Context.privilegesNamesArrayList.Add("List Instructors");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_LIST_INSTRUCTORS);
+			c.privilegesNamesArrayList.Add("List Instructors");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_LIST_ADMINISTRATORS);
-			Context.privilegesNamesArrayList.Add("List Administrators");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_LIST_ADMINISTRATORS);
+			c.privilegesNamesArrayList.Add("List Administrators");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_LIST_SYSTEM_STAFF);
-			Context.privilegesNamesArrayList.Add("List System Staff");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_LIST_SYSTEM_STAFF);
+			c.privilegesNamesArrayList.Add("List System Staff");
 
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_CREATE_STUDENT);
-			Context.privilegesNamesArrayList.Add("Create Student");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_CREATE_STUDENT);
+			c.privilegesNamesArrayList.Add("Create Student");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_CREATE_ASSISTANT);
-			Context.privilegesNamesArrayList.Add("Create Assistant");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_CREATE_ASSISTANT);
+			c.privilegesNamesArrayList.Add("Create Assistant");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_CREATE_INSTRUCTOR);
-			Context.privilegesNamesArrayList.Add("Create Instructor");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_CREATE_INSTRUCTOR);
+			c.privilegesNamesArrayList.Add("Create Instructor");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_ASSIGN_ASSISTANT);
-			Context.privilegesNamesArrayList.Add("Assign Assistant");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_ASSIGN_ASSISTANT);
+			c.privilegesNamesArrayList.Add("Assign Assistant");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_UNASSIGN_ASSISTANT);
-			Context.privilegesNamesArrayList.Add("Unassign Assistant");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_UNASSIGN_ASSISTANT);
+			c.privilegesNamesArrayList.Add("Unassign Assistant");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_ADD_STUDENT_TO_ROSTER);
-			Context.privilegesNamesArrayList.Add("Add Student to Roster");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_ADD_STUDENT_TO_ROSTER);
+			c.privilegesNamesArrayList.Add("Add Student to Roster");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_DROP_STUDENT_FROM_ROSTER);
-			Context.privilegesNamesArrayList.Add("Drop Student from Roster");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_DROP_STUDENT_FROM_ROSTER);
+			c.privilegesNamesArrayList.Add("Drop Student from Roster");
 
-			Context.privilegesTypeCodesArrayList.Add(ApplicationConstants.PRIVILEGE_TEAM_TEACHING);
-			Context.privilegesNamesArrayList.Add("Team Teaching");
+			c.privilegesTypeCodesArrayList.Add(c.PRIVILEGE_TEAM_TEACHING);
+			c.privilegesNamesArrayList.Add("Team Teaching");
 
 		}
 		#endregion
@@ -1375,14 +1373,14 @@ namespace Serf
 		public void SetUpPortals(Hashtable userHash, ArrayList responseBodyArrayList)
 		{
 			// All portal lists are cleared together because they are read by shared index.
-			Context.portalIDArrayList.Clear();
-			Context.portalOwnerIDArrayList.Clear();
-			Context.portalTitleArrayList.Clear();
-			Context.portalDomainNameArrayList.Clear();
-			Context.portalCourseIDArrayList.Clear();
-			Context.portalRoleIDArrayList.Clear();
-			Context.portalTicketOfficeIDArrayList.Clear();
-			Context.portalDatabaseConnectionStringArrayList.Clear();
+			c.portalIDArrayList.Clear();
+			c.portalOwnerIDArrayList.Clear();
+			c.portalTitleArrayList.Clear();
+			c.portalDomainNameArrayList.Clear();
+			c.portalCourseIDArrayList.Clear();
+			c.portalRoleIDArrayList.Clear();
+			c.portalTicketOfficeIDArrayList.Clear();
+			c.portalDatabaseConnectionStringArrayList.Clear();
 			
 			int iPortalID = -1;
 			int iPortalOwnerID = -1;
@@ -1420,9 +1418,9 @@ namespace Serf
 					// order in portalindex.
 					if (sPortalTitle.Length > 0)
 					{
-						Context.portalIDArrayList.Add(iPortalID);
-						Context.portalOwnerIDArrayList.Add(iPortalOwnerID);
-						Context.portalTitleArrayList.Add(sPortalTitle);
+						c.portalIDArrayList.Add(iPortalID);
+						c.portalOwnerIDArrayList.Add(iPortalOwnerID);
+						c.portalTitleArrayList.Add(sPortalTitle);
 					}
 
 
@@ -1436,7 +1434,7 @@ namespace Serf
 			}
 			
 
-			if (Context.portalIDArrayList.Count == 0)
+			if (c.portalIDArrayList.Count == 0)
 			{
 				// No portal data continue
 				return;
@@ -1444,29 +1442,29 @@ namespace Serf
 
 			// Settings are loaded one query per setting per portal, keeping each list aligned with
 			// portalIDArrayList.
-			for (int i = 0; i < Context.portalIDArrayList.Count; i++)
+			for (int i = 0; i < c.portalIDArrayList.Count; i++)
 			{
-				iPortalID = (int)Context.portalIDArrayList[i];
+				iPortalID = (int)c.portalIDArrayList[i];
 
 				string sDomainName = GetPortalDomainName(iPortalID, userHash, responseBodyArrayList);
 
-				Context.portalDomainNameArrayList.Add(sDomainName);
+				c.portalDomainNameArrayList.Add(sDomainName);
 
 				string sCourseID = GetPortalCourseID(iPortalID, userHash, responseBodyArrayList);
 
-				Context.portalCourseIDArrayList.Add(sCourseID);
+				c.portalCourseIDArrayList.Add(sCourseID);
 
 				string sRoleID = GetPortalRoleID(iPortalID, userHash, responseBodyArrayList);
 
-				Context.portalRoleIDArrayList.Add(sRoleID);
+				c.portalRoleIDArrayList.Add(sRoleID);
 
 				string sTicketOfficeID = GetPortalTicketOfficeID(iPortalID, userHash, responseBodyArrayList);
 
-				Context.portalTicketOfficeIDArrayList.Add(sTicketOfficeID);
+				c.portalTicketOfficeIDArrayList.Add(sTicketOfficeID);
 
 				string sDatabaseConnectionString = GetPortalDatabaseConnectionString(iPortalID, userHash, responseBodyArrayList);
 
-				Context.portalDatabaseConnectionStringArrayList.Add(sDatabaseConnectionString);
+				c.portalDatabaseConnectionStringArrayList.Add(sDatabaseConnectionString);
 
 			}
 		}

@@ -9,7 +9,6 @@ namespace Serf
 	using System.Web.UI.HtmlControls;
 	using System.IO; //NEEDED FOR file access
 	using System.Web.SessionState; //needed for session objects referenced directly
-using serfSettings = Serf.c;
 
 	/// <summary>
 	/// Helper methods for session state, syllabus lookups, text formatting
@@ -252,7 +251,7 @@ using serfSettings = Serf.c;
 
 				iInt++;
 		
-				sFileDirectory = serfSettings.sSerfTextDirectory;
+				sFileDirectory = c.sSerfTextDirectory;
 				sFilename = "temp" + iInt + ".txt";
 		
 				sPathFilename = sFileDirectory + sFilename;
@@ -1058,15 +1057,15 @@ using serfSettings = Serf.c;
 			// module is not found, is reported as an exam.
 			string sReturn = "Exam";
 
-			if (iType == serfSettings.MODULE_TYPE_STRAND)
+			if (iType == c.MODULE_TYPE_STRAND)
 			{
 				sReturn = "Strand";
 			}
-			else if (iType == serfSettings.MODULE_TYPE_SURVEY)
+			else if (iType == c.MODULE_TYPE_SURVEY)
 			{
 				sReturn = "Survey";
 			}
-			else if (iType == serfSettings.MODULE_TYPE_DIAGNOSTIC)
+			else if (iType == c.MODULE_TYPE_DIAGNOSTIC)
 			{
 				sReturn = "Assessment";
 			}
@@ -1082,15 +1081,15 @@ using serfSettings = Serf.c;
 			int iType = GetModuleType(sModuleID, userHash, responseBodyArrayList);
 
 			string sReturn = "exam";
-			if (iType == serfSettings.MODULE_TYPE_STRAND)
+			if (iType == c.MODULE_TYPE_STRAND)
 			{
 				sReturn = "strand";
 			}
-			else if (iType == serfSettings.MODULE_TYPE_SURVEY)
+			else if (iType == c.MODULE_TYPE_SURVEY)
 			{
 				sReturn = "survey";
 			}
-			else if (iType == serfSettings.MODULE_TYPE_DIAGNOSTIC)
+			else if (iType == c.MODULE_TYPE_DIAGNOSTIC)
 			{
 				sReturn = "assessment";
 			}

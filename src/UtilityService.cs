@@ -8,7 +8,6 @@ namespace Serf
     using System.Data.SqlClient;
     using System.Net;
     using System.Web.Security;
-using ServerTools = Serf.c;
 
     public partial class Utility
     {
@@ -27,11 +26,11 @@ using ServerTools = Serf.c;
                 {
                     lToken = Convert.ToInt64(myTokenCookie.Value);
                 }
-                if (ServerTools.iAuthentication == ServerTools.AUTHENTICATEbyUSERIDandIPADDRESS)
+                if (c.iAuthentication == c.AUTHENTICATEbyUSERIDandIPADDRESS)
                 {
                     sSQLStatement = "select * from States where ID = " + lToken + " and URL = '" + sPath + "'";
                 }
-                else if (ServerTools.iAuthentication == ServerTools.AUTHENTICATEbyUSERID)
+                else if (c.iAuthentication == c.AUTHENTICATEbyUSERID)
                 {
                     sSQLStatement = "select * from States where ID = " + lToken;
                 }
@@ -78,95 +77,95 @@ using ServerTools = Serf.c;
             {
             if (sTableName.CompareTo("Users") == 0 && sColumnName.CompareTo("UserID") == 0)
             {
-                iIdentity = ServerTools.identityUserIDinUsersTable = ServerTools.identityUserIDinUsersTable + 1;
+                iIdentity = c.identityUserIDinUsersTable = c.identityUserIDinUsersTable + 1;
             }
             else if (sTableName.CompareTo("Courses") == 0 && sColumnName.CompareTo("CourseID") == 0)
             {
-                iIdentity = ServerTools.identityCourseIDinCoursesTable = ServerTools.identityCourseIDinCoursesTable + 1;
+                iIdentity = c.identityCourseIDinCoursesTable = c.identityCourseIDinCoursesTable + 1;
             }
             else if (sTableName.CompareTo("Rooms") == 0 && sColumnName.CompareTo("RoomID") == 0)
             {
-                iIdentity = ServerTools.identityRoomIDinRoomsTable = ServerTools.identityRoomIDinRoomsTable + 1;
+                iIdentity = c.identityRoomIDinRoomsTable = c.identityRoomIDinRoomsTable + 1;
             }
             else if (sTableName.CompareTo("RosterIndex") == 0 && sColumnName.CompareTo("RosterID") == 0)
             {
-                iIdentity = ServerTools.identityRosterIDinRosterIndexTable = ServerTools.identityRosterIDinRosterIndexTable + 1;
+                iIdentity = c.identityRosterIDinRosterIndexTable = c.identityRosterIDinRosterIndexTable + 1;
             }
             else if (sTableName.CompareTo("Syllabi") == 0 && sColumnName.CompareTo("SyllabusID") == 0)
             {
-                iIdentity = ServerTools.identitySyllabusIDinSyllabiTable = ServerTools.identitySyllabusIDinSyllabiTable + 1;
+                iIdentity = c.identitySyllabusIDinSyllabiTable = c.identitySyllabusIDinSyllabiTable + 1;
             }
             else if (sTableName.CompareTo("Events") == 0 && sColumnName.CompareTo("EventID") == 0)
             {
-                iIdentity = ServerTools.identityEventIDinEventsTable = ServerTools.identityEventIDinEventsTable + 1;
+                iIdentity = c.identityEventIDinEventsTable = c.identityEventIDinEventsTable + 1;
             }
             else if (sTableName.CompareTo("Calendars") == 0 && sColumnName.CompareTo("DateID") == 0)
             {
-                iIdentity = ServerTools.identityDateIDinCalendarsTable = ServerTools.identityDateIDinCalendarsTable + 1;
+                iIdentity = c.identityDateIDinCalendarsTable = c.identityDateIDinCalendarsTable + 1;
             }
             else if (sTableName.CompareTo("CalendarIndex") == 0 && sColumnName.CompareTo("CalendarID") == 0)
             {
-                iIdentity = ServerTools.identityCalendarIDinCalendarIndexTable = ServerTools.identityCalendarIDinCalendarIndexTable + 1;
+                iIdentity = c.identityCalendarIDinCalendarIndexTable = c.identityCalendarIDinCalendarIndexTable + 1;
             }
             else if (sTableName.CompareTo("UserCalendars") == 0 && sColumnName.CompareTo("DateID") == 0)
             {
-                iIdentity = ServerTools.identityDateIDinUserCalendarsTable = ServerTools.identityDateIDinUserCalendarsTable + 1;
+                iIdentity = c.identityDateIDinUserCalendarsTable = c.identityDateIDinUserCalendarsTable + 1;
             }
             else if (sTableName.CompareTo("StyleIndex") == 0 && sColumnName.CompareTo("StyleID") == 0)
             {
-                iIdentity = ServerTools.identityStyleIDinStyleIndexTable = ServerTools.identityStyleIDinStyleIndexTable + 1;
+                iIdentity = c.identityStyleIDinStyleIndexTable = c.identityStyleIDinStyleIndexTable + 1;
             }
             else if (sTableName.CompareTo("TransIndex") == 0 && sColumnName.CompareTo("TransID") == 0)
             {
-                iIdentity = ServerTools.identityTransIDinTransIndexTable = ServerTools.identityTransIDinTransIndexTable + 1;
+                iIdentity = c.identityTransIDinTransIndexTable = c.identityTransIDinTransIndexTable + 1;
             }
             else if (sTableName.CompareTo("ForumIndex") == 0 && sColumnName.CompareTo("ForumID") == 0)
             {
-                iIdentity = ServerTools.identityForumIDinForumIndexTable = ServerTools.identityForumIDinForumIndexTable + 1;
+                iIdentity = c.identityForumIDinForumIndexTable = c.identityForumIDinForumIndexTable + 1;
             }
             else if (sTableName.CompareTo("ItemIndex") == 0 && sColumnName.CompareTo("ItemID") == 0)
             {
-                iIdentity = ServerTools.identityItemIDinItemIndexTable = ServerTools.identityItemIDinItemIndexTable + 1;
+                iIdentity = c.identityItemIDinItemIndexTable = c.identityItemIDinItemIndexTable + 1;
             }
             else if (sTableName.CompareTo("PoolIndex") == 0 && sColumnName.CompareTo("PoolID") == 0)
             {
-                iIdentity = ServerTools.identityPoolIDinPoolIndexTable = ServerTools.identityPoolIDinPoolIndexTable + 1;
+                iIdentity = c.identityPoolIDinPoolIndexTable = c.identityPoolIDinPoolIndexTable + 1;
             }
             else if (sTableName.CompareTo("ModuleIndex") == 0 && sColumnName.CompareTo("ModuleID") == 0)
             {
-                iIdentity = ServerTools.identityModuleIDinModuleIndexTable = ServerTools.identityModuleIDinModuleIndexTable + 1;
+                iIdentity = c.identityModuleIDinModuleIndexTable = c.identityModuleIDinModuleIndexTable + 1;
             }
             else if (sTableName.CompareTo("Diagnoses") == 0 && sColumnName.CompareTo("DiagnosisID") == 0)
             {
-                iIdentity = ServerTools.identityDiagnosisIDinDiagnosesTable = ServerTools.identityDiagnosisIDinDiagnosesTable + 1;
+                iIdentity = c.identityDiagnosisIDinDiagnosesTable = c.identityDiagnosisIDinDiagnosesTable + 1;
             }
             else if (sTableName.CompareTo("Datasets") == 0 && sColumnName.CompareTo("DatasetID") == 0)
             {
-                iIdentity = ServerTools.identityDatasetIDinDatasetsTable = ServerTools.identityDatasetIDinDatasetsTable + 1;
+                iIdentity = c.identityDatasetIDinDatasetsTable = c.identityDatasetIDinDatasetsTable + 1;
             }
             else if (sTableName.CompareTo("Variables") == 0 && sColumnName.CompareTo("VarID") == 0)
             {
-                iIdentity = ServerTools.identityVarIDinVariablesTable = ServerTools.identityVarIDinVariablesTable + 1;
+                iIdentity = c.identityVarIDinVariablesTable = c.identityVarIDinVariablesTable + 1;
             }
             else if (sTableName.CompareTo("PortalIndex") == 0 && sColumnName.CompareTo("PortalID") == 0)
             {
-                iIdentity = ServerTools.identityPortalIDinPortalIndexTable = ServerTools.identityPortalIDinPortalIndexTable + 1;
+                iIdentity = c.identityPortalIDinPortalIndexTable = c.identityPortalIDinPortalIndexTable + 1;
             }
             else if (sTableName.CompareTo("Visits") == 0 && sColumnName.CompareTo("VisitID") == 0)
             {
-                iIdentity = ServerTools.identityVisitIDinVisitsTable = ServerTools.identityVisitIDinVisitsTable + 1;
+                iIdentity = c.identityVisitIDinVisitsTable = c.identityVisitIDinVisitsTable + 1;
             }
             else if (sTableName.CompareTo("TicketOfficeIndex") == 0 && sColumnName.CompareTo("TicketOfficeID") == 0)
             {
-                iIdentity = ServerTools.identityTicketOfficeIDinTicketOfficeIndexTable = ServerTools.identityTicketOfficeIDinTicketOfficeIndexTable + 1;
+                iIdentity = c.identityTicketOfficeIDinTicketOfficeIndexTable = c.identityTicketOfficeIDinTicketOfficeIndexTable + 1;
             }
             else if (sTableName.CompareTo("DataSources") == 0 && sColumnName.CompareTo("DataSourceID") == 0)
             {
-                iIdentity = ServerTools.identityDataSourceIDinDataSourcesTable = ServerTools.identityDataSourceIDinDataSourcesTable + 1;
+                iIdentity = c.identityDataSourceIDinDataSourcesTable = c.identityDataSourceIDinDataSourcesTable + 1;
             }
             else if (sTableName.CompareTo("RolesIndex") == 0 && sColumnName.CompareTo("RoleID") == 0)
             {
-                iIdentity = ServerTools.identityRoleIDinRolesIndexTable = ServerTools.identityRoleIDinRolesIndexTable + 1;
+                iIdentity = c.identityRoleIDinRolesIndexTable = c.identityRoleIDinRolesIndexTable + 1;
             }
             else
             {

@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Net.Mail;
 using System.Web;
-using SerfVariables = Serf.c;
 
 namespace Serf
 { 
@@ -16,7 +15,7 @@ namespace Serf
 			string sErrorString = "";
 			// The outer table is opened and, in ConcludeHtmlTable, closed with the same
 			// sidebar-centering flag, so its center tags pair up.
-			BeginHtmlSizedTable(SerfVariables.bCenteringDueToSidebar, 0, 0, 0, 0, "610", "", responseBodyArrayList);
+			BeginHtmlSizedTable(c.bCenteringDueToSidebar, 0, 0, 0, 0, "610", "", responseBodyArrayList);
 
 			string sResponseString = "<tr><td>\r";
 			responseBodyArrayList.Add(sResponseString);
@@ -24,8 +23,8 @@ namespace Serf
 			string sText = (string) userHash["AboveLogonPrompt"];
 			if (sText == null)
 			{
-				sText = GetTranslatedOrDefaultText(SerfVariables.TRANS_LogonPrelude, userHash, responseBodyArrayList);
-				AppendHtmlText("", SerfVariables.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
+				sText = GetTranslatedOrDefaultText(c.TRANS_LogonPrelude, userHash, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
 			}
 			else
 			{
@@ -39,7 +38,7 @@ namespace Serf
 				// error description that replaces the custom text.
 				sErrorString = VerifyHtmlInString(sText, userHash, responseBodyArrayList);
 				if (sErrorString != null) sText = "Please tell your instructor about this html error in the broadcast message: " + sErrorString;
-				AppendHtmlText("", SerfVariables.SCREENTEXTCOLOR, userHash, sText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, true, responseBodyArrayList);
 			}
 			sResponseString = "</td></tr>\r";
 			responseBodyArrayList.Add(sResponseString);
@@ -76,13 +75,13 @@ namespace Serf
 			if (sLogonBG == null) sLogonBG = "ffeedd";  // if both LogonBG and FillColor2 are null use almost-white as default
 
 			string sLogonNamePrompt = (string) userHash["LogonNamePrompt"];
-			if (sLogonNamePrompt == null) sLogonNamePrompt = GetTranslatedOrDefaultText(SerfVariables.TRANS_LogonName, userHash, responseBodyArrayList);
+			if (sLogonNamePrompt == null) sLogonNamePrompt = GetTranslatedOrDefaultText(c.TRANS_LogonName, userHash, responseBodyArrayList);
 
 			string sLogonPasswordPrompt = (string) userHash["LogonPasswordPrompt"];
-			if (sLogonPasswordPrompt == null) sLogonPasswordPrompt = GetTranslatedOrDefaultText(SerfVariables.TRANS_LogonPassword, userHash, responseBodyArrayList);
+			if (sLogonPasswordPrompt == null) sLogonPasswordPrompt = GetTranslatedOrDefaultText(c.TRANS_LogonPassword, userHash, responseBodyArrayList);
 
 			string sLogonButtonWord = (string) userHash["LogonButtonWord"];
-			if (sLogonButtonWord == null) sLogonButtonWord = GetTranslatedOrDefaultText(SerfVariables.TRANS_LogonButtonWord, userHash, responseBodyArrayList);
+			if (sLogonButtonWord == null) sLogonButtonWord = GetTranslatedOrDefaultText(c.TRANS_LogonButtonWord, userHash, responseBodyArrayList);
 			
 			BeginHtmlSizedTable(true, iLogonBorder, iLogonCellSpacing, iLogonCellPadding, 0, "", sLogonBG, responseBodyArrayList);
 			BeginHtmlTableRow(responseBodyArrayList);
@@ -100,8 +99,8 @@ namespace Serf
 			sText = (string) userHash["BelowLogonPrompt"];
 			if (sText == null)
 			{
-				sText = GetTranslatedOrDefaultText(SerfVariables.TRANS_LogonPostscript, userHash, responseBodyArrayList);
-				AppendHtmlText("", SerfVariables.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
+				sText = GetTranslatedOrDefaultText(c.TRANS_LogonPostscript, userHash, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, false, responseBodyArrayList);
 			}
 			else
 			{
@@ -111,12 +110,12 @@ namespace Serf
 				}
 				sErrorString = VerifyHtmlInString(sText, userHash, responseBodyArrayList);
 				if (sErrorString != null) sText = "Please tell your instructor about this html error in the broadcast message: " + sErrorString;
-				AppendHtmlText("", SerfVariables.SCREENTEXTCOLOR, userHash, sText, true, responseBodyArrayList);
+				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sText, true, responseBodyArrayList);
 			}
 			sResponseString = "</td></tr>\r";
 			responseBodyArrayList.Add(sResponseString);
 
-			ConcludeHtmlTable(responseBodyArrayList, SerfVariables.bCenteringDueToSidebar);
+			ConcludeHtmlTable(responseBodyArrayList, c.bCenteringDueToSidebar);
 		} // AppendHtmlLogonForm
 			
 		public void BeginHtmlSizedTable(bool bCenter, int iBorder, int iCellSpacing, int iCellPadding, int iNumCols, string sWidth, string sBgColor, ArrayList responseBodyArrayList)
@@ -156,7 +155,7 @@ namespace Serf
 			// BeginHtmlSpacerTableAndRowAndColumn and ConcludeHtmlSpacerTableAndRowAndColumn both
 			// test the same flag, so the opening and closing center tags match when the two are
 			// used as a pair.
-			if (SerfVariables.bCenteringDueToSidebar) sResponseString = "<center>" + sResponseString;			
+			if (c.bCenteringDueToSidebar) sResponseString = "<center>" + sResponseString;			
 			responseBodyArrayList.Add(sResponseString);
 			return;
 
@@ -165,7 +164,7 @@ namespace Serf
 		public void ConcludeHtmlSpacerTableAndRowAndColumn(ArrayList responseBodyArrayList)
 		{
 			string sResponseString = "</td></tr></table>";
-			if (SerfVariables.bCenteringDueToSidebar) sResponseString += "</center>";			
+			if (c.bCenteringDueToSidebar) sResponseString += "</center>";			
 			sResponseString += "\r";
 			responseBodyArrayList.Add(sResponseString);
 			return;
@@ -173,7 +172,7 @@ namespace Serf
 		
 		public void AppendHtmlTransparentSpacer(int iHeight, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			string sDirectoryURL = SerfVariables.sSerfWebDirectoryURL;		
+			string sDirectoryURL = c.sSerfWebDirectoryURL;		
 			string s1PTrans = (string) userHash["1ptrans"];
 			// A missing or empty 1ptrans entry falls back to the stock transparent image.
 			if (s1PTrans == null || s1PTrans == "") s1PTrans = "1ptrans.gif";
@@ -188,7 +187,7 @@ namespace Serf
 		
 		public void AppendHtmlTransparentSpacerWidthHeight(string sWidth, string sHeight, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
-			string sDirectoryURL = SerfVariables.sSerfWebDirectoryURL;		
+			string sDirectoryURL = c.sSerfWebDirectoryURL;		
 			string s1PTrans = (string) userHash["1ptrans"];
 			if (s1PTrans == null || s1PTrans == "") s1PTrans = "1ptrans.gif";
 
@@ -211,7 +210,7 @@ namespace Serf
 
 			string sFillColor2 = (string) userHash["FillColor2"];
 
-			string sDirectoryURL = SerfVariables.sSerfWebDirectoryURL;
+			string sDirectoryURL = c.sSerfWebDirectoryURL;
 
 			// An empty title is replaced with a default heading before the HTML check.
 			if (sBroadcastTitle.CompareTo("") == 0) sBroadcastTitle = "Broadcast Message";
@@ -251,7 +250,7 @@ namespace Serf
 			sErrorString = VerifyHtmlInString(sBroadcastMessage, userHash, responseBodyArrayList);
 			if (sErrorString != null) sBroadcastMessage = "Please tell your instructor about this html error in the broadcast message: " + sErrorString;
 
-			AppendHtmlText("", SerfVariables.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sBroadcastMessage, false), false, responseBodyArrayList);
+			AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, ConvertHtmlHexCodesToChars(sBroadcastMessage, false), false, responseBodyArrayList);
 
 			// The closing order mirrors the opening order: inner cell, inner row, inner table,
 			// outer row, then outer table.
@@ -276,7 +275,7 @@ namespace Serf
 			string sText = "";
 			bool bGotTranslation = false;
 
-			if (SerfVariables.bActivateTranslations)
+			if (c.bActivateTranslations)
 			{
 				string sTranslationNumber = (string) userHash["Translation"];
 				// A missing, empty or "0" Translation value, including the "0&Translation=0" form,
@@ -328,7 +327,7 @@ namespace Serf
 				if (fields[i].Name.StartsWith("TRANS_") && fields[i].FieldType == typeof(int))
 				{
 					int iValue = (int) fields[i].GetValue(null);
-					if (iValue != SerfVariables.TRANS_NEW_SECTION && iValue > 0)
+					if (iValue != c.TRANS_NEW_SECTION && iValue > 0)
 					{
 						sKeyOfConstant[iValue] = fields[i].Name.Substring(6);
 					}
@@ -357,7 +356,7 @@ namespace Serf
 				string sSectionWord = (string) sectionWordArrayList[s];
 				sKeys[j] = "";
 				sTitles[j] = sSectionWord;
-				iConstants[j] = SerfVariables.TRANS_NEW_SECTION;
+				iConstants[j] = c.TRANS_NEW_SECTION;
 				j++;
 				for (i = 1; i <= iHighestConstant; i++)
 				{
@@ -371,11 +370,11 @@ namespace Serf
 				}
 			}
 
-			SerfVariables.sTransKeys = sKeys;
-			SerfVariables.sTransTitles = sTitles;
-			SerfVariables.iTransConstant = iConstants;
-			SerfVariables.iLoadedRowOfTransConstant = iLoadedRows;
-			SerfVariables.iNumberOfTranslationKeys = iHighestConstant + 1;
+			c.sTransKeys = sKeys;
+			c.sTransTitles = sTitles;
+			c.iTransConstant = iConstants;
+			c.iLoadedRowOfTransConstant = iLoadedRows;
+			c.iNumberOfTranslationKeys = iHighestConstant + 1;
 
 			return iRowCount;
 		} // LoadGlobalTranslationKeyAndTitleArrays
@@ -499,7 +498,7 @@ namespace Serf
 				}
 				iPrefix = 8;  // length of "Syllabus"
 				iSegment = 5;  //length of "Event"
-				int sTableName = SerfVariables.EVENTSTRINGS;
+				int sTableName = c.EVENTSTRINGS;
 
 				// Example: "Syllabus3Event12.txt" gives SyllabusID "3" (between the prefix and
 				// "Event") and EventID "12" (between "Event" and ".txt").
@@ -532,7 +531,7 @@ namespace Serf
 				iPrefix = 9;  // length of "AnswerSyl"
 				iSegment = 5;  //length of "Event"
 
-				int sTableName = SerfVariables.ANSWERSTRINGS;
+				int sTableName = c.ANSWERSTRINGS;
 
 				sSyllabusID = ""+sStringName.Substring(iPrefix, iEvent-iPrefix);
 				sEventID = ""+sStringName.Substring(iEvent+iSegment, iUser-(iEvent+iSegment));
@@ -576,7 +575,7 @@ namespace Serf
 				iPrefix = 10;  // length of "CommentSyl"
 				iSegment = 5;  //length of "Event"
 
-				int sTableName = SerfVariables.COMMENTSTRINGS;
+				int sTableName = c.COMMENTSTRINGS;
 
 				sSyllabusID = ""+sStringName.Substring(iPrefix, iEvent-iPrefix);
 				sEventID = ""+sStringName.Substring(iEvent+iSegment, iUser-(iEvent+iSegment));
@@ -607,7 +606,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "Calendar"
-				int sTableName = SerfVariables.CALENDARSTRINGS;
+				int sTableName = c.CALENDARSTRINGS;
 
 				sCalendarID = ""+sStringName.Substring(iPrefix, iDate-iPrefix);
 				// The date text is placed inside a quoted SQL literal, so it goes through
@@ -628,7 +627,7 @@ namespace Serf
 				}
 
 				iPrefix = 12;  // length of "UserCalendar"
-				int sTableName = SerfVariables.USERCALENDARSTRINGS;
+				int sTableName = c.USERCALENDARSTRINGS;
 
 				sUserID = ""+sStringName.Substring(iPrefix, iDate-iPrefix);
 				sDate = ""+sStringName.Substring(iDate+4, iEnd-(iDate+4));  // 4 is the length of "Date"
@@ -647,7 +646,7 @@ namespace Serf
 				}
 
 				iPrefix = 5;  // length of "Style"
-				int sTableName = SerfVariables.STYLESTRINGS;
+				int sTableName = c.STYLESTRINGS;
 
 				sStyleID = ""+sStringName.Substring(iPrefix, iParameter-iPrefix);
 				// Parameter is a text column, so its value is quoted and escaped. The IDs are
@@ -667,7 +666,7 @@ namespace Serf
 					return;
 				}
 				iPrefix = 5;  // length of "Trans"
-				int sTableName = SerfVariables.TRANSSTRINGS;
+				int sTableName = c.TRANSSTRINGS;
 
 				sTransID = ""+sStringName.Substring(iPrefix, iParameter-iPrefix);
 				sParameterString = ""+sStringName.Substring(iParameter+4, iEnd-(iParameter+4));  // 4 is the length of "Parm"
@@ -686,7 +685,7 @@ namespace Serf
 				}
 
 				iPrefix = 9;  // length of "Diagnosis"
-				int sTableName = SerfVariables.DIAGNOSTICSTRINGS;
+				int sTableName = c.DIAGNOSTICSTRINGS;
 
 				sDiagnosisID = ""+sStringName.Substring(iPrefix, iType-iPrefix);
 				sParameterString = ""+sStringName.Substring(iType+4, iEnd-(iType+4));  // 4 is the length of "Type"
@@ -706,7 +705,7 @@ namespace Serf
 				}
 
 				iPrefix = 5;  // length of "Forum"
-				int sTableName = SerfVariables.FORUMSTRINGS;
+				int sTableName = c.FORUMSTRINGS;
 
 				sForumID = ""+sStringName.Substring(iPrefix, iTopic-iPrefix);
 				sTopicID = ""+sStringName.Substring(iTopic+5, iResponse-(iTopic+5));  // 5 is the length of "Topic"
@@ -727,7 +726,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "TestItem"
-				int sTableName = SerfVariables.ITEMSTRINGS;
+				int sTableName = c.ITEMSTRINGS;
 
 				sItemID = ""+sStringName.Substring(iPrefix, iPosition-iPrefix);
 				sPosition = ""+sStringName.Substring(iPosition+8, iType-(iPosition+8));  // 8 is the length of "Position"
@@ -749,7 +748,7 @@ namespace Serf
 				}
 
 				iPrefix = 4;  // length of "Exam"
-				int sTableName = SerfVariables.MODULESTRINGS;
+				int sTableName = c.MODULESTRINGS;
 
 				sModuleID = ""+sStringName.Substring(iPrefix, iSection-iPrefix);
 				sSection = ""+sStringName.Substring(iSection+7, iType-(iSection+7));  // 7 is the length of "Section"
@@ -772,7 +771,7 @@ namespace Serf
 				}
 
 				iPrefix = 8;  // length of "Backpack"
-				int sTableName = SerfVariables.BACKPACKSTRINGS;
+				int sTableName = c.BACKPACKSTRINGS;
 
 				sUserID = ""+sStringName.Substring(iPrefix, iDataset-iPrefix);
 				sDatasetID = ""+sStringName.Substring(iDataset+9, iVar-(iDataset+9));  // 9 is the length of "DatasetID"
@@ -812,7 +811,7 @@ namespace Serf
 				}
 
 				iPrefix = 10;  // length of "ItemResult"
-				int sTableName = SerfVariables.ITEMRESULTSTRINGS;
+				int sTableName = c.ITEMRESULTSTRINGS;
 
 				sItemID = ""+sStringName.Substring(iPrefix, iItem-iPrefix);
 				sParameterID = ""+sStringName.Substring(iItem+1, iParameter-(iItem+1));

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Security.Cryptography;
 using System.IO;
-using utilityOptions = Serf.c;
 
 namespace Serf {
 	public class Calendars : Utility {
@@ -34,16 +33,16 @@ namespace Serf {
 				reader.Close();
 			}
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 			ConcludeHtmlFile(true,true,3,userHash,responseBodyArrayList);
   }
 		// Calendar Creation Fields Form
 		public void displayCreateCalendarForm(Hashtable userHash, ArrayList responseBodyArrayList) {
-  	 BeginHtmlForm("post",true,"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?createCalendar",responseBodyArrayList);
+  	 BeginHtmlForm("post",true,"http://" +  c.sMyIPAddress + "/Default.aspx?createCalendar",responseBodyArrayList);
 		 AppendHtmlHeading("Create a New Calendar",true,false,2,userHash,responseBodyArrayList);
   	 BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-		 AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Pull down the menu to choose the name of the user who will own",true,responseBodyArrayList);
-		 AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"the new calendar, then enter a title for the calendar.",true,responseBodyArrayList);
+		 AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Pull down the menu to choose the name of the user who will own",true,responseBodyArrayList);
+		 AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"the new calendar, then enter a title for the calendar.",true,responseBodyArrayList);
 		 AppendHtmlDropdownMenuFedFromTable("OwnerID",1,"Users"," ","0","UserID","UserType < 4","","LastName",", ","FirstName","--","SerfName","","","","",60,userHash,responseBodyArrayList);
 		 AppendHtmlNewParagraph(responseBodyArrayList);
 		 AppendHtmlField("Title",1,"Title",null,40,80,true,responseBodyArrayList);
@@ -51,7 +50,7 @@ namespace Serf {
 		 AppendHtmlSubmitButton("Create",false,responseBodyArrayList);
 		 ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 		 ConcludeHtmlForm(true,responseBodyArrayList);
-		 AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+		 AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Make New Calendar
 		public void createCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -77,9 +76,9 @@ namespace Serf {
 				AppendHtmlHeading("Calendar Not Created",true,false,2,userHash,responseBodyArrayList);
 				string sexplanation = "";
 				sexplanation = "The calendar was not created because it already exists.";
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sexplanation,true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The calendar title must be unique.<p>",true,responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sexplanation,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The calendar title must be unique.<p>",true,responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// request new unique calendar ID from IdentityIndex
@@ -105,16 +104,16 @@ namespace Serf {
 				int iColCellPadding = Convert.ToInt32(sColCellPadding);
 			}
 			AppendHtmlHeading("Delete a Calendar",true,false,2,userHash,responseBodyArrayList);
-  	 BeginHtmlForm("post",true,"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?deleteCalendar",responseBodyArrayList);
+  	 BeginHtmlForm("post",true,"http://" +  c.sMyIPAddress + "/Default.aspx?deleteCalendar",responseBodyArrayList);
   	 BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-		 AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Pull down the menu to select the name of the calendar",true,responseBodyArrayList);
-		 AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"you want to delete, and click the Delete button.",true,responseBodyArrayList);
+		 AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Pull down the menu to select the name of the calendar",true,responseBodyArrayList);
+		 AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"you want to delete, and click the Delete button.",true,responseBodyArrayList);
 		 AppendHtmlDropdownMenuFedFromTable("CalendarID",1,"CalendarIndex"," ","0","CalendarID","","","Title","","","","","","","","",60,userHash,responseBodyArrayList);
 		 AppendHtmlNewParagraph(responseBodyArrayList);
 		 AppendHtmlSubmitButton("Delete",false,responseBodyArrayList);
 		 ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 		 ConcludeHtmlForm(true,responseBodyArrayList);
-		 AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+		 AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Delete a Calendar 
 		public void deleteCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -151,7 +150,7 @@ namespace Serf {
 				reader.Close();
 			}
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 			ConcludeHtmlFile(true,true,3,userHash,responseBodyArrayList);
   }
 		// Calendar Editing
@@ -275,8 +274,8 @@ namespace Serf {
 			if (lTargetTime > 0 && iNumDates > 0) {
 				// let instructor know that this is a jumpstart link
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				string sJumpText = "You may <a href=\"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?" + sCommand + "#date\">jump down</a> to the date last edited.";
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sJumpText,true,responseBodyArrayList);
+				string sJumpText = "You may <a href=\"http://" +  c.sMyIPAddress + "/Default.aspx?" + sCommand + "#date\">jump down</a> to the date last edited.";
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sJumpText,true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 
 				AppendHtmlBreak(responseBodyArrayList);
@@ -295,7 +294,7 @@ namespace Serf {
 				if (lTargetTime > 0){
 					if (bflag){
 						if (ljd >= lTargetTime || j == iNumDates -1 ){
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"<a name=\"date\">",false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"<a name=\"date\">",false,responseBodyArrayList);
 							bflag = false;
 						}
 					}
@@ -308,7 +307,7 @@ namespace Serf {
 				BeginHtmlSizedTable(true,iColBorder,iColCellSpacing,iColCellPadding,0,"\"100%\"","",responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList,2,1,null,null);
-				appendHtmlEditCalendarControls(iDateId,utilityOptions.sMyIPAddress,userHash,responseBodyArrayList);
+				appendHtmlEditCalendarControls(iDateId,c.sMyIPAddress,userHash,responseBodyArrayList);
 				ConcludeHtmlTableCell(responseBodyArrayList);
 				ConcludeHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
@@ -338,7 +337,7 @@ namespace Serf {
 					BeginHtmlTableRow(responseBodyArrayList);
 					if (iColumns < 2) {
 						BeginHtmlTableCell(responseBodyArrayList,2,3,"\"20%\"",sCol1BG);
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sTypeExplanation,false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sTypeExplanation,false,responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
 					BeginHtmlTableCell(responseBodyArrayList,2,0,null,sCol2BG);
@@ -354,7 +353,7 @@ namespace Serf {
 					else if (iFormat == 2) { sTitle = ReformatStringSoLongestLineIsLimitedInLength(80 - 12,sTitle,false,userHash,responseBodyArrayList);
 						sTitle = "<pre>" + sTitle + "</pre>";
 					}
-					AppendHtmlText("",utilityOptions.COL2TEXTCOLOR,userHash,sTitle,false,responseBodyArrayList);
+					AppendHtmlText("",c.COL2TEXTCOLOR,userHash,sTitle,false,responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
 					ConcludeHtmlTable(responseBodyArrayList,true);
@@ -369,38 +368,38 @@ namespace Serf {
 			BeginHtmlSizedTable(true,1,0,iColCellPadding,0,sDesiredDateWidth,"",responseBodyArrayList);
 			BeginHtmlTableRow(responseBodyArrayList);
 			BeginHtmlTableCell(responseBodyArrayList,2,1,null,null);
-			string sIns = "http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?InsertDate-1";
+			string sIns = "http://" +  c.sMyIPAddress + "/Default.aspx?InsertDate-1";
 			string sStringToEmit = "<br>Click <a href=\"" + sIns + "\">insert</a> to add a single date to the calendar.";
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sStringToEmit,true,responseBodyArrayList);
-			sIns = "http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?JumpstartDate";
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sStringToEmit,true,responseBodyArrayList);
+			sIns = "http://" +  c.sMyIPAddress + "/Default.aspx?JumpstartDate";
 			sStringToEmit = "You can insert several class dates automatically by <a href=\"" + sIns + "\">jumpstarting</a> the calendar.<br>&nbsp;";
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sStringToEmit,true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sStringToEmit,true,responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			ConcludeHtmlTableRow(responseBodyArrayList);
 			ConcludeHtmlTable(responseBodyArrayList,true);
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Append edit controls under each calendar date
 		public void appendHtmlEditCalendarControls(int iDate, string sIPAddress, Hashtable userHash, ArrayList responseBodyArrayList) {
 			// Wide open, as done in InsertDate/EditDate 
 			string sDateAction = "http://" + sIPAddress + "/Default.aspx?InsertDate" + iDate;
 			AppendHtmlHypertextAnchor("Insert",sDateAction,false,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
 			sDateAction = "http://" + sIPAddress + "/Default.aspx?EditDate" + iDate;
 			AppendHtmlHypertextAnchor("Edit",sDateAction,false,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"|",false,responseBodyArrayList);
 			sDateAction = "http://" + sIPAddress + "/Default.aspx?DeleteDate" + iDate;
 			AppendHtmlHypertextAnchor("Delete",sDateAction,false,userHash,responseBodyArrayList);
 		}
 		// Display Insert Date Form
 		public void displayInsertDateForm(Hashtable userHash, ArrayList responseBodyArrayList) {
 			string sCommand = (string) userHash["Command"];
-		 	BeginHtmlForm("post",true,"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?createDate",responseBodyArrayList);
+		 	BeginHtmlForm("post",true,"http://" +  c.sMyIPAddress + "/Default.aspx?createDate",responseBodyArrayList);
 		 	AppendHtmlHeading("Insert Calendar Date",true,false,2,userHash,responseBodyArrayList);
   		BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Calendars consist of a time-ordered series of different kinds of dates.",true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the following menu to choose the kind of date you want to add to the calendar.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Calendars consist of a time-ordered series of different kinds of dates.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menu to choose the kind of date you want to add to the calendar.",true,responseBodyArrayList);
 		 	BeginHtmlDropdownMenu("Category",1,responseBodyArrayList);
 		 	AppendHtmlDropdownMenu("1","Class",false,responseBodyArrayList);
 		 	AppendHtmlDropdownMenu("2","Holiday",false,responseBodyArrayList);
@@ -408,14 +407,14 @@ namespace Serf {
 		 	AppendHtmlDropdownMenu("4","Vacation",false,responseBodyArrayList);
 		 	AppendHtmlDropdownMenu("5","Announcement",false,responseBodyArrayList);
 		 	ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Create button to create the date,",true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"or scroll down for other options.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Create button to create the date,",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"or scroll down for other options.",true,responseBodyArrayList);
 		 	AppendHtmlSubmitButton("Create",false,responseBodyArrayList);
 		 	string sDateID = sCommand.Substring(10);
 		 	AppendHtmlField(null,3,"DateID",sDateID,0,0,true,responseBodyArrayList); 
 		 	ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
 		 	ConcludeHtmlForm(true,responseBodyArrayList);
-		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Display Create Date Form
 		public void displayCreateDateForm(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -427,7 +426,7 @@ namespace Serf {
 			if (bIncomplete) {
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because a required field was missing.<p>",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because a required field was missing.<p>",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
         		editCalendar(0,userHash,responseBodyArrayList); 
@@ -436,7 +435,7 @@ namespace Serf {
 			string sCol2BG = (string) userHash["Col2BG"];
 			string sFillColor2 = (string) userHash["FillColor2"];
 			string sTitle = "";
-			string sActionHref = "http://" +  utilityOptions.sMyIPAddress;
+			string sActionHref = "http://" +  c.sMyIPAddress;
 			if (sCategory.CompareTo("1") == 0) {
 				sTitle = "Insert a Class Date";
 				sActionHref = sActionHref + "/Default.aspx?insertDateClass";
@@ -457,7 +456,7 @@ namespace Serf {
  			AppendHtmlHeading(sTitle,true,false,2,userHash,responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
 		 	// "Year, month, date" fields render
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, date, hour, minute, and second, if any.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, date, hour, minute, and second, if any.",true,responseBodyArrayList);
 			// "Year" menu
 			BeginHtmlDropdownMenu("Year",1,responseBodyArrayList);
 			JavaDate dt = new JavaDate();
@@ -493,7 +492,7 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",false,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;&nbsp;",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;&nbsp;",false,responseBodyArrayList);
 		 	// "Hour" menu
  			BeginHtmlDropdownMenu("Hour",1,responseBodyArrayList);
 			for (int j=0; j<=23; j++) {
@@ -501,7 +500,7 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",false,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
 		 	// "Minute" menu
  			BeginHtmlDropdownMenu("Minute",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -509,7 +508,7 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",false,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
 		 	// "Second" menu
  			BeginHtmlDropdownMenu("Second",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -518,12 +517,12 @@ namespace Serf {
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
 			if (sCategory.CompareTo("1") != 0) {
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
 				AppendHtmlTextArea("Title",2,30,null,true,false,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear on screen",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"along with this date.  The text may contain HTML tags.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear on screen",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"along with this date.  The text may contain HTML tags.",true,responseBodyArrayList);
 				AppendHtmlTextArea("Text",3,70,null,true,false,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"In what format do you want the text to flow onto the screen?",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"In what format do you want the text to flow onto the screen?",true,responseBodyArrayList);
 				BeginHtmlSizedTable(true,0,0,1,0,"",sFillColor2,responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList,2,1,"",null);
@@ -541,17 +540,17 @@ namespace Serf {
 				ConcludeHtmlTableCell(responseBodyArrayList);
 				ConcludeHtmlTableRow(responseBodyArrayList);
 				ConcludeHtmlTable(responseBodyArrayList,true);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
 				AppendHtmlRadioButton("Columns","1",true,"Display the Title Column",responseBodyArrayList);
 				AppendHtmlRadioButton("Columns","2",false,"Fill the Screen",responseBodyArrayList);
 			} // endif
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this item, or scroll down for other options.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this item, or scroll down for other options.",true,responseBodyArrayList);
 		 	AppendHtmlSubmitButton("Insert",false,responseBodyArrayList);
 		 	AppendHtmlField(null,3,"DateID",sDateID,0,0,true,responseBodyArrayList);  // same value
 		 	AppendHtmlField(null,3,"Category",sCategory,0,0,true,responseBodyArrayList);  // same value
 		 	ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); ConcludeHtmlForm(true,responseBodyArrayList);
-		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Display Jumpstart Date Form
 		public void displayJumpstartDateForm(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -561,13 +560,13 @@ namespace Serf {
 				return;
 			}
 			string sCol2BG = (string) userHash["Col2BG"];
-			string sActionHref = "http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?jumpstartClassDates";
+			string sActionHref = "http://" +  c.sMyIPAddress + "/Default.aspx?jumpstartClassDates";
 		 	BeginHtmlForm("post",true,sActionHref,responseBodyArrayList);
 		 	AppendHtmlHeading("Class Dates Jumpstarter",true,false,2,userHash,responseBodyArrayList);
   		 	BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The class dates jumpstarter enables you to enter a series of class dates",true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"into your calendar, all in one step.  To begin, use the following menus",true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"to set the year, month, and date of the first class you want to insert.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The class dates jumpstarter enables you to enter a series of class dates",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"into your calendar, all in one step.  To begin, use the following menus",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"to set the year, month, and date of the first class you want to insert.",true,responseBodyArrayList);
 			// "Year" menu
 			BeginHtmlDropdownMenu("Year",1,responseBodyArrayList);
 			JavaDate dt = new JavaDate();
@@ -603,14 +602,14 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",false,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the following menu to tell Serf how many class dates you want to insert.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menu to tell Serf how many class dates you want to insert.",true,responseBodyArrayList);
 			BeginHtmlDropdownMenu("Number",1,responseBodyArrayList);
 			for (int j=1; j<=100; j++) {
 				k = j;
 				AppendHtmlDropdownMenu(k+"",k+"",false,responseBodyArrayList);
 			} 
  			ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the check boxes to indicate which days of the week you want included.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the check boxes to indicate which days of the week you want included.",true,responseBodyArrayList);
 			BeginHtmlSizedTable(true,0,0,1,0,"",sCol2BG,responseBodyArrayList);
 			BeginHtmlTableRow(responseBodyArrayList);
 			BeginHtmlTableCell(responseBodyArrayList,2,1,"",null);
@@ -641,14 +640,14 @@ namespace Serf {
 			AppendHtmlCheckbox("Saturdays","Yes",false,"Saturdays",false,responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList); ConcludeHtmlTableRow(responseBodyArrayList);
 			ConcludeHtmlTable(responseBodyArrayList,true);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Jumpstart button to insert the class dates, or scroll down for other options.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Jumpstart button to insert the class dates, or scroll down for other options.",true,responseBodyArrayList);
 		 	AppendHtmlSubmitButton("Jumpstart",false,responseBodyArrayList);
 		 	AppendHtmlField(null,3,"CalendarID",iCalendar + "",0,0,true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"After Serf jumpstarts the calendar, you will be able to use the",true,responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"calendar editing options to do any fine-tuning you desire.",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"After Serf jumpstarts the calendar, you will be able to use the",true,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"calendar editing options to do any fine-tuning you desire.",true,responseBodyArrayList);
 		 	ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 		 	ConcludeHtmlForm(true,responseBodyArrayList);
-		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+		 	AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Jumpstart Class Dates
 		public void jumpstartClassDates(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -677,7 +676,7 @@ namespace Serf {
 			if (bIncomplete) {
 				AppendHtmlHeading("Dates Not Jumpstarted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The dates were not inserted because the Jumpstart Class Dates form was invalid.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The dates were not inserted because the Jumpstart Class Dates form was invalid.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
         		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1038,11 +1037,11 @@ namespace Serf {
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
 			if (iNumDatesAdded > 0) {
 				sFeedbackMessage = "" + iNumDatesAdded  + " dates were added to the course calendar.";
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sFeedbackMessage,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sFeedbackMessage,true,responseBodyArrayList);
 			}
 			if (iNumDatesNotAdded > 0) {
 				sFeedbackMessage = "" + iNumDatesNotAdded  + " dates already existed and were not duplicated on the course calendar.";
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sFeedbackMessage,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sFeedbackMessage,true,responseBodyArrayList);
 			}
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 	  		// Show the calendar.
@@ -1084,7 +1083,7 @@ namespace Serf {
 			if (bIncomplete) {
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because the Insert Date page was invalid.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because the Insert Date page was invalid.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
        		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1120,7 +1119,7 @@ namespace Serf {
 			if (sCategory == null || sCategory.CompareTo("") == 0) {
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because no category was specified.<p>",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because no category was specified.<p>",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
         		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1130,7 +1129,7 @@ namespace Serf {
 				if (sTitle == null || sTitle.CompareTo("") == 0) {
 					AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 					BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-					AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because no title was entered.<p>",true,responseBodyArrayList);
+					AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because no title was entered.<p>",true,responseBodyArrayList);
 					ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                     // re-display Edit Calendar Layout
             		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1141,7 +1140,7 @@ namespace Serf {
 			if (sYear == null || sYear.CompareTo("") == 0) {
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because no date was entered.<p>",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because no date was entered.<p>",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
         		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1196,7 +1195,7 @@ namespace Serf {
 			}
 			string sDateType = "" + iMyType;
 			string sTitle = "";
-			string sActionHref = "http://" +  utilityOptions.sMyIPAddress;
+			string sActionHref = "http://" +  c.sMyIPAddress;
 			if (sDateType.CompareTo("1") == 0) {
 				sTitle = "Edit a Class Date";
 				sActionHref = sActionHref + "/Default.aspx?editDateClass";
@@ -1217,7 +1216,7 @@ namespace Serf {
      		AppendHtmlHeading(sTitle,true,false,2,userHash,responseBodyArrayList);
      		BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
 			// "Year, month, date" fields render
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, date, hour, minute, and second, if any.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, date, hour, minute, and second, if any.",true,responseBodyArrayList);
 			// "Year" menu.
 			BeginHtmlDropdownMenu("Year",1,responseBodyArrayList);
 			JavaDate javaDate = new JavaDate(myDate);
@@ -1312,7 +1311,7 @@ namespace Serf {
 				}
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;&nbsp;",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;&nbsp;&nbsp;",false,responseBodyArrayList);
 			// Hour menu
  			BeginHtmlDropdownMenu("Hour",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -1324,7 +1323,7 @@ namespace Serf {
 				}
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
 			// Minute menu
  			BeginHtmlDropdownMenu("Minute",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -1336,7 +1335,7 @@ namespace Serf {
 				}
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,":",false,responseBodyArrayList);
 			// Second menu
  			BeginHtmlDropdownMenu("Second",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -1349,15 +1348,15 @@ namespace Serf {
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
 			if (sDateType.CompareTo("1") != 0) {
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
 				AppendHtmlTextArea("Title",2,30,sMyTitle,false,true,userHash,responseBodyArrayList); // Convert only, since verified previously when submitted.
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear on screen",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"along with this date.  The text may contain HTML tags.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear on screen",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"along with this date.  The text may contain HTML tags.",true,responseBodyArrayList);
 				if (sInfo.StartsWith("~~file~~")){
 					sInfo = ConvertHtmlHexCodesToChars(GetSegmentsFromLongStringIntoString(sInfo.Substring(8),false,userHash,responseBodyArrayList),false);
 				} // endif LongString stored in table LongStrings
 				AppendHtmlTextArea("Text",6,70,sInfo,true,false,userHash,responseBodyArrayList); // Convert only - submitted before. 
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"In what format do you want this content to flow onto the screen?",true,responseBodyArrayList); 
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"In what format do you want this content to flow onto the screen?",true,responseBodyArrayList); 
 				BeginHtmlSizedTable(true,0,0,1,0,"",sFillColor2,responseBodyArrayList);
 				BeginHtmlTableRow(responseBodyArrayList);
 				BeginHtmlTableCell(responseBodyArrayList,2,1,"",null);
@@ -1378,19 +1377,19 @@ namespace Serf {
 				ConcludeHtmlTableCell(responseBodyArrayList);
 				ConcludeHtmlTableRow(responseBodyArrayList);
 				ConcludeHtmlTable(responseBodyArrayList,true);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Do you want the title to appear in the left column alongside this item,",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"or would you like this item to fill the screen with no column on the left?",true,responseBodyArrayList);
 				bflag = false; if (iColumns < 2) { bflag = true; }
 				AppendHtmlRadioButton("Columns","1",bflag,"Display the Title Column",responseBodyArrayList);
 				bflag = false; if (iColumns == 2) { bflag = true; }
 				AppendHtmlRadioButton("Columns","2",bflag,"Fill the Screen",responseBodyArrayList);
 			}
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Edit button to record the changes, or scroll down for other options.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Edit button to record the changes, or scroll down for other options.",true,responseBodyArrayList);
 			AppendHtmlSubmitButton("Edit",false,responseBodyArrayList);
 	 		AppendHtmlField("",3,"DateID",sDateID,0,0,true,responseBodyArrayList);  // same value.
 		 	AppendHtmlField("",3,"Category",sDateType,0,0,true,responseBodyArrayList);  // same value.
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); ConcludeHtmlForm(true,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
   	// Make Edit Class Date
   	public void editDateClass(Hashtable userHash, ArrayList responseBodyArrayList){
@@ -1443,7 +1442,7 @@ namespace Serf {
 			if (sCategory==null || sCategory.CompareTo("") == 0) {
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because no category was specified.<p>",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because no category was specified.<p>",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                 // re-display Edit Calendar Layout
         		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1453,7 +1452,7 @@ namespace Serf {
 				if (sTitle == null || sTitle.CompareTo("") == 0) { 
 					AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 					BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-					AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not inserted because no title was entered.<p>",true,responseBodyArrayList);
+					AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not inserted because no title was entered.<p>",true,responseBodyArrayList);
 					ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
                     // re-display Edit Calendar Layout
             		editCalendar(0,userHash,responseBodyArrayList); 
@@ -1481,17 +1480,17 @@ namespace Serf {
 			if (sTextErr != null) {
 		 		AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not submitted because the text contains a syntax error.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not submitted because the text contains a syntax error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 				AppendHtmlNewParagraph(responseBodyArrayList);
-  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// If the text is held in a file, rename the file after this date.
-			string sLongStringDir = utilityOptions.sSerfTextDirectory;
+			string sLongStringDir = c.sSerfTextDirectory;
 			if (sText.StartsWith("~~file~~")){
 				string sMediumFileName = "Calendar" + intCalendarID + "Date" + instanceJavaDate.getTime() + ".txt" ;
 				string sFilenamePath = sLongStringDir + sMediumFileName;
@@ -1505,13 +1504,13 @@ namespace Serf {
 			if (sTextErr != null) {
 		 		AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not submitted because the title contains a syntax error.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not submitted because the title contains a syntax error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 				AppendHtmlNewParagraph(responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// ***** Enter it in the database.
@@ -1525,8 +1524,8 @@ namespace Serf {
 			}
 			// Text longer than 252 characters goes to the long strings table.
 			if (sText.Length > 252) {
-				DeleteLongStringFromLongStringsTable(utilityOptions.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,instanceJavaDate.getTime()+"","",userHash,responseBodyArrayList);
-				if (!PutStringIntoLongStringsTable(sText,utilityOptions.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,instanceJavaDate.getTime()+"","",userHash,responseBodyArrayList)) {
+				DeleteLongStringFromLongStringsTable(c.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,instanceJavaDate.getTime()+"","",userHash,responseBodyArrayList);
+				if (!PutStringIntoLongStringsTable(sText,c.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,instanceJavaDate.getTime()+"","",userHash,responseBodyArrayList)) {
 					AppendHtmlTotalFeedbackMessage("Store a Long String","A problem occurred recording the event.","The former long string could not be written to the long string table.","Please tell your Serf administrator about this.","",userHash,responseBodyArrayList);
 					return;
 				} // endif LongString not stored in table LongStrings
@@ -1546,10 +1545,10 @@ namespace Serf {
 			}
 			// Else, announce an error.
 	 		AppendHtmlHeading("Date Not Modified",true,false,2,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The sql command to modify the date failed.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The sql command to modify the date failed.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
   	}		
 		// Insert Date Into Calendar (Common Routine)
 		public void insertDateIntoCalendar(string sCategory, string sText, string sFormat, JavaDate dateMilliseconds,string sTitle, string sColumns,int intCalendarID, Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -1564,17 +1563,17 @@ namespace Serf {
 			if (sTextErr != null) {
 		 		AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not submitted because the text contains a syntax error.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not submitted because the text contains a syntax error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 				AppendHtmlNewParagraph(responseBodyArrayList);
-  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// If the text is held in a file, rename the file after this date.
-			string sLongStringDir = utilityOptions.sSerfTextDirectory;
+			string sLongStringDir = c.sSerfTextDirectory;
 			if (sText.StartsWith("~~file~~")){
 				string sMediumFileName = "Calendar" + intCalendarID + "Date" + dateMilliseconds.getTime() + ".txt" ;
 				string sFilenamePath = sLongStringDir + sMediumFileName;
@@ -1588,13 +1587,13 @@ namespace Serf {
 			if (sTextErr != null) {
 		 		AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was not submitted because the title contains a syntax error.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was not submitted because the title contains a syntax error.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The error message reads as follows:",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sTextErr,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please press your browser's Back button and correct this error.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 				AppendHtmlNewParagraph(responseBodyArrayList);
-  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+  				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// ***** Enter it in the database (grab a new serial number first from the sequence.)
@@ -1608,8 +1607,8 @@ namespace Serf {
 			}
 			// Text longer than 252 characters goes to the long strings table.
 			if (sText.Length > 252) {
-				DeleteLongStringFromLongStringsTable(utilityOptions.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList);
-				if (!PutStringIntoLongStringsTable(sText,utilityOptions.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList)) {
+				DeleteLongStringFromLongStringsTable(c.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList);
+				if (!PutStringIntoLongStringsTable(sText,c.CALENDARSTRINGS,intCalendarID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList)) {
 					AppendHtmlTotalFeedbackMessage("Store a Long String","A problem occurred recording the event.","The former long string could not be written to the long string table.","Please tell your Serf administrator about this.","",userHash,responseBodyArrayList);
 					return;
 				} // endif LongString not stored in table LongStrings
@@ -1636,10 +1635,10 @@ namespace Serf {
 
 			// Else, announce an error.
 	 		AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The sql command to insert the date failed.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The sql command to insert the date failed.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Delete Date
 		public void deleteDate(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -1661,10 +1660,10 @@ namespace Serf {
 			int rowsaffected = SubmitSQLExecuteNonQuery(strSql,userHash);
 			if (rowsaffected==0) {
 				AppendHtmlHeading("Date Not Deleted",true,false,2,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The sql command to delete the date failed.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The sql command to delete the date failed.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Please inform your Serf system staff of this problem.",true,responseBodyArrayList);
 				AppendHtmlNewParagraph(responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			// Force a refresh of the calendar.
@@ -1682,7 +1681,7 @@ namespace Serf {
 			int iCurrentDate = dt.getDate();
 			displayGutsOfAddToPersonalCalendarForm(0,iCurrentYear,iCurrentMonth,iCurrentDate,
 				0,0,"","",0,0,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Display Edit Personal Date Form
 		public void displayEditPersonalDateForm(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -1739,7 +1738,7 @@ namespace Serf {
 			iMinute = dt.getMinutes();
 			displayGutsOfAddToPersonalCalendarForm(iDateType,iYear,iMonth,iDate,
 				iHour,iMinute,sTitle,sMessage,iForewarn,iDateID,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Delete date from personal calendar in StudentScheduleEditor
 		public void deletePersonalDate(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -1767,20 +1766,20 @@ namespace Serf {
 			if (rowsaffected!=0) {
 				AppendHtmlHeading("Personal Date Deleted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"The date was deleted from your calendar as requested.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Printed below are any remaining dates on your personal calendar.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"To delete another date, click the Delete button for that date,",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"or scroll down to the options panel for other features.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"The date was deleted from your calendar as requested.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Printed below are any remaining dates on your personal calendar.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"To delete another date, click the Delete button for that date,",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"or scroll down to the options panel for other features.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 				displayPersonalCalendar(1,0,userHash,responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}
 			AppendHtmlTotalFeedbackMessage("Date Not Deleted","The date could not be deleted due to a system problem.","Please inform your instructor about this.","It is not your fault.","",userHash,responseBodyArrayList);   
 		}
 		// Display add to personal calendar form
 		public void displayGutsOfAddToPersonalCalendarForm(int iSeedCategory,int iSeedYear,int iSeedMonth,int iSeedDate,int iSeedHour,int iSeedMinute,string sSeedTitle,string sSeedText,int iSeedForewarn,int iEditingDateID,Hashtable userHash,ArrayList responseBodyArrayList) {
-			string sActionURL = "http://" +  utilityOptions.sMyIPAddress;
+			string sActionURL = "http://" +  c.sMyIPAddress;
 			// let server side software know that a new date is being entered, or an old one updated.
 			sActionURL = sActionURL + "/Default.aspx?insertPersonalDate";
 			BeginHtmlForm("post",true,sActionURL,responseBodyArrayList);
@@ -1790,8 +1789,8 @@ namespace Serf {
 				AppendHtmlHeading("Change Date on Personal Calendar",true,false,2,userHash,responseBodyArrayList);
 			}
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"<p>Calendars consist of a time-ordered series of different kinds of dates.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Pull down the following menu and choose the kind of date you want to put on the calendar.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"<p>Calendars consist of a time-ordered series of different kinds of dates.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Pull down the following menu and choose the kind of date you want to put on the calendar.",true,responseBodyArrayList);
 			// "Category" render.
 			BeginHtmlDropdownMenu("Category",1,responseBodyArrayList);
 			bool bMySelected = false;
@@ -1809,11 +1808,11 @@ namespace Serf {
 			AppendHtmlDropdownMenu("6","Job",bMySelected,responseBodyArrayList);
 			ConcludeHtmlDropdownMenu(responseBodyArrayList);
 			// "Year, month, date" fields render
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, and date.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use the following menus to set the year, month, and date.",true,responseBodyArrayList);
 			JavaDate instanceJavaDate = new JavaDate();
 			long lToday = instanceJavaDate.getTime();
 			string sToday = "Today's date is " +  SerfDateString(lToday,false,false) + ".";
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sToday,true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sToday,true,responseBodyArrayList);
 			BeginHtmlDropdownMenu("Year",1,responseBodyArrayList);
 			int k = 0;
 			for (int j=1998; j<2011 || j<=iSeedYear || j<=instanceJavaDate.getYear()+1900; j++) {
@@ -1856,8 +1855,8 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",bMySelected,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You may also set the hour and minute, or leave them set to zero if the time doesn't matter.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Hour",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You may also set the hour and minute, or leave them set to zero if the time doesn't matter.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Hour",false,responseBodyArrayList);
 			// "Hour" menu
  			BeginHtmlDropdownMenu("Hour",1,responseBodyArrayList);
 			for (int j=0; j<=23; j++) {
@@ -1866,7 +1865,7 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",bMySelected,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-		 	AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Minute",false,responseBodyArrayList);
+		 	AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Minute",false,responseBodyArrayList);
 			// "Minute" menu
  			BeginHtmlDropdownMenu("Minute",1,responseBodyArrayList);
 			for (int j=0; j<=59; j++) {
@@ -1876,17 +1875,17 @@ namespace Serf {
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
 			// "Title" render
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Enter the title, or heading, that will identify this date:",true,responseBodyArrayList);
 			AppendHtmlField("",1,"Title",sSeedTitle,30,80,true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"on screen along with this date.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You may supply an optional block of text to appear",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"on screen along with this date.",true,responseBodyArrayList);
 			if (sSeedText.StartsWith("~~file~~")){
 				sSeedText = ConvertHtmlHexCodesToChars(GetSegmentsFromLongStringIntoString(sSeedText.Substring(8),false,userHash,responseBodyArrayList),false);
 			} // endif LongString stored in table LongStrings
 			// Enter it in a write-in text area.
 			AppendHtmlTextArea("Text",6,70,sSeedText,true,false,userHash,responseBodyArrayList); // Convert on write-back - submitted previously.
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"How many days prior to this date do you want Serf to begin reminding you about this?",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Forewarn",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"How many days prior to this date do you want Serf to begin reminding you about this?",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Forewarn",false,responseBodyArrayList);
 			BeginHtmlDropdownMenu("Forewarn",1,responseBodyArrayList);
 			for (int j=0; j<=90; j++) {
 				k = j;
@@ -1894,9 +1893,9 @@ namespace Serf {
 				AppendHtmlDropdownMenu(k+"",k+"",bMySelected,responseBodyArrayList);
 			} // end for
 	 		ConcludeHtmlDropdownMenu(responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"days prior",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"days prior",false,responseBodyArrayList);
 			// "Submit Button" render
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this item, or scroll down for other options.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Click the Insert button to insert this item, or scroll down for other options.",true,responseBodyArrayList);
 			AppendHtmlSubmitButton("Insert",false,responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 			string sTemp = iEditingDateID + "";
@@ -1951,10 +1950,10 @@ namespace Serf {
 				if (sForewarn == null) { iEnteredForewarn = 0; } else { iEnteredForewarn = Convert.ToInt32(sForewarn); }
 				AppendHtmlHeading("Date Not Inserted",true,false,2,userHash,responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sErrorMessage,true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sErrorMessage,true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList); 
 				displayGutsOfAddToPersonalCalendarForm(iCategory,iEnteredYear,iEnteredMonth,iEnteredDate,iEnteredHour,iEnteredMinute,sMyTitle,sMyText,iEnteredForewarn,0,userHash,responseBodyArrayList);
-				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+				AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 				return;
 			}  // End Errors 
 			int iYear = Convert.ToInt32(sYear);
@@ -1977,7 +1976,7 @@ namespace Serf {
 		// Insert Date Into Personal Calendar (Common Routine)
 		public void insertDateIntoPersonalCalendar(string sCategory, string sText, JavaDate dateMilliseconds, string sTitle,int iForewarn,int iReplacingDateID,Hashtable userHash,ArrayList responseBodyArrayList) {
 			int iUserID = (int) userHash["ID"];
-			string sLongStringDir = utilityOptions.sSerfTextDirectory;
+			string sLongStringDir = c.sSerfTextDirectory;
 			// ***** Before we begin, verify the title and the HTML text in input area.
 			string sTextErr = "";
             sTextErr = VerifyHtmlInString(sText,userHash,responseBodyArrayList);
@@ -1994,8 +1993,8 @@ namespace Serf {
 			// ***** Enter it in the database.
 			// Text longer than 252 characters goes to the long strings table.
 			if (sText.Length > 252) {
-				DeleteLongStringFromLongStringsTable(utilityOptions.USERCALENDARSTRINGS,iUserID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList);
-				if (!PutStringIntoLongStringsTable(sText,utilityOptions.USERCALENDARSTRINGS,iUserID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList)) {
+				DeleteLongStringFromLongStringsTable(c.USERCALENDARSTRINGS,iUserID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList);
+				if (!PutStringIntoLongStringsTable(sText,c.USERCALENDARSTRINGS,iUserID,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,-1,dateMilliseconds.getTime()+"","",userHash,responseBodyArrayList)) {
 					AppendHtmlTotalFeedbackMessage("Store a Long String","A problem occurred recording the event.","The former long string could not be written to the long string table.","Please tell your Serf administrator about this.","",userHash,responseBodyArrayList);
 					return;
 				} // endif LongString not stored in table LongStrings
@@ -2030,21 +2029,21 @@ namespace Serf {
 		public void displayDeleteFromPersonalCalendarForm(Hashtable userHash, ArrayList responseBodyArrayList) {
 			AppendHtmlHeading("Delete a Personal Date",true,false,2,userHash,responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Printed below are the dates on your personal calendar.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"To delete a date, click the Delete button for that date.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Printed below are the dates on your personal calendar.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"To delete a date, click the Delete button for that date.",true,responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 			displayPersonalCalendar(1,0,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Display edit personal calendar form
 		public void displayEditPersonalCalendarForm(Hashtable userHash, ArrayList responseBodyArrayList) {
 			AppendHtmlHeading("Change a Personal Date",true,false,2,userHash,responseBodyArrayList);
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Printed below are the dates on your personal calendar.",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"To change a date, click the Edit button for that date.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Printed below are the dates on your personal calendar.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"To change a date, click the Edit button for that date.",true,responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 			displayPersonalCalendar(2,0,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Daily Calendar
 		public void displayDailyCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -2079,7 +2078,7 @@ namespace Serf {
 				AppendHtmlHeading("Daily Calendar",true,false,2,userHash,responseBodyArrayList);
 			}
 			displayPersonalCalendar(iViewmode,iDeleteid,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}  // End displayDailyCalendar
 		// Weekly Calendar
 		public void displayWeeklyCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -2092,7 +2091,7 @@ namespace Serf {
 			}
 			AppendHtmlHeading("Weekly Calendar",true,false,2,userHash,responseBodyArrayList);
 			displayPersonalCalendar(4,iDeleteid,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}  // End displayWeekCalendar
 		// Monthly Calendar
 		public void displayMonthlyCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -2105,7 +2104,7 @@ namespace Serf {
 			}
 			AppendHtmlHeading("Monthly Calendar",true,false,2,userHash,responseBodyArrayList);
 			displayPersonalCalendar(5,iDeleteid,userHash,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}  // End displayMonthsCalendar
 		// Create Personal Calendar (displayPersonalCalendar)
 		// View modes: 1-delete list, 2-edit list, 3-daily, 4-weekly, 5-monthly, 6-reminders of the day.
@@ -2131,7 +2130,7 @@ namespace Serf {
 			string sCol1TextColor = (string) userHash["Col1TextColor"];
 			string sCol2TextColor = (string) userHash["Col2TextColor"];
 			string sHeadingColor = (string) userHash["HeadingColor"];
-			string sServerName = utilityOptions.sSerfWebDirectoryURL;
+			string sServerName = c.sSerfWebDirectoryURL;
 			string sDayName = "";
 			string myDateString = "";
 			long lDate = 0;
@@ -2295,7 +2294,7 @@ namespace Serf {
 					JavaDate instanceWeekViewDate = new JavaDate(iCurrentYear,iCurrentMonth,(iCurrentDate-iDaysSinceFirstDayOfWeek+j));
 					lDate = instanceWeekViewDate.getTime();
 	   				myDateString = SerfDateString(lDate,true,false).Substring(4);
-					AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
+					AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 				}
 				BeginHtmlTableRow(responseBodyArrayList);
@@ -2422,10 +2421,10 @@ namespace Serf {
 						sPretext = sPretext + ">&nbsp;";
 						if (sIconSrc == null || sIconSrc.CompareTo("") == 0) { sPretext = "&nbsp"; } 
 						if (iViewMode == 1) { // Personal date deletion feature
-							string sDateAction = "http://" + utilityOptions.sMyIPAddress + "/Default.aspx?DeletePersonalDate" + iDateid;
+							string sDateAction = "http://" + c.sMyIPAddress + "/Default.aspx?DeletePersonalDate" + iDateid;
 							sPretext  = sPretext + "<a href=\"" + sDateAction + "\">Delete</a>&nbsp;";
 						} else if (iViewMode == 2) { // Change Personal Date feature
-							string sDateAction = "http://" + utilityOptions.sMyIPAddress + "/Default.aspx?EditPersonalDate" + iDateid;
+							string sDateAction = "http://" + c.sMyIPAddress + "/Default.aspx?EditPersonalDate" + iDateid;
 							sPretext  = sPretext + "<a href=\"" + sDateAction + "\">Edit</a>&nbsp;";
 						}
 						sPretext = sPretext + sDateType + ": " + myDateString;
@@ -2438,14 +2437,14 @@ namespace Serf {
 							BeginHtmlSizedTable(true,iColBorder,iColCellSpacing,iColCellPadding,0,"600","",responseBodyArrayList);
 							BeginHtmlTableRow(responseBodyArrayList);
 							BeginHtmlTableCell(responseBodyArrayList,2,3,"\"20%\"",sCol1BG);
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sDateType,false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sDateType,false,responseBodyArrayList);
 							ConcludeHtmlTableCell(responseBodyArrayList);
 							BeginHtmlTableCell(responseBodyArrayList,0,0,null,sCol2BG);
 							if (sOutputMessage.StartsWith("~~file~~")){
-								AppendHtmlLongString(sOutputMessage.Substring(8),true,utilityOptions.COL2TEXTCOLOR,userHash,responseBodyArrayList);
+								AppendHtmlLongString(sOutputMessage.Substring(8),true,c.COL2TEXTCOLOR,userHash,responseBodyArrayList);
 							} //endif LongString stored in table LongStrings
                             else if (sOutputMessage.CompareTo("") != 0) {
-                            AppendHtmlText("",utilityOptions.COL2TEXTCOLOR,userHash,ReplaceSerfSpecialCodesInText(sOutputMessage,userHash,responseBodyArrayList),false,responseBodyArrayList);
+                            AppendHtmlText("",c.COL2TEXTCOLOR,userHash,ReplaceSerfSpecialCodesInText(sOutputMessage,userHash,responseBodyArrayList),false,responseBodyArrayList);
 							}
                             ConcludeHtmlTableCell(responseBodyArrayList);
 							ConcludeHtmlTableRow(responseBodyArrayList);
@@ -2463,7 +2462,7 @@ namespace Serf {
 							iFillExcessToThisColumn = dayNumberOffset - iWeekColumnPointer;
 							if (iFillExcessToThisColumn > 0) {
 								if (bLookAhead) {
-									AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+									AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 								}
 								bLookAhead = false;
 								ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2491,7 +2490,7 @@ namespace Serf {
 									bLoopFlag = true;
 								} else if (iWeekColumnPointer != 0) { // An odd cell to fill.
 									if (bLookAhead) {
-										AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+										AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 									}
 									bLookAhead = false;
 									ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2505,7 +2504,7 @@ namespace Serf {
 									int iColumnOffset = DaysSinceBaseline(lWeekStart,instanceNextCalendarColumnDate.getTime());
 									if (dayNumberOffset > iColumnOffset) {
 										if (bLookAhead) {
-											AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+											AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 										}
 										ConcludeHtmlTableCell(responseBodyArrayList);
 										bLookAhead = false;
@@ -2542,7 +2541,7 @@ namespace Serf {
 							sPretext = sPretext + ">&nbsp;";
 							if (sIconSrc == null || sIconSrc.CompareTo("") == 0) { sPretext = "&nbsp"; } 
 							if (sOutputMessage.CompareTo("") != 0) {
-								string sDateAction = "http://" + utilityOptions.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
+								string sDateAction = "http://" + c.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
 								string suffix = "</a>";
 								sPretext  = sPretext + "<a href=\"" + sDateAction + "\">" + sOutputTitle + 
 									suffix;
@@ -2550,7 +2549,7 @@ namespace Serf {
 								sPretext  = sPretext + sOutputTitle;
 							}
 							sPretext = sPretext + "<br>";
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
 							bLookAhead = false;
 						}
 					} // endif date in range
@@ -2561,7 +2560,7 @@ namespace Serf {
 							dayNumberOffset = DaysSinceBaseline(lOpenMonthCellDate,lCalendarTime);
 							if (dayNumberOffset > 1) {
 								if (bLookAhead) {
-									AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+									AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 								}
 								bLookAhead = false;
 								ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2583,7 +2582,7 @@ namespace Serf {
 					   						myDateString = SerfDateString(lDate,true,false).Substring(4);
 									   		if (lDate < lStartOfThisMonth || lDate >= lStartOfMonthAfterThisMonth) { sCellColor = sTableColor; } else { sCellColor = sCol1BG; }
 											BeginHtmlTableCell(responseBodyArrayList,2,2,"",sCellColor);
-											AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
+											AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
 											ConcludeHtmlTableCell(responseBodyArrayList);
 										}
 										BeginHtmlTableRow(responseBodyArrayList);
@@ -2614,7 +2613,7 @@ namespace Serf {
 										if (lOpenMonthCellDate > 0) {
 											lOpenMonthCellDate = 0;
 											if (bLookAhead) {
-												AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+												AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 											}
 											bLookAhead = false;
 											ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2626,7 +2625,7 @@ namespace Serf {
 											myDateString = SerfDateString(lDate,true,false).Substring(4);
 											if (lDate < lStartOfThisMonth || lDate >= lStartOfMonthAfterThisMonth) { sCellColor = sTableColor; } else { sCellColor = sCol1BG; }
 											BeginHtmlTableCell(responseBodyArrayList,2,2,"",sCellColor);
-											AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
+											AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
 											ConcludeHtmlTableCell(responseBodyArrayList);
 										}
 										BeginHtmlTableRow(responseBodyArrayList);
@@ -2634,7 +2633,7 @@ namespace Serf {
 									if (lOpenMonthCellDate > 0) {
 										lOpenMonthCellDate = 0;
 										if (bLookAhead) {
-											AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+											AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 										}
 										bLookAhead = false;
 										ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2648,7 +2647,7 @@ namespace Serf {
 									int dayNumberOffsetTest = DaysSinceBaseline(lDate,lCalendarTime);
 									if (dayNumberOffsetTest > 0) {
 										if (bLookAhead) {
-											AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+											AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 										}
 										bLookAhead = false;
 										ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2685,7 +2684,7 @@ namespace Serf {
 							sPretext = sPretext + ">&nbsp;";
 							if (sIconSrc == null || sIconSrc.CompareTo("") == 0) { sPretext = "&nbsp"; } 
 							if (sOutputMessage.CompareTo("") != 0) {
-								string sDateAction = "http://" + utilityOptions.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
+								string sDateAction = "http://" + c.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
 								string suffix = "</a>";
 								sPretext  = sPretext + "<a href=\"" + sDateAction + "\">" + sOutputTitle + 
 									suffix;
@@ -2693,7 +2692,7 @@ namespace Serf {
 								sPretext  = sPretext + sOutputTitle;
 							}
 							sPretext = sPretext + "<br>";
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
 							bLookAhead = false;
 						}
 					} // endif date in range
@@ -2703,7 +2702,7 @@ namespace Serf {
 			if (iViewMode == 4) {
 				if (iWeekColumnPointer != 0) {
 					if (bLookAhead) {
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 					}
 					bLookAhead = false;
 					ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2712,7 +2711,7 @@ namespace Serf {
 					for (int k=iWeekColumnCounter; k<7; k++) {
 						iWeekColumnCounter ++;
 						BeginHtmlTableCell(responseBodyArrayList,2,2,"",sCol2BG);
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);}
 				}
 				ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2722,7 +2721,7 @@ namespace Serf {
 			if (iViewMode == 5) {
 				if (lOpenMonthCellDate != 0) { 
 					if (bLookAhead) {
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 					}
 					bLookAhead = false;
 					ConcludeHtmlTableCell(responseBodyArrayList);
@@ -2742,7 +2741,7 @@ namespace Serf {
 						   		myDateString = SerfDateString(lDate,true,false).Substring(4);
 						   		if (lDate < lStartOfThisMonth || lDate >= lStartOfMonthAfterThisMonth) { sCellColor = sTableColor; } else { sCellColor = sCol1BG; }
 								BeginHtmlTableCell(responseBodyArrayList,2,2,"",sCellColor);
-								AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
+								AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,myDateString,false,responseBodyArrayList);
 								ConcludeHtmlTableCell(responseBodyArrayList);
 							}
 							BeginHtmlTableRow(responseBodyArrayList);
@@ -2760,7 +2759,7 @@ namespace Serf {
 							sPretext = sPretext + sIconSrc + "\">";
 							if (sIconSrc == null || sIconSrc.CompareTo("") == 0) { sPretext = "&nbsp"; } 
 							if (sOutputMessage.CompareTo("") != 0) {
-								string sDateAction = "http://" + utilityOptions.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
+								string sDateAction = "http://" + c.sMyIPAddress + "/Default.aspx?DailyCalendar" + lCalendarTime;
 								string suffix = "</a>";
 								sPretext  = sPretext + "<a href=\"" + sDateAction + "\">" + sOutputTitle + 
 									suffix;
@@ -2768,7 +2767,7 @@ namespace Serf {
 								sPretext  = sPretext + sOutputTitle;
 							}
 							sPretext = sPretext + "<br>";
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sPretext,false,responseBodyArrayList);
 							bLookAhead = false;
 							if (iDateCounter < dateIDArrayList.Count) {
 								iDateCounter ++;
@@ -2782,10 +2781,10 @@ namespace Serf {
 								sIconSrc = getIconForDateType(iType,userHash);
 								sDateType = getCategoryForDateType(iType,userHash);
 							} else {
-								AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+								AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 							}
 						} else {
-							AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
+							AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"&nbsp;",false,responseBodyArrayList);
 						}
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
@@ -2799,9 +2798,9 @@ namespace Serf {
 				AppendHtmlDivider(3,userHash,responseBodyArrayList);
 				AppendHtmlBreak(responseBodyArrayList);
 				BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"There are no dates on your personal calendar.",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"To add a date, scroll down to the Personal",true,responseBodyArrayList);
-				AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Calendar options and choose Add Event.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"There are no dates on your personal calendar.",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"To add a date, scroll down to the Personal",true,responseBodyArrayList);
+				AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Calendar options and choose Add Event.",true,responseBodyArrayList);
 				ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
         	}
 			if (iViewMode == 6) {
@@ -2857,26 +2856,26 @@ namespace Serf {
 						BeginHtmlTableCell(responseBodyArrayList,2,2,"",null);
 						sButtonSrc = (string) userHash["BackButton"];
 						sStringToEmit = "<a href=\"http://";
- 						sStringToEmit = sStringToEmit + utilityOptions.sMyIPAddress + sAheadQuery + "\">";
+ 						sStringToEmit = sStringToEmit + c.sMyIPAddress + sAheadQuery + "\">";
 						sStringToEmit = sStringToEmit + "<img src=\"";
 						if (sButtonSrc != null && !sButtonSrc.StartsWith("http")) { sStringToEmit = sStringToEmit + sServerName; }
 						sStringToEmit = sStringToEmit + sButtonSrc + "\"" + " border=0";
 						sStringToEmit = AppendAltTextTag(sStringToEmit, "BackButtonAltText", userHash);
 						sStringToEmit = sStringToEmit + "></a>";
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sStringToEmit,false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sStringToEmit,false,responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
 					if (sBehindQuery != null) {
 						BeginHtmlTableCell(responseBodyArrayList,2,2,"",null);
 						sButtonSrc = (string) userHash["NextButton"];
 						sStringToEmit = "<a href=\"http://";
-						sStringToEmit = sStringToEmit + utilityOptions.sMyIPAddress + sBehindQuery + "\">";
+						sStringToEmit = sStringToEmit + c.sMyIPAddress + sBehindQuery + "\">";
 						sStringToEmit = sStringToEmit + "<img src=\"";
 						if (sButtonSrc != null && !sButtonSrc.StartsWith("http")) { sStringToEmit = sStringToEmit + sServerName; }
 						sStringToEmit = sStringToEmit + sButtonSrc + "\"" + " border=0";
 						sStringToEmit = AppendAltTextTag(sStringToEmit, "NextButtonAltText", userHash);
 						sStringToEmit = sStringToEmit + "></a>";
-						AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sStringToEmit,false,responseBodyArrayList);
+						AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sStringToEmit,false,responseBodyArrayList);
 						ConcludeHtmlTableCell(responseBodyArrayList);
 					}
 					ConcludeHtmlTableRow(responseBodyArrayList);
@@ -2954,13 +2953,13 @@ namespace Serf {
 			}
 			string sFillColor1 = (string) userHash["FillColor1"];
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-  			BeginHtmlForm("post",true,"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?reconfigureSpecificCalendar",responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Pull down the menu to select the calendar you want",true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"to reconfigure, then click the Reconfigure button.",true,responseBodyArrayList);
+  			BeginHtmlForm("post",true,"http://" +  c.sMyIPAddress + "/Default.aspx?reconfigureSpecificCalendar",responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Pull down the menu to select the calendar you want",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"to reconfigure, then click the Reconfigure button.",true,responseBodyArrayList);
 			BeginHtmlSizedTable(true,1,0,iColCellPadding,0,"",sFillColor1,responseBodyArrayList);
 			BeginHtmlTableRow(responseBodyArrayList);
 			BeginHtmlTableCell(responseBodyArrayList,2,2,"",null);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Calendar",false,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Calendar",false,responseBodyArrayList);
 			AppendHtmlDropdownMenuFedFromTable("CalendarID",1,"CalendarIndex","","","CalendarID","","","Title","","","","","","","","",60,userHash,responseBodyArrayList);
 			ConcludeHtmlTableCell(responseBodyArrayList);
 			ConcludeHtmlTableRow(responseBodyArrayList);
@@ -2969,7 +2968,7 @@ namespace Serf {
 			AppendHtmlSubmitButton("Reconfigure",false,responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 			ConcludeHtmlForm(true,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Display Receiving Form For Calendar Changes
 		public void displayReconfigureSpecificCalendarForm(Hashtable userHash, ArrayList responseBodyArrayList) {
@@ -2993,22 +2992,22 @@ namespace Serf {
 				iColCellPadding = Convert.ToInt32(sColCellPadding);
 			}
 			BeginHtmlGenericFieldFrame(true,"",7,userHash,responseBodyArrayList);
-  			BeginHtmlForm("post",true,"http://" +  utilityOptions.sMyIPAddress + "/Default.aspx?reconfigureCalendar",responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You chose to reconfigure the calendar named",true,responseBodyArrayList);
+  			BeginHtmlForm("post",true,"http://" +  c.sMyIPAddress + "/Default.aspx?reconfigureCalendar",responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You chose to reconfigure the calendar named",true,responseBodyArrayList);
 			string sStatusMessage = ConvertHtmlHexCodesToChars(sOriginalTitle,false) + ".";  // don't convert or-verify - was verified before submission.
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,sStatusMessage,true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,sStatusMessage,true,responseBodyArrayList);
 			AppendHtmlField(null,3,"CalendarID",sCalendarID,0,0,true,responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"Use this menu if you want to change the calendar's owner.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"Use this menu if you want to change the calendar's owner.",true,responseBodyArrayList);
 			AppendHtmlDropdownMenuFedFromTable("OwnerID",1,"Users","","","UserID","UserType < 4","","LastName",", ","FirstName","--","SerfName","","","UserID",sOriginalOwnerID,60,userHash,responseBodyArrayList);
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"You may change the calendar's title by editing the field below.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"You may change the calendar's title by editing the field below.",true,responseBodyArrayList);
 			AppendHtmlField("",1,"Title",ConvertHtmlHexCodesToChars(sOriginalTitle,false),40,80,true,responseBodyArrayList);
 			AppendHtmlNewParagraph(responseBodyArrayList);
-			AppendHtmlText("",utilityOptions.SCREENTEXTCOLOR,userHash,"To register the changes, press the Reconfigure button.",true,responseBodyArrayList);
+			AppendHtmlText("",c.SCREENTEXTCOLOR,userHash,"To register the changes, press the Reconfigure button.",true,responseBodyArrayList);
 			AppendHtmlSubmitButton("Reconfigure",false,responseBodyArrayList);
 			ConcludeHtmlGenericFieldFrame(true,responseBodyArrayList);
 			ConcludeHtmlForm(true,responseBodyArrayList);
-			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,utilityOptions.bCenteringDueToSidebar,responseBodyArrayList);
+			AppendHtmlOptionsForUserTypeAndLevel(true,userHash,c.bCenteringDueToSidebar,responseBodyArrayList);
 		}
 		// Reconfigure a Calendar
 		public void reconfigureCalendar(Hashtable userHash, ArrayList responseBodyArrayList) {
