@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Serf.Tests
 {
-    /// <summary>Logon, accounts and users (issue 5): first start, logon and logoff, registration,
+    /// <summary>Logon, accounts and users: first start, logon and logoff, registration,
     /// creating and deleting users, passwords, the CD-ROM setting and the course broadcast.</summary>
     [Collection("Serf")]
     public class AccountsTests

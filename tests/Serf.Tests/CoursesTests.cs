@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Serf.Tests
 {
-    /// <summary>Courses, rooms and rosters (issue 6), driven through Serf's own menus and forms.</summary>
+    /// <summary>Courses, rooms and rosters, driven through Serf's own menus and forms.</summary>
     [Collection("Serf")]
     public class CoursesTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Serf.Tests
 {
     /// <summary>
-    /// Services (issue 13): backpacks, website upload, datasets and variables, data sources with
+    /// Services: backpacks, website upload, datasets and variables, data sources with
     /// their permissions and the items that use them, roles and privileges, portals, ticket offices
     /// and tickets. The course and roster the jobs rest on are made by the administrator's forms; the
     /// items of the database viewer and search form by createItem, their elements straight into the tables.
@@ -122,7 +122,7 @@ namespace Serf.Tests
             Assert.Contains("Access to Web Space Denied", Upload(Browser(u, "pw"), "UploadToBackpack", "a.txt", new byte[1], "Directory", "x"));
         }
 
-        /// <summary>Issue 19: a two-line text file with a byte e9, served by nginx from the SerfWeb folder.</summary>
+        /// <summary>A two-line text file with a byte e9, served by nginx from the SerfWeb folder.</summary>
         [Fact]
         public void DownloadToBackpackKeepsTheLinesAndBytesTheServerSent()
         {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Serf.Tests
 {
-    /// <summary>Syllabi, their events, the student's view of them, and styles (issue 7).</summary>
+    /// <summary>Syllabi, their events, the student's view of them, and styles.</summary>
     [Collection("Serf")]
     public class SyllabiTests
     {
