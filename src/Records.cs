@@ -40,17 +40,17 @@ using static Serf.c;
 		    ArrayList userTypeTermArrayList = new ArrayList();
             ro.fillUserInfoArrayListsForRoster(iRosterID, userFirstArrayList, userLastArrayList, userIDArrayList, userInchargeArrayList, userEmailArrayList, userTypeArrayList, userTypeTermArrayList, responseBodyArrayList, userHash);
 		    //Create Hasmaps for each of the data records we're going to search the student's coursefolder for
-		    Hashtable studentValuesHashMap = new Hashtable(64);
-		    Hashtable scoreValuesHashMap = new Hashtable(64);
 		    Hashtable dateValuesHashMap = new Hashtable(64);
-		    Hashtable timeValuesHashMap = new Hashtable(64);
+		    Hashtable gradeValuesHashMap = new Hashtable(64);
+		    Hashtable trackingValuesHashMap = new Hashtable(64);
+		    Hashtable formattingAnswerValuesHashMap = new Hashtable(64);
+		    Hashtable formattingFeedbackValuesHashMap = new Hashtable(64);
+		    Hashtable retryValuesHashMap = new Hashtable(64);
+		    Hashtable answerValuesHashMap = new Hashtable(64);
 		    Hashtable commentValuesHashMap = new Hashtable(64);
-		    Hashtable filePathValuesHashMap = new Hashtable(64);
-		    Hashtable fileLengthValuesHashMap = new Hashtable(64);
-		    Hashtable submissionUrlValuesHashMap = new Hashtable(64);
 		    fillStudentRecordsHashTablesWithMostRecentRecord(iCourseID, iSyllabusID, iAssignmentID.ToString(), 
-                studentValuesHashMap, scoreValuesHashMap, dateValuesHashMap, timeValuesHashMap,
-                          commentValuesHashMap, filePathValuesHashMap, fileLengthValuesHashMap, submissionUrlValuesHashMap,					     
+                dateValuesHashMap, gradeValuesHashMap, trackingValuesHashMap, formattingAnswerValuesHashMap,
+                          formattingFeedbackValuesHashMap, retryValuesHashMap, answerValuesHashMap, commentValuesHashMap,					     
                 userHash, responseBodyArrayList);
             AppendHtmlHeading("Grade Web Portfolio Assignment", true, false, 2, userHash, responseBodyArrayList);
 		    BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
@@ -91,8 +91,8 @@ using static Serf.c;
                 thisuserfullname = thisuserfirst + ", " + thisuserlast;
                 itheseuserid = (int)userIDArrayList[i];
                 //grade
-                sDisplayGradeImageOrLinkToGrade = (string)scoreValuesHashMap[itheseuserid.ToString()];
-                sAnchorForURL = (string)fileLengthValuesHashMap[itheseuserid.ToString()];
+                sDisplayGradeImageOrLinkToGrade = (string)gradeValuesHashMap[itheseuserid.ToString()];
+                sAnchorForURL = (string)answerValuesHashMap[itheseuserid.ToString()];
                 // The student's commentary follows the URL; the URL column shows the address only.
                 if (sAnchorForURL != null && sAnchorForURL.IndexOf("~~Commentary~~") != -1) sAnchorForURL = sAnchorForURL.Substring(0, sAnchorForURL.IndexOf("~~Commentary~~"));
                 sAnchorForDateTime = "";
@@ -133,8 +133,8 @@ using static Serf.c;
                 } else
                 {
                    ltimemills = -1;
-                   if (studentValuesHashMap.ContainsKey(itheseuserid.ToString()))
-                      ltimemills = (long)studentValuesHashMap[itheseuserid.ToString()];
+                   if (dateValuesHashMap.ContainsKey(itheseuserid.ToString()))
+                      ltimemills = (long)dateValuesHashMap[itheseuserid.ToString()];
                    if (ltimemills == -1) ltimemills = 0;
 				   jdatetimemillis = new JavaDate(ltimemills);
                    sdatetime = SerfDateString(jdatetimemillis.getTime(), false, true);
@@ -148,11 +148,11 @@ using static Serf.c;
             ConcludeHtmlTable(responseBodyArrayList, true);
             AppendHtmlBreak(responseBodyArrayList);
             AppendHtmlOptionsForUserTypeAndLevel(true, userHash, bCenteringDueToSidebar, responseBodyArrayList);
-            studentValuesHashMap.Clear();
-            scoreValuesHashMap.Clear();
             dateValuesHashMap.Clear();
-            fileLengthValuesHashMap.Clear();
-            submissionUrlValuesHashMap.Clear();
+            gradeValuesHashMap.Clear();
+            trackingValuesHashMap.Clear();
+            answerValuesHashMap.Clear();
+            commentValuesHashMap.Clear();
         }//displayGradeSpecificAssignmentForm
 	}//Records
 }//Serf
