@@ -252,7 +252,7 @@ namespace Serf {
 					string courseID = iString.Substring(jj + 9);
 					title = "<a href=\"http://" + sMyIPAddress 
 							+ "/Default.aspx?switchCourse." 
-							+ courseID + "\">" + ConvertHtmlHexCodesToChars(title2, false).Replace("<", "&lt;").Replace(">", "&gt;")+ "</a>";
+							+ courseID + "\">" + EscapeHtmlMarkup(ConvertHtmlHexCodesToChars(title2, false))+ "</a>";
 					AppendHtmlText("", SCREENTEXTCOLOR, userHash, title, true, responseBodyArrayList);
 					ConcludeHtmlTableCell(responseBodyArrayList);
 					ConcludeHtmlTableRow(responseBodyArrayList);
@@ -482,7 +482,7 @@ namespace Serf {
 					+ "-" + ConvertHtmlHexCodesToChars(section, false)
 					+ "-" + ConvertHtmlHexCodesToChars(term, false)
 					+ ": " + ConvertHtmlHexCodesToChars(title, false);
-			courseTitle = courseTitle.Replace("<", "&lt;").Replace(">", "&gt;");
+			courseTitle = EscapeHtmlMarkup(courseTitle);
 			if (!isUserInStudentRosterForThisCourse) {
 				AppendHtmlTotalFeedbackMessage("Access to Course Denied", "Your logon is not connected to the course", courseTitle,
 					"so your request to switch to that course", "has been denied.",  userHash, responseBodyArrayList);

@@ -187,7 +187,7 @@ namespace Serf
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList );
 						ConcludeHtmlTableCell ( responseBodyArrayList );
 						BeginHtmlTableCell( responseBodyArrayList, 2, 1, "", null );
-							String rFeedback = HttpUtility.HtmlEncode ( ConvertHtmlHexCodesToChars ( responseFeedback, false) );
+							String rFeedback = EscapeHtmlMarkup ( ConvertHtmlHexCodesToChars ( responseFeedback, false) );
 							if ( rFeedback.Length == 0 )
 								rFeedback = "&nbsp;";
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, rFeedback, false, responseBodyArrayList );
@@ -207,7 +207,7 @@ namespace Serf
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, "Feedback:", false, responseBodyArrayList );
 						ConcludeHtmlTableCell ( responseBodyArrayList );
 						BeginHtmlTableCell( responseBodyArrayList, 2, 1, "", null );
-							String r2Feedback = HttpUtility.HtmlEncode ( ConvertHtmlHexCodesToChars ( responseFeedback, false ) );
+							String r2Feedback = EscapeHtmlMarkup ( ConvertHtmlHexCodesToChars ( responseFeedback, false ) );
 							if ( r2Feedback.Length == 0 )
 								r2Feedback = "&nbsp;";
 							AppendHtmlText ( "", c.SCREENTEXTCOLOR, userHash, r2Feedback, false, responseBodyArrayList );

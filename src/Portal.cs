@@ -692,7 +692,7 @@ namespace Serf
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, "You chose to reconfigure the portal named", true, responseBodyArrayList);
             // Titles are stored encoded, so they are decoded before being shown and used as the
             // field's default value.
-            String str = HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sTitle,false)) + ".";
+            String str = EscapeHtmlMarkup(ConvertHtmlHexCodesToChars(sTitle,false)) + ".";
             AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, str, true, responseBodyArrayList);
             // The hidden PortalID carries the portal's identity to ReconfigurePortal, because the
             // form itself lets the title change.

@@ -388,7 +388,7 @@ namespace Serf
 									   userHash,
 									   responseBodyArrayList);
 
-			sTemp = "The student named " + System.Web.HttpUtility.HtmlEncode(ConvertHtmlHexCodesToChars(sUserName, false)) +
+			sTemp = "The student named " + EscapeHtmlMarkup(ConvertHtmlHexCodesToChars(sUserName, false)) +
 						((bUserExists == true) ? "," : "");
 			AppendHtmlText("",
 						   c.SCREENTEXTCOLOR,

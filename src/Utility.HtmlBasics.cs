@@ -633,6 +633,15 @@ namespace Serf
             ConcludeHtmlTable(responseBodyArrayList, bCenter);
         }
         /// <summary>
+        /// Keeps the markup of decoded text from being read as HTML: only '<' and '>' are written
+        /// as entities. HtmlEncode would also encode the '&' of the "&#N;" entities that
+        /// ConvertHtmlHexCodesToChars writes, and the page would show them as text.
+        /// </summary>
+        public String EscapeHtmlMarkup(String sText)
+        {
+            return sText.Replace("<", "&lt;").Replace(">", "&gt;");
+        }
+        /// <summary>
         /// Decodes URL-encoded text. "%XX" escapes become characters, and multi-byte UTF-8 escapes
         /// become "&amp;#N;" entities. When asked, '+' becomes a space. An empty input returns an
         /// empty string. The loop reads sText[i] before its end check, so the empty case must be
