@@ -10,7 +10,7 @@ namespace Serf
 	public partial class ImportExport : Utility
 	{
 		/// <summary>
-		/// First attempts to open the indicated file using WebClient, and returns false if it fails.  If it succeeds, it transfers the contents of the file into receiveArrayList, and then returns true.
+		/// First attempts to open the indicated web address using WebClient, and returns false if it fails.  If it succeeds, it transfers the contents of the file into receiveArrayList, and then returns true.
 		/// </summary>
 		public bool getFileFromSocketIntoArrayList(bool bJustCheckIfFileExists, string sURL, ArrayList receiveArrayList, Hashtable userHash, ArrayList responseBodyArrayList)
 		{
@@ -24,7 +24,12 @@ namespace Serf
 			try
 			{
 				// Any failure here or while reading, such as an unreachable URL or a missing file,
-				// ends in the catch below and returns false.
+				// ends in the catch below and returns false. A server path or file: address is not a
+				// web address, and is not read.
+				if(new Uri(sURL).IsFile)
+				{
+					return false;
+				}
 				WebClient myClient = new WebClient();
 				Stream ReceiveStream = myClient.OpenRead(sURL);
 				// In check-only mode nothing is read into receiveArrayList, and success only means

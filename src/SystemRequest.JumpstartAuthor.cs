@@ -875,7 +875,7 @@ namespace Serf
 
             //-------------------------------------------------------------
             // The next three chunks of code read the URL for
-            // the calendar, syllabus, and CSS style.
+            // the calendar, syllabus, and CSS style, or a file of the Serf web folder.
             //-------------------------------------------------------------
 
             //----------------------------------------------------------------
@@ -887,7 +887,7 @@ namespace Serf
                 ArrayList innerArrayList = new ArrayList();
                 ImportExport ix = new ImportExport();
                 bool result;
-                if (File.Exists(SyllabusURL))
+                if (File.Exists(SyllabusURL) && IsPathInsideFolder(SyllabusURL, c.sSerfWebDirectory))
                 {
                     //--------------------------------------
                     // Get the inner HTML from the input file.
@@ -983,7 +983,7 @@ namespace Serf
                 bool result;
 
 
-                if (File.Exists(CalendarURL))
+                if (File.Exists(CalendarURL) && IsPathInsideFolder(CalendarURL, c.sSerfWebDirectory))
                 {
                     //--------------------------------------
                     // Get the inner HTML from the input file.
@@ -1061,7 +1061,7 @@ namespace Serf
                 bool result;
 
 
-                if (File.Exists(StyleURL))
+                if (File.Exists(StyleURL) && IsPathInsideFolder(StyleURL, c.sSerfWebDirectory))
                 {
                     //--------------------------------------
                     // Get the inner HTML from the input file.

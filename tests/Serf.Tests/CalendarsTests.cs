@@ -111,13 +111,17 @@ namespace Serf.Tests
             AsAdmin();
             Assert.Contains("did not complete the prefix", serf.Post("jumpstart", "Instructor", "0", "Prefix", "", "Suffix", "1", "Section", "1", "Term", "F", "CourseTitle", "x"));
             Assert.Contains("already exists", serf.Post("jumpstart", "Instructor", "1", "Prefix", "I8", "Suffix", "101", "Section", "01", "Term", "F", "CourseTitle", "x"));
-            var bad = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "i8-bad-calendar.txt");
-            System.IO.File.WriteAllText(bad, "not an export\r\n");
-            var page = serf.Post("jumpstart", "Instructor", "1", "Prefix", "I8B", "Suffix", Guid.NewGuid().ToString("N").Substring(0, 6), "Section", "01", "Term", "F",
-                "CourseTitle", "I8 Bad Calendar", "SyllabusTitle", "", "CalendarTitle", "", "RosterTitle", "", "StyleTitle", "", "SyllabusURL", "", "CalendarURL", bad, "StyleURL", "",
-                "Student", "0", "StudentTicket", "", "StudentFirstName", "", "StudentLastName", "");
-            Assert.Contains("An error occurred reading the imported calendar data", page);
-            Assert.Contains("Serf switched you into the newly created course.", page);
+            foreach (var folder in new[] { System.IO.Path.Combine(SerfHost.Root, "run", "SerfWork", "SerfWeb"), System.IO.Path.GetTempPath() })
+            {
+                var bad = System.IO.Path.Combine(folder, "i8-bad-calendar.txt");
+                System.IO.File.WriteAllText(bad, "not an export\r\n");
+                var page = serf.Post("jumpstart", "Instructor", "1", "Prefix", "I8B", "Suffix", Guid.NewGuid().ToString("N").Substring(0, 6), "Section", "01", "Term", "F",
+                    "CourseTitle", "I8 Bad Calendar", "SyllabusTitle", "", "CalendarTitle", "", "RosterTitle", "", "StyleTitle", "", "SyllabusURL", "", "CalendarURL", bad, "StyleURL", "",
+                    "Student", "0", "StudentTicket", "", "StudentFirstName", "", "StudentLastName", "");
+                // A file of the Serf web folder is read; a file elsewhere on the server is not.
+                Assert.Contains(folder == System.IO.Path.GetTempPath() ? "The calendar import source file did not return any data" : "An error occurred reading the imported calendar data", page);
+                Assert.Contains("Serf switched you into the newly created course.", page);
+            }
         }
 
         [Fact]
