@@ -317,11 +317,12 @@ namespace Serf
 			long timeSectionConcluded = currentJavaDate.getTime();
 
 			// Time is checked first, so an expired section is concluded with the time-ran-out code
-			// before any review page is built.
+			// instead of building a review page.
 			if  (hasSectionTimeExpired(timeSectionConcluded, userHash, responseBodyArrayList))
 				{
 				// this method call should never occur here for Review, so these lines are for safety only
 				concludeSection(c.TIME_RAN_OUT_WHILE_CHANGING, timeSectionConcluded, userHash, responseBodyArrayList);
+				return;
 				}
 
 			// The phase must be set before the forms are sent. The scoring post rejects any phase

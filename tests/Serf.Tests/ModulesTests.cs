@@ -240,6 +240,15 @@ namespace Serf.Tests
             Assert.Contains("Default.aspx?BeginNextSection", serf.Post("AskNextItem"));
             Assert.Equal(2, Id("select count(*) from ItemResults where Result = 0 and ModuleID = " + timed));
             Assert.Equal(0, Id("select Score from ModuleResults where ModuleID = " + timed));
+            // the review asked for after the time ran out ends the section and shows no review
+            int late = Author("Exam", "I10 Late Review Exam", true, seconds: "3");
+            Begin("takeExam", late);
+            serf.Post("BeginNextSection");
+            serf.Post("AskNextItem");
+            Judge("True", "I10 TF One", 4, 1);
+            System.Threading.Thread.Sleep(3500);
+            Assert.DoesNotContain("Default.aspx?ConcludeReviewSection2", serf.Post("ChangeAnswers"));
+            Assert.Equal(5, Id("select Phase from ModuleStatus where ModuleID = " + late));
         }
 
         [Fact]
