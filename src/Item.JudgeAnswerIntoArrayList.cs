@@ -696,7 +696,6 @@ namespace Serf {
 									sResponseText += "&nbsp;";
 								}
 							} else {
-								iStartPosition = iLastPosition + sX.Length;
 								sResponseText += sFeedback; 
 								if (sFeedback.Trim().CompareTo("") != 0) {
 									sResponseText += "&nbsp;";

@@ -294,6 +294,15 @@ namespace Serf.Tests
             Assert.Contains("I9 two and two?", view);
             Assert.Contains("This counts 5 points", view);
             Assert.Contains("Four", serf.Get("EditItem>" + ev[0] + "." + ev[1] + "." + syl));
+            // a short answer: a wrong phrase that is absent leaves the next phrase checked from the answer's start
+            var sa = ItemEvent("16", "Editing a Short Answer Question");
+            Element(sa, syl, 1, "1", "I9 Name a city.", "");
+            Element(sa, syl, 2, "21", "Copenhagen", "");
+            Element(sa, syl, 3, "19", "Paris", "");
+            Parms(sa, syl, "I9 Event SA", "0", "0");
+            string Answer(string text) => serf.Post("Judge", "Answer", text, "ItemID", "" + sa[1], "Purpose", "2", "Var1", "", "Var2", "" + sa[0], "Var3", "", "Var4", "", "Var5", "", "Var6", "");
+            Answer("Paris");
+            Assert.Equal("100|Paris", serf.Scalar("select Result || '|' || Response from ItemResults where ItemID = " + sa[1]));
         }
 
         [Fact]
