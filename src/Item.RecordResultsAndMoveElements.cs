@@ -67,6 +67,22 @@ namespace Serf
                 }
             }
             
+            sResponse = ConvertCriticalCharsToHtmlHexCodes( sResponse );
+            string errors = VerifyHtmlInString( sResponse, userHash, responseBodyArrayList );
+            if (errors != null)
+            {
+                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedHeading, userHash, responseBodyArrayList );
+                AppendHtmlHeading( sFeedbackText, true, false, 2, userHash, responseBodyArrayList );
+                BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
+                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedPrelude, userHash, responseBodyArrayList );
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedbackText, true, responseBodyArrayList);
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, errors, true, responseBodyArrayList);
+                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedPostlude, userHash, responseBodyArrayList );
+                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedbackText, true, responseBodyArrayList);
+                this.ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
+                return false;
+            }
+
             //The purpose of the following sql delete is to prevent a unique constraint violation error which will cause the next sql insert to fail.
             sDB = "delete from ItemResults where UserID = " + intUserID + " and ModuleID = " + iModuleID +
                     " and EventID = " + iEventID + " and ItemID = " + iItemID +
@@ -90,22 +106,6 @@ namespace Serf
             int s = iRound;
             int t = System.Convert.ToInt32( sEventID );
             DeleteLongStringFromLongStringsTable(c.ITEMRESULTSTRINGS, l, m, intUserID, n, o, p, q, r, s, intCourseID, intSyllabusID, t, 1, "", "", userHash, responseBodyArrayList);
-
-            sResponse = ConvertCriticalCharsToHtmlHexCodes( sResponse );
-            string errors = VerifyHtmlInString( sResponse, userHash, responseBodyArrayList );
-            if (errors != null)
-            {
-                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedHeading, userHash, responseBodyArrayList );
-                AppendHtmlHeading( sFeedbackText, true, false, 2, userHash, responseBodyArrayList );
-                BeginHtmlGenericFieldFrame(true, "", 7, userHash, responseBodyArrayList);
-                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedPrelude, userHash, responseBodyArrayList );
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedbackText, true, responseBodyArrayList);
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, errors, true, responseBodyArrayList);
-                sFeedbackText = GetTranslatedOrDefaultText( c.TRANS_ItemNotRecordedPostlude, userHash, responseBodyArrayList );
-                AppendHtmlText("", c.SCREENTEXTCOLOR, userHash, sFeedbackText, true, responseBodyArrayList);
-                this.ConcludeHtmlGenericFieldFrame(true, responseBodyArrayList);
-                return false;
-            }
 
             //Now, if the student's response length is greater than 252 characters, we
             //write it to a long string (because insert statement can't handle it, and because

@@ -303,6 +303,9 @@ namespace Serf.Tests
             string Answer(string text) => serf.Post("Judge", "Answer", text, "ItemID", "" + sa[1], "Purpose", "2", "Var1", "", "Var2", "" + sa[0], "Var3", "", "Var4", "", "Var5", "", "Var6", "");
             Answer("Paris");
             Assert.Equal("100|Paris", serf.Scalar("select Result || '|' || Response from ItemResults where ItemID = " + sa[1]));
+            // an answer again whose HTML is refused leaves the earlier answer recorded
+            Assert.Contains("HTML error", Answer("Paris <table>"));
+            Assert.Equal("100|Paris", serf.Scalar("select Result || '|' || Response from ItemResults where ItemID = " + sa[1]));
         }
 
         [Fact]
