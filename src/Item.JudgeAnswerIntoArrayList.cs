@@ -467,7 +467,7 @@ namespace Serf {
 									if (iX == (iDefaultIncorrectPosition+1)) {
 										iPosition = (int) shuffleArrayList[i];
 										sFeedbackFinal = (string) feedbackArrayList[i];
-										iWeightX = iCommand;
+										iWeightX = CHECK_FILLIN;
 										recordWeightInDiagnosticResultsTable(iUserID, sFeedbackFinal, iPosition, 
 											sItemID, iWeightX, iX, 
 											iModuleID, iModuleSection, iModulePoolID, iModuleItem, 

@@ -48,7 +48,8 @@ namespace Serf.Tests
         /// <summary>Instructor i10teach and student i10stu (made by the forms), course "I10 Course"
         /// with syllabus and roster; made by the item editor: pool "I10 Pool" of two true/false items
         /// ("True" right, then "False", the second with a comment box), pool "I10 Frames" of two
-        /// expository frames and pool "I10 MC" of a multiple choice item (Four right).</summary>
+        /// expository frames, pool "I10 Fill" of a fill-in item (Paris right) whose all-other-incorrects
+        /// element weighs 2 toward diagnosis 0, and pool "I10 MC" of a multiple choice item (Four right).</summary>
         void Seed()
         {
             if (serf.Scalar("select PoolID from PoolIndex where Title = 'I10 MC'") != null) return;
@@ -76,6 +77,10 @@ namespace Serf.Tests
             Form("createPool", "Position", 0, "Title", "I10 Frames");
             NewItem(Pool("I10 Frames"), 1, 18, "I10 Frame One", "1", "Frame one text");
             NewItem(Pool("I10 Frames"), 2, 18, "I10 Frame Two", "1", "Frame two text");
+            Form("createPool", "Position", 0, "Title", "I10 Fill");
+            int fill = NewItem(Pool("I10 Fill"), 1, 15, "I10 Fill", "1", "Capital of France?", "12", "Paris", "14", "Other");
+            Form("insertSpecificElement", "Position", 4, "ItemID", fill, "PoolID", Pool("I10 Fill"), "PoolPosition", 1, "ReturnPosition", 0,
+                "Shuffle", 2, "Wrongback", "", "Parameter", 43, "Text", 3, "Feedback", 0);
             Form("createPool", "Position", 0, "Title", "I10 MC");
             NewItem(Pool("I10 MC"), 1, 14, "I10 MC", "1", "Two and two?", "8", "Four", "9", "Five", "9", "Three");
         }
@@ -323,6 +328,12 @@ namespace Serf.Tests
             serf.Post("ReturnFromModuleToSyllabus", "EventID", "" + Ev(diag));
             Assert.Equal("100", serf.Scalar("select Grade from Records where EventID = " + Ev(diag)));
             Assert.Contains("Is fire cold?", serf.Get("reviewDiagnostic0." + diag + "." + Ev(diag) + "." + Syl));
+            // a fill-in answer that matches nothing records its weight against the all-other-incorrects element
+            int fillDiag = Author("Diagnostic", "I10 Fill Diagnostic", true, "I10 Fill", changing: "0");
+            Begin("beginDiagnostic", fillDiag);
+            serf.Post("AskNextItem");
+            Judge("Rome", "I10 Fill", 11, 1, "", "I10 Fill");
+            Assert.Equal("14|3|2", serf.Scalar("select ParameterID || '|' || ParameterPosition || '|' || Weight from DiagnosticResults where ModuleID = " + fillDiag));
             // the instructor's gradebook inspects them
             serf.Get("LogOut");
             serf.LogOn("i10teach", "pw10");
