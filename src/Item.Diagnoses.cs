@@ -198,7 +198,7 @@ public partial class Item: Utility
 				 userHash, responseBodyArrayList)
 		+ "</a>";
 
-		if (sSyllabusID != null)
+		if (sSyllabusID != null && sSyllabusID.CompareTo("") != 0)
 		{
 			int iSyllabusID = Convert.ToInt32(sSyllabusID);
 			int iEventID = Convert.ToInt32(sEventID);
@@ -329,7 +329,7 @@ public partial class Item: Utility
 			+ "</a>";
 		}
 
-		if (incomingSyllabusID != null)
+		if (incomingSyllabusID != null && incomingSyllabusID.CompareTo("") != 0)
 		{
 			int temp = Convert.ToInt32(incomingSyllabusID);
 			int temp2 = Convert.ToInt32(incomingEventID);
@@ -632,7 +632,7 @@ public partial class Item: Utility
 				 userHash, responseBodyArrayList)
 		+ "</a>";
 
-		if (incomingSyllabusID != null)
+		if (incomingSyllabusID != null && incomingSyllabusID.CompareTo("") != 0)
 		{
 			int temp1 = Convert.ToInt32(incomingSyllabusID);
 			int temp2 = Convert.ToInt32(incomingEventID);
@@ -938,7 +938,7 @@ public partial class Item: Utility
 			+ "</a>";
 		}
 
-		if (incomingSyllabusID != null)
+		if (incomingSyllabusID != null && incomingSyllabusID.CompareTo("") != 0)
 		{
 			int temp = Convert.ToInt32(incomingSyllabusID);
 			int temp2 = Convert.ToInt32(incomingEventID);

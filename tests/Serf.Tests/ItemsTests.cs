@@ -178,6 +178,13 @@ namespace Serf.Tests
                 "TriggerWeight", "7", "DisplayTitle", "0", "Feedback", "Review chapter 2", "Format", "3", "DisplayBorder", "0")));
             Assert.Equal(7, Int("select TriggerWeight from Diagnoses where DiagnosisID = " + d));
             Assert.Equal(3, Int("select Formatting from Diagnoses where DiagnosisID = " + d));
+            // a module on no syllabus leaves the SyllabusID field empty
+            var none = ctx.Substring(0, ctx.LastIndexOf('.') + 1);
+            Assert.Contains("I9 Diagnosis B", serf.Get("EditDiagnosis>" + none));
+            Assert.Contains("Review chapter 2", serf.Post("EditThisDiagnosis", Fields(none, "DiagnosisID", "" + d)));
+            Assert.Contains("The diagnosis got modified successfully.", serf.Post("EditDiagnosis", Fields(none, "DiagnosisID", "" + d, "Title", "I9 Diagnosis B",
+                "TriggerWeight", "7", "DisplayTitle", "0", "Feedback", "Review chapter 2", "Format", "3", "DisplayBorder", "0")));
+            Assert.Contains("I9 Diagnosis B", serf.Get("DeleteDiagnosis>" + none));
             Assert.Contains("I9 Diagnosis B", serf.Get("DeleteDiagnosis>" + ctx));
             Assert.Contains("The diagnosis has been deleted.", serf.Post("DeleteDiagnosis", Fields(ctx, "DiagnosisID", "" + d)));
             Assert.Equal(0, Int("select count(*) from Diagnoses where DiagnosisID = " + d));
