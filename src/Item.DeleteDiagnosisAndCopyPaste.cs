@@ -26,7 +26,8 @@ namespace Serf
 			if(!b.doesUserHaveRightToEditCurrentSyllabus(userHash,responseBodyArrayList)) return;			
 			string sDeletionQuery = "";
 			int iNonQueryResult = 0;
-			int iSyllabusID = Convert.ToInt32(sSyllabusID);
+			int iSyllabusID;
+			int.TryParse(sSyllabusID,out iSyllabusID);
 			int iEventID = Convert.ToInt32(sEventID);
 			int iCurrentSyllabusPosition = WhatSyllabusPositionIsThisEventID(iSyllabusID,iEventID,userHash,responseBodyArrayList);
 			if(iCurrentSyllabusPosition>0) iCurrentSyllabusPosition--;

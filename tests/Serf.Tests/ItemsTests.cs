@@ -188,6 +188,9 @@ namespace Serf.Tests
             Assert.Contains("I9 Diagnosis B", serf.Get("DeleteDiagnosis>" + ctx));
             Assert.Contains("The diagnosis has been deleted.", serf.Post("DeleteDiagnosis", Fields(ctx, "DiagnosisID", "" + d)));
             Assert.Equal(0, Int("select count(*) from Diagnoses where DiagnosisID = " + d));
+            Assert.Contains("The diagnosis got created successfully.", serf.Post("CreateDiagnosis", Fields(ctx, "Title", "I9 Diagnosis C",
+                "TriggerWeight", "5", "DisplayTitle", "1", "Feedback", "Review chapter 3", "Format", "1", "DisplayBorder", "1")));
+            Assert.Contains("The diagnosis has been deleted.", serf.Post("DeleteDiagnosis", Fields(none, "DiagnosisID", "" + Int("select max(DiagnosisID) from Diagnoses where Title = 'I9 Diagnosis C'"))));
         }
 
         [Fact]
