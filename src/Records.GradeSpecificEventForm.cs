@@ -830,9 +830,9 @@ namespace Serf
 						}
 						htmlText = ConvertHtmlHexCodesToChars(htmlText, false);
 						string currFormat = (string)ansfdbkFormatAL[i];
-						if (currFormat.Equals("1")) 		        { htmlText = FormatAsciiForHtmlAppearance(htmlText, true, true);  }
+						if (currFormat.Equals("1")) 		        { htmlText = FormatAsciiForHtmlAppearance(EscapeHtmlMarkup(htmlText), true, true);  }
 						else if (currFormat.Equals("2")) 		    { htmlText = ReformatStringSoLongestLineIsLimitedInLength(68, htmlText, false, userHash, responseBodyArrayList);
-							                                          htmlText = "<pre>" + htmlText + "</pre>";               }
+							                                          htmlText = "<pre>" + EscapeHtmlMarkup(htmlText) + "</pre>";               }
 						AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
 						               htmlText, false, responseBodyArrayList);
 		 				ConcludeHtmlTableCell(responseBodyArrayList);
@@ -936,9 +936,9 @@ namespace Serf
 					else
 					{
 						commentary = ConvertHtmlHexCodesToChars(commentary, false);
-						if (gradedFormatAnsNewest.Equals("1")) 	    { commentary = FormatAsciiForHtmlAppearance(commentary, true, true);                              }
+						if (gradedFormatAnsNewest.Equals("1")) 	    { commentary = FormatAsciiForHtmlAppearance(EscapeHtmlMarkup(commentary), true, true);                              }
 						else if (gradedFormatAnsNewest.Equals("2"))	{ commentary = ReformatStringSoLongestLineIsLimitedInLength(68, commentary, false, userHash, responseBodyArrayList);
-						                                      commentary = "<pre>" + commentary + "</pre>";                                                   }
+						                                      commentary = "<pre>" + EscapeHtmlMarkup(commentary) + "</pre>";                                                   }
 					}
 
 					BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "", fillColor1, responseBodyArrayList);
@@ -974,9 +974,9 @@ namespace Serf
 						gradedAnswerNewest = GetSegmentsFromLongStringIntoString(gradedAnswerNewest.Substring(8), false, userHash, responseBodyArrayList);
 					}
 					gradedAnswerNewest = ConvertHtmlHexCodesToChars(gradedAnswerNewest, false);
-					if (gradedFormatAnsNewest.Equals("1")) 	       { gradedAnswerNewest = FormatAsciiForHtmlAppearance(gradedAnswerNewest, true, true); }
+					if (gradedFormatAnsNewest.Equals("1")) 	       { gradedAnswerNewest = FormatAsciiForHtmlAppearance(EscapeHtmlMarkup(gradedAnswerNewest), true, true); }
 					else if (gradedFormatAnsNewest.Equals("2")) 	{ gradedAnswerNewest = ReformatStringSoLongestLineIsLimitedInLength(68, gradedAnswerNewest, false, userHash, responseBodyArrayList);
-						                                              gradedAnswerNewest = "<pre>" + gradedAnswerNewest + "</pre>";                                                       }
+						                                              gradedAnswerNewest = "<pre>" + EscapeHtmlMarkup(gradedAnswerNewest) + "</pre>";                                                       }
 				}
 
 				AppendHtmlText("", c.SCREENTEXTCOLOR, userHash,
@@ -1060,9 +1060,9 @@ namespace Serf
 					else
 					{
 						commentary = ConvertHtmlHexCodesToChars(commentary, false);
-						if (gradedFormatAnsNewest.Equals("1")) 	    { commentary = FormatAsciiForHtmlAppearance(commentary, true, true);                              }
+						if (gradedFormatAnsNewest.Equals("1")) 	    { commentary = FormatAsciiForHtmlAppearance(EscapeHtmlMarkup(commentary), true, true);                              }
 						else if (gradedFormatAnsNewest.Equals("2"))	{ commentary = ReformatStringSoLongestLineIsLimitedInLength(68, commentary, false, userHash, responseBodyArrayList);
-						                                      commentary = "<pre>" + commentary + "</pre>";                                                   }
+						                                      commentary = "<pre>" + EscapeHtmlMarkup(commentary) + "</pre>";                                                   }
 					}
 
 					BeginHtmlSizedTable(true, (int)Serf.borderType.NONE, 0, 5, 0, "", fillColor1, responseBodyArrayList);

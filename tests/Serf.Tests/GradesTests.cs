@@ -176,6 +176,11 @@ namespace Serf.Tests
             Assert.Contains("Default.aspx?SubmitWebfolio" + folio, inspect);
             serf.LogOn("i11inst", "pw11");
             Assert.Matches("Serfs were bound to the land\\.[^\\n]{0,900}?This assignment was submitted [0-9]+ days late\\.", serf.Get("GradeEvent" + Code(stu1, query, 9) + ">2"));
+            // a plain-text answer's markup is shown to the grader as the student typed it
+            serf.LogOn("i11stu1", "pw11");
+            serf.Post("submitWebquery", "EventID", query.ToString(), "Text", "Serfs were <b>bound</b>.", "Format", "1");
+            serf.LogOn("i11inst", "pw11");
+            Assert.Contains("Serfs were &lt;b&gt;bound&lt;/b&gt;.", serf.Get("GradeEvent" + Code(stu1, query, 9) + ">2"));
             serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "B", "Percent", "-1", "Retry", "0", "EventCode", Code(stu2, query, 9) + ">2");
             serf.LogOn("i11stu2", "pw11");
             Assert.Contains("Assignment Not Submitted", serf.Post("submitWebquery", "EventID", query.ToString(), "Text", "Too late", "Format", "1"));
