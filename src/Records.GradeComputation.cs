@@ -804,7 +804,7 @@ namespace Serf {
 			
 			// Anything at or below the lowest cutoff gets the lowest-ranked name, which is F with
 			// the defaults. A percent above every cutoff matches neither test and falls through to
-			// the F name below.
+			// the highest-ranked name below, which is A+ with the defaults.
 			iMinPercentCurrentLetterGrade = (int)gradePercentArrayList[0];
 			f1 = iMinPercentCurrentLetterGrade;
 			if (fAdjustedPercent <= f1) {
@@ -812,8 +812,8 @@ namespace Serf {
 				return sLetterGrade;
 			}
 			
-			// When F's substitute is "null", this returns null.
-			return sFGradeName;
+			// When that letter's substitute is "null", this returns null.
+			return (String)gradeNameArrayList[gradeNameArrayList.Count-1];
 		}
 		
 		

@@ -95,6 +95,11 @@ namespace Serf.Tests
             Assert.Contains(">85</a>", page);
             Assert.Contains("<center>10</center></td><td><center>25</center>", page.Replace("\r", ""));
             Assert.Contains("Average:", page);
+            // a percent above the highest cutoff gets the highest letter
+            serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "0", "Percent", "100", "Retry", "0", "EventCode", Code(stu1, observe, 8) + ">2");
+            serf.Scalar("insert into Styles values (1, 'A+GradePercent', '98')");
+            try { serf.LogOn("i11inst", "pw11"); Assert.Contains("Average: A+", serf.Get("ListGradesFor" + stu1 + "." + course + "." + syllabus)); }
+            finally { serf.Scalar("delete from Styles where StyleID = 1 and Parameter = 'A+GradePercent'"); }
         }
 
         [Fact]
