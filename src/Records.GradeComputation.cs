@@ -434,6 +434,9 @@ namespace Serf {
 				}
 				if (sGrade.Equals("F")) { sAdjustedGrade = sFGradeName; }
 			}
+			// A grade whose letter's name is cleared keeps its own text, which matches no cleared
+			// name and, not being a number, gives -1 below.
+			if (sAdjustedGrade == null) { sAdjustedGrade = sGrade; }
 			
 			
 			// Cutoff defaults apply when the setting is absent or empty. A set value must be an

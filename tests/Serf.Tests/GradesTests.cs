@@ -100,6 +100,11 @@ namespace Serf.Tests
             serf.Scalar("insert into Styles values (1, 'A+GradePercent', '98')");
             try { serf.LogOn("i11inst", "pw11"); Assert.Contains("Average: A+", serf.Get("ListGradesFor" + stu1 + "." + course + "." + syllabus)); }
             finally { serf.Scalar("delete from Styles where StyleID = 1 and Parameter = 'A+GradePercent'"); }
+            // a stored letter whose substitute is "null" is reported as a grade it cannot handle
+            serf.Post("SubmitGrade", "Text", "", "Format", "1", "LetterGrade", "A", "Percent", "-1", "Retry", "0", "EventCode", Code(stu1, observe, 8) + ">2");
+            serf.Scalar("insert into Styles values (1, 'AGradeSub', 'null')");
+            try { serf.LogOn("i11inst", "pw11"); Assert.Contains("could not handle the grade:", serf.Get("ListGradesFor" + stu1 + "." + course + "." + syllabus)); }
+            finally { serf.Scalar("delete from Styles where StyleID = 1 and Parameter = 'AGradeSub'"); }
         }
 
         [Fact]
