@@ -169,6 +169,7 @@ namespace Serf
 
 			   iUserType    = 5;  // Type 5 = Student Disallowed CD
 			   iChosenLevel = 5;  // Level = Down With Course Developers
+			   bExpired     = false;  // An expired state gives way to this visit
 			   iCourse      = (int) userHash ["PortalCourseID"];
 
 			   sSQLInsert = "select * from Courses where CourseID = " + iCourse;

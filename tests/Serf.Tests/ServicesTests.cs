@@ -354,6 +354,11 @@ namespace Serf.Tests
             Assert.Contains("http://" + domain + "/Default.aspx?Syllabus", page);
             Assert.Equal(course, "" + Id("select CourseID from Visits where PortalID = " + portal));
             Assert.Equal(course, "" + Id("select Course from States where Type = 5 and ID < 0"));
+            // a visitor whose state has expired comes in again as a visitor of the portal
+            serf.Scalar("update States set DateTime = '0' where Type = 5 and ID < 0");
+            request = new HttpRequestMessage(HttpMethod.Get, SerfHost.Address + "?StudentOptions");
+            request.Headers.Host = domain;
+            Assert.Contains("Serf Student Options", visitor.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
             Assert.Contains("name=\"Password\"", serf.Get("StudentOptions"));
             Admin();
             Assert.Contains("Portal Deleted", serf.Post("deletePortal", "PortalID", portal));
