@@ -123,8 +123,8 @@ namespace Serf
 					{
 						iUserID = (int) dr["UserID"];
 						iUserType = (short) dr["UserType"];
-						dr.Close();
 					}
+					dr.Close();
 					int iMyAccountLevel = (int) userHash["Level"];
 
 					if (iUserID == 0)

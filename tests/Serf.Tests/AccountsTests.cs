@@ -22,6 +22,9 @@ namespace Serf.Tests
             return serf.Post("create" + type, "FirstName", "F" + name, "LastName", "L" + name, "SerfName", name, "Password", password, "Token", token);
         }
 
+        // Established connections to the SQL stand-in (port 14330, hex 37FA) in this network namespace.
+        static int DatabaseLinks() { return Regex.Matches(System.IO.File.ReadAllText("/proc/net/tcp"), "[0-9A-F]{8}:[0-9A-F]{4} [0-9A-F]{8}:37FA 01 ").Count; }
+
         object UserField(string field, string name)
         {
             return serf.Scalar("select " + field + " from Users where SerfName = '" + name + "'");
@@ -228,6 +231,10 @@ namespace Serf.Tests
             Assert.Equal("set", UserField("Password", u));
             Assert.Contains("does not permit you to change the password of user SerfAdmin", serf.Post("changeSomePassword", "SerfName", "SerfAdmin", "Password1", "x", "Password2", "x"));
             Assert.Contains("No user exists by the name of 0", serf.Post("changeSomePassword", "SerfName", "0", "Password1", "x", "Password2", "x"));
+            // a name no user has leaves no reader open, nor the connection it holds
+            int links = DatabaseLinks();
+            for (int i = 0; i < 5; i++) serf.Post("changeSomePassword", "SerfName", "0", "Password1", "x", "Password2", "x");
+            Assert.True(DatabaseLinks() <= links, "connections to the database before: " + links + ", after: " + DatabaseLinks());
             Assert.Equal("Serf", UserField("Password", "SerfAdmin"));
         }
 
