@@ -135,7 +135,11 @@ namespace Serf
 			   {
 			     TokenID  = Convert.ToInt64 (Cookie.Value);
 			   }
-			   if (TokenID < 0)
+			   // A negative token is honoured only as a visit that the Visits table holds from this address
+			   Hashtable visitHash = new Hashtable ();
+			   visitHash.Add ("@VisitID", -TokenID);
+			   visitHash.Add ("@URL", ConvertCriticalCharsToHtmlHexCodes ((String) userHash ["URL"]));
+			   if (TokenID < 0 && SubmitSqlExecuteScalarWithParameters ("select VisitID from Visits where VisitID = @VisitID and URL = @URL", visitHash, userHash) != null)
 			   {
 				  iUserID = Convert.ToInt32 (TokenID);
 			   }

@@ -359,6 +359,15 @@ namespace Serf.Tests
             request = new HttpRequestMessage(HttpMethod.Get, SerfHost.Address + "?StudentOptions");
             request.Headers.Host = domain;
             Assert.Contains("Serf Student Options", visitor.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
+            // a Token of a visit the server never recorded makes a new visit, on any page and on the home page
+            foreach (string command in new[] { "StudentOptions", "HomePage" })
+            {
+                request = new HttpRequestMessage(HttpMethod.Get, SerfHost.Address + "?" + command);
+                request.Headers.Host = domain;
+                request.Headers.Add("Cookie", "Token=-99999");
+                new HttpClient(new HttpClientHandler { UseCookies = false }).SendAsync(request).Wait();
+                Assert.Null(serf.Scalar("select ID from States where ID = -99999"));
+            }
             Assert.Contains("name=\"Password\"", serf.Get("StudentOptions"));
             Admin();
             Assert.Contains("Portal Deleted", serf.Post("deletePortal", "PortalID", portal));
