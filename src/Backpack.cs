@@ -1831,11 +1831,7 @@ namespace Serf
 			// if the file exists on another machine on the web, use that one
 			else
 			{
-				Uri uriWebAddress = null;
-				if (Uri.TryCreate (sWebAddress, UriKind.Absolute, out uriWebAddress) && !uriWebAddress.IsFile)
-				{
-					bDownloadSucceeded = importExport.getFileFromSocketIntoArrayList(false, sWebAddress, alFileContents, userHash, responseBodyArrayList);
-				}
+				bDownloadSucceeded = importExport.getFileFromSocketIntoArrayList(false, sWebAddress, alFileContents, userHash, responseBodyArrayList);
 				if (!bDownloadSucceeded)
 				{
 					alErrorLog.Add ("The download source file did not return any data.");

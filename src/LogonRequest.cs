@@ -199,13 +199,8 @@ namespace Serf
 					lToken = Convert.ToInt64(userTokenCookie.Value);
 				}
 
-				//A negative token is honoured only as a visit that the Visits table holds from this address
-				Hashtable visitHash = new Hashtable();
-				visitHash.Add("@VisitID", -lToken);
-				visitHash.Add("@URL", ConvertCriticalCharsToHtmlHexCodes((string) userHash["URL"]));
-
 				//If user is currently validated we will find they already have an account
-				if(lToken < 0 && SubmitSqlExecuteScalarWithParameters("select VisitID from Visits where VisitID = @VisitID and URL = @URL", visitHash, userHash) != null)
+				if(new States().isVisitFromThisAddress(lToken, userHash))
 				{
 					//Just set serf user id right here
 					iUserID = Convert.ToInt32(lToken);

@@ -135,11 +135,7 @@ namespace Serf
 			   {
 			     TokenID  = Convert.ToInt64 (Cookie.Value);
 			   }
-			   // A negative token is honoured only as a visit that the Visits table holds from this address
-			   Hashtable visitHash = new Hashtable ();
-			   visitHash.Add ("@VisitID", -TokenID);
-			   visitHash.Add ("@URL", ConvertCriticalCharsToHtmlHexCodes ((String) userHash ["URL"]));
-			   if (TokenID < 0 && SubmitSqlExecuteScalarWithParameters ("select VisitID from Visits where VisitID = @VisitID and URL = @URL", visitHash, userHash) != null)
+			   if (isVisitFromThisAddress (TokenID, userHash))
 			   {
 				  iUserID = Convert.ToInt32 (TokenID);
 			   }
@@ -290,6 +286,20 @@ namespace Serf
 		   return iUserType;
 
 	    }
+
+		// A negative token is honoured only as a visit that the Visits table holds from the
+		// address of this request.
+		public bool isVisitFromThisAddress (long TokenID, Hashtable userHash)
+		{
+			if (TokenID >= 0)
+			{
+				return false;
+			}
+			Hashtable visitHash = new Hashtable ();
+			visitHash.Add ("@VisitID", -TokenID);
+			visitHash.Add ("@URL", ConvertCriticalCharsToHtmlHexCodes ((String) userHash ["URL"]));
+			return SubmitSqlExecuteScalarWithParameters ("select VisitID from Visits where VisitID = @VisitID and URL = @URL", visitHash, userHash) != null;
+		}
 
 		public long recordStateInfo (
 			int iUserID,			String url,
